@@ -1,0 +1,11 @@
+public enum BPCurrencyType
+{
+	/// <summary>
+	/// Numbering starts at 1, so default(BPCurrencyType), 0, names no currency.
+	/// </summary>
+	Gold = 1,
+	Stars,
+	Spurs,
+	Fame,
+	XP,
+}

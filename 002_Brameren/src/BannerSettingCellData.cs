@@ -1,0 +1,9 @@
+/// <summary>
+/// Banner row data with only a title.
+/// </summary>
+public class BannerSettingCellData : BaseSettingCellData {
+
+    public BannerSettingCellData(string titleKey) : base(titleKey) {
+    }
+
+}

@@ -1,0 +1,13 @@
+using IdentifierExtensions;
+
+/// <summary>
+/// Backed by short with explicit values, so the numbers stay fixed if members are reordered.
+/// </summary>
+public enum BundleIdentifier : short
+{
+    [Identifier("Howdy")]
+    Howdy = 1,
+
+    [Identifier("HowdyPromo")]
+    HowdyPromo = 2,
+}

@@ -1,0 +1,16 @@
+public class ButtonCell : SettingCell<ButtonSettingCellData> {
+
+    /// <summary>
+    /// Locked rows ignore presses; a null callback does nothing.
+    /// </summary>
+    public void OnPressButton() {
+        if (data.isLocked) {
+            return;
+        }
+
+        if (data.onButtonPressed != null) {
+            data.onButtonPressed();
+        }
+    }
+
+}

@@ -1,0 +1,41 @@
+/// <summary>
+/// Sets a named idle-state flag on every effect player, then finishes at once.
+/// </summary>
+public class ChangeStateEffects : BaseEffects
+{
+	private string stateParam;
+
+	private bool value;
+
+	protected override void Awake()
+	{
+		base.Awake();
+		// Needs data[0] as a non-empty string and data[1] as a bool; a non-bool throws on the
+		// cast.
+		paramsRequired = 2;
+	}
+
+	protected override bool TryParseAnimationData(EffectsEventData animationData)
+	{
+		stateParam = (animationData.data[0] as string);
+		if (string.IsNullOrEmpty(stateParam))
+		{
+			return false;
+		}
+		value = (bool)animationData.data[1];
+		return true;
+	}
+
+	protected override void PlayAnimationSub()
+	{
+		if (animator.effectPlayers != null && skippable)
+		{
+			VisualObjectEffectPlayer[] effectPlayers = animator.effectPlayers;
+			foreach (VisualObjectEffectPlayer visualObjectEffectPlayer in effectPlayers)
+			{
+				visualObjectEffectPlayer.SetIdleState(stateParam, value);
+			}
+		}
+		FinalizeAnimation();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// Has no columns beyond the base record.
+/// </summary>
+[Serializable]
+public class ExplicitStrongboxRewardsRecordRaw : DataSheetRecordRaw
+{
+
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Members have no explicit numbers, so reordering them changes stored or compared values.
+/// </summary>
+public enum FlyoffType
+{
+    Icon,
+    ShortText,
+    LongText,
+    Gold,
+    Skull,
+    CommonFlyoffText
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GameStartParams
+{
+    public MatchRules MatchRules;
+    public TownTiersIdentifier TownTiersIdentifier;
+    public GameEventIdentifier GameEventIdentifier;
+    public int GameEventMultiplierIndex;
+    public bool IsCustomMatch;
+    public bool IsOnline;
+    public int PhotonRegion;
+
+    public GameStartParams(){}
+    
+    public GameStartParams(TownTiersIdentifier townTierId, bool isOnline, int photonRegion)
+    {
+        TownTiersIdentifier = townTierId;
+        IsOnline = isOnline;
+        PhotonRegion = photonRegion;
+
+        MatchRulesIdentifier matchRulesIdentifier = DataManager.TownTiersModel.GetMatchRules(TownTiersIdentifier);
+        MatchRules = DataManager.MatchRulesModel.CreateMatchRulesFromId(matchRulesIdentifier);
+    }
+
+    public GameStartParams(GameEventIdentifier gameEventId, int gameEventMultiplierIndex, bool isOnline, int photonRegion)
+    {
+        GameEventIdentifier = gameEventId;
+        GameEventMultiplierIndex = gameEventMultiplierIndex;
+        IsOnline = isOnline;
+        PhotonRegion = photonRegion;
+
+        MatchRulesIdentifier matchRulesIdentifier = DataManager.GameEventModel.GetMatchRules(GameEventIdentifier);
+        MatchRules = DataManager.MatchRulesModel.CreateMatchRulesFromId(matchRulesIdentifier);
+    }
+
+    public GameStartParams(MatchRules matchRules, int photonRegion, bool isCustomMatch)
+    {
+        MatchRules = matchRules;
+        IsOnline = true;
+        PhotonRegion = photonRegion;
+        IsCustomMatch = isCustomMatch;
+    }
+
+    public void SetPhotonRegion(CloudRegionCode code)
+    {
+        this.PhotonRegion = (int)code;
+    }
+
+    public void TutorialForceMatchRules(MatchRulesIdentifier matchRulesIdentifier)
+    {
+        MatchRules = DataManager.MatchRulesModel.CreateMatchRulesFromId(matchRulesIdentifier);
+    }
+}

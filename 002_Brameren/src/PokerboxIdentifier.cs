@@ -1,0 +1,29 @@
+using UnityEngine;
+using Opencoding.CommandHandlerSystem;
+
+// To make this file "identifier compatible", you need to put the following line above the enum:
+// [IdentifierExtensions.Identifier("CopperCreekAnte")]
+// And change those one entry you are going to put a unique id on to look like:
+// [IdentifierExtensions.Identifier("CopperCreekAnte")]
+// CopperCreekAnte = 1,
+public enum PokerboxIdentifier : short
+{
+	/// <summary>
+	/// No box has the value 0, so an unassigned field matches none. The four suit boxes take 3 to
+	/// 6, between Standard and Royal.
+	/// </summary>
+	[IdentifierExtensions.Identifier("Free")]
+	Free = 1,
+	[IdentifierExtensions.Identifier("Standard")]
+	Standard = 2,
+	[IdentifierExtensions.Identifier("SuitsHearts")]
+	SuitsHearts = 3,
+	[IdentifierExtensions.Identifier("SuitsDiamonds")]
+	SuitsDiamonds = 4,
+	[IdentifierExtensions.Identifier("SuitsClubs")]
+	SuitsClubs = 5,
+	[IdentifierExtensions.Identifier("SuitsSpades")]
+	SuitsSpades = 6,
+	[IdentifierExtensions.Identifier("Royal")]
+	Royal = 7
+}

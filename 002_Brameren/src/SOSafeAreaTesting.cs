@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset holding settings for trying out safe-area layouts.
+/// </summary>
+public class SOSafeAreaTesting : ScriptableObject
+{
+    public float TestHeight;
+    public bool ApplyOnUpdateForEditor;
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+public class SaveableCheckForTrapsAct : NewSaveableBoardAct {
+    public SaveableCheckForTrapsAct(BoardObject boardObject, BoardObject swappingObject) : base(boardObject) {
+        this.swappingObject = (int)swappingObject;
+        Tile value = boardObject.currentPosition.GetValue();
+        if (value != null) {
+            this.origin = value.TileLocationToString();
+        }
+    }
+    /// <summary>
+    /// Resolved as a move with the reload preset; the swap itself happens only in the callback.
+    /// </summary>
+    public override void CreateBoardActSub(MapData mapData, PlayerObject playerObject) {
+        playerObject.punished = false;
+        PriorityBoardAct priorityBoardAct = new PriorityBoardAct(playerObject, Priority.Move, false);
+        priorityBoardAct.SetPreventivePreset_Reload();
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.PlayActiveSkillAnimation(playerObject.activeSkill, false));
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.TriggerActiveAbility(playerObject, false));
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Particle(playerObject, ParticleType.ActiveSkill, 2f, 0f, false));
+        new CallbackEffects(priorityBoardAct, new System.Action<object[]>(this.SetActiveSkillUsed), new object[] {
+            playerObject
+        });
+    }
+    private void SetActiveSkillUsed(object[] extraData) {
+        PlayerObject playerObject = extraData[0] as PlayerObject;
+        playerObject.activeSkill.UnSelectActiveSkill();
+        playerObject.activeAbilityUsed = true;
+        // The player takes the swapped object's tile and that object is removed from the board.
+        BoardObject boardObject = (BoardObject)this.swappingObject;
+        Tile value = boardObject.currentPosition.GetValue();
+        EffectsEvent.Teleport(playerObject, value, true);
+        // Adds one ammo capped at the maximum; at 3 of 3 the change shown is 0.
+        int num = playerObject.ammo.GetValue() + 1;
+        if (playerObject.maxAmmo.GetValue() < num) {
+            num = playerObject.maxAmmo.GetValue();
+        }
+        int num2 = num - playerObject.ammo.GetValue();
+        playerObject.ammo.QuickSetValue((short)num);
+        playerObject.currentPosition.QuickSetValue(value);
+        boardObject.currentPosition.QuickSetValue(null);
+        EffectsEvent.NewAnimationList(true);
+        EffectsEvent.Remove((int)boardObject, value, true);
+        EffectsEvent.AdjustAmmo(playerObject, num2, true);
+    }
+    public override string GetActPrimaryTargetCoordinates() {
+        return this.origin;
+    }
+    private string origin;
+    public int swappingObject;
+}

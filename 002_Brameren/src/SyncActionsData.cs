@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+public class SyncActionsData
+{
+	public List<NewSaveableBoardAct> boardActs;
+
+	public SyncActionsData()
+	{
+	}
+}

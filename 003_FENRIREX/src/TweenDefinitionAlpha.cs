@@ -1,0 +1,20 @@
+namespace FENRIREX {
+
+	/// <summary>
+	/// Tween the object's alpha.
+	/// </summary>
+	[System.Serializable]
+	[UnityEngine.AddComponentMenu("FENRIREX/Tween/Tween Alpha")]
+	public class TweenDefinitionAlpha : UITweenerDefinition {
+
+		[UnityEngine.Range(0f, 1f)]
+		public float from = 1f;
+		[UnityEngine.Range(0f, 1f)]
+		public float to = 1f;
+
+		public override UITweener Create (TSEffectsGroup owner)
+		{
+			return (new TweenAlpha (owner, this));
+		}
+	}
+}
