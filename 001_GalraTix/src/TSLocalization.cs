@@ -4,7 +4,6 @@ using GalraTix;
 using System.Collections.Generic;
 using System.Globalization;
 using Opencoding.CommandHandlerSystem;
-using Opencoding.Shared;
 
 public class TSLocalization : SingleSceneSingleton<TSLocalization>
 {

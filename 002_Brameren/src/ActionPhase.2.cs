@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using LinqExtensions;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 public class SyncBoardPhase : SyncPhase
 {

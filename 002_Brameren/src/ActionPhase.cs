@@ -2,9 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using LinqExtensions;
-using Photon;
-using Unity;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 public class ActionPhase : Phase {
 

@@ -1,4 +1,3 @@
-using MapComponent;
 using UnityEngine;
 
 /// <summary>

@@ -127,5 +127,21 @@ public enum ActionResultsIdentifier : short {
     /// </summary>
     [IdentifierExtensions.Identifier("Saw")] SawWeapon = 62, [IdentifierExtensions.Identifier("WoodenObstacle")] WoodenObstacle = 63,
     [IdentifierExtensions.Identifier("Snare Trap")] SnareTrap = 64,
-    [IdentifierExtensions.Identifier("MeatSlab")] MeatSlab = 65
+    [IdentifierExtensions.Identifier("MeatSlab")] MeatSlab = 65,
+    [IdentifierExtensions.Identifier("Criminal")]
+    Criminal = 66,
+    [IdentifierExtensions.Identifier("HotPotato")]
+    HotPotato = 67,
+    [IdentifierExtensions.Identifier("Assassin")]
+    Assassin = 68,
+    [IdentifierExtensions.Identifier("QucikDraw")]
+    QucikDraw = 69,
+    [IdentifierExtensions.Identifier("SkodaAssist")]
+    SkodaAssist = 70,
+    [IdentifierExtensions.Identifier("ComebackStarter")]
+    ComebackStarter = 71,
+    [IdentifierExtensions.Identifier("Viking")]
+    Viking = 72,
+    [IdentifierExtensions.Identifier("WantedStarted")]
+    WantedStarted = 73
 }

@@ -99,5 +99,27 @@ public enum ActionSettingsIdentifier : short
     [IdentifierExtensions.Identifier("BoundInfinite")] 
     BoundInfinite = 45,
     [IdentifierExtensions.Identifier("CustomTriggerSlumbraPlant")] 
-    CustomTriggerSlumbraPlant = 46
+    CustomTriggerSlumbraPlant = 46,
+    [IdentifierExtensions.Identifier("Attack")]
+    Attack = 47,
+    [IdentifierExtensions.Identifier("AttemptingComeback")]
+    AttemptingComeback = 48,
+    [IdentifierExtensions.Identifier("ScorePoints")]
+    ScorePoints = 49,
+    [IdentifierExtensions.Identifier("SuicideScorePoints")]
+    SuicideScorePoints = 50,
+    [IdentifierExtensions.Identifier("DidExplodingDamage")]
+    DidExplodingDamage = 51,
+    [IdentifierExtensions.Identifier("Reflexed")]
+    Reflexed = 52,
+    [IdentifierExtensions.Identifier("SurvivedExplosion")]
+    SurvivedExplosion = 53,
+    [IdentifierExtensions.Identifier("Struggling")]
+    Struggling = 54,
+    [IdentifierExtensions.Identifier("DidPush")]
+    DidPush = 55,
+    [IdentifierExtensions.Identifier("ForceMove")]
+    ForceMove = 56,
+    [IdentifierExtensions.Identifier("Move")]
+    Move = 57
 }

@@ -13,4 +13,13 @@ public enum AilmentCategoryIdentifier : short
     [IdentifierExtensions.Identifier("Stuck")] Stuck = 8,
     [IdentifierExtensions.Identifier("Paralyze")] Paralyze = 9,
     [IdentifierExtensions.Identifier("Burn")] Burn = 10,
+    [IdentifierExtensions.Identifier("Minor")] Minor = 11,
+    [IdentifierExtensions.Identifier("CustomTrigger")] CustomTrigger = 12,
+    [IdentifierExtensions.Identifier("Disabled")] Disabled = 13,
+    [IdentifierExtensions.Identifier("Mounted")] Mounted = 14,
+    [IdentifierExtensions.Identifier("Immobilized")] Immobilized = 15,
+    [IdentifierExtensions.Identifier("Damaging")] Damaging = 16,
+    [IdentifierExtensions.Identifier("Buff")] Buff = 17,
+    [IdentifierExtensions.Identifier("Snared")] Snared = 18,
+    [IdentifierExtensions.Identifier("Upgrade")] Upgrade = 19,
 }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Base save record. It keys the ailment to its target piece by unique identifier so it can be

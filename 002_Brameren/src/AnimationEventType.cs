@@ -3,6 +3,10 @@
 /// </summary>
 public enum AnimationEventType
 {
+    /// <summary>
+    /// No event; it has no AnimatedEventType, so nothing plays for it.
+    /// </summary>
+    None = 0,
     [AnimatedEventType(false, true)]
     Bleed = 1,
     /// <summary>
@@ -110,5 +114,10 @@ public enum AnimationEventType
     [AnimatedEventType(false, true)]
     Particle = 50,
     [AnimatedEventType(false, true)]
-    ColorParticle = 51
+    ColorParticle = 51,
+    /// <summary>
+    /// The idle state itself, the one every event with exitToIdle returns to.
+    /// </summary>
+    [AnimatedEventType(true, false)]
+    Idle = 52
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Saves the remaining arc shots so they are rebuilt when the match is loaded.

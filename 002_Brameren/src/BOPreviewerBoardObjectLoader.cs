@@ -39,7 +39,7 @@ public class BOPreviewerBoardObjectLoader : MonoBehaviour
     private IEnumerator Start()
     {
         yield return DataManager.WaitForReady();
-        MapData noneMapData = GameController.Instance.CacheGameModeData(GameModeData.CreateDataFromParams(TownTiersIdentifier.Tier1_256, new MatchRules(), MapIdentifier.TheSwamp));
+        MapData noneMapData = GameController.Instance.CacheGameModeData(GameModeData.CreateDataFromParams(TownTiersIdentifier.CopperCreek, new MatchRules(), MapIdentifier.TheSwamp));
         // Unload board-object bundles that are already loaded before the first load.
         TSAssetBundle.TSAB<BPAssetBundleType, BPAssetBundleSettings>.UnloadAllAssetBundlesOfType(BPAssetBundleType.BoardObjects);
         LoadClass(PlayerClassIdentifier.Bandit);

@@ -1,4 +1,3 @@
-using states;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Opencoding.CommandHandlerSystem;
 using Brameren;
-using Brameren.Extensions;
 using LinqExtensions;
 
 public class BPQuestManager : TSQuestManager<BPQuest, DailyQuestRecord, BPQuestManagerSaveData, BPQuestSaveData>
@@ -176,6 +175,17 @@ public class BPQuestManager : TSQuestManager<BPQuest, DailyQuestRecord, BPQuestM
         var datasheetRecord = DataManager.DailyQuestModel.GetById((DailyQuestIdentifier)id);
         var quest = new BPQuest(datasheetRecord, saveData.slotIndex, saveData.progress, saveData.viewedProgress);
         return quest;
+    }
+
+    /// <summary>
+    /// The server grants a completed quest's reward when the quest is reported as viewed (its
+    /// reply carries QUEST_REWARDS), so claiming reports this quest as viewed; the base then drops
+    /// it from the local list.
+    /// </summary>
+    protected override bool TryClaimQuestRewardSub(BPQuest quest)
+    {
+        MetaGame.DailyQuests.TriggerQuestsViewed(new List<string> { quest.Identifier }, false);
+        return true;
     }
 
     protected override bool CanIncrementAmountOfClues()

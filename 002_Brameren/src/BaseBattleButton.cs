@@ -1,7 +1,6 @@
 using FENRIREX;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.Privato.ToonSquad.GameSession;
 
 
 public abstract class BaseBattleButton : MonoBehaviour

@@ -1,8 +1,5 @@
 using System;
-using Com.Privato.ToonSquad.Api.ResourceData;
-using Com.Privato.ToonSquad.GameSession;
 using FENRIREX;
-using FENRIREX.ObjectPool;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Brameren;
 using TSFoxgloveExtensions;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Holds at most one pending matchmake callback. The timestamp recorded with it identifies the
@@ -20,7 +21,7 @@ public abstract class BaseMatchMaking
     public void StartMatch(GameModeData data, Action<MultiplayerData> callback)
     {
         // A match is for either a town tier or a game event, never both.
-        if (data.townTierId != TownTierIdentifier.NONE && data.gameEventId != GameEventIdentifier.NONE)
+        if (data.townTierId != TownTiersIdentifier.None && data.gameEventId != GameEventIdentifier.None)
         {
             Debug.LogError("BaseMatchMaking::StartMatch: Error, towntier & gamevent are both set, that shouldn't be possible!");
             callback?.Invoke(new MultiplayerData(MultiplayerResponseType.StartMatchError));

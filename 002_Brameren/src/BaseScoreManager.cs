@@ -1,6 +1,4 @@
-using Fabric;
 using LinqExtensions;
-using Shared.BET;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Com.Privato.ToonSquad.Api.ResourceData;
-using Com.Privato.ToonSquad.GameSession;
 using FENRIREX;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Sources are narrowed to short when saved, one entry for each bleeding source. Both the timer and

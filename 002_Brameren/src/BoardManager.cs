@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TSGame.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Linq;

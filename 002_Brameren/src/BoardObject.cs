@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using LinqExtensions;
-using ObjectPooling;
 using ParseExtensions;
 using UnityEngine;
-using UnityExtensions;
 using IdentifierExtensions;
 using System;
-using StateExtensions;
 
 public abstract class BoardObject
 {

@@ -85,7 +85,7 @@ public class BundleCell : MonoBehaviour
         BundleIdentifier bundleIdentifier = MetaGame.Bundle.GetActiveStarterBundleIdentifier();
 
         // With no active bundle the card keeps whatever it last showed.
-        if (bundleIdentifier == BundleIdentifier._NONE)
+        if (bundleIdentifier == BundleIdentifier.None)
         {
             return;
         }
@@ -138,8 +138,8 @@ public class BundleCell : MonoBehaviour
         PlayerClassIdentifier unlockIdentifier = record.rewardClassUnlock;
         // With no class unlock the key is empty and the container is hidden, so the empty lookup
         // result is never shown.
-        string unlockKey = unlockIdentifier != PlayerClassIdentifier._NONE ? String.Format("class_{0}_name", unlockIdentifier.GetIdentifier().ToLower()) : string.Empty;
-        classUnlockReward.Set(record.rewardClassUnlock != PlayerClassIdentifier._NONE, TSLocalization.GetTranslation(unlockKey));
+        string unlockKey = unlockIdentifier != PlayerClassIdentifier.None ? String.Format("class_{0}_name", unlockIdentifier.GetIdentifier().ToLower()) : string.Empty;
+        classUnlockReward.Set(record.rewardClassUnlock != PlayerClassIdentifier.None, TSLocalization.GetTranslation(unlockKey));
 
         // Class Cards:
         int classCardValue = record.rewardClassCards.Count > 0 ? record.rewardClassCards[0].amount : 0;

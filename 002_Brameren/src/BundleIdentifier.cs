@@ -5,6 +5,12 @@ using IdentifierExtensions;
 /// </summary>
 public enum BundleIdentifier : short
 {
+    /// <summary>
+    /// No bundle.
+    /// </summary>
+    [Identifier("None")]
+    None = 0,
+
     [Identifier("Howdy")]
     Howdy = 1,
 

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 using FENRIREX;
 using UnityEngine.UI;
+using StringExt;
+using IdentifierExtensions;
 
 /// <summary>
 /// Popup for the active starter bundle: shows its rewards, price and countdown and runs the

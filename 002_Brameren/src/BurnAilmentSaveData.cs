@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// The source is saved as an identifier and resolved from map data on load. Both the full death

@@ -477,25 +477,25 @@ public class ByteArrayWriter {
         var type = uncastValue.GetType();
         if (type == typeof(int)) {
             int value = (int)uncastValue;
-            ByteArrayConverter.ToByteArray_Unsafe(value, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(value, byteArray, ref currentIndex);
         } else if (type == typeof(short)) {
             short value = (short)uncastValue;
-            ByteArrayConverter.ToByteArray_Unsafe(value, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(value, byteArray, ref currentIndex);
         } else if (type == typeof(byte)) {
             byte value = (byte)uncastValue;
             ByteArrayConverter.ToByteArray(value, byteArray, ref currentIndex);
         } else if (type == typeof(long)) {
             long value = (long)uncastValue;
-            ByteArrayConverter.ToByteArray_Unsafe(value, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(value, byteArray, ref currentIndex);
         } else if (type == typeof(bool)) {
             bool value = (bool)uncastValue;
             ByteArrayConverter.ToByteArray(value, byteArray, ref currentIndex, ref boolCount);
         } else if (type == typeof(float)) {
             float value = (float)uncastValue;
-            ByteArrayConverter.ToByteArray_Unsafe(value, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(value, byteArray, ref currentIndex);
         } else if (type == typeof(double)) {
             double value = (double)uncastValue;
-            ByteArrayConverter.ToByteArray_Unsafe(value, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(value, byteArray, ref currentIndex);
         } else if (type == typeof(string)) {
             string value = (string)uncastValue;
             ByteArrayConverter.ToByteArray(value, byteArray, ref currentIndex);
@@ -583,13 +583,13 @@ public class ByteArrayWriter {
 
     private static void WriteToByteArray_NullObject_Unsafe(byte[] byteArray, Type baseType, ref int currentIndex) {
         if (baseType == typeof(string)) {
-            ByteArrayConverter.ToByteArray_Unsafe(nullShortValue, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(nullShortValue, byteArray, ref currentIndex);
         } else if (baseType.IsArray) {
-            ByteArrayConverter.ToByteArray_Unsafe(nullShortValue, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(nullShortValue, byteArray, ref currentIndex);
         } else if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(List<>)) {
-            ByteArrayConverter.ToByteArray_Unsafe(nullShortValue, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(nullShortValue, byteArray, ref currentIndex);
         } else if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Queue<>)) {
-            ByteArrayConverter.ToByteArray_Unsafe(nullShortValue, byteArray, ref currentIndex);
+            ByteArrayConverter.ToByteArray_Safe(nullShortValue, byteArray, ref currentIndex);
         } else {
             ByteArrayConverter.ToByteArray(nullByteValue, byteArray, ref currentIndex);
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataExtensions;
 
 /// <summary>
 /// The cannon fires once, when a player stands on triggerTile during the MediumShoot priority.

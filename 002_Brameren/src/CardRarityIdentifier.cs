@@ -5,6 +5,11 @@ using IdentifierExtensions;
 /// </summary>
 public enum CardRarityIdentifier : short
 {
+	/// <summary>
+	/// No rarity; CardRarityModel leaves it out of its rarity list.
+	/// </summary>
+	[Identifier("None")]
+	None = 0,
 	[Identifier("Common")]
 	Common = 1, 
 	[Identifier("Uncommon")]

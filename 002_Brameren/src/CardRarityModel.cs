@@ -32,13 +32,8 @@ public class CardRarityModel: DataSheetModel<CardRarityRecord, CardRarityRecordR
     {
         base.LoadRawData();
 
-        // Cache all the different values from the enum
-        Array enumArray = Enum.GetValues(typeof(CardRarityIdentifier));
-        allRarityEntries = new CardRarityIdentifier[enumArray.Length];
-        for (int i = 0; i < enumArray.Length; i++)
-        {
-            allRarityEntries[i] = (CardRarityIdentifier)enumArray.GetValue(i);
-        }
+        // Cache all the different values from the enum, leaving out the None sentinel
+        allRarityEntries = Array.FindAll((CardRarityIdentifier[])Enum.GetValues(typeof(CardRarityIdentifier)), rarity => rarity != CardRarityIdentifier.None);
     }
 
     public int GetPromoteCost(CardRarityIdentifier fromIdentifier)

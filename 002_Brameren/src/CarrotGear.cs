@@ -4,7 +4,7 @@ public class CarrotGear : PassiveGear
 {
     public PassiveCarrot addition;
 
-    public CarrotGear(MapData mapData, PlayerObject playerObject) : base(playerObject, GearIdentifier.Carrot)
+    public CarrotGear(MapData mapData, PlayerObject playerObject) : base(playerObject, GearIdentifier.FreshCarrot)
     {
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Brameren;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using TSFoxgloveExtensions;
 
 public class CasinoOffersFNModel : BaseFoxgloveNetworkModel

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using StringExt;
 
 public class CasinoReward_Gear : MonoBehaviour {
 

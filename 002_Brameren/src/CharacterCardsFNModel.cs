@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using TSFoxgloveExtensions;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 //! Handles the network related code for Character Cards.
 public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
@@ -210,9 +211,10 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
 
     /// <summary>
     /// Returns true once the local team has been changed and the request sent, not when the server
-    /// accepts it. The server's answer arrives later through callback.
+    /// accepts it. The server's answer arrives later through callback. With no team index the class
+    /// goes to position 0, the leader.
     /// </summary>
-    public bool TrySelectClass(PlayerClassIdentifier identifier, int teamIndex, Action<bool> callback)
+    public bool TrySelectClass(PlayerClassIdentifier identifier, int teamIndex = 0, Action<bool> callback = null)
     {
         PlayerCardsData data = MetaGame.CharacterCards.GetCardData(identifier);
         if (data == null)

@@ -95,7 +95,7 @@ public class CharacterSelectViewController : TSViewController
         // Also removed in OnViewDisabled. Removing a handler that isn't attached is a no-op.
         if (MetaGame.Exists)
         {
-            MetaGame.CharacterCards.ClassSelected.onValueChange -= OnSelectedClassUpdated;
+            MetaGame.CharacterCards.LeaderClassSelected.onValueChange -= OnSelectedClassUpdated;
         }
     }
 
@@ -113,7 +113,7 @@ public class CharacterSelectViewController : TSViewController
 
         currentClassView.SetDataAndRefresh(SelectedClass);
 
-        MetaGame.CharacterCards.ClassSelected.onValueChange += OnSelectedClassUpdated;
+        MetaGame.CharacterCards.LeaderClassSelected.onValueChange += OnSelectedClassUpdated;
         PlayerProfile.Instance.Spurs.onValueChange += OnSpursUpdated;
         MetaGame.CharacterCards.OnClassCardsUpdated += OnClassCardsUpdated;
 
@@ -124,7 +124,7 @@ public class CharacterSelectViewController : TSViewController
 	{
         // Leaving the view always drops any gear selection in progress.
         DisableSelectionMode();
-        MetaGame.CharacterCards.ClassSelected.onValueChange -= OnSelectedClassUpdated;
+        MetaGame.CharacterCards.LeaderClassSelected.onValueChange -= OnSelectedClassUpdated;
         PlayerProfile.Instance.Spurs.onValueChange -= OnSpursUpdated;
         MetaGame.CharacterCards.OnClassCardsUpdated -= OnClassCardsUpdated;
 
@@ -172,7 +172,7 @@ public class CharacterSelectViewController : TSViewController
         classesTableView.SelectClassCell(newValue);
     }
 
-    private void OnSpursUpdated(PlayerProfile source, int oldValue, int newValue)
+    private void OnSpursUpdated(PlayerProfile source, long oldValue, long newValue)
     {
         UpdateGearSlotsView();
 
@@ -274,9 +274,9 @@ public class CharacterSelectViewController : TSViewController
 	private void OnGearSlotCellRemove(int slotIndex)
 	{
 		Debug.Log("removing at slot " + slotIndex);
-		// Clearing a slot means selecting GearIdentifier.Invalid there. This works without an
+		// Clearing a slot means selecting GearIdentifier.None there. This works without an
 		// active selection.
-		bool didSelectSuccess = MetaGame.CharacterCards.TrySelectGearAtSlot(SelectedClass, GearIdentifier.Invalid, slotIndex);
+		bool didSelectSuccess = MetaGame.CharacterCards.TrySelectGearAtSlot(SelectedClass, GearIdentifier.None, slotIndex);
 		if (didSelectSuccess)
 		{
 			DisableSelectionMode();
@@ -319,7 +319,7 @@ public class CharacterSelectViewController : TSViewController
         }
 
         // Uses the class of the selected table cell, not SelectedClass.
-        MenuGUIManager.Instance.ShowPromotionPopup(classesTableView.GetSelectedCell().data.data.ClassIdentifier);
+        MenuGUIManager.Instance.ShowPromotionPopup(classesTableView.GetSelectedCell().data.classIdentifier);
     }
 
     public void OnPressToggleSortMethod()
@@ -371,7 +371,7 @@ public class CharacterSelectViewController : TSViewController
 		{
 			// Without MetaGame, the selected class is Bandit.
 			if (!MetaGame.Exists) { return PlayerClassIdentifier.Bandit; }
-			return MetaGame.CharacterCards.ClassSelected.value;
+			return MetaGame.CharacterCards.LeaderClassSelected.value;
 		}
 	}
 	

@@ -1,6 +1,7 @@
 using FENRIREX;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using IdentifierExtensions;
 
 public class ClassDetailsSubView : TSViewController
 {
@@ -274,8 +275,8 @@ public class ClassDetailsSubView : TSViewController
 	private void OnGearSlotCellRemove(int slotIndex)
 	{
 		Debug.Log("removing at slot " + slotIndex);
-		// INVALID in a slot clears it.
-		bool flag = MetaGame.CharacterCards.TrySelectGearAtSlot(PreviewingClass, GearIdentifier.INVALID, slotIndex);
+		// None in a slot clears it.
+		bool flag = MetaGame.CharacterCards.TrySelectGearAtSlot(PreviewingClass, GearIdentifier.None, slotIndex);
 		if (flag)
 		{
 			DisableSelectionMode();
@@ -347,10 +348,10 @@ public class ClassDetailsSubView : TSViewController
 	{
 		get
 		{
-			// Returns INVALID rather than throwing when MetaGame is gone, e.g. during teardown.
+			// Returns None rather than throwing when MetaGame is gone, e.g. during teardown.
 			if (!SingleSceneSingleton<MetaGame>.Exists)
 			{
-				return PlayerClassIdentifier.INVALID;
+				return PlayerClassIdentifier.None;
 			}
 			return MetaGame.CharacterCards.PreviewingClass.value;
 		}

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using ParseExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Parsed form of one class upgrade row: one class at one rarity.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Saves only the duration for this ailment.

@@ -1,4 +1,3 @@
-using SwiftyJSON;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Opencoding.Console;
 using UnityEngine.UI;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Opencoding.Console;
 using UnityEngine.UI;
 
 public class CurrencyIconsLoader : SingleSceneSingleton<CurrencyIconsLoader>

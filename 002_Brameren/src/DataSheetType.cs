@@ -1,9 +1,4 @@
-using AssetBundles;
-using OpenCbn;
-using TScript;
-using TSU;
-using UnityEngine;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Each value's Identifier string names its data sheet, so the text must match the sheet name

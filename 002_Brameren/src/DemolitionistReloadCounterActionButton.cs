@@ -103,8 +103,8 @@ public class DemolitionistReloadCounterActionButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Awake subscribes onValueChangeImmediate but this removes from onValueChange, so the handlers
-	/// are not a matching pair.
+	/// Awake subscribes through onValueChangeImmediate, which adds the handler to onValueChange, so
+	/// removing it from onValueChange undoes that.
 	/// </summary>
 	void OnDestroy()
 	{

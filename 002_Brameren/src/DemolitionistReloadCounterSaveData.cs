@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// The reload count is read through GetValue and saved as a plain short, together with the number

@@ -77,7 +77,7 @@ public class DemolitionistReloadMarker : MonoBehaviour
 
 	void OnDestroy()
 	{
-		// Awake subscribed onValueChangeImmediate, yet this removes from onValueChange.
+		// Awake subscribed through onValueChangeImmediate, which adds to onValueChange.
 		reloadMarkerState.onValueChange -= OnValueChanged_ReloadMarkerState;
 	}
 	#endregion 

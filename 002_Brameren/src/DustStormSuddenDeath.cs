@@ -65,9 +65,9 @@ public class DustStormSuddenDeath : BaseSuddenDeath {
 
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(-1, Priority.SuddenDeath, false);
 
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.ShowBanner(BannerType.DustStorm));
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, SuddenDeathEffectsEvent.Spawn(this));
 
         DuststormDirectionData duststormData;
@@ -95,7 +95,7 @@ public class DustStormSuddenDeath : BaseSuddenDeath {
 
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(-1, Priority.SuddenDeath, false);
 
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, SuddenDeathEffectsEvent.Update(this));
 
         CreateStormTiles(nextStormLocations, priorityBoardAct);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 /// <summary>
 /// Shows emotes locally and relays them to other players, limited per uid to one each

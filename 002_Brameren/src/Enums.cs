@@ -113,13 +113,6 @@ public enum SearchState
 	ErrorRemotePlayerLeft
 }
 
-public enum ServerConnection
-{
-    MasterServer,
-    GameServer,
-    NameServer
-}
-
 /// <summary>
 /// Stored as short, so explicit values must stay within -32768 to 32767.
 /// </summary>
@@ -356,5 +349,157 @@ public enum SettingsIdentifier : short
 	CrossPromoTMHRankOne = 110,
 	[IdentifierExtensions.Identifier("Cross Promo TMH Rank Two")]
 	CrossPromoTMHRankTwo = 111,
+	[IdentifierExtensions.Identifier("Almost Out Of Time")]
+	AlmostOutOfTime = 112,
+	[IdentifierExtensions.Identifier("Bank Cell Best Value Background")]
+	BankCellBestValueBackground = 113,
+	[IdentifierExtensions.Identifier("Bank Cell Most Popular Background")]
+	BankCellMostPopularBackground = 114,
+	[IdentifierExtensions.Identifier("Bank Cell Sale Background")]
+	BankCellSaleBackground = 115,
+	[IdentifierExtensions.Identifier("Battle Banner Friendly Match Color")]
+	BattleBannerFriendlyMatchColor = 116,
+	[IdentifierExtensions.Identifier("Battle Banner Normal Color")]
+	BattleBannerNormalColor = 117,
+	[IdentifierExtensions.Identifier("Battle Banner Timer Ending Seconds")]
+	BattleBannerTimerEndingSeconds = 118,
+	[IdentifierExtensions.Identifier("Battle Banner Timer Normal Color")]
+	BattleBannerTimerNormalColor = 119,
+	[IdentifierExtensions.Identifier("Battle Pass Int Daily Quest Size")]
+	BattlePassIntDailyQuestSize = 120,
+	[IdentifierExtensions.Identifier("Battle Pass Int Slots Count")]
+	BattlePassIntSlotsCount = 121,
+	[IdentifierExtensions.Identifier("Character Select Can Upgrade BG Color")]
+	CHARACTER_SELECT_CAN_UPGRADE_BG_COLOR = 122,
+	[IdentifierExtensions.Identifier("Character Select Unlock Promote BG Color")]
+	CHARACTER_SELECT_UNLOCK_PROMOTE_BG_COLOR = 123,
+	[IdentifierExtensions.Identifier("Countdown Duration")]
+	COUNTDOWN_DURATION = 124,
+	[IdentifierExtensions.Identifier("Clue Count BP Pass Complete")]
+	ClueCountBPPassComplete = 125,
+	[IdentifierExtensions.Identifier("Cross Promo 1 Min Rank")]
+	CrossPromo1MinRank = 126,
+	[IdentifierExtensions.Identifier("Custom Match Ante")]
+	CustomMatchAnte = 127,
+	[IdentifierExtensions.Identifier("Email Help Address")]
+	EMAIL_HELP_ADDRESS = 128,
+	[IdentifierExtensions.Identifier("Facebook Website Identifier")]
+	FacebookWebsiteIdentifier = 129,
+	[IdentifierExtensions.Identifier("Final Score For Place")]
+	FinalScoreForPlace = 130,
+	[IdentifierExtensions.Identifier("Final Score Kill Required")]
+	FinalScoreKillRequired = 131,
+	[IdentifierExtensions.Identifier("Final Score Per Death")]
+	FinalScorePerDeath = 132,
+	[IdentifierExtensions.Identifier("Final Score Per Distinction")]
+	FinalScorePerDistinction = 133,
+	[IdentifierExtensions.Identifier("Final Score Per Kill")]
+	FinalScorePerKill = 134,
+	[IdentifierExtensions.Identifier("Final Score Per Revenge")]
+	FinalScorePerRevenge = 135,
+	[IdentifierExtensions.Identifier("First Kill First Kill Horse Movement")]
+	FirstKillFirstKillHorseMovement = 136,
+	[IdentifierExtensions.Identifier("First Kill First Kill Movement")]
+	FirstKillFirstKillMovement = 137,
+	[IdentifierExtensions.Identifier("Friends Online Timeout")]
+	FriendsOnlineTimeout = 138,
+	[IdentifierExtensions.Identifier("Give BP Quest Count When Battle Start")]
+	GiveBPQuestCountWhenBattleStart = 139,
+	[IdentifierExtensions.Identifier("Gold Private Match Ante")]
+	Gold_PrivateMatchAnte = 140,
+	[IdentifierExtensions.Identifier("Honey Bottle Pack Gold Price")]
+	HoneyBottlePackGoldPrice = 141,
+	[IdentifierExtensions.Identifier("Howdy Level Unlock")]
+	HowdyLevelUnlock = 142,
+	[IdentifierExtensions.Identifier("Howdy Promo Countdown Cooldown Seconds")]
+	HowdyPromoCountdownCooldownSeconds = 143,
+	[IdentifierExtensions.Identifier("Keys Town Tier Ramp Up")]
+	KeysTownTierRampUp = 144,
+	[IdentifierExtensions.Identifier("Max Nick Changes")]
+	MAX_NICK_CHANGES = 145,
+	[IdentifierExtensions.Identifier("Multiplayer Ranked Color")]
+	MULTIPLAYER_RANKED_COLOR = 146,
+	[IdentifierExtensions.Identifier("Multiplayer Weekly Color")]
+	MULTIPLAYER_WEEKLY_COLOR = 147,
+	[IdentifierExtensions.Identifier("Nick Length Maximum")]
+	NICK_LENGTH_MAXIMUM = 148,
+	[IdentifierExtensions.Identifier("Nick Length Minimum")]
+	NICK_LENGTH_MINIMUM = 149,
+	[IdentifierExtensions.Identifier("Name Input Character Limit")]
+	NameInputCharacterLimit = 150,
+	[IdentifierExtensions.Identifier("News Paper URL")]
+	NewsPaperURL = 151,
+	[IdentifierExtensions.Identifier("Newsletter URL")]
+	NewsletterURL = 152,
+	[IdentifierExtensions.Identifier("Normal Wanted Max Bounty")]
+	NormalWantedMaxBounty = 153,
+	[IdentifierExtensions.Identifier("Pokerbox Free Cooldown")]
+	POKERBOX_FREE_COOLDOWN = 154,
+	[IdentifierExtensions.Identifier("Private Match Cost")]
+	PRIVATE_MATCH_COST = 155,
+	[IdentifierExtensions.Identifier("Private Match Invite Timeout")]
+	PRIVATE_MATCH_INVITE_TIMEOUT = 156,
+	[IdentifierExtensions.Identifier("Player Gets Wanted After X Kills")]
+	PlayerGetsWantedAfterXKills = 157,
+	[IdentifierExtensions.Identifier("Pokerbox Rarity Rare")]
+	PokerboxRarityRare = 158,
+	[IdentifierExtensions.Identifier("Private Lobby Wait Time")]
+	PrivateLobbyWaitTime = 159,
+	[IdentifierExtensions.Identifier("Progress Green Color")]
+	ProgressGreenColor = 160,
+	[IdentifierExtensions.Identifier("Rank Requirement Dated Event")]
+	RANK_REQUIREMENT_DATED_EVENT = 161,
+	[IdentifierExtensions.Identifier("Rank Requirement Weekly Event")]
+	RANK_REQUIREMENT_WEEKLY_EVENT = 162,
+	[IdentifierExtensions.Identifier("Rarity Max TO Spurs")]
+	RARITY_MAX_TO_SPURS = 163,
+	[IdentifierExtensions.Identifier("Reward Strongboxes Level 1")]
+	RewardStrongboxesLevel1 = 164,
+	[IdentifierExtensions.Identifier("Reward Strongboxes Level 2")]
+	RewardStrongboxesLevel2 = 165,
+	[IdentifierExtensions.Identifier("Reward Strongboxes Level 3")]
+	RewardStrongboxesLevel3 = 166,
+	[IdentifierExtensions.Identifier("Show Dated Event Hours")]
+	SHOW_DATED_EVENT_HOURS = 167,
+	[IdentifierExtensions.Identifier("Show Weekly Event Hours")]
+	SHOW_WEEKLY_EVENT_HOURS = 168,
+	[IdentifierExtensions.Identifier("Scene Music")]
+	SceneMusic = 169,
+	[IdentifierExtensions.Identifier("Second Level Lock")]
+	SecondLevelLock = 170,
+	[IdentifierExtensions.Identifier("Shop Banner Bundle Color")]
+	ShopBannerBundleColor = 171,
+	[IdentifierExtensions.Identifier("Shop Banner Currency Color")]
+	ShopBannerCurrencyColor = 172,
+	[IdentifierExtensions.Identifier("Shop Banner Default Color")]
+	ShopBannerDefaultColor = 173,
+	[IdentifierExtensions.Identifier("Shop Banner Gear Color")]
+	ShopBannerGearColor = 174,
+	[IdentifierExtensions.Identifier("Shop Banner Pokerbox Color")]
+	ShopBannerPokerboxColor = 175,
+	[IdentifierExtensions.Identifier("Shop Banner Strongbox Color")]
+	ShopBannerStrongboxColor = 176,
+	[IdentifierExtensions.Identifier("Store Strongbox Reward Level 1")]
+	StoreStrongboxRewardLevel1 = 177,
+	[IdentifierExtensions.Identifier("Store Strongbox Reward Level 2")]
+	StoreStrongboxRewardLevel2 = 178,
+	[IdentifierExtensions.Identifier("Store Strongbox Reward Level 3")]
+	StoreStrongboxRewardLevel3 = 179,
+	[IdentifierExtensions.Identifier("Strongbox Countdown Speed Multiplier")]
+	StrongboxCountdownSpeedMultiplier = 180,
+	[IdentifierExtensions.Identifier("Strongbox Rarity Rare")]
+	StrongboxRarityRare = 181,
+	[IdentifierExtensions.Identifier("Target Kill Streak")]
+	TargetKillStreak = 182,
+	[IdentifierExtensions.Identifier("Twitter Website Identifier")]
+	TwitterWebsiteIdentifier = 183,
+	[IdentifierExtensions.Identifier("Wanted Kill Multipliers")]
+	WantedKillMultipliers = 184,
+	[IdentifierExtensions.Identifier("Wanted Kill Thresholds")]
+	WantedKillThresholds = 185,
+	[IdentifierExtensions.Identifier("Wanted Player Expiration")]
+	WantedPlayerExpiration = 186,
+	[IdentifierExtensions.Identifier("War Box Max Score")]
+	WarBox_MaxScore = 187,
 
 }

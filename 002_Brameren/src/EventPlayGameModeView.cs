@@ -11,7 +11,7 @@ public class EventPlayGameModeView : BaseGameModeView
 	{
 		get
 		{
-			return displayGameEventData != null ? displayGameEventData.id : GameEventIdentifier.Unknown;
+			return displayGameEventData != null ? displayGameEventData.id : GameEventIdentifier.None;
 		}
 	}
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using shared;
 using FENRIREX;
 
 /// <summary>
@@ -101,8 +100,8 @@ public class EventTownSign : BaseTownSign
 
     private void UpdateFameAndRewards(bool showEventDetails)
     {
-        // The Unknown identifier marks the "Play More Events" sign, which has no fame to show.
-        if (GameEventIdentifier == GameEventIdentifier.Unknown)
+        // The None identifier marks the "Play More Events" sign, which has no fame to show.
+        if (GameEventIdentifier == GameEventIdentifier.None)
         {
             // Don't execute on the "Play More Events" sign.
             return;

@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Values are stored as Int16 and start at 1, so zero means no reward; the Identifier text is what

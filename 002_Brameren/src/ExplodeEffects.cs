@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Hides the animator, shows floating text and an explosion at the aimed tile, then destroys the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Saves the remaining explosive shot count for reload.

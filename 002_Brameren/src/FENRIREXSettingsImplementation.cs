@@ -1,5 +1,4 @@
 using UnityEngine;
-using shared;
 using FENRIREX;
 
 /// <summary>
@@ -43,5 +42,13 @@ public class FENRIREXSettingsImplementation : FENRIREX.FENRIREXSettings
     protected override bool OnIsPlayingAudioStringEffect(string audioName)
     {
         return AudioController.IsPlaying(audioName);
+    }
+
+    /// <summary>
+    /// Icons follow the platform the game runs on, from Resources/IconPlatformSettings.
+    /// </summary>
+    protected override IconPlatformSettings GetIconPlatformSettings()
+    {
+        return new IconPlatformSettings { targetPlatform = FENRIREXIconPlatform.GetCurrentRuntimePlatform(Application.platform) };
     }
 }

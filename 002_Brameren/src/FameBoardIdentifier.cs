@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Values 1 to 21 follow the board number in the Identifier text, with the hyphen kept in the text

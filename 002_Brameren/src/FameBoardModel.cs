@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using IdentifierExtensions;
 
 /// <summary>
 /// Fame board tiers. Each record identifier is named "board-suffix", and records are grouped by the
@@ -42,12 +43,12 @@ public class FameBoardModel : DataSheetModel<FameBoardRecord, FameBoardRecordRaw
 
     /// <summary>
     /// Groups records by the text before the first '-' and then sorts each group by tier in
-    /// ascending order. This grouping adds to any existing lists, so a second run would duplicate
-    /// entries.
+    /// ascending order. The groups are built anew on every run (a tuning update runs it again).
     /// </summary>
     public override void OnModelRecordsApplied()
     {
         base.OnModelRecordsApplied();
+        gameBoards.Clear();
 
         foreach (var record in dataSheetRecords.Values)
         {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using IdentifierExtensions;
 
 /// <summary>
 /// One tier on a fame board, with an optional checkpoint reward.

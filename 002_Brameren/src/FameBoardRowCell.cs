@@ -69,7 +69,7 @@ public class FameBoardRowCell : EnhancedScrollerCellView
 
                 if(data.record.checkpointBonusType == RewardCategory.Strongbox)
                 {
-                    StrongboxIdentifier chestIdentifier = StrongboxIdentifier.INVALID;
+                    StrongboxIdentifier chestIdentifier = StrongboxIdentifier.None;
                     if(IdentifierExtensions.EnumExtensions.TryParseIdentifierEnum(data.record.checkpointBonusValue, out chestIdentifier))
                     {
                         tex = DataManager.StrongboxModel.GetStrongboxTexture(chestIdentifier);
@@ -97,9 +97,9 @@ public class FameBoardRowCell : EnhancedScrollerCellView
     //called by button
     public void OnPressClaim()
     {
-        // Parsed before the request so the callback knows which chest to show; stays INVALID for
+        // Parsed before the request so the callback knows which chest to show; stays None for
         // other reward kinds, and then no reward is shown and no analytics sent.
-        StrongboxIdentifier chestIdentifier = StrongboxIdentifier.INVALID;
+        StrongboxIdentifier chestIdentifier = StrongboxIdentifier.None;
         if(data.record.checkpointBonusType == RewardCategory.Strongbox)
         {
             IdentifierExtensions.EnumExtensions.TryParseIdentifierEnum(data.record.checkpointBonusValue, out chestIdentifier);
@@ -110,7 +110,7 @@ public class FameBoardRowCell : EnhancedScrollerCellView
         owner.OnCellPressClaimCheckpointReward(data.record.identifier, (isSuccess, extraData) =>
         {
             CompleteRewardData rewards = null;
-            if(chestIdentifier != StrongboxIdentifier.INVALID)
+            if(chestIdentifier != StrongboxIdentifier.None)
             {
                 rewards = ShowStrongboxReward(chestIdentifier, extraData);
             }

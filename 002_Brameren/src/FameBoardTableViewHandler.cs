@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using BestHTTP.JSON;
 using FENRIREX;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
-using Brameren.Leaderboard.Legacy;
 
 /// <summary>
 /// Feeds the fame board scroller one row per tier record; rows with a checkpoint reward use the

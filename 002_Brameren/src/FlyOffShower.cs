@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using FENRIREX;
-using UnityEngine.Video;
 
 /// <summary>
 /// Spawns popups over the game world on the UI canvas. Popups that share a queue index are

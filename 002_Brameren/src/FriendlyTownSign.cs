@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using shared;
 using UnityEngine.UI;
 using FENRIREX;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Brameren;
 using TSFoxgloveExtensions;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Keeps the friend uid list from the dataset and caches the friend details fetched from the server

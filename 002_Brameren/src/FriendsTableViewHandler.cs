@@ -1,15 +1,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BestHTTP.JSON;
 using FENRIREX;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 using Brameren;
-using Brameren.Leaderboard.Legacy;
-using BestHTTP.JSON.LitJson;
 using LinqExtensions;
 
 /// <summary>

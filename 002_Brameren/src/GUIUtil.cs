@@ -1,11 +1,10 @@
-using PtlmUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class GUIUtil {
+public static class GUIUtil {
 
     private const double showBTreshold = 1000000000d;
     private const double showMTreshold = 1000000d;
@@ -33,7 +32,7 @@ public class GUIUtil {
             SetActive(gameObjects[i], state);
         }
     }
-    public static void SetActive(MonoBehaviour monoBehaviour, bool state) {
+    public static void SetActive(this MonoBehaviour monoBehaviour, bool state) {
         if (monoBehaviour != null) {
             monoBehaviour.gameObject.SetActive(state);
         }
@@ -47,7 +46,7 @@ public class GUIUtil {
             image.sprite = Resources.Load<Sprite>(resourcePath);
         }
     }
-    public static void SetImageSprite(Image image, Sprite sprite) {
+    public static void SetImageSprite(this Image image, Sprite sprite) {
         if (image != null) {
             image.sprite = sprite;
         }
@@ -68,7 +67,7 @@ public class GUIUtil {
             image.color = color;
         }
     }
-    public static void SetImageTexture(RawImage image, Texture2D texture) {
+    public static void SetImageTexture(this RawImage image, Texture2D texture) {
         if (image != null) {
             image.texture = texture;
         }
@@ -136,7 +135,7 @@ public class GUIUtil {
         int roundedVal = Mathf.RoundToInt(val);
         return CalculateNumberString(roundedVal);
     }
-    public static void SetTextNumber(Text textMesh, long number, string postFixText = null) {
+    public static void SetTextNumber(this Text textMesh, long number, string postFixText = null) {
         string text = CalculateNumberString(number);
 
         if (postFixText != null) {
@@ -154,19 +153,19 @@ public class GUIUtil {
 
         SetText(textMeshes, text);
     }
-    public static void SetText(Text textMesh, string text) {
+    public static void SetText(this Text textMesh, string text) {
         if (textMesh != null) {
             textMesh.text = text;
         }
     }
-    public static void SetText(Text[] textMeshes, string text) {
+    public static void SetText(this Text[] textMeshes, string text) {
         if (textMeshes != null && textMeshes.Length > 0) {
             for (int i = 0; i < textMeshes.Length; i++) {
                 SetText(textMeshes[i], text);
             }
         }
     }
-    public static void SetTextLocalization(Text textMesh, string localizationKey) {
+    public static void SetTextLocalization(this Text textMesh, string localizationKey) {
         string text = TSLocalization.GetTranslation(localizationKey, false, true);
 
         SetText(textMesh, text);
@@ -209,7 +208,7 @@ public class GUIUtil {
             textMesh.material = fontMaterial;
         }
     }
-    public static void SetTextColor(Text textMesh, Color color) {
+    public static void SetTextColor(this Text textMesh, Color color) {
         if (textMesh != null) {
             textMesh.color = color;
         }

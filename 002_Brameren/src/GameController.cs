@@ -1,6 +1,7 @@
 using System.Collections;
 using Opencoding.CommandHandlerSystem;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 /// <summary>
 /// Holds the rules and map for the current match; other code should wait for Ready before reading
@@ -129,7 +130,7 @@ public class GameController : Singleton<GameController>
         }
 
         string key = "POCKET COWBOYS";
-        if (this.GameModeData.townTierId != TownTiersIdentifier.NONE) {
+        if (this.GameModeData.townTierId != TownTiersIdentifier.None) {
             key = DataManager.TownTiersModel.GetRecord(this.GameModeData.townTierId).name;
         } else if (this.GameModeData.gameEventId != GameEventIdentifier.None) {
             key = DataManager.GameEventModel.GetEventNameKey(this.GameModeData.gameEventId);
@@ -171,9 +172,9 @@ public class GameController : Singleton<GameController>
     /// by accident.
     /// </summary>
     [CommandHandler] private static void DeleteUserKeyChain(bool confirm = false) { if (!confirm) return; Brameren.Keychain.Delete("uid"); Brameren.Keychain.Delete("token"); Debug.Log("Deleted keychain, please restart the game"); }
-    [CommandHandler] private static void TestResolveMatch() { Singleton<MetaGame>.Instance.TestResolveMatch(); }
+    [CommandHandler] private static void TestResolveMatch() { SingleSceneSingleton<MetaGame>.Instance.TestResolveMatch(); }
     [CommandHandler] private static void FameGiveForActiveEvents(int amount) { MetaGame.GameEvents.DeveloperGiveFameForEvent((GameEventIdentifier)MetaGame.GameEvents.ActiveWeeklyEventData.id, amount); foreach (var dailyEvent in MetaGame.GameEvents.ActivePreSetDateEventData.data) { MetaGame.GameEvents.DeveloperGiveFameForEvent((GameEventIdentifier)dailyEvent.id, amount); } }
-    [CommandHandler] private static void ResetAll() { Singleton<MetaGame>.Instance.CompleteUserReset(() => { Debug.Log("Reset user, please restart the game"); }); }
+    [CommandHandler] private static void ResetAll() { SingleSceneSingleton<MetaGame>.Instance.CompleteUserReset(() => { Debug.Log("Reset user, please restart the game"); }); }
     [CommandHandler] private static void PreviewerOpen() { UnityEngine.SceneManagement.SceneManager.LoadScene("BOPreviewer"); }
     /// <summary>
     /// Server settings are changed only outside the editor; the level is saved to PlayerPrefs so

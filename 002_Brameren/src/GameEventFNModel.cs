@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Foxglove;
 using Brameren;
-using Brameren.Api;
-using Brameren.Dataset;
-using Brameren.ExtensionMethods;
 using TSFoxgloveExtensions;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.Analytics;
 using Random = UnityEngine.Random;
 
@@ -195,7 +192,7 @@ public class GameEventFNModel : BaseFoxgloveNetworkModel
             // Ids are narrowed to short before the enum cast, matching how identifiers are sent to
             // the server elsewhere.
             GameEventIdentifier eventId = (GameEventIdentifier)(short)reward.id;
-            if (eventId == GameEventIdentifier.NONE)
+            if (eventId == GameEventIdentifier.None)
             {
                 continue;
             }

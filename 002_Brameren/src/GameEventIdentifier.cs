@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Identifier strings keep the sheet's spacing and punctuation, while member names drop them; for
@@ -7,6 +7,11 @@ using static IdentifierExtensions;
 /// </summary>
 public enum GameEventIdentifier : Int16
 {
+    /// <summary>
+    /// No event: a ranked match, or no event chosen yet.
+    /// </summary>
+    [Identifier("None")]
+    None =0,
     [Identifier("Bar Fight")]
     BarFight =1,
     [Identifier("Snakes on a Plain")]
@@ -70,6 +75,11 @@ public enum GameEventIdentifier : Int16
 /// </summary>
 public enum GameEventType
 {
+    /// <summary>
+    /// Neither weekly nor dated: no event.
+    /// </summary>
+    [Identifier("NONE")]
+    None = 0,
     [Identifier("WEEKLY")]
     Weekly = 1,
     [Identifier("DATE")]

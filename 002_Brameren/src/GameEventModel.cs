@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using IdentifierExtensions;
 
 /// <summary>
 /// Timed event table, with entry and fame ante options.

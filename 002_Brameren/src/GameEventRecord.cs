@@ -1,4 +1,5 @@
 using System;
+using IdentifierExtensions;
 
 /// <summary>
 /// Parsed event row. Start and end dates are a day and month with no year.

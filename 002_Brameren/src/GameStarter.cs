@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Parse;
 using UnityEngine;
-using ZenvaTiaAnalytics;
 
 public class GameStarter : SingleSceneSingleton<GameStarter>
 {

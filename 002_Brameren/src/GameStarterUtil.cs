@@ -1,17 +1,18 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 public static class GameStarterUtil
 {
     public static GameModeData CreateGameModeData(GameStartParams gameStartParams, MultiplayerData multiplayerData)
     {
         GameModeData gameModeData;
-        if (gameStartParams.TownTiersIdentifier != TownTiersIdentifier.NULL)
+        if (gameStartParams.TownTiersIdentifier != TownTiersIdentifier.None)
         {
             gameModeData = GameModeData.CreateDataFromParams(gameStartParams.TownTiersIdentifier, gameStartParams.MatchRules,
                 (multiplayerData != null ? multiplayerData.mapIdentifier : default(MapIdentifier)));
         }
-        else if (gameStartParams.GameEventIdentifier != GameEventIdentifier.NULL)
+        else if (gameStartParams.GameEventIdentifier != GameEventIdentifier.None)
         {
             gameModeData = GameModeData.CreateDataFromParams(gameStartParams.GameEventIdentifier, gameStartParams.GameEventMultiplierIndex, gameStartParams.MatchRules,
                 (multiplayerData != null ? multiplayerData.mapIdentifier : default(MapIdentifier)));

@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Values 1 to 51 have no gaps, and the Identifier text equals the member name; a tip is looked up
@@ -7,6 +7,11 @@ using static IdentifierExtensions;
 /// </summary>
 public enum GameTipIdentifier : Int16
 {
+    /// <summary>
+    /// No tip.
+    /// </summary>
+    [Identifier("None")]
+    None =0,
     [Identifier("ChooseAction")]
     ChooseAction =1,
     [Identifier("BasicShoot")]

@@ -86,7 +86,7 @@ public class GangViewController : TSViewController
       SingleSceneSingleton<TSFacebookUtil>.Instance.UserLoginState.onValueChange -= new EventVariable<TSFacebookUtil, bool>.EventDelegate(this.OnFacebookLoginStateChange);
     if (!SingleSceneSingleton<MetaGame>.Exists)
       return;
-    // This removes from onValueChange, while OnViewEnabled added to onValueChangeImmediate.
+    // OnViewEnabled added through onValueChangeImmediate, which adds to onValueChange.
     MetaGame.Friends.IsUpdatingFriends.onValueChange -= new EventVariable<FriendsFNModel, bool>.EventDelegate(this.IsUpdatingFriends_OnValueChange);
   }
 
@@ -166,7 +166,7 @@ public class GangViewController : TSViewController
               if (result != 1)
                 return;
               this.OnPressFriendlyMatch();
-            }), (CurrencyFeatureSource) null, (BpccupData) null);
+            }), null, null);
           }
           else
             SingleSceneSingleton<MenuGUIManager>.Instance.PushCreateFriendlyMatch();

@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Match is the zero value, so an unset durability reads as Match.
@@ -9,5 +9,7 @@ public enum GearDurability
     [Identifier("Match")]
     Match,
     [Identifier("Single")]
-    Single
+    Single,
+    [Identifier("ItemCount")]
+    ItemCount
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Brameren;
-using Brameren.Dataset;
 using IdentifierExtensions;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// The numbers have gaps, 1, 2, 12, 14 and so on, and must stay as they are; stored values refer to
@@ -7,6 +7,11 @@ using static IdentifierExtensions;
 /// </summary>
 public enum GearIdentifier : Int16
 {
+    /// <summary>
+    /// No gear: an empty slot.
+    /// </summary>
+    [Identifier("None")]
+    None =0,
     [Identifier("BowieKnife")]
     BowieKnife =1,
     [Identifier("Machete")]

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using IdentifierExtensions;
 
 /// <summary>
 /// Typed form of one gear sheet row, filled by ParseDataRaw.

@@ -6,5 +6,7 @@ public enum GearSlotViewMode
     Minimal,
     GameplayState,
     MenuNormal,
-    MenuSelection
+    MenuSelection,
+    Gallery,
+    GameplayPreparation
 }

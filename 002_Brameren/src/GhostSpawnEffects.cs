@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Lowers the animator from a raised start to its resting height over offsetDuration; it cannot be

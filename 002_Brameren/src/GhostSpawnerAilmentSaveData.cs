@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// The owning player is saved by unique identifier and looked up on load. Both timer values are

@@ -41,8 +41,8 @@ public class GuarenteedStrongboxRewardsView : MonoBehaviour
         instances.Clear();
 
 
-        // _NONE leaves the view empty.
-        if (identifier == StrongboxRewardsIdentifier._NONE)
+        // None leaves the view empty.
+        if (identifier == StrongboxRewardsIdentifier.None)
         {
             return;
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Facebook.Unity;
 using LinqExtensions;
 using FENRIREX;
 using UnityEngine;

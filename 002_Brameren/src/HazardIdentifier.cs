@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// The enum is HazardIdentifier, although the file is named for a different type. Values 1 to 16

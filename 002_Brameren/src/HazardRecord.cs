@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using ParseExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Typed form of one hazard row; the range columns are split into min and max pairs.

@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Values 1 to 9 are stored as Int16, and a zero value matches no helper.

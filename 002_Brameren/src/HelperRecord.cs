@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using ParseExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Typed form of one helper row; it parses the same way as HazardRecord, plus size and shape.

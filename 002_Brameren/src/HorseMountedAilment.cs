@@ -54,7 +54,7 @@ public class HorseMountedAilment : BaseAilment
 		new AdjustValueEffects(act, target.currentPosition.CreateValueChangeObject(bestTile));
 		// The horse goes onto the tile the rider just left, so the rider is moved before the
 		// spawn.
-		BoardObjectIdentifier horseIdentifier = new BoardObjectIdentifier(mapData, HelperIdentifier.Horse, "");
+		BoardObjectIdentifier horseIdentifier = new BoardObjectIdentifier(mapData, HelperIdentifier.WildHorse, "");
 		new SpawnObjectEffects(act, horseIdentifier, tile);
 		if (target is PlayerObject)
 		{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Movement points, buck chance and the action identifier are saved as they stand when the match is

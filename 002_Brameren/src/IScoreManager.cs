@@ -1,4 +1,3 @@
-using OpenCbn;
 using System.Collections.Generic;
 
 /// <summary>

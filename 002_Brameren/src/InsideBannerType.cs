@@ -1,4 +1,4 @@
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// None is the zero value, so a banner type left unset shows no banner.

@@ -80,7 +80,7 @@ public class LateVariable<T>
 		currentValue = defaultValue;
 	}
 
-	public VariableChange CreateValueChangeObject(T newValue) {
+	public VariableChange CreateValueChangeObject(T newValue = default) {
 		return new LateVariableChange<T>(this, newValue);
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// Keeps both the full lifetime and the remaining turns before removal.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Serialization;
 
 public class LobbyGridView : MonoBehaviour

@@ -41,7 +41,7 @@ public class MainMenuMusicStarter : MonoBehaviour
 
     private IEnumerator StopMusicDelayedRoutine()
     {
-        if ( SingletonMonoBehaviour<AudioController>.DoesInstanceExist() && AudioController.IsPlaying( musicKey ) )
+        if ( Singleton<AudioController>.Exists && AudioController.IsPlaying( musicKey ) )
         {
             AudioController.StopMusic();
         }

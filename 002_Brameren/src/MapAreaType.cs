@@ -1,4 +1,4 @@
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Anywhere is the zero value and is listed separately from Outside and Inside.

@@ -1,11 +1,16 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// TestMap uses 999, well apart from the real maps 1 to 8, so new maps take 9 onward.
 /// </summary>
 public enum MapIdentifier : Int16
 {
+    /// <summary>
+    /// No map chosen.
+    /// </summary>
+    [Identifier("None")]
+    None =0,
     [Identifier("TheBadlands")]
     TheBadlands =1,
     [Identifier("TheOutlands")]
@@ -22,6 +27,10 @@ public enum MapIdentifier : Int16
     HighNoon =7,
     [Identifier("Boneyard")]
     Boneyard =8,
+    [Identifier("TheSwamp")]
+    TheSwamp =9,
+    [Identifier("Checkerboard")]
+    Checkerboard =10,
     [Identifier("TestMap")]
     TestMap =999,
 }

@@ -1,4 +1,6 @@
 using System;
+using ParseExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Typed form of one map row.

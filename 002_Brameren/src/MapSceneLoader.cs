@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Sprites;
 using GalraTix;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;

@@ -1,5 +1,5 @@
 using System;
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Each value equals its MapIdentifier value, including 999 for the test entry; new entries should

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ParseExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Typed form of one map setting row: spawn timing, chance lists, allowed object lists, named

@@ -1,4 +1,4 @@
-using static IdentifierExtensions;
+using IdentifierExtensions;
 
 /// <summary>
 /// Stored as a byte starting at 1. Player's Identifier text is "Character", so the sheet key

@@ -78,7 +78,7 @@ public class MapVisualizer : MonoBehaviour
 		this.visualObjectLoader = new VisualObjectLoader(this.sceneName);
 
 		var tileSpacing = 0f;
-		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.TILE_SPACING, out tileSpacing);
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.TileSpacing, out tileSpacing);
 		// Tile width plus the configured spacing; if TILE_SPACING is missing, tileSpacing is 0 and
 		// tiles touch.
 		this.xOffset = this.tilePrefab.SpriteRenderer.bounds.size.x + tileSpacing;

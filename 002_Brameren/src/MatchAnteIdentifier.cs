@@ -1,5 +1,4 @@
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 // To make this file "identifier compatible", you need to put the following line above the enum:
 // [IdentifierExtensions.Identifier("CopperCreekAnte")]
@@ -9,6 +8,11 @@ using Opencoding.CommandHandlerSystem;
 
 public enum MatchAnteIdentifier : short
 {
+	/// <summary>
+	/// No ante.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")]
+	None = 0,
 	/// <summary>
 	/// No ante has the value 0, so an unassigned field of this type matches none of them. The
 	/// numbers are written out, so reordering entries leaves them unchanged, and each must fit in a

@@ -228,7 +228,7 @@ public class MatchEarningsFNModel : BaseFoxgloveNetworkModel
 	{
 		// With no fame ante there are no fame rows, and totalFame keeps whatever value it already
 		// had.
-		if (fameAnteIdentifier == MatchAnteIdentifier.NONE)
+		if (fameAnteIdentifier == MatchAnteIdentifier.None)
 		{
 			return;
 		}

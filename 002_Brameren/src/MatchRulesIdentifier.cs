@@ -1,5 +1,4 @@
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 // To make this file "identifier compatible", you need to put the following line above the enum:
 // [IdentifierExtensions.Identifier("CopperCreekAnte")]
@@ -9,6 +8,11 @@ using Opencoding.CommandHandlerSystem;
 
 public enum MatchRulesIdentifier : short
 {
+	/// <summary>
+	/// No rule set.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")]
+	None = 0,
 	/// <summary>
 	/// No rule set has the value 0, so an unassigned field matches none of them. The numbers are
 	/// explicit and must stay unique within the short range.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
-using TSUtils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Brameren;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// The mine's source is saved by identifier. The trigger chance is stored as a byte.

@@ -1,4 +1,3 @@
-using I2.Loc;
 using FENRIREX;
 using UnityEngine;
 using System.Collections;
@@ -284,7 +283,7 @@ public class MultiplayerPlayerManager : SingleSceneSingleton<MultiplayerPlayerMa
 
 		var localNetworkState = SingleSceneSingleton<NetworkPlayersManager>.Instance.GetLocalNetworkPlayerState();
 		// Polls in real time every 0.2 seconds, so a paused timescale cannot stall this wait.
-		while (localNetworkState != NetworkPlayerState.Reconnected && localNetworkState != NetworkPlayerState.Connected)
+		while (localNetworkState != NetworkPlayerState.Reconnected && localNetworkState != NetworkPlayerState.InGameAndPlaying)
 		{
 			yield return CoroutineUtil.WaitForSecondsRealtime(0.2f);
 			localNetworkState = SingleSceneSingleton<NetworkPlayersManager>.Instance.GetLocalNetworkPlayerState();

@@ -1,20 +1,11 @@
-using ExitGames.Client.Photon;
-using Photon;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 using FENRIREX;
 
 #region Lobby Data Types
-
-public enum LobbyPlayerCellState
-{
-    Empty,
-    Invited,
-    Joining,
-    Joined
-}
 
 /// <summary>
 /// View data for one lobby slot, built from the player's connection state so the cell UI never

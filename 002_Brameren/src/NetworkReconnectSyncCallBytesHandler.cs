@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 /// <summary>
 /// Collects one byte payload per active player, for the players that are in game and playing or

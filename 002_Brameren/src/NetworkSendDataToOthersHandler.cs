@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Opencoding.CommandHandlerSystem;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 /// <summary>
 /// Sends string payloads to the other players under event code 3, routed by NetworkSendDataTypes to

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 // To make this file "identifier compatible", you need to put the following line above the enum:
 // [IdentifierExtensions.Identifier("CopperCreekAnte")]
@@ -32,4 +31,6 @@ public enum ObjectShape : int
 	LineLeft = 6,
 	[IdentifierExtensions.Identifier("LineRight")]
 	LineRight = 7,
+	[IdentifierExtensions.Identifier("Tile")]
+	Tile = 8,
 }

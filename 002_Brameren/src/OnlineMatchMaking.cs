@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Brameren;
 using ParseExtensions;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 public class OnlineMatchMaking : BaseMatchMaking
 {
@@ -71,12 +72,12 @@ public class OnlineMatchMaking : BaseMatchMaking
 				.Name("reg").Value(data.PhotonRegion)
 				.Name("rank").Value(playerRank);
 
-		if (data.TownTiersIdentifier != TownTierIdentifier.NONE)
+		if (data.TownTiersIdentifier != TownTiersIdentifier.None)
 		{
 			json.Name("townTierId").Value((short)data.TownTiersIdentifier);
 		}
 
-        if (data.GameEventIdentifier != GameEventIdentifier.NONE)
+        if (data.GameEventIdentifier != GameEventIdentifier.None)
         {
             json.Name("gameEventId").Value((short)data.GameEventIdentifier);
             json.Name("gameEventMultiplierIndex").Value(data.GameEventMultiplierIndex);
@@ -96,7 +97,7 @@ public class OnlineMatchMaking : BaseMatchMaking
 			    }
 
 			    string status = null, photonRoom = null;
-				MapIdentifier mapIdentifier = MapIdentifier.NONE;
+				MapIdentifier mapIdentifier = MapIdentifier.None;
 				int randomSeed = 0;
 				MultiplayerCollectionData[] matchedPlayers = null;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
-using Opencoding.Console;
 public class OnlineTurnTimer : BaseTurnTimer
 {
 	//DESIGN - Reduced sync time for test

@@ -35,7 +35,7 @@ public class PathCalculator{
         return true;
     }
 
-    public NodeInfo GetPath(Node startNode, Node destination, int moveableHeight, bool jumping){
+    public NodeInfo GetPath(Node startNode, Node destination, int moveableHeight, bool jumping = false){
         currentNodes = new List<NodeInfo>();
         knownNodes = new Dictionary<Node, NodeInfo>();
 

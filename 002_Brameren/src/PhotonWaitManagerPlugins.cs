@@ -1,4 +1,3 @@
-using states;
 using System.Collections;
 using FENRIREX;
 using GalraTix;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 // To make this file "identifier compatible", you need to put the following line above the enum:
 // [IdentifierExtensions.Identifier("CopperCreekAnte")]
@@ -9,6 +8,11 @@ using Opencoding.CommandHandlerSystem;
 
 public enum PlayerClassIdentifier : short
 {
+	/// <summary>
+	/// No class: an empty team slot or nothing chosen.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")]
+	None = 0,
 	#region Gunslingers
 	//Gunslingers
 	[IdentifierExtensions.Identifier("Bandit")]
@@ -86,4 +90,6 @@ public enum PlayerClassIdentifier : short
 	//fantasy stuff
 	[IdentifierExtensions.Identifier("Ghost")]
 	Ghost = 100,
+	[IdentifierExtensions.Identifier("GhostPerspective")]
+	GhostPerspective = 101,
 }

@@ -65,7 +65,7 @@ public class PlayerIntroductionCell : MonoBehaviour
         GUIUtil.SetText(playerNameText, playerData.nickName);
         GUIUtil.SetTextColor(playerNameText, playerData.playerColor);
 
-        if (anteIdentifier == MatchAnteIdentifier.undefined)
+        if (anteIdentifier == MatchAnteIdentifier.None)
         {
             GUIUtil.SetActive(anteContainers, false);
         }

@@ -4,14 +4,11 @@ using System.Linq;
 
 using LinqExtensions;
 
-using Opencoding.CommandHandlerSystem;
 
 using UnityEngine;
 
 using IdentifierExtensions;
 
-using TSCommonData;
-using TSData;
 
 /// <summary>
 /// A player's piece on the board. It builds the class-specific actions and skills, tracks ammo and
@@ -1343,11 +1340,11 @@ public class PlayerObject : BoardObject
             {
                 if(DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_Holdup(true, value);
+                    BoardObjectAddition.AddPassive_Holdup(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_Holdup(false, 0);
+                    BoardObjectAddition.AddPassive_Holdup(playerObject, false, 0);
                 }
             }
 
@@ -1382,11 +1379,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_Notorious(true, value);
+                    BoardObjectAddition.AddPassive_Notorious(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_Notorious(false, 0);
+                    BoardObjectAddition.AddPassive_Notorious(playerObject, false, 0);
                 }
             }
 
@@ -1418,13 +1415,13 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_Intimidate(true);
+                    BoardObjectAddition.AddPassive_Intimidate(playerObject, true);
 
                     new IntimidateAilment(mapData, playerObject, value, 1);
                 }
                 else
                 {
-                    playerObject.AddPassive_Intimidate(false);
+                    BoardObjectAddition.AddPassive_Intimidate(playerObject, false);
                 }
             }
 
@@ -1460,11 +1457,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_Reflexes(true, value);
+                    BoardObjectAddition.AddPassive_Reflexes(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_Reflexes(false, 0);
+                    BoardObjectAddition.AddPassive_Reflexes(playerObject, false, 0);
                 }
             }
 
@@ -1496,7 +1493,7 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out short value))
                 {
-                    playerObject.AddPassive_OutOfSight(true, value);
+                    BoardObjectAddition.AddPassive_OutOfSight(playerObject, true, value);
 
                     // The ailment is created only when the effectiveness is above zero.
                     if (value > 0)
@@ -1506,7 +1503,7 @@ public class PlayerObject : BoardObject
                 }
                 else
                 {
-                    playerObject.AddPassive_OutOfSight(false, value);
+                    BoardObjectAddition.AddPassive_OutOfSight(playerObject, false, value);
                 }
             }
 
@@ -1542,11 +1539,11 @@ public class PlayerObject : BoardObject
                     playerObject.maxAmmo.QuickSetValue((short)(playerObject.maxAmmo.GetValue() + value));
                     playerObject.ammo.QuickSetValue((short)(playerObject.ammo.GetValue() + value));
 
-                    playerObject.AddPassive_Fletcher(true, value);
+                    BoardObjectAddition.AddPassive_Fletcher(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_Fletcher(false, 0);
+                    BoardObjectAddition.AddPassive_Fletcher(playerObject, false, 0);
                 }
             }
 
@@ -1581,11 +1578,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_LightFoot(true, value);
+                    BoardObjectAddition.AddPassive_LightFoot(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_LightFoot(false, 0);
+                    BoardObjectAddition.AddPassive_LightFoot(playerObject, false, 0);
                 }
             }
 
@@ -1615,11 +1612,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_AnimalWhisperer(true, value);
+                    BoardObjectAddition.AddPassive_AnimalWhisperer(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_AnimalWhisperer(false, 0);
+                    BoardObjectAddition.AddPassive_AnimalWhisperer(playerObject, false, 0);
                 }
             }
 
@@ -1653,11 +1650,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_FastFingers(true, value);
+                    BoardObjectAddition.AddPassive_FastFingers(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_FastFingers(false, 0);
+                    BoardObjectAddition.AddPassive_FastFingers(playerObject, false, 0);
                 }
             }
 
@@ -1685,7 +1682,7 @@ public class PlayerObject : BoardObject
             // These counters are created only for a fresh piece. A restored piece does not get
             // them again.
             new DemolitionistReloadCounter(mapData, playerObject, 3);
-            new SpawnOnDeathAilmentAmmo(mapData, playerObject, MapSpawnObjectType.Dynamite, 5);
+            new SpawnOnDeathAilmentAmmo(mapData, playerObject, MapSpawnObjectType.Resolve, (short)ResolveIdentifier.TNT);
 
             MatchRules matchRules = Singleton<GameController>.Instance.GameModeData.matchRules;
 
@@ -1693,11 +1690,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_ThickSkin(true, value);
+                    BoardObjectAddition.AddPassive_ThickSkin(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_ThickSkin(false, 0);
+                    BoardObjectAddition.AddPassive_ThickSkin(playerObject, false, 0);
                 }
             }
 
@@ -1729,11 +1726,11 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_Stockpile(true, value);
+                    BoardObjectAddition.AddPassive_Stockpile(playerObject, true, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_Stockpile(false, 0);
+                    BoardObjectAddition.AddPassive_Stockpile(playerObject, false, 0);
                 }
             }
 
@@ -1763,13 +1760,13 @@ public class PlayerObject : BoardObject
             {
                 if (DataManager.ClassUpgradeModel.TryGetPrimaryPassiveEffectiveness(playerObject.classData.playerClass, playerObject.classData.rarity, out float value))
                 {
-                    playerObject.AddPassive_Swindle(true, value);
+                    BoardObjectAddition.AddPassive_Swindle(playerObject, true, value);
 
                     new SwindleAilment(mapData, playerObject, value);
                 }
                 else
                 {
-                    playerObject.AddPassive_Swindle(false, 0);
+                    BoardObjectAddition.AddPassive_Swindle(playerObject, false, 0);
                 }
             }
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using Brameren;
 using System.Linq;
-using Opencoding.Console;
 using TSFoxgloveExtensions;
 using Debug = Brameren.Debug;
 

@@ -33,7 +33,7 @@ public class PoisonAilment : BaseAilment
 		if (priority != Priority.AilmentsEarly)
 			return;
 		PriorityBoardAct priorityAct = new PriorityBoardAct(target, Priority.AilmentsEarly, true);
-		new PlayAnimationEffects(priorityAct, EffectsEvent.NewAnimationList());
+		new PlayAnimationEffects(priorityAct, EffectsEvent.NewAnimationList(false));
 		new PlayAnimationEffects(priorityAct, EffectsEvent.Poison(target));
 		deathTimerRemaining -= 1;
 		if (deathTimerRemaining == 0)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MapComponent;
 
 /// <summary>
 /// The poison source is saved by identifier and resolved on load. Both the full death timer and the

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using IdentifierExtensions;
 
 /// <summary>
 /// Grid cell for one poker card. Empty cells are spacers that only become invisible.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 // To make this file "identifier compatible", you need to put the following line above the enum:
 // [IdentifierExtensions.Identifier("CopperCreekAnte")]

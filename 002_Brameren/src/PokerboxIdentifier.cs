@@ -1,5 +1,4 @@
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 
 // To make this file "identifier compatible", you need to put the following line above the enum:
 // [IdentifierExtensions.Identifier("CopperCreekAnte")]
@@ -8,6 +7,11 @@ using Opencoding.CommandHandlerSystem;
 // CopperCreekAnte = 1,
 public enum PokerboxIdentifier : short
 {
+	/// <summary>
+	/// No box.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")]
+	None = 0,
 	/// <summary>
 	/// No box has the value 0, so an unassigned field matches none. The four suit boxes take 3 to
 	/// 6, between Standard and Royal.
@@ -25,5 +29,7 @@ public enum PokerboxIdentifier : short
 	[IdentifierExtensions.Identifier("SuitsSpades")]
 	SuitsSpades = 6,
 	[IdentifierExtensions.Identifier("Royal")]
-	Royal = 7
+	Royal = 7,
+	[IdentifierExtensions.Identifier("WhiteUncommon")]
+	WhiteUncommon = 8
 }

@@ -70,7 +70,7 @@ public class PostSplashScreenScript : MonoBehaviour
         {
             case "TUTORIAL_GAME_SCENE":
             {
-                TownTierIdentifier tierSelected = SingleSceneSingleton<PlayerProfile>.Instance.TownTierSelected.value;
+                TownTiersIdentifier tierSelected = SingleSceneSingleton<PlayerProfile>.Instance.TownTierSelected.value;
 
                 GameStartParams parameters = new GameStartParams(tierSelected, false);
                 // The screen is kept awake only on the tutorial game path.

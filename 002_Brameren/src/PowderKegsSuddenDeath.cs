@@ -37,9 +37,9 @@ public class PowderKegsSuddenDeath : BaseSuddenDeath {
 
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(-1, Priority.SuddenDeath, false);
 
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.ShowBanner(BannerType.DustStorm));
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
 
         SpawnKegs(priorityBoardAct);
     }
@@ -47,7 +47,7 @@ public class PowderKegsSuddenDeath : BaseSuddenDeath {
 
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(-1, Priority.SuddenDeath, false);
 
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
 
         SpawnKegs(priorityBoardAct);
     }

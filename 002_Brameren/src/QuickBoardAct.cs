@@ -1,4 +1,3 @@
-using I2.Loc;
 public class QuickBoardAct : NewBoardAct {
     /// <summary>
     /// Registers itself on construction; outside a board scene there is no manager and the act is

@@ -1,5 +1,4 @@
 using UnityEngine;
-using shared;
 using UnityEngine.UI;
 using FENRIREX;
 

@@ -40,7 +40,7 @@ public class ResolveObject : BoardObject
 	/// runs, so an identifier with no mapping throws here and no object is built.
 	/// </summary>
 	public ResolveObject (MapData mapData, ResolveIdentifier resolveIdentifier, BoardObject owner, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier) : 
-		base (mapData, MapSpawnObjectType.ResolveObject, GetActionResultIdentifier(resolveIdentifier), startingPosition, adjacentTiles, uniqueIdentifier)
+		base (mapData, MapSpawnObjectType.Resolve, GetActionResultIdentifier(resolveIdentifier), startingPosition, adjacentTiles, uniqueIdentifier)
 	{
 		this.owner = owner;
 		this.resolveIdentifier = resolveIdentifier;

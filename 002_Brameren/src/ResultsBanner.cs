@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using FENRIREX;
-using Holoville.HOTween;
 
 /// <summary>
 /// Banner header for a reward section. It passes the running total through unchanged.

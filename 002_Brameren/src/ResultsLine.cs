@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using FENRIREX;
-using Holoville.HOTween;
 
 /// <summary>
 /// One results row. It shows a value and folds it into a running total, by adding for earnings and

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Holoville.HOTween;
 using UnityEngine;
 using FENRIREX;
 using UnityEngine.UI;
@@ -45,7 +44,7 @@ public class ResultsMatchEndView : MonoBehaviour
 	public void SetToPayout()
 	{
 		// Fame is shown only in event modes. The same check also guards the fame updates below.
-		if(Singleton<GameController>.Instance.GameModeData.gameEventId != GameMode.Event.None)
+		if(Singleton<GameController>.Instance.GameModeData.gameEventId != GameEventIdentifier.None)
 		{
 			playerStatsInstance.tempFameView.Show();
 		}
@@ -86,7 +85,7 @@ public class ResultsMatchEndView : MonoBehaviour
 		// Other methods here assume PreLoad already ran, because they use playerStatsInstance
 		// without a null check.
 		playerStatsInstance.UpdateValues(false);
-		if(Singleton<GameController>.Instance.GameModeData.gameEventId != GameMode.Event.None)
+		if(Singleton<GameController>.Instance.GameModeData.gameEventId != GameEventIdentifier.None)
 		{
 			playerStatsInstance.tempFameView.PlayManualUpdate();
 		}
@@ -94,7 +93,7 @@ public class ResultsMatchEndView : MonoBehaviour
 
 	public void TempAddFame(int fameAmount)
 	{
-		if(Singleton<GameController>.Instance.GameModeData.gameEventId != GameMode.Event.None)
+		if(Singleton<GameController>.Instance.GameModeData.gameEventId != GameEventIdentifier.None)
 		{
 			playerStatsInstance.tempFameView.Add(fameAmount);
 		}

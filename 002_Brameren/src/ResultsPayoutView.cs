@@ -1,4 +1,3 @@
-using SwiftyJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -42,9 +42,10 @@ public class RuntimeModelDataManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-        // If Dataset is still null here, for example when the object is destroyed before it
-        // loaded, this throws.
-        FoxgloveLoader.Dataset.Unsubscribe(OnSectionChange);
+        // Start subscribes only once the Dataset exists; destroyed before that, there is nothing
+        // to undo.
+        if (FoxgloveLoader.Dataset != null)
+            FoxgloveLoader.Dataset.Unsubscribe(OnSectionChange);
     }
 
     private void OnSectionChange(SectionChange change, DataSection dataSection)

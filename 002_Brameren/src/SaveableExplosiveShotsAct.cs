@@ -26,12 +26,12 @@ public class SaveableExplosiveShotsAct : NewSaveableBoardAct {
         playerObject.punished = false;
 
         PriorityBoardAct act = new PriorityBoardAct(playerObject, Priority.Ability);
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(act, EffectsEvent.PlayActiveSkillAnimation(playerObject.activeSkill));
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(act, EffectsEvent.TriggerActiveAbility(playerObject));
         new PlayAnimationEffects(act, EffectsEvent.Particle(playerObject, ParticleType.ActiveSkill));
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
 
         // The callback is queued after the animations, so the skill is consumed and the ailment
         // applied only when the act resolves.

@@ -41,7 +41,7 @@ public class SaveableMacheteAttackAct : SaveableGearAct {
             new SpawnObjectEffects(act, identifier, t, playerObject);
         }
 
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         // Marking the gear used is queued in the same act, after the hit spots, so it happens only
         // if the act resolves.
         new GearUsedCall(act, playerObject, gearIndex);

@@ -24,7 +24,7 @@ public class SaveableMeatSlabThrowAct : SaveableGearAct {
         BoardObjectIdentifier identifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.MeatSlab, playerObject);
         new SpawnObjectEffects(act, identifier, tile, playerObject);
 
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         new GearUsedCall(act, playerObject, gearIndex);
         new PlayAnimationEffects(act, EffectsEvent.UseGear(playerObject, gearIndex));
 

@@ -21,7 +21,7 @@ public class SaveablePugilistPunchAct : NewSaveableBoardAct {
         BoardObjectIdentifier punchIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.Punch, playerObject);
         new SpawnSourceObjectEffects(act, punchIdentifier, tile, origin, playerObject);
 
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(act, EffectsEvent.Punch(playerObject, tile));
 
         new QuestActionEffects(act, playerObject, ActionType.ShootAction);

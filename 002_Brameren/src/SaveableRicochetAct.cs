@@ -20,12 +20,12 @@ public class SaveableRicochetAct : NewSaveableBoardAct {
         playerObject.punished = false;
 
         PriorityBoardAct act = new PriorityBoardAct(playerObject, Priority.Ability);
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(act, EffectsEvent.PlayActiveSkillAnimation(playerObject.activeSkill));
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(act, EffectsEvent.TriggerActiveAbility(playerObject));
         new PlayAnimationEffects(act, EffectsEvent.Particle(playerObject, ParticleType.ActiveSkill));
-        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
 
         // The callback is queued last, so the skill is consumed only once the animations have been
         // queued.

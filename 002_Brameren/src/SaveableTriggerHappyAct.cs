@@ -23,9 +23,9 @@ public class SaveableTriggerHappyAct : NewSaveableBoardAct
         playerObject.punished = false;
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(playerObject, Priority.Move);
         priorityBoardAct.SetPreventivePreset_Reload();
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.PlayActiveSkillAnimation(playerObject.activeSkill));
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.TriggerActiveAbility(playerObject));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Particle(playerObject, ParticleType.ActiveSkill, 2f));
         new CallbackEffects(priorityBoardAct, SetActiveSkillUsed, playerObject, mapData);

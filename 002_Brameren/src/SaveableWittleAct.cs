@@ -17,12 +17,12 @@ public class SaveableWittleAct : NewSaveableBoardAct
         {
             new AdjustValueEffects(priorityBoardAct, playerObject.maxAmmo.CreateValueChangeObject((short)(-1)));
             new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)(-1)));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.PlayActiveSkillAnimation(playerObject.activeSkill));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.TriggerActiveAbility(playerObject));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Particle(playerObject, ParticleType.ActiveSkill, 2f));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         }
         else
         {
@@ -30,14 +30,14 @@ public class SaveableWittleAct : NewSaveableBoardAct
             // stays the same. Max 3, ammo 1, increase 2 gives max 5, ammo 3.
             new AdjustValueEffects(priorityBoardAct, playerObject.maxAmmo.CreateValueChangeObject((short)(playerObject.maxAmmo.GetValue() + this.ammoIncrease)));
             new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)(playerObject.ammo.GetValue() + this.ammoIncrease)));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.PlayActiveSkillAnimation(playerObject.activeSkill));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.AdjustMaxAmmo(playerObject, this.ammoIncrease));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.AdjustAmmo(playerObject, this.ammoIncrease));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.TriggerActiveAbility(playerObject));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Particle(playerObject, ParticleType.ActiveSkill, 2f));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         }
         // Queued last, so the skill is marked used only after the value and animation effects.
         new CallbackEffects(priorityBoardAct, SetActiveSkillUsed, playerObject);

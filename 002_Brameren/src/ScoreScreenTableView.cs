@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using LinqExtensions;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UniversalGameLib;
 
 public class ScoreScreenTableView : MonoBehaviour
 {
@@ -710,11 +708,11 @@ public class ScoreScreenTableView : MonoBehaviour
 
         float fameValue = 0;
         float fameMult = 1;
-        // Normal fame rows are summed and then rounded once, so fractional parts add up before
+        // Earnings fame rows are summed and then rounded once, so fractional parts add up before
         // rounding.
         foreach (var data in resultViewData.fameRows)
         {
-            if(data.category == ResultsCategoryType.Normal)
+            if(data.category == ResultsCategoryType.Earnings)
             {
                 fameValue += data.value;
             }
@@ -726,7 +724,7 @@ public class ScoreScreenTableView : MonoBehaviour
             }
         }
 
-        bool isGameEvent = Singleton<GameController>.Instance.GameModeData.gameEventId != GameEventIdentifier.none;
+        bool isGameEvent = Singleton<GameController>.Instance.GameModeData.gameEventId != GameEventIdentifier.None;
 
         var rewardCellGoldAndExperience = GameObject.Instantiate<ResultRewardCell_GoldAndExperience>(prefabGoldAndExperience, rewardsParent);
         rewardCellGoldAndExperience.SetData(new RewardCellData_GoldAndExperience

@@ -159,12 +159,12 @@ public class SearchingViewController : TSViewController {
             Destroy(townSignInstance.gameObject);
         }
 
-        if (activeTownTier != TownTiersIdentifier.Invalid) {
+        if (activeTownTier != TownTiersIdentifier.None) {
             townSignInstance = Instantiate(townSignPrefab, townSignParent);
             var tier = activeTownTier;
             (townSignInstance as RankedTownSign).SetValues(tier, TownSignInfo.WinCondition, false, true);
         }
-        else if (activeGameEvent != GameEventIdentifier.Invalid) {
+        else if (activeGameEvent != GameEventIdentifier.None) {
             townSignInstance = Instantiate(eventTownSignPrefab, townSignParent);
             var identifier = activeGameEvent;
             (townSignInstance as EventTownSign).SetValues(identifier, true, false);
@@ -195,17 +195,17 @@ public class SearchingViewController : TSViewController {
     /// </summary>
     public void SetData(TownTiersIdentifier identifier) {
         activeTownTier = identifier;
-        activeGameEvent = GameEventIdentifier.Invalid;
+        activeGameEvent = GameEventIdentifier.None;
     }
     public void SetData(GameEventIdentifier identifier) {
         activeGameEvent = identifier;
-        activeTownTier = TownTiersIdentifier.Invalid;
+        activeTownTier = TownTiersIdentifier.None;
     }
     /// <summary>
     /// The name is not stored; clearing both identifiers selects the private match sign.
     /// </summary>
     public void SetData(string townName) {
-        activeGameEvent = GameEventIdentifier.Invalid;
-        activeTownTier = TownTiersIdentifier.Invalid;
+        activeGameEvent = GameEventIdentifier.None;
+        activeTownTier = TownTiersIdentifier.None;
     }
 }

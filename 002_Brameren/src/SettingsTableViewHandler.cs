@@ -3,6 +3,7 @@ using EnhancedUI.EnhancedScroller;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.Analytics;
 
 /// <summary>

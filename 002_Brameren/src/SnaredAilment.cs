@@ -36,7 +36,7 @@ public class SnaredAilment : BaseAilment
 		}
 		else
 		{
-			new PlayAnimationEffects(act, EffectsEvent.NewAnimationList());
+			new PlayAnimationEffects(act, EffectsEvent.NewAnimationList(false));
 			new PlayAnimationEffects(act, EffectsEvent.UpdateAilment(target, this, turnsSnaredRemaining));
 			new PlayAnimationEffects(act, EffectsEvent.Bound(target));
 		}

@@ -3,6 +3,11 @@
 /// </summary>
 public enum StrongboxIdentifier : short
 {
+	/// <summary>
+	/// No box.
+	/// </summary>
+	[IdentifierExtensions.Identifier ("None")]
+	None = 0,
 	[IdentifierExtensions.Identifier ("War")]
 	War = 1,
 	[IdentifierExtensions.Identifier ("Wooden")]
@@ -38,5 +43,7 @@ public enum StrongboxIdentifier : short
 	[IdentifierExtensions.Identifier ("Explicit5")]
 	Explicit5,
 	[IdentifierExtensions.Identifier ("Gacha")]
-	Gacha
+	Gacha,
+	[IdentifierExtensions.Identifier ("CommonGadgetry")]
+	CommonGadgetry
 }

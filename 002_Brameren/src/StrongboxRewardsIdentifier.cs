@@ -1,4 +1,3 @@
-using MonsterLove.Utils;
 
 /// <summary>
 /// Each member pairs a numeric value with a string identifier. The numbers are not in reading
@@ -217,5 +216,10 @@ public enum StrongboxRewardsIdentifier : short {
 	/// <summary>
 	/// 9999 lies well above the numbered range, so new members can still be added below it.
 	/// </summary>
-	[IdentifierExtensions.Identifier("Tutorial-IronMesa")] TutorialIronMesa = 9999
+	[IdentifierExtensions.Identifier("Tutorial-IronMesa")] TutorialIronMesa = 9999,
+	/// <summary>
+	/// No rewards. 0 is Gacha14, so None takes -1, declared last because enum values list it after
+	/// every positive number.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")] None = -1
 }

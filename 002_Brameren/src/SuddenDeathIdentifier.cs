@@ -1,4 +1,3 @@
-using MonsterLove.Utils;
 /// <summary>
 /// There is no member for 0, so the default value of this type names no hazard.
 /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
+using Opencoding.NetworkEventSystem;
 
 public class SyncActionsPhase : SyncPhase
 {

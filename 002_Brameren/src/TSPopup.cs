@@ -205,7 +205,7 @@ public class TSPopup : MonoBehaviour
 		instance.popupManager.PushOkeButtonMessage(priorityEnum, title, message, okButtonAction, extraData);
 	}
 
-	public static void PushOkButtonMessageLocalized(Enum priorityEnum, string titleKey, string messageKey, Action okButtonAction, params object[] extraData)
+	public static void PushOkButtonMessageLocalized(Enum priorityEnum, string titleKey, string messageKey, Action okButtonAction = null, params object[] extraData)
 	{
 		if(!IsInit()) return;		
 		instance.popupManager.PushOkeButtonMessageLocalized(priorityEnum, titleKey, messageKey, okButtonAction, extraData);

@@ -97,7 +97,7 @@ public class TabBarButton : MonoBehaviour
     public void OnPressTabButton()
     {
         // Tabs cannot be switched while a tutorial is running.
-        if (TutorialStepMessenger.IsInTutorial)
+        if (TutorialStepMessenger.IsInTutorial || this.Owner.IsTabChangeFromInputBlocked)
             return;
 
         this.Owner.Select(this.Data.ID);

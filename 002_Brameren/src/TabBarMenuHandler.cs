@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ObjectPooling;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -46,6 +45,16 @@ public class TabBarMenuHandler : MonoBehaviour
     public void Select(int id) 
     {
         this.SelectInternal(id, true);
+    }
+
+    /// <summary>
+    /// While blocked, pressing a tab button changes nothing; Select from code still works.
+    /// </summary>
+    public bool IsTabChangeFromInputBlocked { get; private set; }
+
+    public void BlockTabChangeFromInput(bool block)
+    {
+        this.IsTabChangeFromInputBlocked = block;
     }
 
     /// <summary>

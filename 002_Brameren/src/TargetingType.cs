@@ -1,4 +1,4 @@
 /// <summary>
-/// There is no member for 0, so a zero value matches no targeting type.
+/// 0 is NotSet ("N/A" in the sheets), so a zero value matches no targeting type.
 /// </summary>
-public enum TargetingType { Point = 1, Pierce = 2, Arc = 3, Priority = 4 }
+public enum TargetingType { NotSet = 0, Point = 1, Pierce = 2, Arc = 3, Priority = 4 }

@@ -104,7 +104,7 @@ public class TeamSelectClassView : MonoBehaviour
         // Only one load runs at a time; a change that arrives mid-load is picked up on a later
         // frame once the routine clears itself.
         if(currentLoadingRoutine == null 
-            && currentPlayerClass != PlayerClassIdentifier.Unspecified)
+            && currentPlayerClass != PlayerClassIdentifier.None)
         {
             if (loadedVisualPlayerObject == null || currentPlayerClass != this.loadedVisualPlayerObject.playerClassIdentifier)
             {

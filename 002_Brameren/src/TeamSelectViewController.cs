@@ -288,7 +288,7 @@ public class TeamSelectViewController : TSViewController
         {
             if (!MetaGame.Exists)
             {
-                return PlayerClassIdentifier.Unspecified;
+                return PlayerClassIdentifier.None;
             }
             return MetaGame.CharacterCards.LeaderClassSelected.value;
         }

@@ -1,4 +1,3 @@
-using MonsterLove.Utils;
 
 /// <summary>
 /// The six values 0 to 5 cover the directions of a six-sided tile. The identifier for DownRight is

@@ -1,4 +1,3 @@
-using MonsterLove.Utils;
 
 /// <summary>
 /// Each value describes which of the top and bottom edges are closed, from just the top up to

@@ -1,9 +1,12 @@
-using MonsterLove.Utils;
 
 /// <summary>
 /// Values start at 1, so 0 is not a town and is the default of the type.
 /// </summary>
 public enum TownIdentifier : short {
+	/// <summary>
+	/// No town.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")] None = 0,
 	[IdentifierExtensions.Identifier("Stars1")] Stars1 = 1, 
 	[IdentifierExtensions.Identifier("Stars2")] Stars2 = 2, 
 	[IdentifierExtensions.Identifier("Stars3")] Stars3 = 3, 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using FENRIREX;
-using shared;
 
 /// <summary>
 /// Tier picker; plays the select animation on navigation events and closes itself once a tier is

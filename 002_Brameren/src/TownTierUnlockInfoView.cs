@@ -1,4 +1,3 @@
-using shared;
 using UnityEngine;
 
 /// <summary>

@@ -1,10 +1,13 @@
-using MonsterLove.Utils;
 
 /// <summary>
 /// The values start at 1, and this order of the 16 tiers is the order used for each tier block in
 /// StrongboxRewardsIdentifier. Reordering or renumbering these tiers would mismatch those chests.
 /// </summary>
 public enum TownTiersIdentifier : short {
+	/// <summary>
+	/// No tier chosen.
+	/// </summary>
+	[IdentifierExtensions.Identifier("None")] None = 0,
 	[IdentifierExtensions.Identifier("CopperCreek")] CopperCreek = 1, 
 	[IdentifierExtensions.Identifier("IronMesa")] IronMesa = 2, 
 	[IdentifierExtensions.Identifier("LeadDeadRiver")] LeadDeadRiver = 3, 

@@ -1,4 +1,3 @@
-using MonsterLove.Utils;
 
 /// <summary>
 /// None is 0 and the chapters run from 1 to 10. The OD entries begin at 100, and 102, 109 and 110

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using IdentifierExtensions;
 
 /// <summary>
 /// Reads typed step settings from the tutorial sheet. Each getter reads stepDataOne to stepDataFour

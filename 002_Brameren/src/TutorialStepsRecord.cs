@@ -1,4 +1,5 @@
 using System;
+using IdentifierExtensions;
 
 /// <summary>
 /// Typed form of one tutorial sheet row; the four step data cells stay as raw strings and are only

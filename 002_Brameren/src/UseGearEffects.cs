@@ -1,7 +1,6 @@
 using System;
 using LinqExtensions;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Random = UnityEngine.Random;
 
 /// <summary>

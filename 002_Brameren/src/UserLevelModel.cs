@@ -153,12 +153,12 @@ public class UserLevelModel : DataSheetModel<UserLevelRecord, UserLevelRecordRaw
 		{
 			// Each reward is sent as the identifier's numeric value as a string, with an amount of
 			// "1".
-			complete.rewards.Add(new SingleRewardData(SingleRewardData.RewardCategory.Town, ((int)data).ToString(), "1"));
+			complete.rewards.Add(new SingleRewardData(SingleRewardData.RewardCategory.TownTier, ((int)data).ToString(), "1"));
 
 			var classes = DataManager.TownTiersModel.GetClassUnlocks(data);
 			foreach(var c in classes)
 			{
-				complete.rewards.Add(new SingleRewardData(SingleRewardData.RewardCategory.Class, ((int)c).ToString(), "1"));
+				complete.rewards.Add(new SingleRewardData(SingleRewardData.RewardCategory.PlayerClass, ((int)c).ToString(), "1"));
 			}
 
 			var gears = DataManager.TownTiersModel.GetGearUnlocks(data);
@@ -172,7 +172,7 @@ public class UserLevelModel : DataSheetModel<UserLevelRecord, UserLevelRecordRaw
 			var pokers = DataManager.PokerHandsModel.GetClassUnlocks(fromLevel);
 			foreach(var p in pokers)
 			{
-				complete.rewards.Add(new SingleRewardData(SingleRewardData.RewardCategory.Poker, ((int)p).ToString(), "1"));
+				complete.rewards.Add(new SingleRewardData(SingleRewardData.RewardCategory.PokerHand, ((int)p).ToString(), "1"));
 			}
 		}
 

@@ -6,7 +6,6 @@ using IdentifierExtensions;
 using LinqExtensions;
 using StringExt;
 using TSAssetBundle;
-using TSLoader;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TSPopup;
 using FENRIREX;
 using ParseExtensions;
 
@@ -407,7 +406,7 @@ public class WarrantsQuestCell : MonoBehaviour
 
 		if (canReplace)
 		{
-			TSPopup.TSPopup.PushDoubleButtonsMessageLocalized(
+			TSPopup.PushDoubleButtonsMessageLocalized(
 				BPPopupPriority.Normal,
 				"popup_dailyquest_replace_title",
 				"popup_dailyquest_replace_message",

@@ -83,9 +83,9 @@ public class WildAnimalsSuddenDeath : BaseSuddenDeath {
 
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(-1, Priority.SuddenDeath, false);
 
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.ShowBanner(BannerType.DustStorm));
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
 
         SpawnAnimals(priorityBoardAct);
     }
@@ -93,7 +93,7 @@ public class WildAnimalsSuddenDeath : BaseSuddenDeath {
 
         PriorityBoardAct priorityBoardAct = new PriorityBoardAct(-1, Priority.SuddenDeath, false);
 
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList());
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
 
         SpawnAnimals(priorityBoardAct);
     }

@@ -158,8 +158,8 @@ namespace FENRIREX
 
             if (animated)
             {
-                CanvasRenderer oldPage = FENRIREXExtensions.FindChildWithName<CanvasRenderer>(transform, oldPageName);
-                CanvasRenderer newPage = FENRIREXExtensions.FindChildWithName<CanvasRenderer>(transform, newPageName);
+                CanvasRenderer oldPage = gameObject.FindChildWithName<CanvasRenderer>(oldPageName);
+                CanvasRenderer newPage = gameObject.FindChildWithName<CanvasRenderer>(newPageName);
                 // Both pages need a CanvasRenderer. If either lookup returns null, no fade runs
                 // and page visibility is left unchanged.
                 if (oldPage != null && newPage != null)

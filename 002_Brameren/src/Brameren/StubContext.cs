@@ -203,7 +203,7 @@ namespace Brameren
         /// A null or empty section puts the key at the top level of the response, as fullSync does;
         /// otherwise keys are grouped under a nested object per section.
         /// </summary>
-        void Send(string section, string key, object val)
+        protected void Send(string section, string key, object val)
         {
             Debug.Logf("[stub]send {0}.{1}={2}", section, key, val);
             if (string.IsNullOrEmpty(section))
@@ -220,7 +220,7 @@ namespace Brameren
             }
         }
 
-        void SendAllData()
+        protected void SendAllData()
         {
             foreach (KeyValuePair<string, string> kvp in keysCache)
             {
@@ -495,6 +495,18 @@ namespace Brameren
                 ai.Add((int)(long)values[i].value);
             }
             return ai;
+        }
+
+        public List<string> ReqStrList(string key)
+        {
+            List<string> as_ = new List<string>();
+            List<ParseNode> values = request[key] as List<ParseNode>;
+            for (int i = 0; i < values.Count; i++)
+            {
+                if (values[i].token != ParseToken.Str) continue;
+                as_.Add((string)values[i].value);
+            }
+            return as_;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Brameren
             Debug.BeginSample("connect ws");
             if (async)
             {
-                ws.ConnectAsync();
+                System.Threading.Tasks.Task.Run(() => ws.Connect());
             }
             else
             {
@@ -47,7 +47,7 @@ namespace Brameren
             {
                 // Set before CloseAsync so IsClosing reports true even before ReadyState changes.
                 asyncIsClosing = true;
-                ws.CloseAsync();
+                System.Threading.Tasks.Task.Run(() => ws.Close());
             }
             else
             {

@@ -381,7 +381,7 @@ namespace Assets.Scripts.Utils.ByteArrayConversion
 			short byteCount = (short)Encoding.UTF8.GetBytes (value, 0, value.Length, targetArray, targetIndex + BUFFER_SIZE_SHORT);
 			
 			//store this away at the front of the target array.
-			ToByteArray_Unsafe (byteCount, targetArray, ref targetIndex);
+			ToByteArray_Safe (byteCount, targetArray, ref targetIndex);
 			
 			targetIndex += byteCount;
 		}

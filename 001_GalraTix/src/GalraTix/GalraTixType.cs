@@ -1,0 +1,10 @@
+namespace GalraTix
+{
+    /// <summary>
+    /// Scene names the game asks for by type; ToString() gives the scene name.
+    /// </summary>
+    public enum GalraTixType
+    {
+        LaunchScene,
+    }
+}

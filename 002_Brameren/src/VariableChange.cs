@@ -1,0 +1,7 @@
+/// <summary>
+/// A deferred change to a variable; the target stays untouched until ChangeVariable runs.
+/// </summary>
+public interface VariableChange
+{
+	void ChangeVariable();
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The visualizer state an ExtraVisualEffects responds to.
+/// </summary>
+public enum VisualTrigger
+{
+	Focused,
+	FocusedNotSelected,
+	Selected,
+	Unfocused,
+	NothingFocussed,
+}

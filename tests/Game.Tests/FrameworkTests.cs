@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using FENRIREX;
+using GalraTix;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The scene-group switch, the effects groups and tweens on the frame loop, and the load progress.
+/// </summary>
+public class FrameworkTests
+{
+	/// <summary>Sets a serialized field, as the scene or asset file would.</summary>
+	static void SetField(object target, string field, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new ArgumentException(field);
+	}
+
+	static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)
+	{
+		var template = ScriptableObject.CreateInstance<SceneGroupTemplate>();
+		template.name = name;
+		template.ActiveScene = activeScene;
+		SetField(template, "normalScenes", normalScenes);
+		return template;
+	}
+
+	/// <summary>Holds its scene's initializer open for 3 s, longer than the loading panel shows, like a view that
+	/// loads its data.</summary>
+	class SlowSceneSetup : MonoBehaviour
+	{
+		public static bool Completed;
+		SceneInitializer initializer;
+		int frames;
+
+		void Awake()
+		{
+			initializer = SceneInitializer.GetInitializerForObject(gameObject);
+			initializer.WaitForCompletion("slow");
+		}
+
+		void Update()
+		{
+			if (!Completed && ++frames == 90)
+			{
+				Completed = true;
+				initializer.Complete("slow");
+			}
+		}
+	}
+
+	[Fact]
+	public void SwitchToTemplate_LoadsTheTargetGroupThroughTheLoadingScene_AndRaisesOnSwitchCompleted()
+	{
+		EngineLoop.Reset();
+		SlowSceneSetup.Completed = false;
+		SceneGroupTemplate always = Template("Always", null, "GUI_Common");
+		SceneGroupTemplate menu = Template("Menu", "Menu", "GUI_Menu");
+		SceneGroupTemplate game = Template("Game", "Game", "GUI_Ingame");
+
+		EngineLoop.RegisterScene("LaunchScene", () => new GameObject("Launch"));
+		EngineLoop.RegisterScene("GUI_LoadingScreen", () =>
+		{
+			var go = new GameObject("Loader");
+			go.SetActive(false);
+			var loader = go.AddComponent<SceneGroupLoader>();
+			var loadingObject = new SceneGroupLoadingObject { backgroundObject = new SceneGroupLoadingObject.VisualObject { showDuration = 0.5f, fadeDuration = 0.2f } };
+			SetField(loader, "loadingObject", loadingObject);
+			SetField(loader, "loadingSceneName", "GUI_LoadingScreen");
+			SetField(loader, "alwaysIncludedTemplate", always);
+			go.SetActive(true);
+		});
+		EngineLoop.RegisterScene("GUI_Common", () => new GameObject("Common"));
+		EngineLoop.RegisterScene("Menu", () =>
+		{
+			new GameObject("MenuInitializer").AddComponent<SceneInitializer>();
+			new GameObject("MenuSetup").AddComponent<SlowSceneSetup>();
+		});
+		EngineLoop.RegisterScene("GUI_Menu", () => new GameObject("MenuGUI"));
+		EngineLoop.RegisterScene("Game", () => new GameObject("Board"));
+		EngineLoop.RegisterScene("GUI_Ingame", () => new GameObject("HUD"));
+
+		var completed = new List<(SceneGroupTemplate from, SceneGroupTemplate to, bool setupDone, float progress)>();
+		Action<SceneGroupTemplate, SceneGroupTemplate> onCompleted = (from, to) =>
+			completed.Add((from, to, SlowSceneSetup.Completed, BPLoadProgressor.GetProgressForId(BPLoadProcessType.SceneGroupLoader)));
+		GalraTixManager.OnSwitchCompleted += onCompleted;
+		try
+		{
+			SceneManager.LoadScene("LaunchScene");
+			EngineLoop.Step();
+			Assert.True(GalraTixManager.IsActiveScene("LaunchScene"));
+
+			bool preLoadRan = false;
+			BPLoadProgressor.CompleteAllLoad();
+			BPLoadProgressor.StartLoad("Menu");
+			GalraTixManager.SwitchToTemplate(null, menu, "GUI_LoadingScreen", (to, done) => { preLoadRan = to == menu; done(); });
+			Assert.True(EngineLoop.StepUntil(() => completed.Count == 1, 1000));
+			Assert.True(preLoadRan);
+			// The menu's initializer held the switch, and the loader reported its stage done.
+			Assert.Equal((null, menu, true, 1f), completed[0]);
+			Assert.True(GalraTixManager.GetIsSceneLoaded("GUI_Common"));
+			Assert.True(GalraTixManager.GetIsSceneLoaded("GUI_Menu"));
+			Assert.True(GalraTixManager.IsActiveScene("Menu"));
+			// The loader unloads its own scene once the switch is over.
+			Assert.True(EngineLoop.StepUntil(() => !GalraTixManager.GetIsSceneLoaded("GUI_LoadingScreen"), 100));
+
+			GalraTixManager.SwitchToTemplate(menu, game);
+			Assert.True(EngineLoop.StepUntil(() => completed.Count == 2, 1000));
+			Assert.Equal(menu, completed[1].from);
+			Assert.Equal(game, completed[1].to);
+			Assert.False(GalraTixManager.GetIsSceneLoaded("Menu"));
+			Assert.False(GalraTixManager.GetIsSceneLoaded("GUI_Menu"));
+			Assert.True(GalraTixManager.GetIsSceneLoaded("GUI_Ingame"));
+			Assert.True(GalraTixManager.GetIsSceneLoaded("GUI_Common"));
+			Assert.True(GalraTixManager.IsActiveScene("Game"));
+		}
+		finally
+		{
+			GalraTixManager.OnSwitchCompleted -= onCompleted;
+		}
+	}
+
+	static TSEffectsGroup FadeGroup(GameObject target, float duration)
+	{
+		var fab = new GameObject("FadeFab").AddComponent<TSTweenFab>();
+		var alpha = fab.gameObject.AddComponent<TweenDefinitionAlpha>();
+		alpha.from = 0f;
+		alpha.to = 1f;
+		alpha.duration = duration;
+		fab.tweeners = new List<UITweenerDefinition> { alpha };
+
+		target.SetActive(false);
+		var group = target.AddComponent<TSEffectsGroupNormal>();
+		group.definition = ScriptableObject.CreateInstance<TSEffectsGroupDefinition>();
+		group.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab });
+		group.effectSettings = ScriptableObject.CreateInstance<TSEffectGroupEffectSettings>();
+		target.SetActive(true);
+		return group;
+	}
+
+	[Fact]
+	public void EffectsGroup_PlaysItsTweenToTheEndOnTheFrameLoop_AndReportsFinished_BothWays()
+	{
+		EngineLoop.Reset();
+		var panel = new GameObject("Panel");
+		CanvasRenderer canvasRenderer = panel.AddComponent<CanvasRenderer>();
+		TSEffectsGroup group = FadeGroup(panel, 0.5f);
+		int finished = 0;
+		group.onFinished.AddListener(() => finished++);
+
+		group.Play(true);
+		Assert.True(group.IsPlaying);
+		for (int i = 0; i < 7; i++)
+			EngineLoop.Step();
+		// 7 frames of 1/30 s into a 0.5 s fade.
+		Assert.InRange(canvasRenderer.GetAlpha(), 0.3f, 0.6f);
+		Assert.Equal(0, finished);
+
+		Assert.True(EngineLoop.StepUntil(() => finished == 1, 100));
+		Assert.Equal(1f, canvasRenderer.GetAlpha());
+		Assert.False(group.IsPlaying);
+
+		group.Play(false);
+		Assert.True(EngineLoop.StepUntil(() => finished == 2, 100));
+		Assert.Equal(0f, canvasRenderer.GetAlpha());
+	}
+
+	[Fact]
+	public void EffectsGroup_SkipToEnd_AppliesTheEndValueAndFinishesThePlay()
+	{
+		EngineLoop.Reset();
+		var panel = new GameObject("Panel");
+		CanvasRenderer canvasRenderer = panel.AddComponent<CanvasRenderer>();
+		TSEffectsGroup group = FadeGroup(panel, 10f);
+		int finished = 0;
+		group.onFinished.AddListener(() => finished++);
+
+		group.Play(true);
+		EngineLoop.Step();
+		group.SkipToEnd();
+		Assert.Equal(1f, canvasRenderer.GetAlpha());
+		EngineLoop.Step();
+		Assert.Equal(1, finished);
+		Assert.False(group.IsPlaying);
+	}
+
+	[Fact]
+	public void AssetBundleFacade_WithNoBundleFiles_EndsEveryLoadInItsCallback()
+	{
+		EngineLoop.Reset();
+		Dictionary<string, string[]> bundles = null;
+		BPAB.LoadAssetBundlesOfTypeAsync(BPAssetBundleType.GUI, new[] { "icons" }, result => bundles = result);
+		bool assetCallback = false;
+		GameObject asset = new GameObject("not loaded");
+		BPAB.LoadAssetAsync<GameObject>(BPAssetBundleType.BoardObjects, "cougar", "cougar_prefab", result => { assetCallback = true; asset = result; });
+
+		Assert.True(EngineLoop.StepUntil(() => bundles != null && assetCallback, 10));
+		// The bundle that could not be read is listed with no assets.
+		Assert.Empty(bundles["icons"]);
+		Assert.Null(asset);
+		Assert.Null(BPAB.LoadAsset<Sprite>(BPAssetBundleType.GUI, "icons", "Classes/X512/hud.png"));
+	}
+
+	[Fact]
+	public void LoadProgressor_ReportsEachStageOfTheLoad_AndTheWeightedTotal()
+	{
+		BPLoadProgressor.CompleteAllLoad();
+		BPLoadProgressor.StartLoad("Always");
+		BPLoadProgressor.SetProgressForId(BPLoadProcessType.LaunchSceneStart, 0.5f);
+		Assert.Equal(0.5f, BPLoadProgressor.GetProgressForId(BPLoadProcessType.LaunchSceneStart));
+		// While only "Always" loads its share is scaled down to 40%: LaunchSceneStart weighs 2 of 6.
+		Assert.Equal(2f * 0.5f / 6f * 0.4f, BPLoadProgressor.GetTotalProgress(), 4);
+
+		// A stage of a process that was not started is not tracked.
+		BPLoadProgressor.SetProgressForId(BPLoadProcessType.SceneGroupLoader, 0.3f);
+		Assert.Equal(0f, BPLoadProgressor.GetProgressForId(BPLoadProcessType.SceneGroupLoader));
+
+		BPLoadProgressor.StartLoad("Game");
+		BPLoadProgressor.SetProgressForId(BPLoadProcessType.SceneGroupLoader, 0.4f);
+		BPLoadProgressor.CompleteId(BPLoadProcessType.LoadingBasics);
+		Assert.Equal(0.4f, BPLoadProgressor.GetProgressForId(BPLoadProcessType.SceneGroupLoader));
+		Assert.Equal(1f, BPLoadProgressor.GetProgressForId(BPLoadProcessType.LoadingBasics));
+		// Weights 2 (launch, at 0.5), 3 (scene groups, at 0.4), 2 (basics, done) out of 11.
+		Assert.Equal((2f * 0.5f + 3f * 0.4f + 2f) / 11f, BPLoadProgressor.GetTotalProgress(), 4);
+
+		BPLoadProgressor.CompleteAllLoad();
+		Assert.Equal(0f, BPLoadProgressor.GetProgressForId(BPLoadProcessType.SceneGroupLoader));
+	}
+}
