@@ -293,7 +293,7 @@ public class ActionPhase_Tutorial : Phase
                             break;
                     }
 
-                    if (changeAIData.aiType == AIType.MoveToBase)
+                    if (changeAIData.aiType == AIType.MoveToPlayer)
                     {
                         i.ChangedAction(new TutorialMoveAction_MoveToPlayer(mapData, i), ActionType.MoveAction);
                     }

@@ -587,7 +587,8 @@ public abstract class BoardObject
         this.mapData = mapData;
         this.mapSpawnObjectType = mapSpawnObjectType;
         this.adjacentPositions = adjacentPositions;
-        this.uniqueIdentifier = uniqueIdentifier;
+        // -1 (the constructors' default) takes the next free identifier, as a reserved one would.
+        this.uniqueIdentifier = uniqueIdentifier == -1 ? currentUniqueIdentifier++ : uniqueIdentifier;
         this.calculationPriority = DataManager.ActionResultsModel.GetCalculationPriority(relationshipIdentifier);
         short moveableHeight = DataManager.ActionResultsModel.GetMoveableHeight(relationshipIdentifier);
         short blockingHeight = DataManager.ActionResultsModel.GetBlockingHeight(relationshipIdentifier);

@@ -28,7 +28,7 @@ public class BoardObjectIdentifier
         MapSpawnObjectType objectType,
         BoardObject owner,
         short identifierIndex,
-        string visualIdentifier)
+        string visualIdentifier = "")
     {
         this.mapData = mapData;
         this.owner = owner;
@@ -88,7 +88,7 @@ public class BoardObjectIdentifier
     /// <summary>
     /// Only this overload and the full one set owner; the other overloads leave it null.
     /// </summary>
-    public BoardObjectIdentifier(MapData mapData, ResolveIdentifier identifier, BoardObject owner, string visualIdentifier = "")
+    public BoardObjectIdentifier(MapData mapData, ResolveIdentifier identifier, BoardObject owner = null, string visualIdentifier = "")
     {
         this.mapData = mapData;
         this.owner = owner;

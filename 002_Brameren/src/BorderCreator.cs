@@ -22,7 +22,7 @@ public class BorderCreator : SingleSceneSingleton<BorderCreator>
     /// <summary>
     /// Returns one border per closed outline found in tiles; an empty list yields no borders.
     /// </summary>
-    public List<Border> CreateBorders(MapVisualizer mapVisualizer, MapData mapData, List<Tile> tiles, BorderDetails borderDetails, Color color, bool adjustPivot)
+    public List<Border> CreateBorders(MapVisualizer mapVisualizer, MapData mapData, List<Tile> tiles, BorderDetails borderDetails, Color color, bool adjustPivot = false)
     {
         List<Border> results = new List<Border>();
         Tile tileToCheck;

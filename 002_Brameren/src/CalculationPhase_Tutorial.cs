@@ -152,7 +152,7 @@ public class CalculationPhase_Tutorial : Phase
                 BoardObject newPlayer = new PlayerObject(mapData, multiplayerCollectionData,
                     multiplayerCollectionData.selectedClasses[0], spawnTile);
 
-                EffectsEvent.SpecialSpawn(newPlayer, newPlayer.currentPosition.GetValue());
+                EffectsEvent.SpecialSpawn(newPlayer, newPlayer.currentPosition.GetValue(), true, true);
 
                 Singleton<TutorialStepMessenger>.Instance.NextStep();
             }
@@ -168,7 +168,7 @@ public class CalculationPhase_Tutorial : Phase
 
                         BoardObject newObstacle = new ObstacleObject(mapData, obstaclesIdentifier, obstacleTile);
 
-                        EffectsEvent.SpecialSpawn(newObstacle, newObstacle.currentPosition.GetValue());
+                        EffectsEvent.SpecialSpawn(newObstacle, newObstacle.currentPosition.GetValue(), true, true);
                         break;
 
                     case MapSpawnObjectType.Helper:
@@ -177,7 +177,7 @@ public class CalculationPhase_Tutorial : Phase
 
                         BoardObject newHelper = new HelperObject(mapData, helperIdentifier, helpTile);
 
-                        EffectsEvent.SpecialSpawn(newHelper, newHelper.currentPosition.GetValue());
+                        EffectsEvent.SpecialSpawn(newHelper, newHelper.currentPosition.GetValue(), true, true);
                         break;
 
                     case MapSpawnObjectType.Hazard:
@@ -186,7 +186,7 @@ public class CalculationPhase_Tutorial : Phase
 
                         BoardObject newHazard = new HazardObject(mapData, hazardIdentifier, hazardTile);
 
-                        EffectsEvent.SpecialSpawn(newHazard, newHazard.currentPosition.GetValue());
+                        EffectsEvent.SpecialSpawn(newHazard, newHazard.currentPosition.GetValue(), true, true);
                         break;
 
                     case MapSpawnObjectType.Resolve:
@@ -197,7 +197,7 @@ public class CalculationPhase_Tutorial : Phase
 
                         BoardObject newResolve = new ResolveObject(mapData, resolveIdentifier, null, resolveTile);
 
-                        EffectsEvent.SpecialSpawn(newResolve, newResolve.currentPosition.GetValue());
+                        EffectsEvent.SpecialSpawn(newResolve, newResolve.currentPosition.GetValue(), true, true);
                         break;
                 }
 

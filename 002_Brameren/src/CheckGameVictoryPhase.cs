@@ -19,7 +19,7 @@ public class CheckGameVictoryPhase : SyncPhase
         }
         else 
         {
-            BoardManager.LoadNextRoundCommand();
+            BoardManager.LoadNextTurnCommand();
             Debug.Log("Game Victory!");
         }
 

@@ -10,25 +10,25 @@ public class CheckRoundVictoryPhase : SyncPhase
     protected override IEnumerator ExecuteSyncRoutine()
     {
         //If the round has not ended, go on to the next turn
-        if (!SingleSceneSingleton<BoardManager>.Instance.ScoreManager.IsRoundEnded())
+        if (!SingleSceneSingleton<BoardManager>.Instance.ScoreManager.IsThereAWinner())
         {
             SingleSceneSingleton<GameSimulation>.Instance.JumpToPhase(jumpToNewTurnPhase);
         }
         else 
         {
             MetaAnalytics.SendRoundEndEvent("endOfRound");
-            ScoreManager scoreManager = SingleSceneSingleton<BoardManager>.Instance.ScoreManager;
+            IScoreManager scoreManager = SingleSceneSingleton<BoardManager>.Instance.ScoreManager;
 
             GameModeData gameModeData = Singleton<GameController>.Instance.GameModeData;
 
-            string localUID = SingleSceneSingleton<PlayerProfile>.Instance.UID;
+            long localUID = SingleSceneSingleton<PlayerProfile>.Instance.UID;
 
             // The local player's placing has to be known before rewards are calculated, since
             // earnings depend on it.
-            int endPosition = scoreManager.GetEndPositionForPlayer(localUID);
-            MultiplayerPlayerData localPlayerData = SingleSceneSingleton<MultiplayerPlayerManager>.Instance.LocalPlayerData;
+            int endPosition = scoreManager.GetPlayerPosition(localUID);
+            MultiplayerCollectionData localPlayerData = SingleSceneSingleton<MultiplayerPlayerManager>.Instance.LocalPlayerData;
 
-            ResultViewData resultViewData = MetaGame.MatchEarnings.CalculateMatchRewards(gameModeData, endPosition, localPlayerData);
+            ResultViewData resultViewData = MetaGame.MatchEarnings.CalculateMatchRewards(gameModeData, scoreManager.GetAllPositions(), endPosition, localPlayerData);
             float secondsDelay;
             // If the setting is missing, the delay stays 0 and the score screen shows immediately.
             DataManager.SettingsModel.TryGetValue(SettingsIdentifier.EndRoundDelay, out secondsDelay);

@@ -232,7 +232,7 @@ public class EffectsEvent : BaseEffectsEvent
         return new EffectsEvent(animator, AnimationEventType.Hit, queueAnimation);
     }
 
-    public static EffectsEvent GearThrow(int animator, int thrownObject, Tile targetedTile, int ammoAdjustment, bool queueAnimation = false) {
+    public static EffectsEvent GearThrow(int animator, int thrownObject, Tile targetedTile, int ammoAdjustment = 0, bool queueAnimation = false) {
         return new EffectsEvent(animator, AnimationEventType.GearThrow, queueAnimation, new EffectsEventData(thrownObject, targetedTile, ammoAdjustment));
     }
 
@@ -277,7 +277,7 @@ public class EffectsEvent : BaseEffectsEvent
         return new EffectsEvent(animator, AnimationEventType.SpawnTrapJump, queueAnimation, data);
     }
 
-    public static SpecialSpawnEffectsEvent SpecialSpawn(int spawnedObject, Tile tile, bool playInstantiate, bool queueAnimation = false) {
+    public static SpecialSpawnEffectsEvent SpecialSpawn(int spawnedObject, Tile tile, bool playInstantiate = true, bool queueAnimation = false) {
         return new SpecialSpawnEffectsEvent(spawnedObject, tile, playInstantiate, queueAnimation);
     }
 
@@ -319,7 +319,7 @@ public class EffectsEvent : BaseEffectsEvent
 		return new BindPlayerEffectsEvent(playerObject, queueAnimation);
 	}
 
-    public static EffectsEvent Particle(int animator, ParticleType particleType, float particleDuration, float heightoffset, bool queueAnimation = false) {
+    public static EffectsEvent Particle(int animator, ParticleType particleType, float particleDuration = 2f, float heightoffset = 0f, bool queueAnimation = false) {
         return new EffectsEvent(animator, AnimationEventType.Particle, queueAnimation, new EffectsEventData(particleType, particleDuration, heightoffset));
     }
 

@@ -12,6 +12,14 @@ public class GameStartParams
     public int PhotonRegion;
 
     public GameStartParams(){}
+
+    /// <summary>
+    /// An online start pings Photon for the best region (-1); an offline one names region 0, so it
+    /// never touches Photon.
+    /// </summary>
+    public GameStartParams(TownTiersIdentifier townTierId, bool isOnline = true) : this(townTierId, isOnline, isOnline ? -1 : 0)
+    {
+    }
     
     public GameStartParams(TownTiersIdentifier townTierId, bool isOnline, int photonRegion)
     {
@@ -23,7 +31,7 @@ public class GameStartParams
         MatchRules = DataManager.MatchRulesModel.CreateMatchRulesFromId(matchRulesIdentifier);
     }
 
-    public GameStartParams(GameEventIdentifier gameEventId, int gameEventMultiplierIndex, bool isOnline, int photonRegion)
+    public GameStartParams(GameEventIdentifier gameEventId, int gameEventMultiplierIndex, bool isOnline = true, int photonRegion = -1)
     {
         GameEventIdentifier = gameEventId;
         GameEventMultiplierIndex = gameEventMultiplierIndex;
@@ -34,7 +42,7 @@ public class GameStartParams
         MatchRules = DataManager.MatchRulesModel.CreateMatchRulesFromId(matchRulesIdentifier);
     }
 
-    public GameStartParams(MatchRules matchRules, int photonRegion, bool isCustomMatch)
+    public GameStartParams(MatchRules matchRules, int photonRegion = -1, bool isCustomMatch = true)
     {
         MatchRules = matchRules;
         IsOnline = true;

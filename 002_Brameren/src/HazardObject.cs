@@ -16,7 +16,7 @@ public partial class HazardObject : AIControllingObject
     /// AddValues runs after the base constructor, so the per-hazard setup can read currentPosition.
     /// For a Beehive this is the tile where the Bees are spawned.
     /// </summary>
-    public HazardObject(MapData mapData, HazardIdentifier hazardIdentifier, Tile startingPosition, Tile[] startingPositions, short uniqueIdentifier)
+    public HazardObject(MapData mapData, HazardIdentifier hazardIdentifier, Tile startingPosition, Tile[] startingPositions, short uniqueIdentifier = -1)
         : base(mapData, MapSpawnObjectType.Hazard, GetActionResultIdentifier(hazardIdentifier), startingPosition, startingPositions, uniqueIdentifier)
     {
         this.hazardIdentifier = hazardIdentifier;

@@ -12,7 +12,7 @@ public partial class HelperObject : AIControllingObject
     {
     }
 
-    public HelperObject(MapData mapData, HelperIdentifier helperIdentifier, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier)
+    public HelperObject(MapData mapData, HelperIdentifier helperIdentifier, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier = -1)
         : base(mapData, MapSpawnObjectType.Helper, GetActionResultIdentifier(helperIdentifier), startingPosition, adjacentTiles, uniqueIdentifier)
     {
         this.helperIdentifier = helperIdentifier;

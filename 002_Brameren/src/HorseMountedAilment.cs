@@ -64,7 +64,7 @@ public class HorseMountedAilment : BaseAilment
 		}
 		// Mount, horse spawn and move animations play in this order, after the banner and quest
 		// event.
-		new PlayAnimationEffects(act, EffectsEvent.MountHorse(target, horseIdentifier.reservedIdentifier));
+		new PlayAnimationEffects(act, EffectsEvent.MountHorse(target, horseIdentifier.reservedIdentifier, false));
 		new PlayAnimationEffects(act, EffectsEvent.SpecialSpawn(horseIdentifier.reservedIdentifier, tile, false, false));
 		new PlayAnimationEffects(act, EffectsEvent.Move(target, bestTile));
 	}

@@ -14,7 +14,7 @@ public partial class ObstacleObject : BoardObject
     {
     }
 
-    public ObstacleObject(MapData mapData, ObstaclesIdentifier obstacleIdentifier, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier)
+    public ObstacleObject(MapData mapData, ObstaclesIdentifier obstacleIdentifier, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier = -1)
         : base(mapData, MapSpawnObjectType.Obstacle, GetActionResultIdentifier(obstacleIdentifier), startingPosition, adjacentTiles, uniqueIdentifier)
     {
         this.obstacleIdentifier = obstacleIdentifier;

@@ -39,7 +39,7 @@ public class ResolveObject : BoardObject
 	/// The resolve identifier is mapped to an action result identifier before the base constructor
 	/// runs, so an identifier with no mapping throws here and no object is built.
 	/// </summary>
-	public ResolveObject (MapData mapData, ResolveIdentifier resolveIdentifier, BoardObject owner, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier) : 
+	public ResolveObject (MapData mapData, ResolveIdentifier resolveIdentifier, BoardObject owner, Tile startingPosition, Tile[] adjacentTiles, short uniqueIdentifier = -1) : 
 		base (mapData, MapSpawnObjectType.Resolve, GetActionResultIdentifier(resolveIdentifier), startingPosition, adjacentTiles, uniqueIdentifier)
 	{
 		this.owner = owner;
@@ -538,7 +538,7 @@ public class ResolveObject : BoardObject
 
 		new PlayAnimationEffects (quickBoardAct, EffectsEvent.TriggerTrap (this));
 
-		new PlayAnimationEffects (quickBoardAct, EffectsEvent.NewAnimationList ());
+		new PlayAnimationEffects (quickBoardAct, EffectsEvent.NewAnimationList (false));
 
 		new PlayAnimationEffects (quickBoardAct, EffectsEvent.Remove (this, tile));
 	}
@@ -557,7 +557,7 @@ public class ResolveObject : BoardObject
 
 		new PlayAnimationEffects (quickBoardAct, EffectsEvent.TriggerTrap (this));
 
-		new PlayAnimationEffects (quickBoardAct, EffectsEvent.NewAnimationList ());
+		new PlayAnimationEffects (quickBoardAct, EffectsEvent.NewAnimationList (false));
 
 		new PlayAnimationEffects (quickBoardAct, EffectsEvent.Remove (this, tile));
 	}

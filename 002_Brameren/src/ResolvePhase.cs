@@ -89,7 +89,7 @@ public class ResolvePhase : Phase
 		PhaseData phaseData;
 		if(Singleton<TutorialStepMessenger>.Instance.TryGetStepInfo_GetPhaseData(out phaseData))
 		{
-			if(phaseData.phaseType == PhaseType.ResolvePhase)
+			if(phaseData.phaseType == PhaseType.Resolve)
 			{
 				Singleton<TutorialStepMessenger>.Instance.NextStep();
 			}

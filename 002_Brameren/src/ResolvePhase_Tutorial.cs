@@ -50,7 +50,7 @@ public class ResolvePhase_Tutorial : Phase
         {
             switch(phaseData.phaseType)
             {
-                case SimulatePhaseType.Resolve:
+                case PhaseType.Resolve:
                     Singleton<TutorialStepMessenger>.Instance.NextStep();
                     break;
             }
@@ -357,7 +357,7 @@ public class ResolvePhase_Tutorial : Phase
     {
         while (TryFindAnimationLocation(animationList, firstEventType, startingLocation))
         {
-            BoardObject animator;
+            int animator;
             if (!animationList[startingLocation.firstIndex][startingLocation.secondIndex].TryGetAnimator(out animator))
             {
                 startingLocation.GoToNext(animationList);

@@ -25,7 +25,7 @@ public class SaveableBomberMoveAct : NewSaveableBoardAct {
             // Every step gets its own move act, so each step can be blocked or resolved
             // separately.
             PriorityBoardAct priorityBoardAct = new PriorityBoardAct(playerObject, Priority.Move, false);
-            priorityBoardAct.SetPreventivePreset_Move(tile, tile2, new int?(0));
+            priorityBoardAct.SetPreventivePreset_Move(tile, tile2, 0);
             new AdjustValueEffects(priorityBoardAct, playerObject.currentPosition.CreateValueChangeObject(tile2));
             // The mine is laid only on the first step, on the starting tile, and replaces the move
             // quest action for that step with a shoot action.

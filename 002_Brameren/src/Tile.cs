@@ -688,7 +688,7 @@ public class Tile : Node
     /// Blocks when any object's blocking height is at least moveableHeight. An empty tile never
     /// blocks, and with moveableHeight 0 any object blocks.
     /// </summary>
-    public bool IsBlocking(int moveableHeight)
+    public bool IsBlocking(int moveableHeight = 0)
     {
         foreach (var boardObject in boardObjects)
         {
