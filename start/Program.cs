@@ -1,8 +1,119 @@
-/// <summary>The start: plays Unity's part for the game's scripts (filled in by the start issue).</summary>
-public static class Program
+// The start: plays Unity's part for the game's scripts. It registers a builder per scene the code loads (the scene
+// files are not in the tree), loads the first scene, drives the frame loop paced to real time and reads commands
+// from standard input: the touch screen's stand-in (click, type) and the debug console.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public static partial class Program
 {
+	/// <summary>The first scene, whose LaunchSceneScript drives the boot.</summary>
+	public const string LaunchScene = "LaunchScene";
+
+	/// <summary>Registers the builder of every scene the code loads (the scene files).</summary>
+	static partial void RegisterScenes();
+
+	/// <summary>
+	/// Usage: start [--linger SECONDS] [--fast]. At the end of input the frames keep running until nothing was typed
+	/// for SECONDS (default 5), so piped commands can finish; --fast runs frames as fast as they go instead of at
+	/// real time.
+	/// </summary>
 	public static int Main(string[] args)
 	{
+		double linger = 5;
+		bool paced = true;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--linger" && i + 1 < args.Length)
+				linger = double.Parse(args[++i], CultureInfo.InvariantCulture);
+			else if (args[i] == "--fast")
+				paced = false;
+		}
+
+		RegisterScenes();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(LaunchScene);
+
+		var lines = new ConcurrentQueue<string>();
+		bool inputEnded = false;
+		var reader = new Thread(() =>
+		{
+			string line;
+			while ((line = Console.ReadLine()) != null)
+				lines.Enqueue(line);
+			inputEnded = true;
+		}) { IsBackground = true };
+		reader.Start();
+
+		var clock = Stopwatch.StartNew();
+		double lastInput = 0;
+		double nextFrame = 0;
+		while (!EngineLoop.QuitRequested)
+		{
+			while (lines.TryDequeue(out string line))
+			{
+				HandleLine(line);
+				lastInput = clock.Elapsed.TotalSeconds;
+			}
+			if (inputEnded && lines.IsEmpty && clock.Elapsed.TotalSeconds - lastInput > linger)
+				break;
+			EngineLoop.Step();
+			if (paced)
+			{
+				nextFrame += EngineLoop.FrameSeconds;
+				double wait = nextFrame - clock.Elapsed.TotalSeconds;
+				if (wait > 0)
+					Thread.Sleep(TimeSpan.FromSeconds(wait));
+				else
+					nextFrame = clock.Elapsed.TotalSeconds;
+			}
+		}
+		Application.Quit();
 		return 0;
+	}
+
+	/// <summary>
+	/// One typed line: "click NAME" presses the button, toggle or pointer handler named NAME, "type NAME TEXT" enters
+	/// TEXT into the input field named NAME; any other line goes to the debug console. A name that can't be pressed
+	/// now prints the names that can.
+	/// </summary>
+	public static void HandleLine(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0)
+			return;
+		string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		try
+		{
+			switch (words[0])
+			{
+				case "click":
+					if (words.Length < 2 || !EventSystem.Press(line.Substring(6).Trim()))
+						PrintPressable();
+					break;
+				case "type":
+					if (words.Length < 3 || !EventSystem.Type(words[1], words[2]))
+						PrintPressable();
+					break;
+				default:
+					Opencoding.Console.DebugConsole.RunCommand(line);
+					break;
+			}
+		}
+		catch (Exception e)
+		{
+			// As in Unity, an exception in a handler is logged and the frame loop goes on.
+			UnityEngine.Debug.LogException(e);
+		}
+	}
+
+	static void PrintPressable()
+	{
+		string[] names = EventSystem.PressableObjects().Select(go => go.name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToArray();
+		Console.WriteLine("Can be pressed now: " + (names.Length == 0 ? "(nothing)" : string.Join(", ", names)));
 	}
 }

@@ -39,7 +39,7 @@ public class BOPreviewerBoardObjectLoader : MonoBehaviour
     private IEnumerator Start()
     {
         yield return DataManager.WaitForReady();
-        MapData noneMapData = GameController.Instance.CacheGameModeData(GameModeData.CreateDataFromParams(TownTiersIdentifier.CopperCreek, new MatchRules(), MapIdentifier.TheSwamp));
+        GameController.Instance.CacheGameModeData(GameModeData.CreateDataFromParams(TownTiersIdentifier.CopperCreek, new MatchRules(), MapIdentifier.TheSwamp));
         // Unload board-object bundles that are already loaded before the first load.
         TSAssetBundle.TSAB<BPAssetBundleType, BPAssetBundleSettings>.UnloadAllAssetBundlesOfType(BPAssetBundleType.BoardObjects);
         LoadClass(PlayerClassIdentifier.Bandit);
@@ -62,21 +62,21 @@ public class BOPreviewerBoardObjectLoader : MonoBehaviour
     
     public void LoadHazard(HazardIdentifier identifier)
     {
-        BoardObject boardObject = new HazardObject(null, identifier);
+        BoardObject boardObject = new HazardObject(null, identifier, null);
         string bundleName = identifier.GetIdentifier().ClearWhitespaces().ToLowerInvariant();
         LoadAndSpawn(boardObject, bundleName);
     }
 
     public void LoadHelper(HelperIdentifier identifier)
     {
-        BoardObject boardObject = new HelperObject(null, identifier);
+        BoardObject boardObject = new HelperObject(null, identifier, null);
         string bundleName = identifier.GetIdentifier().ClearWhitespaces().ToLowerInvariant();
         LoadAndSpawn(boardObject, bundleName);
     }
 
     public void LoadObstacle(ObstaclesIdentifier identifier)
     {
-        BoardObject boardObject = new ObstacleObject(null, identifier);
+        BoardObject boardObject = new ObstacleObject(null, identifier, null);
         string bundleName = identifier.GetIdentifier().ClearWhitespaces().ToLowerInvariant();
         LoadAndSpawn(boardObject, bundleName);
     } 

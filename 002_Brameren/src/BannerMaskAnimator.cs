@@ -26,7 +26,7 @@ public class BannerMaskAnimator : MonoBehaviour
 	private void Awake()
 	{
 		animatedDuration = 0f;
-		maskRectTransform.SetWidth(0f);
+		UIHelpers.SetWidth(maskRectTransform, 0f);
 	}
 
 	/// <summary>
@@ -44,7 +44,7 @@ public class BannerMaskAnimator : MonoBehaviour
 			// A foldSpeedFactor above 1 starts slowly and speeds up. Example: half way with a
 			// factor of 2 gives 0.25 of the full width.
 			float proportionOfMaxWidth = Mathf.Pow(time / foldDuration, foldSpeedFactor);
-			maskRectTransform.SetWidth(proportionOfMaxWidth * maskParentRectTransform.GetWidth());
+			UIHelpers.SetWidth(maskRectTransform, proportionOfMaxWidth * UIHelpers.GetWidth(maskParentRectTransform));
 		}
 
 		// Update time

@@ -68,7 +68,7 @@ public abstract class BaseAilment
         OnRemoveAilmentSub();
 
         target.AilmentsChanged();
-        EffectsEvent.RemoveAilment((int)target, this);
+        EffectsEvent.RemoveAilment((int)target, this, true);
     }
 
     //data applied to caculated variable

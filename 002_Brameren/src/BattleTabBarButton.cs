@@ -49,13 +49,13 @@ public class BattleTabBarButton : TabBarButton
         RectTransform rect = this.transform as RectTransform;
         if (IsSelected)
         {
-            rect.SetWidth(40.0f);
-            rect.SetHeight(40.0f);
+            UIHelpers.SetWidth(rect, 40.0f);
+            UIHelpers.SetHeight(rect, 40.0f);
         }
         else
         {
-            rect.SetWidth(30.0f);
-            rect.SetHeight(30.0f);
+            UIHelpers.SetWidth(rect, 30.0f);
+            UIHelpers.SetHeight(rect, 30.0f);
         }
         // Rebuilds the parent layout now so sibling tabs move to fit the new size in the same
         // frame.

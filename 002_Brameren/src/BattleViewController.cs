@@ -40,8 +40,8 @@ public class BattleViewController : TSViewController
 		// Stretches the container to the width of the root canvas; assumes the root is a
 		// RectTransform, otherwise the cast yields null.
 		RectTransform parentTransform = transform.root as RectTransform;
-		float parentWidth = parentTransform.GetWidth ();
-		autoResizeContainer.SetWidth (parentWidth);
+		float parentWidth = UIHelpers.GetWidth (parentTransform);
+		UIHelpers.SetWidth (autoResizeContainer, parentWidth);
 	}
 
 

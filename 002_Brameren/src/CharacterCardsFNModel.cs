@@ -155,7 +155,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
         else if (change == SectionChange.Deleted)
         {
             int ClassIndex;
-            if (!int.TryParse(ds.id, out ClassIndex))
+            if (!int.TryParse(ds.id.Substring("card_".Length), out ClassIndex))
             {
                 return;
             }

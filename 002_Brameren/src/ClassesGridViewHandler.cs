@@ -22,10 +22,10 @@ public class ClassesGridViewHandler : SelectableGridViewHandler<ClassGridViewCel
 
             ClassGridViewData item = new ClassGridViewData(false)
             {
-                ClassIdentifier = list[i],
-                IsAvailable = data != null && data.isAvailable,
-                IsUnlocked = data != null && data.isUnlocked,
-                BackgroundColor = MetaGame.CharacterCards.GetCurrentRarityColor(list[i])
+                classIdentifier = list[i],
+                isAvailable = data != null && data.isAvailable,
+                isUnlocked = data != null && data.isUnlocked,
+                backgroundColor = MetaGame.CharacterCards.GetCurrentRarityColor(list[i])
             };
             list2.Add(item);
         }
@@ -50,32 +50,29 @@ public class ClassesGridViewHandler : SelectableGridViewHandler<ClassGridViewCel
     protected override void OnCellSelected(ClassGridViewCell cell)
     {
         base.OnCellSelected(cell);
-        Debug.Log("selected cell " + cell.data.ClassIdentifier);
+        Debug.Log("selected cell " + cell.data.classIdentifier);
 
         // The selection is passed on to the character cards; what happens if it is refused is
         // decided there.
-        MetaGame.CharacterCards.TrySelectClass(cell.data.ClassIdentifier, null);
+        MetaGame.CharacterCards.TrySelectClass(cell.data.classIdentifier);
     }
 
     public void SelectClassCell(PlayerClassIdentifier identifier)
     {
-        foreach (ClassGridViewCell cell in cells)
-        {
-            // Exactly one cell ends up selected if the identifier is present; with an unknown
-            // identifier every cell is deselected.
-            cell.selected.value = cell.data.ClassIdentifier == identifier;
-        }
+        // A cell shows as selected when its class is the previewing one, so exactly one cell ends
+        // up selected if the identifier is present; with an unknown identifier none is.
+        MetaGame.CharacterCards.PreviewingClass.value = identifier;
     }
 
     public Vector3 GetPositionForClass(PlayerClassIdentifier identifier)
     {
         // Repeated lookups of the same class skip the linear search through the cells.
-        if (cachedCellForPosition != null && cachedCellForPosition.data.ClassIdentifier == identifier)
+        if (cachedCellForPosition != null && cachedCellForPosition.data.classIdentifier == identifier)
         {
             return cachedCellForPosition.transform.position;
         }
 
-        ClassGridViewCell cell = cells.Find(c => c.data.ClassIdentifier == identifier);
+        ClassGridViewCell cell = cells.Find(c => c.data.classIdentifier == identifier);
 
         if (cell != null)
         {

@@ -81,7 +81,7 @@ public class CreateJoinViewController : TSViewController
 		if (NavigationController == null || NavigationController.IsInTransition) return;
 
 		// Leaving happens only if the player confirms in the popup.
-		TSPopup.PushDoubleButtonsMessageLocalized(BPPopupPriority.Normal, "popup_privatematch_leavelobby_title", "popup_privatematch_leavelobby_message", "common_leave", "common_cancel", LeaveLobby);
+		TSPopup.PushDoubleButtonsMessageLocalized(BPPopupPriority.Normal, "popup_privatematch_leavelobby_title", "popup_privatematch_leavelobby_message", "common_leave", "common_cancel", LeaveLobby, null);
 	}
 
 	private void LeaveLobby()

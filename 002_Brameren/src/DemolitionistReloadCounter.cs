@@ -33,7 +33,7 @@ public class DemolitionistReloadCounter : BaseAilment
             // Assumes the target is a PlayerObject; any other target gives null here and throws.
             var p = target as PlayerObject;
             p.ammo.QuickSetValue(p.maxAmmo.GetValue());
-            EffectsEvent.AdjustAmmo((int)target, 1);
+            EffectsEvent.AdjustAmmo((int)target, 1, true);
 
             reloads.QuickSetValue(0);
         }

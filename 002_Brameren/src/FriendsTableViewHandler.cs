@@ -147,7 +147,7 @@ public class FriendsTableViewHandler : MonoBehaviour, IEnhancedScrollerDelegate 
 				isOnline = false;
 			}
 
-			PopOverOptionData optionData = new PopOverOptionData(friend.nickName, friend.uid);
+			PopOverOptionData optionData = new PopOverOptionData(friend.nickName, friend.uid, false);
 
 			if (isOnline) {
 				onlineFriends.Add(optionData);

@@ -4,7 +4,7 @@ using Opencoding.NetworkEventSystem;
 
 public static class GameStarterUtil
 {
-    public static GameModeData CreateGameModeData(GameStartParams gameStartParams, MultiplayerData multiplayerData)
+    public static GameModeData CreateGameModeData(GameStartParams gameStartParams, MultiplayerData multiplayerData = null)
     {
         GameModeData gameModeData;
         if (gameStartParams.TownTiersIdentifier != TownTiersIdentifier.None)

@@ -1546,7 +1546,7 @@ public class MenuGUIManager : SingleSceneSingleton<MenuGUIManager>, IMenuViewEve
         if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value < matchAnte)
         {
             string message = $"You need to pay an ante of {matchAnte} to play!";
-            TSPopup.PushOkButtonMessage(BPPopupPriority.Normal, "NO GOLD", message);
+            TSPopup.PushOkButtonMessage(BPPopupPriority.Normal, "NO GOLD", message, null);
             return;
         }
 

@@ -186,7 +186,7 @@ public class MultiplayerData
         this.responseType = errType;
     }
 
-    public MultiplayerData(MultiplayerResponseType errType, MapIdentifier mapIdentifier, MultiplayerCollectionData[] playersData, int randomSeed, string photonRoom, bool isCustomMatch)
+    public MultiplayerData(MultiplayerResponseType errType, MapIdentifier mapIdentifier, MultiplayerCollectionData[] playersData, int randomSeed, string photonRoom, bool isCustomMatch = false)
     {
         this.responseType = errType;
         this.mapIdentifier = mapIdentifier;

@@ -149,7 +149,7 @@ public class PlayerStatsViewController : TSViewController
     /// <summary>
     /// Reads PlayerProfile.Instance without an Exists check, so a profile must be present.
     /// </summary>
-    public void UpdateValues(bool forceInstant)
+    public void UpdateValues(bool forceInstant = false)
     {
         SetPlayerName(SingleSceneSingleton<PlayerProfile>.Instance.Nick.value);
 

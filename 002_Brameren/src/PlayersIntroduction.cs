@@ -123,7 +123,8 @@ public class PlayersIntroduction : MonoBehaviour
 
         AudioController.StopMusic(waitTime: 0.5f);
 
-        inEffect.Play(reset: true);
+        inEffect.ResetToStart();
+        inEffect.Play(true);
 
         while (inEffect.IsPlaying)
         {
@@ -160,7 +161,8 @@ public class PlayersIntroduction : MonoBehaviour
 
         yield return CoroutineUtil.WaitForSeconds(1f);
 
-        outEffect.Play(reset: true);
+        outEffect.ResetToStart();
+        outEffect.Play(true);
 
         while (outEffect.IsPlaying)
         {
@@ -212,6 +214,6 @@ public class PlayersIntroduction : MonoBehaviour
         var anteIdentifier = Singleton<GameController>.Instance.GameModeData.goldMatchAnte;
         int potSize = DataManager.MatchAnteModel.GetPotSize(anteIdentifier);
 
-        GUIUtil.PlayTextCountAnimation(anteText, from: 0, to: potSize, duration: 0.4f, toStringStrategy: GUIUtil.ToNumberString);
+        GUIUtil.PlayTextCountAnimation(anteText, 0, potSize, 0.4f, GUIUtil.ToNumberString);
     }
 }

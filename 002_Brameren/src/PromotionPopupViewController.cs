@@ -178,7 +178,7 @@ public class PromotionPopupViewController : PopupMenuViewController
 		ClassGridViewCell clonedCell = Instantiate(classCellPrefab, currentCellParent);
 		// Both cells use the same settings and differ only in background colour, which comes from
 		// the from and to rarity.
-		clonedCell.data = new ClassGridViewData(canSelect: true)
+		clonedCell.data = new ClassGridViewData(true)
 		{
 			showingOutsideClasses = true,
 			classIdentifier = cachedIdentifier,
@@ -192,7 +192,7 @@ public class PromotionPopupViewController : PopupMenuViewController
 
 		Transform nextCellParent = promoteNext.GetClassCellParent();
 		ClassGridViewCell clonedNextCell = Instantiate(classCellPrefab, nextCellParent);
-		clonedNextCell.data = new ClassGridViewData(canSelect: true)
+		clonedNextCell.data = new ClassGridViewData(true)
 		{
 			showingOutsideClasses = true,
 			classIdentifier = cachedIdentifier,

@@ -81,7 +81,7 @@ public class RankUnlocksView : MonoBehaviour
 		{
 			PlayerClassIdentifier classId = (PlayerClassIdentifier)iIdentifier;
 			var clonedCell = Instantiate(classCellPrefab, classCellParent);
-			clonedCell.data = new ClassGridViewData(canSelect: true)
+			clonedCell.data = new ClassGridViewData(true)
 			{
 				classIdentifier = classId, 
 				isAvailable = true, 

@@ -24,8 +24,8 @@ public class ResultsMatchEndView : MonoBehaviour
 			return;
 		
 		playerStatsInstance = Instantiate(playerStatsPrefab, playerStatsContainer);
-		playerStatsInstance.UpdateValues(instant: true);
-		playerStatsInstance.SetAutoUpdateValues(value: false);
+		playerStatsInstance.UpdateValues(forceInstant: true);
+		playerStatsInstance.SetAutoUpdateValues(state: false);
 		playerStatsInstance.ChangeSetMethod(PlayerStatsViewController.SetMethod.Counting);
 		playerStatsInstance.tempFameView.PreLoad();
 	}

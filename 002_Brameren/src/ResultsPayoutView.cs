@@ -132,7 +132,7 @@ public class ResultsPayoutView : MonoBehaviour
 		}
 	}
 
-	public Coroutine Hide(Action onFinished)
+	public Coroutine Hide(Action onFinished = null)
 	{
 		return StartCoroutine(this.HideRoutine(onFinished));
 	}

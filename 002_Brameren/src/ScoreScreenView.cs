@@ -90,9 +90,8 @@ public class ScoreScreenView
             yield break;
         }
 
-        scoresOut.Play(waitForFinish: true);
-        // Waits on IsPlaying as well as the effect's own waitForFinish, so the container is only
-        // hidden once the effect has stopped.
+        scoresOut.Play(true);
+        // Waits on IsPlaying, so the container is only hidden once the effect has stopped.
         while (scoresOut.IsPlaying)
         {
             yield return null;

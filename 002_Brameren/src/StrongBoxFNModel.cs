@@ -136,7 +136,7 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 		}
 	}
 
-	public void StrongboxGive(StrongboxIdentifier strongboxId, int townTierId, Action<bool> callback)
+	public void StrongboxGive(StrongboxIdentifier strongboxId, int townTierId, Action<bool> callback = null)
 	{
 		base.UserData.Execute("strongbox give", delegate(Json json)
 		{

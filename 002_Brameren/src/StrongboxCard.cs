@@ -121,7 +121,7 @@ public class StrongboxCard : MonoBehaviour
         {
             return;
         }
-        wantedFlyoffEffect.Play(waitForFinish: true);
+        wantedFlyoffEffect.Play(true);
         countUpMultiplierRoutine = StartCoroutine(DelayedCountUpMultiplierRoutine());
     }
 

@@ -46,11 +46,11 @@ public class StrongboxCell : MonoBehaviour
         }
 
         // Samples the effect at its start so the chest is in its pre-reveal pose during the wait.
-        chestRevealEffect.SampleTweens(0);
+        chestRevealEffect.SampleTweens(0, false);
 
         yield return CoroutineUtil.WaitForSecondsRealtime(waitTimeToShow);
 
-        chestRevealEffect.Play(waitForFinish: true);
+        chestRevealEffect.Play(true);
 
         yield return CoroutineUtil.WaitForSecondsRealtime(0.5f);
 
@@ -126,6 +126,7 @@ public class StrongboxCell : MonoBehaviour
         }
         else
         {
+            skipCountdownCost = 0;
             countdownContainer.SetValues(false, string.Empty, 0);
         }
 
@@ -226,8 +227,8 @@ public class StrongboxCell : MonoBehaviour
         else if (cachedData.state == SlotState.Countdown || cachedData.state == SlotState.Ready)
         {
             long starsCost = SingleSceneSingleton<PlayerProfile>.Instance.Stars.value;
-            // Ready slots also use skipCountdownCost, which keeps whatever value the last
-            // countdown update computed.
+            // A ready slot opens for free: UpdateData sets skipCountdownCost to 0 outside a
+            // countdown.
             if (skipCountdownCost > starsCost)
             {
                 long diff = skipCountdownCost - starsCost;

@@ -193,7 +193,7 @@ public class TSPopup : MonoBehaviour
 		instance.popupManager.PushOkAndCancelButtonsMessage(priorityEnum, title, message, okButtonAction, cancelButtonAction, extraData);
 	}
 
-	public static void PushOkAndCancelButtonsMessageLocalized(Enum priorityEnum, string titleKey, string messageKey, Action okButtonAction, Action cancelButtonAction, params object[] extraData)
+	public static void PushOkAndCancelButtonsMessageLocalized(Enum priorityEnum, string titleKey, string messageKey, Action okButtonAction, Action cancelButtonAction = null, params object[] extraData)
 	{
 		if(!IsInit()) return;		
 		instance.popupManager.PushOkAndCancelButtonsMessageLocalized(priorityEnum, titleKey, messageKey, okButtonAction, cancelButtonAction, extraData);

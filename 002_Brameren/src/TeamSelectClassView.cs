@@ -159,7 +159,7 @@ public class TeamSelectClassView : MonoBehaviour
         {
             var appearEffect = loadedVisualPlayerObject.GetComponent<VisualObjectDissolvePlayer>();
             appearEffect.Stop();
-            yield return appearEffect.PlayOut();
+            yield return appearEffect.PlayOut(null);
 
             UnloadCharacter();
         }
@@ -207,7 +207,7 @@ public class TeamSelectClassView : MonoBehaviour
             appearEffect.SetData(this.appearMaterial, loadedInstance, appearDuration, 2);
 
 
-            yield return appearEffect.PlayIn();
+            yield return appearEffect.PlayIn(null);
 
             canPlayReload = true;
         }

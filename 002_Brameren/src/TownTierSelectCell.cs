@@ -146,7 +146,7 @@ public class TownTierSelectCell : SelectableViewCell<TownTierCellData>
 
                 PlayerCardsData playerCardData = MetaGame.CharacterCards.GetCardData(identifier);
 
-                ClassGridViewData data = new ClassGridViewData(showBaseText: false)
+                ClassGridViewData data = new ClassGridViewData(false)
                 {
                     showLevelProgress = false,
                     showingOutsideClasses = true,

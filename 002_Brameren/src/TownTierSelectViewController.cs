@@ -140,7 +140,7 @@ public class TownTierSelectViewController : FENRIREX.TSViewController, IMenuView
 
         IsPlayingAnim = true;
 
-        SingleSceneSingleton<MetaGame>.Instance.SelectTownTier(townTierIdentifier);
+        SingleSceneSingleton<MetaGame>.Instance.SelectTownTier(townTierIdentifier, null);
         SingleSceneSingleton<PlayerProfile>.Instance.TownTierSelected.value = townTierIdentifier;
 
         handler.TriggerTownTierSelect(townTierIdentifier, playUnlocked);

@@ -71,8 +71,10 @@ public partial class TownViewController : TSViewController
 		// The bundle service may already be gone during teardown, so it is null-checked;
 		// subscribing in OnEnable has no such check.
 		if(MetaGame.Bundle != null) MetaGame.Bundle.OnBundlesChanged -= OnBundlesChanged;
-
-		// The tab handler is subscribed only in Init, so it is removed only once Init has run.
+	}
+	void OnDestroy()
+	{
+		// The tab handler is subscribed once, in Init, so it is removed on destroy, not on disable.
 		if(isInitialised)
 		{
 			tabBarMenu.onTabBarSelectionChanged -= OnTabSelect;
@@ -118,11 +120,11 @@ public partial class TownViewController : TSViewController
 		{
 			if(jumpToBankCategory == BPCurrencyType.Gold)
 			{
-				tableViews[TABLEVIEW_BANK_INDEX].JumpToRow(TownIdentifier.Gold1);
+				tableViews[TABLEVIEW_BANK_INDEX].JumpToRow(TownIdentifier.Gold1, false);
 			}
 			else if(jumpToBankCategory == BPCurrencyType.Stars)
 			{
-				tableViews[TABLEVIEW_BANK_INDEX].JumpToRow(TownIdentifier.Stars1);
+				tableViews[TABLEVIEW_BANK_INDEX].JumpToRow(TownIdentifier.Stars1, false);
 			}
 			// Only the category is cleared; jumpToViewType stays set, so every later appearance
 			// jumps to Bank again.

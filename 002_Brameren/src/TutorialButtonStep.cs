@@ -129,7 +129,7 @@ public class TutorialButtonStep : MonoBehaviour
     /// </summary>
     private static void UpdateTransformToLockedTransform(Canvas rootCanvas, RectTransform transform, Canvas lockedToUICanvas, RectTransform lockedToTransform)
     {
-        Rect rect = lockedToTransform.GetScreenRect(lockedToUICanvas.worldCamera);
+        Rect rect = UIHelpers.GetScreenRect(lockedToTransform, lockedToUICanvas.worldCamera);
         Vector2 lockedScreenPos = new Vector2(rect.x + rect.width * 0.5f, rect.y + rect.height * 0.5f);
 
         RectTransformUtility.ScreenPointToWorldPointInRectangle(

@@ -41,7 +41,7 @@ public class WarrantNewNotificationToast : NotificationToast
 
     private void UpdateMessageText()
     {
-        string staticTitle = TSLocalization.GetTranslation("warrant_toast_static_title", toLower: false);
+        string staticTitle = TSLocalization.GetTranslation("warrant_toast_static_title");
         string warrantTitle = cachedData.quest.Title;
 
         string messageText = string.Format("{0} {1}", staticTitle, warrantTitle);

@@ -107,7 +107,7 @@ namespace FENRIREX
         }
 
 
-		public void Play(bool forward)
+		public void Play(bool forward = true)
 		{
 			if (!isInitialized)
 				Init();

@@ -22,6 +22,16 @@ public static class UIHelpers
     }
 
     /// <summary>
+    /// Sets the height the same way SetWidth sets the width.
+    /// </summary>
+    public static void SetHeight(RectTransform rectTransform, float height)
+    {
+        Vector2 sizeDelta = rectTransform.sizeDelta;
+        sizeDelta.y += height - rectTransform.rect.height;
+        rectTransform.sizeDelta = sizeDelta;
+    }
+
+    /// <summary>
     /// The screen area (pixels, origin bottom left) the rect covers as seen by the camera; with no
     /// camera (an overlay canvas) world x/y are screen pixels.
     /// </summary>

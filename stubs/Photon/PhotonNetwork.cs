@@ -185,7 +185,7 @@ public static class PhotonNetwork
 	private static void JoinFailed(int code, string message)
 	{
 		state = ClientState.ConnectedToMaster;
-		SendMonoMessage("OnPhotonJoinRoomFailed", new object[] { (short)code, message });
+		SendMonoMessage("OnPhotonJoinRoomFailed", (object)new object[] { (short)code, message });
 	}
 
 	/// <summary>

@@ -113,6 +113,11 @@ namespace Brameren {
 		public static int LatestTermsVersion {
 			get; private set;
 		}
+
+		public static void SetLatestTermsVersion(int version) {
+			Debug.Logf("Setting terms version to {0}; accepted version is {1}", version, AcceptedTermsVersion);
+			GDPRHelper.LatestTermsVersion = version;
+		}
 		#endregion
 
 		#region debug

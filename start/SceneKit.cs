@@ -1,0 +1,299 @@
+// The start's tools for laying out a scene as Unity would load it from its file: objects are made inactive, their
+// components added and their serialized fields set, then the roots are activated, so Awake sees the fields.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>Builds a scene's objects the way a scene file would hold them.</summary>
+internal static class SceneKit
+{
+	const BindingFlags InstanceFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	/// <summary>Project types that a placeholder field of an abstract type gets (the field's name names no subclass).</summary>
+	internal static readonly Dictionary<Type, Type> ConcreteFor = new Dictionary<Type, Type>();
+
+	/// <summary>Types whose placeholders are made inactive: views that their navigation shows when it pushes them.</summary>
+	internal static readonly List<Type> HiddenTypes = new List<Type>();
+
+	/// <summary>
+	/// Types whose placeholders take no touches: they would react to presses on the art they sit on, which is missing
+	/// (a CanvasGroup lets the touches through).
+	/// </summary>
+	internal static readonly List<Type> UntouchableTypes = new List<Type>();
+
+	/// <summary>
+	/// Fields that hold prefabs though their names don't say "prefab": "Type.field", or "Type.*" for every object
+	/// field of the type.
+	/// </summary>
+	internal static readonly HashSet<string> PrefabFields = new HashSet<string>();
+
+	/// <summary>Asset types that a scene leaves unset when it has none (the code checks them for null).</summary>
+	internal static readonly List<Type> OptionalAssets = new List<Type>();
+
+	/// <summary>A new object: a root of the scene being built (made inactive until Activate) or a child of <paramref name="parent"/>.</summary>
+	public static GameObject Object(string name, Transform parent = null)
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		if (parent == null)
+			go.SetActive(false);
+		else
+			go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	/// <summary>Adds a component and sets its fields (by the set action), before the object is active.</summary>
+	public static T Add<T>(GameObject go, Action<T> set = null) where T : Component
+	{
+		T component = go.GetComponent<T>() ?? go.AddComponent<T>();
+		set?.Invoke(component);
+		return component;
+	}
+
+	/// <summary>
+	/// A new object with one component, its fields set and the rest filled with placeholders (but those named in
+	/// <paramref name="keepEmpty"/>, which the scene leaves empty).
+	/// </summary>
+	public static T Make<T>(string name, Transform parent = null, Action<T> set = null, params string[] keepEmpty) where T : Component
+	{
+		T component = Add(Object(name, parent), set);
+		Fill(component, keepEmpty);
+		return component;
+	}
+
+	/// <summary>Activates the roots in order: Awake and OnEnable run on their active objects.</summary>
+	public static void Activate(params Component[] roots)
+	{
+		foreach (Component root in roots)
+			root.gameObject.SetActive(true);
+	}
+
+	/// <summary>A serialized field of the object (public or [SerializeField], in its class or a base class).</summary>
+	static FieldInfo Field(Type type, string name)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, InstanceFields);
+			if (f != null)
+				return f;
+		}
+		throw new MissingFieldException(type.Name, name);
+	}
+
+	/// <summary>Sets the serialized field <paramref name="name"/> of <paramref name="target"/>.</summary>
+	public static void Set(object target, string name, object value)
+	{
+		Field(target.GetType(), name).SetValue(target, value);
+	}
+
+	public static T Get<T>(object target, string name)
+	{
+		return (T)Field(target.GetType(), name).GetValue(target);
+	}
+
+	/// <summary>A button under <paramref name="parent"/> whose click calls <paramref name="onClick"/>, as the scene wires it.</summary>
+	public static Button Button(string name, Transform parent, UnityAction onClick)
+	{
+		Button button = Add<Button>(Object(name, parent));
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	/// <summary>The root that holds the prefabs of the scene being built.</summary>
+	static Transform prefabRoot;
+
+	/// <summary>Registers the builder of a scene: it runs each time the scene loads.</summary>
+	public static void Register(string sceneName, Action build)
+	{
+		EngineLoop.RegisterScene(sceneName, () =>
+		{
+			prefabRoot = null;
+			build();
+			prefabRoot = null;
+		});
+	}
+
+	/// <summary>
+	/// A prefab of the scene being built: an object under the scene's inactive "Prefabs" root, so it wakes only in
+	/// its clones.
+	/// </summary>
+	public static T Prefab<T>(string name, Action<T> set = null) where T : Component
+	{
+		T component = Add(Object(name, PrefabRoot()), set);
+		Fill(component);
+		return component;
+	}
+
+	/// <summary>A prefab of the scene being built that is a plain object (its parts are added under it).</summary>
+	public static GameObject PrefabObject(string name)
+	{
+		return Object(name, PrefabRoot());
+	}
+
+	static Transform PrefabRoot()
+	{
+		if (prefabRoot == null)
+			prefabRoot = Object("Prefabs").transform;
+		return prefabRoot;
+	}
+
+	/// <summary>
+	/// Fills the unset serialized fields of a component that art or other scene objects would fill: an object
+	/// reference gets a blank placeholder object named after the field (holding a component of the field's type,
+	/// itself filled in turn), an asset reference a blank asset, a list or array an empty one, a nested
+	/// serializable value a new one. References to
+	/// singletons stay empty (the scene's builder places each once); a field whose type is an ancestor on the way
+	/// gets that ancestor.
+	/// </summary>
+	public static void Fill(Component component, params string[] keepEmpty)
+	{
+		Fill(component, component.transform, new List<Component> { component }, 0, keepEmpty);
+		WireHandlers(component);
+	}
+
+	/// <summary>
+	/// The buttons the scene wires to the component's press handlers (its public parameterless OnPress... and
+	/// OnClick... methods): one button each, named after the method.
+	/// </summary>
+	static void WireHandlers(Component component)
+	{
+		if (IsEngineType(component.GetType()))
+			return;
+		foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (m.ReturnType != typeof(void) || m.GetParameters().Length != 0 || IsEngineType(m.DeclaringType)
+				|| !(m.Name.StartsWith("OnPress", StringComparison.Ordinal) || m.Name.StartsWith("OnClick", StringComparison.Ordinal)))
+				continue;
+			if (component.transform.Find(m.Name) == null)
+				Button(m.Name, component.transform, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, m));
+		}
+	}
+
+	const int MaxDepth = 6;
+
+	static void Fill(object holder, Transform parent, List<Component> path, int depth, string[] keepEmpty = null)
+	{
+		for (Type t = holder.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+		{
+			if (IsEngineType(t))
+				break;
+			foreach (FieldInfo f in t.GetFields(InstanceFields))
+			{
+				if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
+					continue;
+				if (keepEmpty != null && Array.IndexOf(keepEmpty, f.Name) >= 0)
+					continue;
+				FillField(holder, f, parent, path, depth);
+			}
+		}
+	}
+
+	static void FillField(object holder, FieldInfo f, Transform parent, List<Component> path, int depth)
+	{
+		Type type = f.FieldType;
+		object value = f.GetValue(holder);
+		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+		{
+			if ((UnityEngine.Object)value == null)
+			{
+				bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+					|| PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
+				UnityEngine.Object placeholder = Placeholder(type, f.Name, prefab ? PrefabRoot() : parent, path, depth, prefab);
+				if (placeholder != null)
+					f.SetValue(holder, placeholder);
+			}
+		}
+		else if (type.IsArray)
+		{
+			if (value == null && type.GetArrayRank() == 1)
+				f.SetValue(holder, Array.CreateInstance(type.GetElementType(), 0));
+		}
+		else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+		{
+			if (value == null)
+				f.SetValue(holder, Activator.CreateInstance(type));
+		}
+		else if (type.IsClass && type != typeof(string) && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
+			&& !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)
+		{
+			if (value == null)
+			{
+				value = Activator.CreateInstance(type);
+				f.SetValue(holder, value);
+			}
+			if (!IsEngineType(type))
+				Fill(value, parent, path, depth + 1);
+		}
+	}
+
+	static bool IsEngineType(Type t)
+	{
+		return t.Namespace != null && (t.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal) || t.Namespace.StartsWith("System", StringComparison.Ordinal));
+	}
+
+	static UnityEngine.Object Placeholder(Type type, string name, Transform parent, List<Component> path, int depth, bool prefab)
+	{
+		if (type == typeof(GameObject))
+			return Object(name, parent);
+		if (typeof(Transform).IsAssignableFrom(type))
+			return Object(name, parent).transform;
+		if (typeof(ScriptableObject).IsAssignableFrom(type))
+		{
+			if (type.IsAbstract || OptionalAssets.Contains(type) || depth >= MaxDepth)
+				return null;
+			ScriptableObject asset = ScriptableObject.CreateInstance(type);
+			asset.name = name;
+			Fill(asset, parent, path, depth + 1);
+			return asset;
+		}
+		if (!typeof(Component).IsAssignableFrom(type))
+			return null;
+		foreach (Component ancestor in path)
+		{
+			if (type.IsInstanceOfType(ancestor))
+				return ancestor;
+		}
+		Type concrete = Concrete(type, name);
+		if (concrete == null || IsSingleton(concrete) || (!IsEngineType(concrete) && depth >= MaxDepth))
+			return null;
+		GameObject go = Object(name, parent);
+		Component component = go.AddComponent(concrete);
+		if (!IsEngineType(concrete))
+		{
+			Fill(component, go.transform, new List<Component>(path) { component }, depth + 1);
+			WireHandlers(component);
+		}
+		if (!prefab && HiddenTypes.Any(h => h.IsAssignableFrom(concrete)))
+			go.SetActive(false);
+		if (UntouchableTypes.Any(u => u.IsAssignableFrom(concrete)))
+			go.AddComponent<CanvasGroup>().blocksRaycasts = false;
+		return component;
+	}
+
+	/// <summary>The type itself, or for an abstract type the subclass the field's name names, its only subclass, or the one set in ConcreteFor.</summary>
+	static Type Concrete(Type type, string fieldName)
+	{
+		if (!type.IsAbstract && !type.IsInterface)
+			return type;
+		if (ConcreteFor.TryGetValue(type, out Type chosen))
+			return chosen;
+		Type[] subclasses = type.Assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters).ToArray();
+		Type named = subclasses.FirstOrDefault(t => string.Equals(t.Name, fieldName, StringComparison.OrdinalIgnoreCase));
+		return named ?? (subclasses.Length == 1 ? subclasses[0] : null);
+	}
+
+	static bool IsSingleton(Type type)
+	{
+		for (Type t = type; t != null; t = t.BaseType)
+		{
+			if (t.IsGenericType && (t.GetGenericTypeDefinition().Name.StartsWith("SingleSceneSingleton", StringComparison.Ordinal)
+				|| t.GetGenericTypeDefinition().Name.StartsWith("Singleton", StringComparison.Ordinal)))
+				return true;
+		}
+		return false;
+	}
+}

@@ -1,0 +1,117 @@
+using System.Collections;
+using System.Collections.Generic;
+using Brameren;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The data sheets shipped in Resources/DataSheets, loaded by DataManager as the Managers scene does.</summary>
+public class DataTests
+{
+	class Waiter : MonoBehaviour
+	{
+		public bool ready;
+
+		public IEnumerator WaitForData()
+		{
+			yield return DataManager.WaitForReady();
+			ready = true;
+		}
+	}
+
+	/// <summary>RuntimeModelDataManager's Awake loads the sheets; a coroutine waits for them on the frame loop.</summary>
+	static RuntimeModelDataManager Boot()
+	{
+		EngineLoop.Reset();
+		FoxgloveLoader.Dataset = null;
+		MatchRulesModel.forcedMapIdentifier = null;
+		RuntimeModelDataManager manager = new GameObject("Managers").AddComponent<RuntimeModelDataManager>();
+		Waiter waiter = new GameObject("Waiter").AddComponent<Waiter>();
+		waiter.StartCoroutine(waiter.WaitForData());
+		Assert.True(EngineLoop.StepUntil(() => waiter.ready, 10));
+		return manager;
+	}
+
+	/// <summary>A "tun" section as the server sends it: rows is an object of row index to column values.</summary>
+	static void SendTuning(string file, string rows)
+	{
+		GameObject go = new GameObject("Foxglove");
+		go.SetActive(false);
+		go.AddComponent<ServerMessenger>();
+		Dataset dataset = go.AddComponent<Dataset>();
+		dataset.Init();
+		dataset.Subscribe((change, section) => { });
+		DataSection tuning = dataset.CreateSection("tun_1");
+		tuning.GetOrCreate("file").Set(DataType.Str, file, false);
+		tuning.GetOrCreate("rows").Set(DataType.Dictionary, Parse.Tree(rows, 0)[0].value, false);
+		// RuntimeModelDataManager subscribes once the Dataset exists and hears the section as Modified.
+		FoxgloveLoader.Dataset = dataset;
+		EngineLoop.Step();
+		EngineLoop.Step();
+	}
+
+	[Fact]
+	public void TheShippedSheetsGiveTheFirstTownTiersMatch()
+	{
+		Boot();
+
+		TownTiersIdentifier tier = DataManager.UserLevelModel.GetHighestTownTierForLevel(1);
+		Assert.Equal(TownTiersIdentifier.CopperCreek, tier);
+		Assert.True(DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(tier)) > 0);
+		MatchRulesIdentifier rulesId = DataManager.TownTiersModel.GetMatchRules(tier);
+		MatchRules rules = DataManager.MatchRulesModel.CreateMatchRulesFromId(rulesId);
+		Assert.Equal(new[] { MapIdentifier.TheBadlands }, rules.mapFilters);
+		Assert.True(rules.goal > 0 && rules.timer > 0);
+		Assert.Contains(PlayerClassIdentifier.Demolitionist, DataManager.MatchRulesModel.GetAllowedClasses(rulesId));
+
+		MapIdentifier map = DataManager.MatchRulesModel.GetRandomMap(rulesId);
+		MapGenerationData generation = DataManager.MapModel.GetMapGenerationData(map);
+		Assert.Equal(DataManager.MapModel.GetPlayerCountForMap(map), generation.playerSpawnLocations.Length);
+		MapSpawnData spawns = DataManager.MapSettingModel.GetMapSpawnObjects(DataManager.MapModel.GetMapSettingIdentifierForMap(map), rules);
+		Assert.NotEmpty(spawns.mapSpawnObjects);
+
+		// The offline player's character: class stats join PLAYER CLASS and CLASS UPGRADE.
+		PlayerStats stats = DataManager.PlayerClassModel.GetPlayerStats(PlayerClassIdentifier.Demolitionist, CardRarityIdentifier.Legendary);
+		Assert.Equal(DataManager.ClassUpgradeModel.GetMove(PlayerClassIdentifier.Demolitionist, CardRarityIdentifier.Legendary), stats.movementPoints);
+		Assert.Equal(TargetingType.Arc, stats.targetingType);
+		Assert.Equal(1, DataManager.GearModel.GetGearStats(GearIdentifier.Saw).maxRange);
+		Assert.True(DataManager.GearModel.IsGearPassive(GearIdentifier.QuickDrawGloves));
+
+		// A bullet kills a bandit and scores for its shooter.
+		InteractionResults hit = DataManager.ActionResultsModel.GetResult(ActionResultsIdentifier.BulletWeapon, ActionResultsIdentifier.Bandit);
+		Assert.Equal(CategoryType.Score, DataManager.ActionSettingsModel.GetCategoryDetails(Assert.Single(hit.resultsFirstWithSecond)).categoryType);
+		Assert.Equal(CategoryType.Death, DataManager.ActionSettingsModel.GetCategoryDetails(Assert.Single(hit.resultsSecondWithFirst)).categoryType);
+
+		// OfflineGameStartMap forces the map of every match.
+		MatchRulesModel.forcedMapIdentifier = MapIdentifier.Boneyard;
+		Assert.Equal(new[] { MapIdentifier.Boneyard }, DataManager.MatchRulesModel.CreateMatchRulesFromId(rulesId).mapFilters);
+		MatchRulesModel.forcedMapIdentifier = null;
+	}
+
+	[Fact]
+	public void ATunSectionChangesTheRecordOnlyWhileUnlocked()
+	{
+		Boot();
+		Assert.False(DataManager.SettingsModel.ShouldForceUpgrade);
+
+		DataManager.Instance.Lock();
+		// Row 0 of SETTINGS is Force Upgrade.
+		SendTuning("Settings", "{\"0\":{\"settingsvalue\":\"1\"}}");
+		Assert.False(DataManager.SettingsModel.ShouldForceUpgrade);
+
+		DataManager.Instance.Unlock();
+		Assert.True(DataManager.SettingsModel.ShouldForceUpgrade);
+	}
+
+	[Fact]
+	public void ARowNamingNoIdentifierIsLeftOutAndTheRestOfTheSheetLoads()
+	{
+		Boot();
+		Assert.Equal(new List<GearIdentifier> { GearIdentifier.Saw, GearIdentifier.QuickDrawGloves }, DataManager.GearModel.GetGearsList());
+
+		// Row 0 of GEAR is the Saw; a tuned identifier that no GearIdentifier names makes the record throw.
+		SendTuning("Gear", "{\"0\":{\"identifier\":\"Chainsaw\"}}");
+
+		Assert.Equal(new List<GearIdentifier> { GearIdentifier.QuickDrawGloves }, DataManager.GearModel.GetGearsList());
+		Assert.Equal(0, DataManager.GearModel.GetGearSize(GearIdentifier.Saw));
+	}
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The match engine on the shipped 7x7 board, run by BoardManager and GameSimulation's phases as the
+/// Game template joins them. The tests play the map scene's part (the board without its art) and the
+/// players' part (the acts they submit); CalculationPhase resolves each turn.
+/// </summary>
+public class MatchTests
+{
+	const long BanditUid = 1, SniperUid = 2;
+
+	/// <summary>Builds the board as GenerateMapPhase does and places the players where the test says, as InitialSpawnPhase does.</summary>
+	public class PlaceBoardPhase : Phase
+	{
+		public static Dictionary<long, TileLocation> places;
+
+		protected override IEnumerator ExecuteRoutine()
+		{
+			// The map scene loads over a few frames, by which time the visualizer has started.
+			yield return new WaitUntil(() => BoardManager.Instance.mapVisualizer.visualObjectLoader != null);
+			GameModeData gameModeData = GameController.Instance.GameModeData;
+			TileCollection mapTiles = MapGeneration.CreateMap(gameModeData.map);
+			MapData mapData = new MapData(mapTiles.tiles, mapTiles.ghostTiles, gameModeData.map, gameModeData.mapSetting, gameModeData.matchRules);
+			BoardManager.Instance.OnMapCreated(mapData, DataManager.MapSettingModel.GetMapSpawnObjects(gameModeData.mapSetting, gameModeData.matchRules));
+			foreach (MultiplayerCollectionData player in MultiplayerPlayerManager.Instance.PlayersData)
+				new PlayerObject(mapData, player, player.selectedClasses[0], mapData.tiles[places[player.uid]]);
+			// The Bandit plays the local player.
+			MultiplayerPlayerManager.Instance.playingPlayerData = MultiplayerPlayerManager.Instance.PlayersData[0];
+			yield break;
+		}
+	}
+
+	/// <summary>Hands the turn's acts to BoardManager, as ActionPhase and SyncActionsPhase do with the players' choices.</summary>
+	public class SubmitActsPhase : Phase
+	{
+		public static Queue<Func<MapData, NewSaveableBoardAct[]>> turns = new Queue<Func<MapData, NewSaveableBoardAct[]>>();
+
+		protected override IEnumerator ExecuteRoutine()
+		{
+			BoardManager.Instance.saveableBoardActs.AddRange(turns.Dequeue()(BoardManager.Instance.MapData));
+			yield break;
+		}
+	}
+
+	class Waiter : MonoBehaviour
+	{
+		public bool ready;
+
+		public IEnumerator WaitForData()
+		{
+			yield return DataManager.WaitForReady();
+			ready = true;
+		}
+	}
+
+	static void Set(object target, string name, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new MissingFieldException(target.GetType().Name, name);
+	}
+
+	static MultiplayerCollectionData Player(long uid, PlayerClassIdentifier playerClass, params GearIdentifier[] gears)
+	{
+		return new MultiplayerCollectionData
+		{
+			uid = uid,
+			nickName = "Player " + uid,
+			selectedClasses = new[] { new ClassData { playerClass = playerClass, rarity = CardRarityIdentifier.Common, gears = gears } },
+		};
+	}
+
+	/// <summary>
+	/// Loads the sheets, sets up the match (the first town tier's rules on its map) for the Bandit and the Sniper,
+	/// lays out the Game template's board objects and runs its phases: the board, then one submit and one calculation
+	/// per turn given.
+	/// </summary>
+	static MapData PlayMatch(Dictionary<long, TileLocation> places, GearIdentifier[] banditGear, params Func<MapData, NewSaveableBoardAct[]>[] turns)
+	{
+		EngineLoop.Reset();
+		FoxgloveLoader.Dataset = null;
+		new GameObject("Managers").AddComponent<RuntimeModelDataManager>();
+		Waiter waiter = new GameObject("Waiter").AddComponent<Waiter>();
+		waiter.StartCoroutine(waiter.WaitForData());
+		Assert.True(EngineLoop.StepUntil(() => waiter.ready, 10));
+
+		BPRandom.Create(7);
+		MatchRules rules = DataManager.MatchRulesModel.CreateMatchRulesFromId(DataManager.TownTiersModel.GetMatchRules(TownTiersIdentifier.CopperCreek));
+		GameController.Instance.CacheGameModeData(GameModeData.CreateDataFromParams(TownTiersIdentifier.CopperCreek, rules, rules.mapFilters[0]));
+		new GameObject("NetworkConnectionManager").AddComponent<NetworkConnectionManager>();
+		new GameObject("PlayerProfile").AddComponent<PlayerProfile>().UID = BanditUid;
+		MultiplayerPlayerManager players = new GameObject("MultiplayerPlayerManager").AddComponent<MultiplayerPlayerManager>();
+		players.SetMultiplayerData(new MultiplayerData(MultiplayerResponseType.Success, rules.mapFilters[0],
+			new[] { Player(BanditUid, PlayerClassIdentifier.Bandit, banditGear), Player(SniperUid, PlayerClassIdentifier.Sniper) }, 7, string.Empty));
+
+		// The Game template's objects, inactive while their fields are set, as the scene file holds them.
+		GameObject game = new GameObject("Game");
+		game.SetActive(false);
+		game.AddComponent<GalraTix.SceneInitializer>();
+		game.AddComponent<ActionVisualReferencer>();
+		GameObject tile = new GameObject("Tile");
+		tile.SetActive(false);
+		VisualTile tilePrefab = tile.AddComponent<VisualTile>();
+		Set(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
+		MapVisualizer mapVisualizer = game.AddComponent<MapVisualizer>();
+		Set(mapVisualizer, "tilePrefab", tilePrefab);
+		mapVisualizer.tileParent = new GameObject("Tiles").transform;
+		BoardManager boardManager = game.AddComponent<BoardManager>();
+		boardManager.mapVisualizer = mapVisualizer;
+		Set(boardManager, "playerController", game.AddComponent<PlayerController>());
+		List<Phase> phases = new List<Phase> { game.AddComponent<PlaceBoardPhase>() };
+		foreach (var turn in turns)
+		{
+			phases.Add(game.AddComponent<SubmitActsPhase>());
+			phases.Add(game.AddComponent<CalculationPhase>());
+		}
+		Set(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
+
+		PlaceBoardPhase.places = places;
+		SubmitActsPhase.turns = new Queue<Func<MapData, NewSaveableBoardAct[]>>(turns);
+		game.SetActive(true);
+		Assert.True(EngineLoop.StepUntil(() => GameSimulation.Instance.CurrentPhase == null && boardManager.CurrentTurn == turns.Length, 20));
+		return boardManager.MapData;
+	}
+
+	static PlayerObject PlayerOf(MapData mapData, long uid)
+	{
+		return mapData.GetPlayerObject_UID(uid);
+	}
+
+	static readonly TileLocation BanditStart = new TileLocation(2, 2), SniperStart = new TileLocation(5, 2);
+
+	static Dictionary<long, TileLocation> Places(TileLocation bandit, TileLocation sniper)
+	{
+		return new Dictionary<long, TileLocation> { { BanditUid, bandit }, { SniperUid, sniper } };
+	}
+
+	[Fact]
+	public void AMoveAShotAndAReloadResolveAsTheActionSettingsSay()
+	{
+		TileLocation step = new TileLocation(3, 2);
+		short ammoAfterShot = -1;
+		MapData board = PlayMatch(Places(BanditStart, SniperStart), new GearIdentifier[0],
+			// Turn 1: the Bandit walks one tile towards the Sniper.
+			mapData => new NewSaveableBoardAct[] { new SaveableMoveAct(PlayerOf(mapData, BanditUid), new List<TileMove> { new TileMove(mapData.tiles[step], false) }) },
+			// Turn 2: the Bandit shoots the Sniper two tiles away (a bullet is Attack on a Sniper: its death).
+			mapData => new NewSaveableBoardAct[] { new SaveableBanditShootAct(PlayerOf(mapData, BanditUid), mapData.tiles[SniperStart]) },
+			// Turn 3: the Bandit reloads.
+			mapData =>
+			{
+				ammoAfterShot = PlayerOf(mapData, BanditUid).ammo.GetValue();
+				return new NewSaveableBoardAct[] { new SaveableReloadAct(PlayerOf(mapData, BanditUid)) };
+			});
+
+		PlayerObject bandit = PlayerOf(board, BanditUid);
+		Assert.Equal(board.tiles[step], bandit.currentPosition.GetValue());
+		PlayerObject sniper = PlayerOf(board, SniperUid);
+		Assert.True(sniper.dead.GetValue());
+		Assert.DoesNotContain(sniper, board.playerObjects);
+		// The Bandit's class has 2 rounds: the shot spent one, the reload filled the gun again.
+		Assert.Equal(2, bandit.maxAmmo.GetValue());
+		Assert.Equal(1, ammoAfterShot);
+		Assert.Equal(2, bandit.ammo.GetValue());
+	}
+}
