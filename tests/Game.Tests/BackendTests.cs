@@ -1,12 +1,39 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Brameren;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The backend client: the reader of the server's replies.
+/// The backend client as the program joins it: ServerMessenger and Dataset over StubConnection with
+/// the offline server (OfflineStubContext), on the engine's frame loop.
 /// </summary>
 public class BackendTests
 {
+	/// <summary>
+	/// A fresh device (its own PlayerPrefs folder) with the user id 1 in the keychain, and the
+	/// Foxglove object as the start builds it.
+	/// </summary>
+	static Dataset Connect()
+	{
+		EngineLoop.Reset();
+		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "backend-tests", Guid.NewGuid().ToString("N"));
+		DataManager.Create();
+		Keychain.Set("uid", "1");
+		StubConnection connection = new StubConnection();
+		connection.RegisterContext("1", new OfflineStubContext());
+		GameObject go = new GameObject("Foxglove");
+		go.SetActive(false);
+		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
+		messenger.SetConnection(connection);
+		Dataset dataset = go.AddComponent<Dataset>();
+		dataset.model = "user";
+		dataset.messenger = messenger;
+		go.SetActive(true);
+		return dataset;
+	}
+
 	static ParseToken[] Tokens(object list)
 	{
 		return ((List<ParseNode>)list).ConvertAll(n => n.token).ToArray();
@@ -37,5 +64,59 @@ public class BackendTests
 		Assert.Empty(Parse.Tree("{\"a\":}", 0));
 		Assert.Empty(Parse.Tree("{\"a\":[1,2}", 0));
 		Assert.Empty(Parse.Tree("{\"a\":\"x", 0));
+	}
+
+	[Fact]
+	public void ASessionBringsTheNewPlayersProfileFromTheDataSheetsToTheDataset()
+	{
+		Dataset dataset = Connect();
+
+		Assert.True(EngineLoop.StepUntil(() => dataset.GetSection("profile") != null, 300));
+		DataSection profile = dataset.GetSection("profile");
+		long gold;
+		int level;
+		Assert.True(profile.Get("gold", out gold, 0L));
+		Assert.True(profile.Get("level", out level, 0));
+		Assert.Equal(1, level);
+		TownTiersIdentifier tier = DataManager.UserLevelModel.GetHighestTownTierForLevel(1);
+		Assert.True(gold >= DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(tier)));
+		int classes = 0;
+		dataset.EnumSections("character", ds => classes++);
+		Assert.Equal(DataManager.PlayerClassModel.GetClassList().Count, classes);
+		// the reply's uid and token are kept on the device
+		Assert.Equal("offline-1", Keychain.Get("token", string.Empty));
+	}
+
+	[Fact]
+	public void ACommandsErrorReplyReachesTheCallerAndAHandledRefusalChangesNothing()
+	{
+		Dataset dataset = Connect();
+		Assert.True(EngineLoop.StepUntil(() => dataset.GetSection("profile") != null, 300));
+
+		string error = null;
+		bool answered = false;
+		dataset.Execute("no such command", json => { }, (err, recv, changes) => { error = err; answered = true; });
+		Assert.True(EngineLoop.StepUntil(() => answered, 100));
+		Assert.Equal("ERR_UNKNOWN_COMMAND", error);
+
+		// more gold than the player's stars buy: NOT_ENOUGH_CURRENCY and the balances stay
+		long stars, gold;
+		dataset.GetSection("profile").Get("stars", out stars, 0L);
+		dataset.GetSection("profile").Get("gold", out gold, 0L);
+		long amount = 1;
+		while (amount < 1000000000000L && DataManager.SettingsModel.GetStarsToBuyGoldAmount(amount) <= stars)
+		{
+			amount *= 10;
+		}
+		Assert.True(DataManager.SettingsModel.GetStarsToBuyGoldAmount(amount) > stars);
+		Dictionary<string, ParseNode> result = null;
+		dataset.Execute("buy gold amount", json => json.Name("amount").Value(amount), (err, recv, changes) => { error = err; result = recv; });
+		Assert.True(EngineLoop.StepUntil(() => result != null, 100));
+		int notEnough;
+		Assert.True(TSFoxgloveExtensions.TSFoxgloveExtensions.TryGetValue(result, "NOT_ENOUGH_CURRENCY", out notEnough));
+		Assert.Equal(1, notEnough);
+		long after;
+		dataset.GetSection("profile").Get("gold", out after, 0L);
+		Assert.Equal(gold, after);
 	}
 }

@@ -30,8 +30,8 @@ public class MatchTests
 			BoardManager.Instance.OnMapCreated(mapData, DataManager.MapSettingModel.GetMapSpawnObjects(gameModeData.mapSetting, gameModeData.matchRules));
 			foreach (MultiplayerCollectionData player in MultiplayerPlayerManager.Instance.PlayersData)
 				new PlayerObject(mapData, player, player.selectedClasses[0], mapData.tiles[places[player.uid]]);
-			// The Bandit plays the local player.
-			MultiplayerPlayerManager.Instance.playingPlayerData = MultiplayerPlayerManager.Instance.PlayersData[0];
+			// The Sniper plays the local player; the Bandit is another player's (his gear use is reported by his client).
+			MultiplayerPlayerManager.Instance.playingPlayerData = MultiplayerPlayerManager.Instance.PlayersData[1];
 			yield break;
 		}
 	}
@@ -101,7 +101,8 @@ public class MatchTests
 		MatchRules rules = DataManager.MatchRulesModel.CreateMatchRulesFromId(DataManager.TownTiersModel.GetMatchRules(TownTiersIdentifier.CopperCreek));
 		GameController.Instance.CacheGameModeData(GameModeData.CreateDataFromParams(TownTiersIdentifier.CopperCreek, rules, rules.mapFilters[0]));
 		new GameObject("NetworkConnectionManager").AddComponent<NetworkConnectionManager>();
-		new GameObject("PlayerProfile").AddComponent<PlayerProfile>().UID = BanditUid;
+		new GameObject("PlayerProfile").AddComponent<PlayerProfile>().UID = SniperUid;
+		new GameObject("MetaGame").AddComponent<MetaGame>();
 		MultiplayerPlayerManager players = new GameObject("MultiplayerPlayerManager").AddComponent<MultiplayerPlayerManager>();
 		players.SetMultiplayerData(new MultiplayerData(MultiplayerResponseType.Success, rules.mapFilters[0],
 			new[] { Player(BanditUid, PlayerClassIdentifier.Bandit, banditGear), Player(SniperUid, PlayerClassIdentifier.Sniper) }, 7, string.Empty));
@@ -174,5 +175,94 @@ public class MatchTests
 		Assert.Equal(2, bandit.maxAmmo.GetValue());
 		Assert.Equal(1, ammoAfterShot);
 		Assert.Equal(2, bandit.ammo.GetValue());
+	}
+
+	[Fact]
+	public void PoisonTicksDownEachTurnAndKillsWhenItRunsOut()
+	{
+		PoisonAilment poison = null;
+		short remainingAfterFirstTurn = -1;
+		bool aliveAfterFirstTurn = false;
+		MapData board = PlayMatch(Places(BanditStart, SniperStart), new GearIdentifier[0],
+			// Turn 1: the Sniper is poisoned by the Bandit with a timer of 2 (as a poisoning interaction does).
+			mapData =>
+			{
+				poison = new PoisonAilment(mapData, PlayerOf(mapData, SniperUid), PlayerOf(mapData, BanditUid), 2);
+				return new NewSaveableBoardAct[0];
+			},
+			mapData =>
+			{
+				remainingAfterFirstTurn = poison.deathTimerRemaining;
+				aliveAfterFirstTurn = !PlayerOf(mapData, SniperUid).dead.GetValue();
+				return new NewSaveableBoardAct[0];
+			});
+
+		Assert.Equal(1, remainingAfterFirstTurn);
+		Assert.True(aliveAfterFirstTurn);
+		Assert.Equal(0, poison.deathTimerRemaining);
+		Assert.True(PlayerOf(board, SniperUid).dead.GetValue());
+	}
+
+	[Fact]
+	public void AGearsLastUseDisablesItAndTakesItsAdditionAway()
+	{
+		int usesBeforeShot = -1;
+		bool fastShot = false;
+		MapData board = PlayMatch(Places(BanditStart, SniperStart), new[] { GearIdentifier.QuickDrawGloves },
+			// Turn 1: the gloves' shot goes first (fast priority) and spends their one use.
+			mapData =>
+			{
+				PlayerObject bandit = PlayerOf(mapData, BanditUid);
+				usesBeforeShot = bandit.gears[0].usesRemaining;
+				fastShot = bandit.ContainsAddition(out PassiveQuickDrawGloves gloves);
+				return new NewSaveableBoardAct[] { new SaveableBanditShootAct(bandit, mapData.tiles[SniperStart]) };
+			});
+
+		BaseGear gear = PlayerOf(board, BanditUid).gears.Single();
+		Assert.IsType<QuickDrawGlovesGear>(gear);
+		Assert.Equal(DataManager.GearModel.GetGearRecord(GearIdentifier.QuickDrawGloves).uses, usesBeforeShot);
+		Assert.Equal(1, usesBeforeShot);
+		Assert.True(fastShot);
+		Assert.Equal(0, gear.usesRemaining);
+		Assert.True(gear.disabled);
+		Assert.True(gear.additionsRemoved);
+		Assert.False(PlayerOf(board, BanditUid).ContainsAddition(out PassiveQuickDrawGloves _));
+
+		// A turn's save (as a reconnect or replay loads it) brings the spent gear back on its owner, still disabled.
+		GameSaveData save = (GameSaveData)ByteArrayWriter.ConvertToObject(ByteArrayWriter.ConvertToByteArray_Safe(BoardManager.Instance.GetBoardSaveData()));
+		TileCollection tiles = MapGeneration.CreateMap(save.mapIdentifier);
+		save.mapDataSaveData.LoadSaveData(tiles.tiles, tiles.ghostTiles);
+		Assert.NotSame(board, BoardManager.Instance.MapData);
+		PlayerObject loadedBandit = PlayerOf(BoardManager.Instance.MapData, BanditUid);
+		BaseGear loadedGear = loadedBandit.gears.Single();
+		Assert.IsType<QuickDrawGlovesGear>(loadedGear);
+		Assert.Same(loadedBandit, loadedGear.playerObject);
+		Assert.True(loadedGear.disabled);
+		Assert.Equal(0, loadedGear.usesRemaining);
+		Assert.False(loadedBandit.ContainsAddition(out PassiveQuickDrawGloves _));
+	}
+
+	[Fact]
+	public void TheScoreManagerRanksByPointsAndEndsTheMatchWithOneClassStanding()
+	{
+		bool winnerBeforeShot = true;
+		MapData board = PlayMatch(Places(BanditStart, SniperStart), new GearIdentifier[0],
+			mapData =>
+			{
+				winnerBeforeShot = BoardManager.Instance.ScoreManager.IsThereAWinner();
+				return new NewSaveableBoardAct[] { new SaveableBanditShootAct(PlayerOf(mapData, BanditUid), mapData.tiles[SniperStart]) };
+			});
+
+		IScoreManager scores = BoardManager.Instance.ScoreManager;
+		Assert.False(winnerBeforeShot);
+		// The kill scores one point for the shooter (a bullet on a Sniper is ScorePoints), short of the goal.
+		Assert.Equal(1, scores.GetScoreForPlayer(BanditUid));
+		Assert.Equal(0, scores.GetScoreForPlayer(SniperUid));
+		Assert.Equal(1, scores.GetPlayerPosition(BanditUid));
+		Assert.Equal(2, scores.GetPlayerPosition(SniperUid));
+		Assert.True(scores.TargetScore > 1);
+		Assert.Empty(scores.GetWinningPlayers());
+		// Each player brought one class, and only the Bandit's still lives: the match has a winner.
+		Assert.True(scores.IsThereAWinner());
 	}
 }

@@ -1,0 +1,969 @@
+// Stand-in for the game's backend server: the player's account as an in-process StubContext behind
+// Brameren.StubConnection. It keeps the player's sections (stored in PlayerPrefs by the base class),
+// seeds a new player from the data sheets' start values and answers each command the client sends
+// with success or the error the client handles, changing the sections the client reads. Prices,
+// unlocks and rewards come from the data sheets and the request; nothing is a canned reply.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Brameren;
+using IdentifierExtensions;
+
+public class OfflineStubContext : StubContext
+{
+	const string PROFILE = "profile";
+	const string STATS = "stats";
+	const int STRONGBOX_SLOTS = 4;
+
+	readonly Dictionary<string, Action> handlers;
+	readonly System.Random random = new System.Random();
+
+	// the ante of the match "start match" began, for "resolve match"
+	MatchAnteIdentifier? matchAnte;
+	TownTiersIdentifier matchTier = TownTiersIdentifier.CopperCreek;
+	// the private match this player hosts, if any
+	string hostedMatchId;
+
+	public OfflineStubContext()
+	{
+		handlers = new Dictionary<string, Action>
+		{
+			{ "gu3new", Sync }, { "gu3sync", Sync }, { "gu3close", Nothing }, { "gu3ip", Nothing },
+			{ "gdpr", Gdpr },
+			{ "profile update online timestamp", Nothing },
+			{ "profile check disconnected during game", Nothing },
+			{ "profile validate nickname", ValidateNick },
+			{ "profile set nickname", SetNick },
+			{ "profile reset nickchange count", () => Set(PROFILE, "nick_changes_made", 0) },
+			{ "profile set language", () => Set(PROFILE, "language_code", ReqStr("languageCode", "default")) },
+			{ "profile complete tip", () => Set(PROFILE, "gametip_fixedorder_id", ReqInt("tipIndex", 0)) },
+			{ "profile select gamemode", () => Set(PROFILE, "gamemode_selected", ReqInt("gamemode", 0)) },
+			{ "profile select class", SelectClass },
+			{ "towntier select", SelectTownTier },
+			{ "buy gold amount", BuyGold },
+			{ "buy sku", BuySku },
+			{ "cross promo viewed", () => Set(PROFILE, ReqStr("crosspromoId", "tmh_crosspromo_1"), 1) },
+			{ "start match", StartMatch },
+			{ "resolve match", ResolveMatch },
+			{ "classcards promote", Promote },
+			{ "classcards break out of jail", BreakOutOfJail },
+			{ "gear update selection", () => Set(CharacterSection(ReqInt("playerClassIdentifier", 0)), "gear_selection", ReqIntList("newGearSelection")) },
+			{ "gear seen", GearSeen },
+			{ "gear used", GearUsed },
+			{ "strongbox give", () => GiveStrongbox((StrongboxIdentifier)ReqInt("chestId", 0), ReqInt("tierId", 0), true) },
+			{ "strongbox start countdown", StartCountdown },
+			{ "strongbox open", OpenStrongbox },
+			{ "strongbox open reward ad", NoAdWatched },
+			{ "give reward ad rewards", NoAdWatched },
+			{ "warbox open", () => Send(null, "error", "ERR_NO_WARBOX") },
+			{ "warbox point test", Nothing },
+			{ "pokerbox open free", OpenFreePokerbox },
+			{ "casino check offers invalidated", Nothing },
+			{ "poker trade in hand", () => Send("UNAVAILABLE_HAND", 1) },
+			{ "claim casino reward ad", () => Send("UNAVAILABLE_HAND", 1) },
+			{ "dailyquest renew", RenewDailyQuests },
+			{ "dailyquest replace", Nothing },
+			{ "dailyquest viewed", DailyQuestsViewed },
+			{ "game event user update", Nothing },
+			{ "game event select multiplier", () => Set("gameevent_" + ReqInt("eventIndex", 0), "gameeventmultiplier_selected", ReqInt("eventMultiplier", 0)) },
+			{ "game event claim reward", ClaimEventReward },
+			{ "develop give fame", () => Inc("gameevent_" + ReqInt("eventIndex", 0), "fame", ReqInt("amount", 0)) },
+			{ "wanted player check expiration", CheckWantedExpiration },
+			{ "get friends", () => Send("friends", new List<string>()) },
+			{ "private match lobby host", HostPrivateMatch },
+			{ "private match lobby clear", ClearPrivateMatch },
+			{ "private match host invite", PrivateMatchInvite },
+			{ "private match host cancel invite", PrivateMatchInvite },
+			{ "private match client invite accept", () => Send("NO_INVITE", 1) },
+			{ "private match client invite decline", Nothing },
+			{ "tutorial start chapter", () => Set(PROFILE, "tutorial_chapter", ReqInt("chapterIndex", 0)) },
+			{ "tutorial complete chapter", CompleteTutorialChapter },
+			{ "tutorial complete on demand", () => Set("tutorialod_" + ReqInt("chapterIndex", 0), "completed", 1) },
+			{ "tutorial force completed", () => { Set(PROFILE, "tutorial_completed", 1); Set(PROFILE, "tutorial_chapter", 0); } },
+			{ "tutorial reset on demand", ResetOnDemandTutorials },
+		};
+	}
+
+	/// <summary>
+	/// A new player: the profile from the data sheets' start values (currencies, level 1 and the
+	/// town tier it unlocks, the first tutorial chapter, a team of the first unlocked classes),
+	/// zeroed stats, and a section per available class and per gear.
+	/// </summary>
+	public override void InitData()
+	{
+		string nick = DataManager.SettingsModel.TryGetRandomBotName();
+		TownTiersIdentifier tier = DataManager.UserLevelModel.GetHighestTownTierForLevel(1);
+		long ante = DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(tier));
+		Set(PROFILE, "nick", string.IsNullOrEmpty(nick) ? "Player " + uid : nick, false);
+		Set(PROFILE, "nick_changes_made", 0, false);
+		Set(PROFILE, "language_code", "default", false);
+		Set(PROFILE, "gold", Math.Max(Setting(SettingsIdentifier.CurrencyInitialGold), ante), false);
+		Set(PROFILE, "stars", (long)Setting(SettingsIdentifier.CurrencyInitialStars), false);
+		Set(PROFILE, "spurs", (long)Setting(SettingsIdentifier.CurrencyInitialSpurs), false);
+		Set(PROFILE, "xp", 0, false);
+		Set(PROFILE, "level", 1, false);
+		Set(PROFILE, "towntier_selected", (int)tier, false);
+		Set(PROFILE, "tutorial_completed", 0, false);
+		Set(PROFILE, "tutorial_chapter", (int)DataManager.TutorialChaptersModel.GetNextChapter(TutorialChaptersIdentifier.None), false);
+		Set(PROFILE, "pokercards_part1", 0, false);
+		Set(PROFILE, "pokercards_part2", 0, false);
+		foreach (string key in new[] { "sessionsCount", "goldLifetime", "starsLifetime", "spursLifetime", "goldSpent", "starsSpent", "spursSpent", "matchesPlayed" })
+		{
+			Set(STATS, key, 0, false);
+		}
+
+		List<int> team = new List<int>();
+		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
+		{
+			string section = CharacterSection((int)c);
+			Set(section, "class_index", (int)c, false);
+			Set(section, "is_available", 1, false);
+			Set(section, "is_unlocked", DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= 1 ? 1 : 0, false);
+			Set(section, "active_rarity", (int)CardRarityIdentifier.Common, false);
+			for (int r = 1; r <= 5; r++)
+			{
+				Set(section, "card_count_" + r, 0, false);
+			}
+			Set(section, "gear_selection", new List<int>(), false);
+			if (team.Count < 3 && GetInt(section, "is_unlocked") == 1)
+			{
+				team.Add((int)c);
+			}
+		}
+		while (team.Count < 3)
+		{
+			team.Add((int)PlayerClassIdentifier.None);
+		}
+		Set(PROFILE, "class_team_selected", team, false);
+
+		foreach (GearIdentifier g in DataManager.GearModel.GetGearsList())
+		{
+			string section = "gear_" + (int)g;
+			Set(section, "is_unlocked", DataManager.UserLevelModel.GetLevelToUnlockGear(g) <= 1 ? 1 : 0, false);
+			Set(section, "is_purchased", 0, false);
+			Set(section, "is_seen", 0, false);
+			Set(section, "active_cooldown", 0, false);
+		}
+	}
+
+	public override void Execute(string msgId)
+	{
+		Action handler;
+		if (msgId != null && handlers.TryGetValue(msgId, out handler))
+		{
+			try
+			{
+				handler();
+			}
+			catch (Exception ex)
+			{
+				UnityEngine.Debug.LogException(ex);
+				Send(null, "error", "ERR_SERVER");
+			}
+		}
+		else
+		{
+			Send(null, "error", "ERR_UNKNOWN_COMMAND");
+		}
+	}
+
+	// SESSION ------------------------------------
+
+	void Nothing()
+	{
+	}
+
+	/// <summary>
+	/// gu3new and gu3sync: the account's id and token and every section, with a full-sync mark.
+	/// </summary>
+	void Sync()
+	{
+		Inc(STATS, "sessionsCount", 1);
+		SendAllData();
+		Send(null, "uid", uid);
+		Send(null, "token", "offline-" + uid);
+	}
+
+	void Gdpr()
+	{
+		Set(PROFILE, "optOut", ReqInt("optOut", 0));
+		Set(PROFILE, "termsVersion", ReqInt("termsVer", 0));
+		Set(PROFILE, "fbVersion", ReqInt("fbVer", 0));
+	}
+
+	// PROFILE ------------------------------------
+
+	void ValidateNick()
+	{
+		if (DataManager.SettingsModel.ValidateUserNameOffline(ReqStr("newNick", string.Empty)))
+		{
+			Send("valid_nick", 1);
+		}
+	}
+
+	/// <summary>
+	/// A valid nick within the allowed number of changes (MAX_NICK_CHANGES, at least 1).
+	/// </summary>
+	void SetNick()
+	{
+		string nick = ReqStr("newNick", string.Empty);
+		int changes = GetInt(PROFILE, "nick_changes_made");
+		if (changes >= Math.Max(1, Setting(SettingsIdentifier.MAX_NICK_CHANGES)) || !DataManager.SettingsModel.ValidateUserNameOffline(nick))
+		{
+			return;
+		}
+		Set(PROFILE, "nick", nick);
+		Set(PROFILE, "nick_changes_made", changes + 1);
+		Send("new_nick", nick);
+	}
+
+	/// <summary>
+	/// Puts an available, unlocked class at teamIndex; a class already in the team swaps places
+	/// with the one there, otherwise the displaced class moves to an empty place.
+	/// </summary>
+	void SelectClass()
+	{
+		int classIndex = ReqInt("classIndex", 0);
+		int teamIndex = ReqInt("teamIndex", -1);
+		List<int> team = GetIntList(PROFILE, "class_team_selected");
+		string section = CharacterSection(classIndex);
+		if (!HasSection(section) || GetInt(section, "is_available") != 1 || GetInt(section, "is_unlocked") != 1 || teamIndex < 0 || teamIndex >= team.Count)
+		{
+			Send("success", 0);
+			return;
+		}
+		int existing = team.IndexOf(classIndex);
+		int empty = team.IndexOf((int)PlayerClassIdentifier.None);
+		if (existing != -1)
+		{
+			team[existing] = team[teamIndex];
+		}
+		else if (empty != -1)
+		{
+			team[empty] = team[teamIndex];
+		}
+		team[teamIndex] = classIndex;
+		Set(PROFILE, "class_team_selected", team);
+		Send("success", 1);
+	}
+
+	void SelectTownTier()
+	{
+		TownTiersIdentifier tier = (TownTiersIdentifier)ReqInt("townTierIdentifier", 0);
+		if (GetInt(PROFILE, "level") < DataManager.UserLevelModel.GetLevelToUnlockTownTierId(tier))
+		{
+			Send("NOT_ENOUGH_LEVEL", 1);
+			return;
+		}
+		Set(PROFILE, "towntier_selected", (int)tier);
+	}
+
+	// CURRENCIES -----------------------------------
+
+	static string CurrencyKey(BPCurrencyType currency)
+	{
+		return currency.ToString().ToLowerInvariant();
+	}
+
+	/// <summary>
+	/// Takes amount of currency, or answers NOT_ENOUGH_CURRENCY with the type and the shortfall.
+	/// </summary>
+	bool Pay(BPCurrencyType currency, long amount)
+	{
+		string key = CurrencyKey(currency);
+		long balance = GetLong(PROFILE, key);
+		if (balance < amount)
+		{
+			Send("NOT_ENOUGH_CURRENCY", 1);
+			Send("NOT_ENOUGH_CURRENCY_TYPE", currency.ToString());
+			Send("NOT_ENOUGH_CURRENCY_AMOUNT", (int)(amount - balance));
+			return false;
+		}
+		Set(PROFILE, key, balance - amount);
+		Inc(STATS, key + "Spent", (int)amount);
+		return true;
+	}
+
+	void Grant(BPCurrencyType currency, long amount)
+	{
+		string key = CurrencyKey(currency);
+		Set(PROFILE, key, GetLong(PROFILE, key) + amount);
+		Inc(STATS, key + "Lifetime", (int)amount);
+	}
+
+	void BuyGold()
+	{
+		long amount = ReqInt("amount", 0);
+		if (amount > 0 && Pay(BPCurrencyType.Stars, DataManager.SettingsModel.GetStarsToBuyGoldAmount(amount)))
+		{
+			Grant(BPCurrencyType.Gold, amount);
+		}
+	}
+
+	/// <summary>
+	/// A store item priced in game currency. Items sold for money go through the app store, which
+	/// is not here: they answer PURCHASE_FAILED.
+	/// </summary>
+	void BuySku()
+	{
+		TownIdentifier sku = (TownIdentifier)ReqInt("sku", 0);
+		TownRecord record = DataManager.TownModel.GetRecord(sku);
+		if (record == null || !record.isActive)
+		{
+			Send(record == null ? "INVALID_SKU" : "UNAVAILABLE", 1);
+			return;
+		}
+		BPCurrencyType currency;
+		long price;
+		if (!DataManager.TownModel.TryGetIngameCurrencyToPurchase(sku, out currency, out price))
+		{
+			Send("PURCHASE_FAILED", 1);
+			return;
+		}
+		if (!Pay(currency, price))
+		{
+			return;
+		}
+		int value;
+		int.TryParse(record.rewardValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+		switch (record.rewardCategory)
+		{
+			case RewardCategory.Gold: Grant(BPCurrencyType.Gold, value); break;
+			case RewardCategory.Stars: Grant(BPCurrencyType.Stars, value); break;
+			case RewardCategory.Gear:
+				Set("gear_" + value, "is_purchased", 1);
+				Set("gear_" + value, "is_unlocked", 1);
+				break;
+			case RewardCategory.Strongbox:
+				Send("RANDOMREWARDS", RewardsJson(StrongboxRewards((StrongboxIdentifier)value, GetInt(PROFILE, "towntier_selected"))));
+				break;
+			case RewardCategory.Pokerbox:
+				Send("RANDOMREWARDS", RewardsJson(PokerCards(value)));
+				break;
+		}
+	}
+
+	// MATCHES ------------------------------------
+
+	/// <summary>
+	/// Takes the match ante in gold (a custom match costs the private match price).
+	/// </summary>
+	void StartMatch()
+	{
+		matchTier = (TownTiersIdentifier)ReqInt("townTierId", 0);
+		MatchAnteIdentifier requested = (MatchAnteIdentifier)ReqInt("matchAnteIdentifier", 0);
+		long ante = ReqInt("isCustomMatch", 0) == 1 ? Setting(SettingsIdentifier.PRIVATE_MATCH_COST) : DataManager.MatchAnteModel.GetMatchAnte(requested);
+		if (GetLong(PROFILE, "gold") < ante)
+		{
+			Send("errCode", "NOT_ENOUGH_GOLD");
+			return;
+		}
+		Pay(BPCurrencyType.Gold, ante);
+		matchAnte = requested;
+	}
+
+	/// <summary>
+	/// Pays out the started match: the ante's payout for the end position plus the bounty, holdup
+	/// and swindle gold the match reports; XP from the EarningsXP settings with the level that
+	/// follows from it; a strongbox for the positions StrongboxEarnedOnPosition lists.
+	/// </summary>
+	void ResolveMatch()
+	{
+		int[] positions = Ints(ReqStr("allEndPositionsString", string.Empty));
+		int position = ReqInt("playerEndPosition", 0);
+		long gold = matchAnte.HasValue ? DataManager.MatchAnteModel.GetMatchRewardForPosition(matchAnte.Value, positions, position) : 0;
+		gold += ReqInt("wantedBountyEarned", 0) + ReqInt("holdupGold", 0) + ReqInt("swindleGold", 0);
+		if (gold > 0)
+		{
+			Grant(BPCurrencyType.Gold, gold);
+		}
+		int kills = ReqInt("kills", 0);
+		int[] placements = Ints(SettingText(SettingsIdentifier.EarningsXPPlacements));
+		int xp = (position >= 1 && position <= placements.Length ? placements[position - 1] : 0)
+			+ kills * Setting(SettingsIdentifier.EarningsXPPerKill)
+			- (kills == 0 ? Setting(SettingsIdentifier.EarningsXPNoKillsPenalty) : 0)
+			+ ReqInt("revenge", 0) * Setting(SettingsIdentifier.EarningsXPPerRevenge)
+			+ ReqInt("distinctions", 0) * Setting(SettingsIdentifier.EarningsXPPerDistinction)
+			- ReqInt("deaths", 0) * Setting(SettingsIdentifier.EarningsXPPerDeathPenalty);
+		AddXP(Math.Max(0, xp));
+		Inc(STATS, "matchesPlayed", 1);
+		Set(PROFILE, "wanted_streak", ReqInt("killStreak", 0));
+		Set(PROFILE, "wanted_bounty", ReqInt("wantedBounty", 0));
+		Set(PROFILE, "wanted_timestamp", TimeHelper.now);
+		if (Array.IndexOf(Ints(SettingText(SettingsIdentifier.StrongboxEarnedOnPosition)), position) != -1)
+		{
+			StrongboxRewardsIdentifier[] boxes = DataManager.SettingsModel.GetStoreStrongboxRewardsForRank(GetInt(PROFILE, "level"));
+			if (boxes != null && boxes.Length > 0)
+			{
+				StrongboxIdentifier box = DataManager.StrongboxRewardsModel.GetStrongboxIdentifierFromId(boxes[random.Next(boxes.Length)]);
+				if (GiveStrongbox(box, (int)matchTier, false))
+				{
+					Send("chest_index", (int)box);
+				}
+			}
+		}
+		matchAnte = null;
+	}
+
+	/// <summary>
+	/// Adds XP and raises the level to the highest USER LEVEL row whose total XP it reaches;
+	/// classes and gear of the tiers unlocked on the way are unlocked.
+	/// </summary>
+	void AddXP(int amount)
+	{
+		int xp = GetInt(PROFILE, "xp") + amount;
+		Set(PROFILE, "xp", xp);
+		int level = GetInt(PROFILE, "level");
+		foreach (KeyValuePair<int, int> row in LevelXP())
+		{
+			if (xp >= row.Value && row.Key > level)
+			{
+				level = row.Key;
+			}
+		}
+		if (level == GetInt(PROFILE, "level"))
+		{
+			return;
+		}
+		Set(PROFILE, "level", level);
+		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
+		{
+			if (DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= level)
+			{
+				Set(CharacterSection((int)c), "is_unlocked", 1);
+			}
+		}
+		foreach (GearIdentifier g in DataManager.GearModel.GetGearsList())
+		{
+			if (DataManager.UserLevelModel.GetLevelToUnlockGear(g) <= level)
+			{
+				Set("gear_" + (int)g, "is_unlocked", 1);
+			}
+		}
+	}
+
+	static Dictionary<int, int> levelXP;
+
+	/// <summary>
+	/// Total XP per level, from the USER LEVEL sheet (read once).
+	/// </summary>
+	static Dictionary<int, int> LevelXP()
+	{
+		if (levelXP == null)
+		{
+			levelXP = new Dictionary<int, int>();
+			CSVReader csv = CSVReader.LoadFromFile(DataManager.DATA_SHEET_FOLDER + DataSheetType.UserLevel.GetIdentifier());
+			while (csv.columns != null && csv.NextLine())
+			{
+				int level, xp;
+				if (csv.Get("identifier", out level) && csv.Get("totalxpreq", out xp))
+				{
+					levelXP[level] = xp;
+				}
+			}
+		}
+		return levelXP;
+	}
+
+	// CLASS CARDS AND GEAR ---------------------------
+
+	static string CharacterSection(int classIndex)
+	{
+		return "character_card_" + classIndex;
+	}
+
+	/// <summary>
+	/// Raises the class to the next rarity for the CARD RARITY sheet's cards and spurs.
+	/// </summary>
+	void Promote()
+	{
+		string section = CharacterSection(ReqInt("playerClassIdentifier", 0));
+		if (!HasSection(section))
+		{
+			Send(null, "error", "ERR_UNKNOWN_CLASS");
+			return;
+		}
+		CardRarityIdentifier rarity = (CardRarityIdentifier)GetInt(section, "active_rarity");
+		string cards = "card_count_" + (int)rarity;
+		int needed = DataManager.CardRarityModel.GetCardsRequiredForPromote(rarity);
+		if (!DataManager.CardRarityModel.CanPromoteFromRarity(rarity))
+		{
+			Send("MAX_RARITY", 1);
+		}
+		else if (GetInt(section, cards) < needed)
+		{
+			Send("NOT_ENOUGH_CARDS", 1);
+		}
+		else if (Pay(BPCurrencyType.Spurs, DataManager.CardRarityModel.GetPromoteCost(rarity)))
+		{
+			Set(section, cards, GetInt(section, cards) - needed);
+			Set(section, "active_rarity", (int)rarity + 1);
+		}
+	}
+
+	void BreakOutOfJail()
+	{
+		string section = CharacterSection(ReqInt("playerClassIdentifier", 0));
+		if (!HasSection(section) || GetInt(section, "is_available") != 1)
+		{
+			Send("NOT_AVAILABLE", 1);
+		}
+		else if (GetInt(section, "is_unlocked") == 1)
+		{
+			Send("ALREADY_UNLOCKED", 1);
+		}
+		else
+		{
+			Set(section, "is_unlocked", 1);
+		}
+	}
+
+	/// <summary>
+	/// Every unlocked gear counts as seen.
+	/// </summary>
+	void GearSeen()
+	{
+		foreach (GearIdentifier g in DataManager.GearModel.GetGearsList())
+		{
+			string section = "gear_" + (int)g;
+			if (GetInt(section, "is_unlocked") == 1 && GetInt(section, "is_seen") != 1)
+			{
+				Set(section, "is_seen", 1);
+			}
+		}
+	}
+
+	void GearUsed()
+	{
+		GearIdentifier gear = (GearIdentifier)ReqInt("gearIndex", 0);
+		Set("gear_" + (int)gear, "active_cooldown", DataManager.GearModel.GetCooldownForId(gear));
+	}
+
+	// STRONGBOXES -------------------------------------
+
+	static string StrongboxSection(int slot)
+	{
+		return "strongbox_" + slot;
+	}
+
+	/// <summary>
+	/// Puts the box into the first free slot; with every slot taken it answers CHEST_SLOTS_FULL
+	/// when asked to.
+	/// </summary>
+	bool GiveStrongbox(StrongboxIdentifier box, int tier, bool reportFull)
+	{
+		for (int slot = 0; slot < STRONGBOX_SLOTS; slot++)
+		{
+			string section = StrongboxSection(slot);
+			if (HasSection(section))
+			{
+				continue;
+			}
+			Set(section, "chest_index", (int)box);
+			Set(section, "tier_index", tier);
+			Set(section, "status", (int)SlotState.Idle);
+			Set(section, "countdown_started_timestamp", 0L);
+			Set(section, "wanted_multiplier", "1");
+			return true;
+		}
+		if (reportFull)
+		{
+			Send("CHEST_SLOTS_FULL", 1);
+		}
+		return false;
+	}
+
+	void StartCountdown()
+	{
+		int slot = ReqInt("slotIndex", -1);
+		string section = StrongboxSection(slot);
+		if (!HasSection(section))
+		{
+			Send("NO_CHEST", 1);
+			return;
+		}
+		if (GetInt(section, "status") != (int)SlotState.Idle)
+		{
+			Send("INVALID_CHEST_STATUS", 1);
+			return;
+		}
+		for (int other = 0; other < STRONGBOX_SLOTS; other++)
+		{
+			if (HasSection(StrongboxSection(other)) && GetInt(StrongboxSection(other), "status") == (int)SlotState.Countdown)
+			{
+				Send("OTHER_CHEST_ALREADY_OPENING", 1);
+				return;
+			}
+		}
+		Set(section, "status", (int)SlotState.Countdown);
+		Set(section, "countdown_started_timestamp", TimeHelper.now);
+	}
+
+	/// <summary>
+	/// Opens a box whose countdown (STRONGBOX sheet) has run out for free; an earlier opening costs
+	/// the StrongboxCountdownSkipCost in stars. The rewards go to the player and the slot empties.
+	/// </summary>
+	void OpenStrongbox()
+	{
+		string section = StrongboxSection(ReqInt("slotIndex", -1));
+		if (!HasSection(section))
+		{
+			Send("NO_CHEST", 1);
+			return;
+		}
+		StrongboxIdentifier box = (StrongboxIdentifier)GetInt(section, "chest_index");
+		int status = GetInt(section, "status");
+		long ready = GetLong(section, "countdown_started_timestamp") + DataManager.StrongboxModel.GetSecondsToOpen(box) * 1000L;
+		if (status != (int)SlotState.Idle && status != (int)SlotState.Countdown && status != (int)SlotState.Ready)
+		{
+			Send("INVALID_CHEST_STATUS", 1);
+			return;
+		}
+		bool free = status == (int)SlotState.Ready || (status == (int)SlotState.Countdown && TimeHelper.now >= ready);
+		if (!free && !Pay(BPCurrencyType.Stars, Setting(SettingsIdentifier.StrongboxCountdownSkipCost)))
+		{
+			return;
+		}
+		Send("CHEST_REWARDS", RewardsJson(StrongboxRewards(box, GetInt(section, "tier_index"))));
+		Send("strongboxIdentifier", (int)box);
+		Send("wantedMultiplier", GetStr(section, "wanted_multiplier"));
+		DeleteSection(section);
+	}
+
+	/// <summary>
+	/// Ads are never available here, so no ad was watched.
+	/// </summary>
+	void NoAdWatched()
+	{
+		Send("ERROR", "NO_AD_WATCHED");
+	}
+
+	/// <summary>
+	/// Grants the guaranteed rewards of the box's STRONGBOX REWARDS row (the one for the tier
+	/// where there is one), each a random amount in its range; cards go to a random unlocked
+	/// class.
+	/// </summary>
+	List<Dictionary<string, object>> StrongboxRewards(StrongboxIdentifier box, int tier)
+	{
+		List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
+		StrongboxRewardsIdentifier row = default(StrongboxRewardsIdentifier);
+		bool found = false;
+		foreach (StrongboxRewardsIdentifier id in Enum.GetValues(typeof(StrongboxRewardsIdentifier)))
+		{
+			if (DataManager.StrongboxRewardsModel.GetStrongboxIdentifierFromId(id) == box && (!found || id.GetIdentifier().EndsWith("-" + tier)))
+			{
+				row = id;
+				found = true;
+			}
+		}
+		if (!found)
+		{
+			return rewards;
+		}
+		List<int> classes = new List<int>();
+		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
+		{
+			if (GetInt(CharacterSection((int)c), "is_unlocked") == 1)
+			{
+				classes.Add((int)c);
+			}
+		}
+		foreach (StrongboxRewardsModel.GuarenteedRewardObject drop in DataManager.StrongboxRewardsModel.GetGuarenteedRewards(row, false))
+		{
+			int amount = random.Next(drop.min, Math.Max(drop.min, drop.max) + 1);
+			Dictionary<string, object> reward = new Dictionary<string, object> { { "rarity", drop.type.ToString().ToUpperInvariant() }, { "identifier", 0 }, { "amount", amount } };
+			switch (drop.type)
+			{
+				case StrongboxRewardsModel.GuarenteedRewardType.Gold: Grant(BPCurrencyType.Gold, amount); break;
+				case StrongboxRewardsModel.GuarenteedRewardType.Stars: Grant(BPCurrencyType.Stars, amount); break;
+				case StrongboxRewardsModel.GuarenteedRewardType.Spurs: Grant(BPCurrencyType.Spurs, amount); break;
+				default:
+					CardRarityIdentifier rarity;
+					if (classes.Count == 0 || !Enum.TryParse(drop.type.ToString(), out rarity))
+					{
+						continue;
+					}
+					int c = classes[random.Next(classes.Count)];
+					string key = "card_count_" + (int)rarity;
+					int before = GetInt(CharacterSection(c), key);
+					Set(CharacterSection(c), key, before + amount);
+					reward["identifier"] = c;
+					reward["cardsOfRarityBefore"] = before;
+					reward["cardsOfRarityAfter"] = before + amount;
+					break;
+			}
+			rewards.Add(reward);
+		}
+		return rewards;
+	}
+
+	static string RewardsJson(List<Dictionary<string, object>> rewards)
+	{
+		Json json = new Json().BeginObject().Name("ServerRewards").BeginArray();
+		foreach (Dictionary<string, object> reward in rewards)
+		{
+			json.BeginObject();
+			foreach (KeyValuePair<string, object> kv in reward)
+			{
+				if (kv.Value is string) json.Name(kv.Key).Value((string)kv.Value);
+				else json.Name(kv.Key).Value((int)kv.Value);
+			}
+			json.EndObject();
+		}
+		return json.EndArray().EndObject().ToString();
+	}
+
+	// POKER CARDS --------------------------------------
+
+	/// <summary>
+	/// Gives count random poker cards of the 52 (two bit masks in the profile); a card already
+	/// owned turns into DuplicatePokerCardToGold gold.
+	/// </summary>
+	List<Dictionary<string, object>> PokerCards(int count)
+	{
+		List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
+		for (int i = 0; i < count; i++)
+		{
+			int card = random.Next(52);
+			string key = card < 32 ? "pokercards_part1" : "pokercards_part2";
+			int bit = 1 << (card % 32);
+			int mask = GetInt(PROFILE, key);
+			Dictionary<string, object> reward = new Dictionary<string, object> { { "rarity", "POKER" }, { "identifier", card }, { "amount", 1 } };
+			if ((mask & bit) != 0)
+			{
+				int gold = Setting(SettingsIdentifier.DuplicatePokerCardToGold);
+				Grant(BPCurrencyType.Gold, gold);
+				reward["turnedToGoldAmount"] = gold;
+			}
+			else
+			{
+				Set(PROFILE, key, mask | bit);
+			}
+			rewards.Add(reward);
+		}
+		return rewards;
+	}
+
+	/// <summary>
+	/// One free poker card per POKERBOX_FREE_COOLDOWN seconds.
+	/// </summary>
+	void OpenFreePokerbox()
+	{
+		long last = GetLong(PROFILE, "freecards_timestamp");
+		if (last > 0 && TimeHelper.now < last + Setting(SettingsIdentifier.POKERBOX_FREE_COOLDOWN) * 1000L)
+		{
+			Send("ON_COOLDOWN", 1);
+			return;
+		}
+		Set(PROFILE, "freecards_timestamp", TimeHelper.now);
+		Send("BOX_REWARDS", RewardsJson(PokerCards(1)));
+	}
+
+	// LIVE OPS --------------------------------------------
+
+	/// <summary>
+	/// A player without quests gets the DailyQuestInitialQuests of the settings.
+	/// </summary>
+	void RenewDailyQuests()
+	{
+		int[] quests = Ints(SettingText(SettingsIdentifier.DailyQuestInitialQuests));
+		for (int i = 0; i < quests.Length; i++)
+		{
+			if (HasSection("dailyquest_" + quests[i]))
+			{
+				return;
+			}
+		}
+		for (int i = 0; i < quests.Length; i++)
+		{
+			Set("dailyquest_" + quests[i], "slot_index", i);
+			Set("dailyquest_" + quests[i], "progress", 0);
+			Set("dailyquest_" + quests[i], "viewed_progress", 0);
+		}
+		Set(PROFILE, "dailyquest_renew_ts", TimeHelper.now);
+	}
+
+	void DailyQuestsViewed()
+	{
+		foreach (string id in ReqStrList("questIdentifiers"))
+		{
+			string section = "dailyquest_" + id;
+			if (HasSection(section))
+			{
+				Set(section, "viewed_progress", GetInt(section, "progress"));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Pays a FAME BOARD tier of the event once its fame is reached.
+	/// </summary>
+	void ClaimEventReward()
+	{
+		GameEventIdentifier ev = (GameEventIdentifier)ReqInt("eventIndex", 0);
+		int tier = ReqInt("tierIndex", -1);
+		string section = "gameevent_" + (int)ev;
+		FameBoardRecord record = null;
+		if (HasSection(section))
+		{
+			record = DataManager.FameBoardModel.GetTierListForBoard(DataManager.GameEventModel.GetFameBoardName(ev)).Find(r => r.tier == tier);
+		}
+		List<int> claimed = GetIntList(section, "fame_rewards_claimed");
+		if (record == null)
+		{
+			Send("INVALID_EVENT", 1);
+		}
+		else if (claimed.Contains(tier))
+		{
+			Send("ALREADY_REWARDED", 1);
+		}
+		else if (GetInt(section, "fame") < record.famePoints)
+		{
+			Send("NOT_ENOUGH_FAME", 1);
+		}
+		else
+		{
+			claimed.Add(tier);
+			Set(section, "fame_rewards_claimed", claimed);
+			Grant(BPCurrencyType.Spurs, record.spurs);
+		}
+	}
+
+	/// <summary>
+	/// A wanted streak ends WantedPlayerExpiration seconds after the last match.
+	/// </summary>
+	void CheckWantedExpiration()
+	{
+		if (GetInt(PROFILE, "wanted_streak") > 0 && TimeHelper.now > GetLong(PROFILE, "wanted_timestamp") + Setting(SettingsIdentifier.WantedPlayerExpiration) * 1000L)
+		{
+			Set(PROFILE, "wanted_streak", 0);
+			Set(PROFILE, "wanted_bounty", 0);
+		}
+	}
+
+	// PRIVATE MATCHES ----------------------------------
+
+	void HostPrivateMatch()
+	{
+		if (GetLong(PROFILE, "gold") < Setting(SettingsIdentifier.PRIVATE_MATCH_COST))
+		{
+			Send("NO_GOLD", 1);
+			return;
+		}
+		hostedMatchId = uid + "-" + TimeHelper.now;
+		Send("matchId", hostedMatchId);
+	}
+
+	/// <summary>
+	/// A lobby can start once it was hosted and not cancelled; there is nobody else to invite.
+	/// </summary>
+	void ClearPrivateMatch()
+	{
+		bool cancelled = ReqStr("isCancelled", "false") == "true";
+		Send("canStartMatch", hostedMatchId != null && !cancelled ? 1 : 0);
+		hostedMatchId = null;
+	}
+
+	void PrivateMatchInvite()
+	{
+		if (hostedMatchId == null)
+		{
+			Send("INVALID_MATCHID", 1);
+		}
+	}
+
+	// TUTORIAL ---------------------------------------------
+
+	/// <summary>
+	/// Moves the player on to the next chapter of the TUTORIAL CHAPTERS sheet; after the last one
+	/// the tutorial is completed.
+	/// </summary>
+	void CompleteTutorialChapter()
+	{
+		TutorialChaptersIdentifier chapter = (TutorialChaptersIdentifier)ReqInt("chapterIndex", 0);
+		if (chapter == TutorialChaptersIdentifier.None || (int)chapter != GetInt(PROFILE, "tutorial_chapter"))
+		{
+			Send("invalid_chapter", 1);
+			return;
+		}
+		TutorialChaptersIdentifier next = DataManager.TutorialChaptersModel.GetNextChapter(chapter);
+		Set(PROFILE, "tutorial_chapter", (int)next);
+		Send("new_chapter", (int)next);
+		if (next == TutorialChaptersIdentifier.None)
+		{
+			Set(PROFILE, "tutorial_completed", 1);
+			Send("tutorial_ended", 1);
+		}
+	}
+
+	void ResetOnDemandTutorials()
+	{
+		foreach (TutorialChaptersIdentifier chapter in Enum.GetValues(typeof(TutorialChaptersIdentifier)))
+		{
+			if (HasSection("tutorialod_" + (int)chapter))
+			{
+				DeleteSection("tutorialod_" + (int)chapter);
+			}
+		}
+	}
+
+	// HELPERS ------------------------------------------------
+
+	static int Setting(SettingsIdentifier id)
+	{
+		int value;
+		DataManager.SettingsModel.TryGetValue(id, out value);
+		return value;
+	}
+
+	static string SettingText(SettingsIdentifier id)
+	{
+		string value;
+		DataManager.SettingsModel.TryGetValue(id, out value);
+		return value;
+	}
+
+	/// <summary>
+	/// The numbers of a comma-separated text; other items are left out.
+	/// </summary>
+	static int[] Ints(string text)
+	{
+		List<int> values = new List<int>();
+		foreach (string item in (text ?? string.Empty).Split(','))
+		{
+			int v;
+			if (int.TryParse(item.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out v))
+			{
+				values.Add(v);
+			}
+		}
+		return values.ToArray();
+	}
+
+	/// <summary>
+	/// A request's argument that is a number, or dflt.
+	/// </summary>
+	new int ReqInt(string key, int dflt)
+	{
+		try
+		{
+			return base.ReqInt(key, dflt);
+		}
+		catch (InvalidCastException)
+		{
+			return dflt;
+		}
+	}
+
+	new string ReqStr(string key, string dflt)
+	{
+		try
+		{
+			return base.ReqStr(key, dflt);
+		}
+		catch (InvalidCastException)
+		{
+			return dflt;
+		}
+	}
+}
