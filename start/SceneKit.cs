@@ -32,6 +32,9 @@ internal static class SceneKit
 	/// </summary>
 	internal static readonly HashSet<string> PrefabFields = new HashSet<string>();
 
+	/// <summary>Fields ("Type.field") that the scenes leave empty: the code sets them when it runs.</summary>
+	internal static readonly HashSet<string> EmptyFields = new HashSet<string>();
+
 	/// <summary>Asset types that a scene leaves unset when it has none (the code checks them for null).</summary>
 	internal static readonly List<Type> OptionalAssets = new List<Type>();
 
@@ -185,7 +188,7 @@ internal static class SceneKit
 			{
 				if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
 					continue;
-				if (keepEmpty != null && Array.IndexOf(keepEmpty, f.Name) >= 0)
+				if ((keepEmpty != null && Array.IndexOf(keepEmpty, f.Name) >= 0) || EmptyFields.Contains(t.Name + "." + f.Name))
 					continue;
 				FillField(holder, f, parent, path, depth);
 			}

@@ -253,7 +253,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
             // position 0 becomes the leader.
             if (existingTeamIndex == 0)
             {
-                LeaderClassSelected.value = TeamSelected[teamIndex];
+                LeaderClassSelected.value = TeamSelected[existingTeamIndex];
             }
         }
         else if (emptyTeamIndex != -1)

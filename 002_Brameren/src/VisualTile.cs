@@ -78,9 +78,12 @@ public class VisualTile : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Null outside a match (no board), as for a tile with no view.
+    /// </summary>
     public static VisualTile GetVisualTile(Tile tile)
     {
-        return SingleSceneSingleton<BoardManager>.Instance.GetVisualTile(tile);
+        return SingleSceneSingleton<BoardManager>.Exists ? SingleSceneSingleton<BoardManager>.Instance.GetVisualTile(tile) : null;
     }
 
     /// <summary>

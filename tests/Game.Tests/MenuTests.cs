@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Brameren;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The menu's screens and their models as the program joins them: MetaGame and PlayerProfile over
+/// the backend client with the offline server (OfflineStubContext), on the engine's frame loop.
+/// </summary>
+public class MenuTests
+{
+	static void SetField(object target, string name, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new MissingFieldException(target.GetType().Name, name);
+	}
+
+	/// <summary>
+	/// A fresh device signed in as user 1 with the offline server, and the Managers scene's
+	/// MetaGame and PlayerProfile over its dataset, stepped until the profile is ready.
+	/// </summary>
+	static Dataset StartSession()
+	{
+		EngineLoop.Reset();
+		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "menu-tests", Guid.NewGuid().ToString("N"));
+		DataManager.Create();
+		Keychain.Set("uid", "1");
+		StubConnection connection = new StubConnection();
+		connection.RegisterContext("1", new OfflineStubContext());
+		GameObject go = new GameObject("Foxglove");
+		go.SetActive(false);
+		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
+		messenger.SetConnection(connection);
+		Dataset dataset = go.AddComponent<Dataset>();
+		dataset.model = "user";
+		dataset.messenger = messenger;
+		MetaGame meta = go.AddComponent<MetaGame>();
+		meta.Messenger = messenger;
+		meta.UserData = dataset;
+		PlayerProfile profile = go.AddComponent<PlayerProfile>();
+		SetField(profile, "UserData", dataset);
+		go.SetActive(true);
+		Assert.True(EngineLoop.StepUntil(() => profile.IsReady, 600));
+		return dataset;
+	}
+
+	static List<int> ServerTeam(Dataset dataset)
+	{
+		List<int> team = new List<int>();
+		dataset.GetSection("profile").Get("class_team_selected", team);
+		return team;
+	}
+
+	[Fact]
+	public void PickingAClassForATeamSlotSwapsItInAndTheServerKeepsTheTeam()
+	{
+		Dataset dataset = StartSession();
+		CharacterCardsFNModel cards = MetaGame.CharacterCards;
+		PlayerClassIdentifier leader = cards.TeamSelected[0];
+		PlayerClassIdentifier second = cards.TeamSelected[1];
+		Assert.NotEqual(PlayerClassIdentifier.None, second);
+
+		// the second class of the team put at the leader's place: the two swap and it leads
+		bool? answer = null;
+		Assert.True(cards.TrySelectClass(second, 0, ok => answer = ok));
+		Assert.Equal(second, cards.TeamSelected[0]);
+		Assert.Equal(leader, cards.TeamSelected[1]);
+		Assert.Equal(second, cards.LeaderClassSelected.value);
+		Assert.True(EngineLoop.StepUntil(() => answer.HasValue, 300));
+		Assert.True(answer.Value);
+		Assert.Equal(new[] { (int)second, (int)leader }, ServerTeam(dataset).GetRange(0, 2));
+		Assert.Equal(second, cards.TeamSelected[0]);
+
+		// the leader moved to the last place: the class that was there swaps in and leads
+		PlayerClassIdentifier third = cards.TeamSelected[2];
+		answer = null;
+		Assert.True(cards.TrySelectClass(second, 2, ok => answer = ok));
+		Assert.True(EngineLoop.StepUntil(() => answer.HasValue, 300));
+		Assert.True(answer.Value);
+		Assert.Equal(new[] { third, leader, second }, cards.TeamSelected);
+		Assert.Equal(third, cards.LeaderClassSelected.value);
+		Assert.Equal(Array.ConvertAll(cards.TeamSelected, c => (int)c), ServerTeam(dataset).ToArray());
+	}
+
+	[Fact]
+	public void AStrongboxCountsDownAndOpensEarlyForStarsIntoItsRewards()
+	{
+		StartSession();
+		StrongBoxFNModel boxes = MetaGame.StrongBox;
+		bool? given = null;
+		boxes.StrongboxGive(StrongboxIdentifier.Wooden, 1, ok => given = ok);
+		Assert.True(EngineLoop.StepUntil(() => given.HasValue && boxes.SlotData[0].state == SlotState.Idle, 300));
+		Assert.True(given.Value);
+		Assert.Equal(StrongboxIdentifier.Wooden, boxes.SlotData[0].strongboxIdentifier);
+
+		bool? counting = null;
+		boxes.StrongboxStartCountdown(0, ok => counting = ok);
+		Assert.True(EngineLoop.StepUntil(() => counting.HasValue && boxes.SlotData[0].state == SlotState.Countdown, 300));
+		Assert.True(counting.Value);
+		Assert.True(boxes.IsOpeningAnyStrongbox());
+		float left = boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]);
+		Assert.InRange(left, 1f, DataManager.StrongboxModel.GetSecondsToOpen(StrongboxIdentifier.Wooden));
+
+		// opened before its time: the skip is paid in stars, the rewards come back, the slot empties
+		long stars = SingleSceneSingleton<PlayerProfile>.Instance.Stars.value;
+		bool? opened = null;
+		CompleteRewardData reward = null;
+		boxes.StrongboxOpen(0, (ok, r) => { opened = ok; reward = r; });
+		Assert.True(EngineLoop.StepUntil(() => opened.HasValue && boxes.SlotData[0].state == SlotState.Empty, 300));
+		Assert.True(opened.Value);
+		Assert.NotNull(reward);
+		Assert.Equal(RewardViewType.Strongbox, reward.rewardViewType);
+		long skipCost;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.StrongboxCountdownSkipCost, out skipCost);
+		Assert.Equal(stars - skipCost, SingleSceneSingleton<PlayerProfile>.Instance.Stars.value);
+		Assert.False(boxes.IsOpeningAnyStrongbox());
+	}
+
+	[Fact]
+	public void BuyingGoldWithStarsMovesBothBalancesAndTooFewStarsSendNothing()
+	{
+		Dataset dataset = StartSession();
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long gold = profile.Gold.value, stars = profile.Stars.value;
+		long amount = 1;
+		while (DataManager.SettingsModel.GetStarsToBuyGoldAmount(amount * 2) <= stars)
+		{
+			amount *= 2;
+		}
+		long price = DataManager.SettingsModel.GetStarsToBuyGoldAmount(amount);
+		Assert.InRange(price, 1, stars);
+
+		bool? bought = null;
+		SingleSceneSingleton<MetaGame>.Instance.BuyGoldDynamicAmount(amount, ok => bought = ok);
+		Assert.True(EngineLoop.StepUntil(() => bought.HasValue && profile.Gold.value != gold, 300));
+		Assert.True(bought.Value);
+		Assert.Equal(gold + amount, profile.Gold.value);
+		Assert.Equal(stars - price, profile.Stars.value);
+
+		// more than the stars left buy: refused on the device, the balances stay
+		bought = null;
+		SingleSceneSingleton<MetaGame>.Instance.BuyGoldDynamicAmount(amount * 1000, ok => bought = ok);
+		Assert.False(bought);
+		EngineLoop.StepUntil(() => false, 10);
+		long serverGold;
+		dataset.GetSection("profile").Get("gold", out serverGold, 0L);
+		Assert.Equal(gold + amount, serverGold);
+		Assert.Equal(stars - price, profile.Stars.value);
+	}
+
+	/// <summary>The menu's nickname popup with the fields its prefab sets.</summary>
+	static EditNamePopup NamePopup(out InputField field, out GameObject valid, out GameObject failed)
+	{
+		GameObject go = new GameObject("EditNamePopup", typeof(RectTransform));
+		go.SetActive(false);
+		EditNamePopup popup = go.AddComponent<EditNamePopup>();
+		field = new GameObject("nickNameInputField", typeof(RectTransform)).AddComponent<InputField>();
+		field.transform.SetParent(go.transform, false);
+		field.onValueChanged.AddListener(popup.OnInputFieldTextChanged);
+		field.onEndEdit.AddListener(text => popup.OnChangeNickNameInput());
+		valid = new GameObject("validStateContainer");
+		failed = new GameObject("failedStateContainer");
+		SetField(popup, "nickNameInputField", field);
+		SetField(popup, "inProgressStateContainer", new GameObject("inProgressStateContainer"));
+		SetField(popup, "failedStateContainer", failed);
+		SetField(popup, "validStateContainer", valid);
+		SetField(popup, "continueButtonGraphic", new GameObject("continue", typeof(RectTransform)).AddComponent<Image>());
+		SetField(popup, "continueButtonSheen", new GameObject("sheen", typeof(RectTransform)).AddComponent<Image>());
+		go.SetActive(true);
+		return popup;
+	}
+
+	[Fact]
+	public void TheNicknamePopupStripsForbiddenCharactersAndTheServerChecksTheLength()
+	{
+		StartSession();
+		InputField field;
+		GameObject valid, failed;
+		NamePopup(out field, out valid, out failed);
+
+		// the popup opens the field for typing; spaces, slashes and quotes are taken out as they
+		// are typed, and the finished name is checked after a pause: within the limits it is valid
+		Assert.True(EngineLoop.StepUntil(() => field.isFocused, 30));
+		Assert.True(UnityEngine.EventSystems.EventSystem.Type(field.gameObject, "Dusty \"Joe\"/Ray"));
+		Assert.Equal("DustyJoeRay", field.text);
+		Assert.True(EngineLoop.StepUntil(() => valid.activeSelf, 600));
+		Assert.False(failed.activeSelf);
+
+		int minimum;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.NICK_LENGTH_MINIMUM, out minimum);
+		Assert.True(UnityEngine.EventSystems.EventSystem.Type(field.gameObject, new string('x', minimum - 1)));
+		Assert.False(valid.activeSelf);
+		Assert.True(EngineLoop.StepUntil(() => failed.activeSelf, 600));
+		Assert.False(valid.activeSelf);
+	}
+	/// <summary>A screen that takes menu events and finishes each when the test says so.</summary>
+	class EventScreen : IMenuViewEventHandler
+	{
+		public readonly List<MenuViewEventHandle> received = new List<MenuViewEventHandle>();
+
+		public void OnMenuViewEvent(MenuViewEventHandle handle, object[] args)
+		{
+			received.Add(handle);
+		}
+
+		public void Finish(MenuViewEventHandle handle)
+		{
+			Singleton<MenuViewEvents>.Instance.CompleteHandle(handle, this);
+		}
+	}
+
+	[Fact]
+	public void QueuedMenuEventsRunOneTypeAtATimeInPriorityOrderOnceAScreenTakesThem()
+	{
+		EngineLoop.Reset();
+		MenuViewEvents events = Singleton<MenuViewEvents>.Instance;
+		EventScreen menu = new EventScreen();
+		events.RegisterHandle(MenuViewEventType.Warrants, menu);
+		events.RegisterHandle(MenuViewEventType.Promo, menu);
+
+		// the town tier event comes first and nothing takes it yet: everything behind it waits
+		events.QueueEvent(MenuViewEventType.NavigateToTownTier, TownTiersIdentifier.CopperCreek, false);
+		events.QueueEvent(MenuViewEventType.Promo);
+		events.QueueEvent(MenuViewEventType.Warrants);
+		events.QueueEvent(MenuViewEventType.Warrants);
+		Assert.Empty(menu.received);
+		Assert.True(events.IsCurrentOrUpcomingEvent(MenuViewEventType.NavigateToTownTier));
+
+		EventScreen townTiers = new EventScreen();
+		events.RegisterHandle(MenuViewEventType.NavigateToTownTier, townTiers);
+		MenuViewEventHandle tier = Assert.Single(townTiers.received);
+		Assert.Equal(new object[] { TownTiersIdentifier.CopperCreek, false }, tier.args);
+		Assert.Empty(menu.received);
+
+		// then the warrants (both queued ones together), and only when both are done the promo
+		townTiers.Finish(tier);
+		Assert.Equal(new[] { MenuViewEventType.Warrants, MenuViewEventType.Warrants }, menu.received.ConvertAll(h => h.type));
+		menu.Finish(menu.received[0]);
+		Assert.Equal(2, menu.received.Count);
+		menu.Finish(menu.received[1]);
+		Assert.Equal(MenuViewEventType.Promo, menu.received[2].type);
+		menu.Finish(menu.received[2]);
+		Assert.False(events.IsCurrentOrUpcomingEvent(MenuViewEventType.Promo));
+		Assert.Equal(3, menu.received.Count);
+	}
+}
