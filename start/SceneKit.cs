@@ -35,6 +35,9 @@ internal static class SceneKit
 	/// <summary>Fields ("Type.field") that the scenes leave empty: the code sets them when it runs.</summary>
 	internal static readonly HashSet<string> EmptyFields = new HashSet<string>();
 
+	/// <summary>The content of assets whose blank form doesn't work: applied to each blank asset of the type.</summary>
+	internal static readonly Dictionary<Type, Action<ScriptableObject>> AssetContent = new Dictionary<Type, Action<ScriptableObject>>();
+
 	/// <summary>Asset types that a scene leaves unset when it has none (the code checks them for null).</summary>
 	internal static readonly List<Type> OptionalAssets = new List<Type>();
 
@@ -147,8 +150,8 @@ internal static class SceneKit
 	/// <summary>
 	/// Fills the unset serialized fields of a component that art or other scene objects would fill: an object
 	/// reference gets a blank placeholder object named after the field (holding a component of the field's type,
-	/// itself filled in turn), an asset reference a blank asset, a list or array an empty one, a nested
-	/// serializable value a new one. References to
+	/// itself filled in turn), an asset reference a blank asset, a list or array an empty one (the empty entries of
+	/// one that is there are filled), a nested serializable value a new one. References to
 	/// singletons stay empty (the scene's builder places each once); a field whose type is an ancestor on the way
 	/// gets that ancestor.
 	/// </summary>
@@ -197,40 +200,50 @@ internal static class SceneKit
 
 	static void FillField(object holder, FieldInfo f, Transform parent, List<Component> path, int depth)
 	{
-		Type type = f.FieldType;
+		bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+			|| PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
 		object value = f.GetValue(holder);
+		object filled = FillValue(f.FieldType, value, f.Name, parent, path, depth, prefab);
+		if (!ReferenceEquals(filled, value))
+			f.SetValue(holder, filled);
+	}
+
+	/// <summary>
+	/// The value a field (or an element of a list or array field, named after the field and its index) gets: see
+	/// Fill. Elements already there are filled too, so a builder can size a list with empty entries.
+	/// </summary>
+	static object FillValue(Type type, object value, string name, Transform parent, List<Component> path, int depth, bool prefab)
+	{
 		if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 		{
-			if ((UnityEngine.Object)value == null)
-			{
-				bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
-					|| PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
-				UnityEngine.Object placeholder = Placeholder(type, f.Name, prefab ? PrefabRoot() : parent, path, depth, prefab);
-				if (placeholder != null)
-					f.SetValue(holder, placeholder);
-			}
+			if ((UnityEngine.Object)value != null)
+				return value;
+			return Placeholder(type, name, prefab ? PrefabRoot() : parent, path, depth, prefab) ?? value;
 		}
-		else if (type.IsArray)
+		if (type.IsArray)
 		{
-			if (value == null && type.GetArrayRank() == 1)
-				f.SetValue(holder, Array.CreateInstance(type.GetElementType(), 0));
+			if (type.GetArrayRank() != 1)
+				return value;
+			var array = (Array)value ?? Array.CreateInstance(type.GetElementType(), 0);
+			for (int i = 0; i < array.Length; i++)
+				array.SetValue(FillValue(type.GetElementType(), array.GetValue(i), name + i, parent, path, depth, prefab), i);
+			return array;
 		}
-		else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 		{
-			if (value == null)
-				f.SetValue(holder, Activator.CreateInstance(type));
+			var list = (IList)value ?? (IList)Activator.CreateInstance(type);
+			for (int i = 0; i < list.Count; i++)
+				list[i] = FillValue(type.GetGenericArguments()[0], list[i], name + i, parent, path, depth, prefab);
+			return list;
 		}
-		else if (type.IsClass && type != typeof(string) && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
+		if (type.IsClass && type != typeof(string) && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
 			&& !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)
 		{
-			if (value == null)
-			{
-				value = Activator.CreateInstance(type);
-				f.SetValue(holder, value);
-			}
+			value = value ?? Activator.CreateInstance(type);
 			if (!IsEngineType(type))
 				Fill(value, parent, path, depth + 1);
 		}
+		return value;
 	}
 
 	static bool IsEngineType(Type t)
@@ -251,8 +264,12 @@ internal static class SceneKit
 			ScriptableObject asset = ScriptableObject.CreateInstance(type);
 			asset.name = name;
 			Fill(asset, parent, path, depth + 1);
+			if (AssetContent.TryGetValue(type, out Action<ScriptableObject> content))
+				content(asset);
 			return asset;
 		}
+		if (type == typeof(Material))
+			return new Material((Shader)null) { name = name };
 		if (!typeof(Component).IsAssignableFrom(type))
 			return null;
 		foreach (Component ancestor in path)

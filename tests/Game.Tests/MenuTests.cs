@@ -205,6 +205,45 @@ public class MenuTests
 		Assert.True(EngineLoop.StepUntil(() => failed.activeSelf, 600));
 		Assert.False(valid.activeSelf);
 	}
+	[Fact]
+	public void TheTownScreensTabsShowTheirViewsAlsoAfterTheScreenWasHidden()
+	{
+		StartSession();
+		GameObject root = new GameObject("TownViewController", typeof(RectTransform));
+		root.SetActive(false);
+		TownViewController town = root.AddComponent<TownViewController>();
+		TabBarMenuHandler tabs = new GameObject("tabBarMenu", typeof(RectTransform)).AddComponent<TabBarMenuHandler>();
+		tabs.transform.SetParent(root.transform, false);
+		GameObject tabPrefab = new GameObject("tabPrefab", typeof(RectTransform));
+		tabPrefab.SetActive(false);
+		SetField(tabs, "tabPrefab", tabPrefab.AddComponent<TabBarButton>());
+		SetField(tabs, "tabContainer", tabs.transform);
+		GameObject store = new GameObject("store"), bank = new GameObject("bank");
+		store.transform.SetParent(root.transform, false);
+		bank.transform.SetParent(root.transform, false);
+		SetField(town, "tabBarMenu", tabs);
+		SetField(town, "tableViews", new List<BaseTownTableViewHandler>());
+		SetField(town, "subViews", new[]
+		{
+			new TownViewController.TownViewTypeContainer { townViewType = TownViewController.TownViewType.Store, container = store },
+			new TownViewController.TownViewTypeContainer { townViewType = TownViewController.TownViewType.Bank, container = bank },
+		});
+		root.SetActive(true);
+
+		tabs.Select((int)TownViewController.TownViewType.Bank);
+		Assert.True(bank.activeSelf);
+		Assert.False(store.activeSelf);
+		Assert.Equal("bank", town.SelectedTabName);
+
+		// hidden and shown again (its menu page turned off and on), the tabs still switch the views
+		root.SetActive(false);
+		root.SetActive(true);
+		tabs.Select((int)TownViewController.TownViewType.Store);
+		Assert.True(store.activeSelf);
+		Assert.False(bank.activeSelf);
+		Assert.Equal("store", town.SelectedTabName);
+	}
+
 	/// <summary>A screen that takes menu events and finishes each when the test says so.</summary>
 	class EventScreen : IMenuViewEventHandler
 	{
