@@ -236,7 +236,11 @@ internal static class SceneKit
 				list[i] = FillValue(type.GetGenericArguments()[0], list[i], name + i, parent, path, depth, prefab);
 			return list;
 		}
-		if (type.IsClass && type != typeof(string) && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
+		if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsSerializable && !IsEngineType(type) && depth < MaxDepth)
+		{
+			Fill(value, parent, path, depth + 1);
+		}
+		else if (type.IsClass && type != typeof(string) && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
 			&& !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)
 		{
 			value = value ?? Activator.CreateInstance(type);

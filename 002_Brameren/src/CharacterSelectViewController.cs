@@ -10,7 +10,7 @@ public class CharacterSelectViewController : TSViewController
 	[SerializeField] private GearSlotsView gearSlotsPrefab;
 
 	[Header("Views")]
-	[SerializeField] private ClassSelectViewHandler classesTableView;
+	[SerializeField] private ClassesGridViewHandler classesTableView;
 	[SerializeField] private GearSelectViewHandler gearsTableView;
 	[SerializeField] private GearSelectDetailsView gearSelectDetailsView;
 

@@ -41,7 +41,7 @@ public class ClassGearTabBarButton : TabBarButton
         // The unseen count is read for every tab, but only the class gear tab shows it.
         int unseenGears = MetaGame.Gears.GetGearCountUnseen();
         // The badge shows only when at least 1 gear is unseen; at 0 both containers are hidden.
-        if (Data.ID == ((int)GunClassHelper.GearTabCategory.CLASS_GEAR_INDEX) && unseenGears >= 1)
+        if (Data.ID == ((int)CharacterSelectTabType.Gear) && unseenGears >= 1)
         {            
             GUIUtil.SetActive(amountIndicatorInactiveContainer, true);
             GUIUtil.SetActive(amountIndicatorActiveContainer, true);

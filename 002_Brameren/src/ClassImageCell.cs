@@ -1,4 +1,3 @@
-using IdentifierExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,6 +10,6 @@ public class ClassImageCell : SelectableViewCell<PlayerClassIdentifier>
 
 	public override void RefreshCellView()
 	{
-		GUIUtil.SetTextLocalization(className, "class_" + data.GetIdentifier().ToLower() + "_name");
+		GUIUtil.SetTextLocalization(className, DataManager.PlayerClassModel.GetClassName(data));
 	}
 }

@@ -8,7 +8,19 @@ using UnityEngine;
 /// </summary>
 public class ClassesGridViewHandler : SelectableGridViewHandler<ClassGridViewCell, ClassGridViewData>
 {
+    private enum SortMethod
+    {
+        Default,
+        Unlocked,
+    }
+
+    /// <summary>
+    /// Localization keys of the sort methods, in SortMethod order.
+    /// </summary>
+    private static readonly string[] SORT_METHOD_KEYS = { "SORT: DEFAULT", "SORT: UNLOCKED" };
+
     private ClassGridViewCell cachedCellForPosition;
+    private SortMethod sortMethod = SortMethod.Default;
 
     public void Reload()
     {
@@ -28,6 +40,14 @@ public class ClassesGridViewHandler : SelectableGridViewHandler<ClassGridViewCel
                 backgroundColor = MetaGame.CharacterCards.GetCurrentRarityColor(list[i])
             };
             list2.Add(item);
+        }
+
+        if (sortMethod == SortMethod.Unlocked)
+        {
+            // A stable sort, so classes keep their sheet order within each group.
+            List<ClassGridViewData> unlockedFirst = list2.FindAll(data => data.isUnlocked);
+            unlockedFirst.AddRange(list2.FindAll(data => !data.isUnlocked));
+            list2 = unlockedFirst;
         }
 
         SetDataSet(list2);
@@ -62,6 +82,30 @@ public class ClassesGridViewHandler : SelectableGridViewHandler<ClassGridViewCel
         // A cell shows as selected when its class is the previewing one, so exactly one cell ends
         // up selected if the identifier is present; with an unknown identifier none is.
         MetaGame.CharacterCards.PreviewingClass.value = identifier;
+    }
+
+    public void PreviewClassCell(PlayerClassIdentifier identifier)
+    {
+        SelectClassCell(identifier);
+    }
+
+    /// <summary>
+    /// The cell of the previewing class; null when that class has no cell.
+    /// </summary>
+    public ClassGridViewCell GetSelectedCell()
+    {
+        return cells.Find(c => c.gameObject.activeSelf && c.data.classIdentifier == MetaGame.CharacterCards.PreviewingClass.value);
+    }
+
+    public void ToggleSortMethod()
+    {
+        sortMethod = sortMethod == SortMethod.Default ? SortMethod.Unlocked : SortMethod.Default;
+        Reload();
+    }
+
+    public string GetCurrentFilterText()
+    {
+        return SORT_METHOD_KEYS[(int)sortMethod];
     }
 
     public Vector3 GetPositionForClass(PlayerClassIdentifier identifier)

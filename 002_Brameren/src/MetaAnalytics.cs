@@ -314,7 +314,7 @@ public static class MetaAnalytics
 
 	private static string RewardsToJson(CompleteRewardData rewardData)
 	{
-		return JsonUtility.ToJson(CreateProductFromRewards(rewardData));
+		return CreateProductFromRewards(rewardData).ToJson();
 	}
 
 	public static void SendClassPromoteEvent(PlayerClassIdentifier playerClass, CardRarityIdentifier fromRarity, bool success)
@@ -352,13 +352,13 @@ public static class MetaAnalytics
 	public static void SendQuestRewardReceived(AnalyticsProduct reward)
 	{
 		Record(new GameEvent("questReward")
-			.AddParam("reward", JsonUtility.ToJson(reward ?? new AnalyticsProduct())));
+			.AddParam("reward", reward.ToJson()));
 	}
 
 	public static void SendQuestGrandPrizeReceived(AnalyticsProduct reward)
 	{
 		Record(new GameEvent("questGrandPrize")
-			.AddParam("reward", JsonUtility.ToJson(reward ?? new AnalyticsProduct())));
+			.AddParam("reward", reward.ToJson()));
 	}
 
 	#endregion

@@ -11,7 +11,7 @@ public class TeamSelectViewController : TSViewController
 {
     [Header("Views")]
     [SerializeField]
-    private ClassSelectViewHandler classesTableView;
+    private ClassesGridViewHandler classesTableView;
     [SerializeField]
     private ChooseClassView chooseClassView;
     [SerializeField]
