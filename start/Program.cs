@@ -15,9 +15,6 @@ public static partial class Program
 	/// <summary>The first scene, whose LaunchSceneScript drives the boot.</summary>
 	public const string LaunchScene = "LaunchScene";
 
-	/// <summary>Registers the builder of every scene the code loads (the scene files).</summary>
-	static partial void RegisterScenes();
-
 	/// <summary>
 	/// Usage: start [--linger SECONDS] [--fast]. At the end of input the frames keep running until nothing was typed
 	/// for SECONDS (default 5), so piped commands can finish; --fast runs frames as fast as they go instead of at

@@ -96,6 +96,26 @@ internal static class SceneKit
 		Field(target.GetType(), name).SetValue(target, value);
 	}
 
+	/// <summary>
+	/// Sizes the list or array field <paramref name="name"/> to <paramref name="count"/> entries, new ones for
+	/// serializable values and empty ones for object references, which Fill then fills (the scene's slots).
+	/// </summary>
+	public static void Sized(object target, string name, int count)
+	{
+		FieldInfo f = Field(target.GetType(), name);
+		Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+		IList entries = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)Activator.CreateInstance(f.FieldType);
+		for (int i = 0; i < count; i++)
+		{
+			object entry = typeof(UnityEngine.Object).IsAssignableFrom(element) ? null : Activator.CreateInstance(element, true);
+			if (f.FieldType.IsArray)
+				entries[i] = entry;
+			else
+				entries.Add(entry);
+		}
+		f.SetValue(target, entries);
+	}
+
 	public static T Get<T>(object target, string name)
 	{
 		return (T)Field(target.GetType(), name).GetValue(target);
@@ -204,7 +224,7 @@ internal static class SceneKit
 			|| PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
 		object value = f.GetValue(holder);
 		object filled = FillValue(f.FieldType, value, f.Name, parent, path, depth, prefab);
-		if (!ReferenceEquals(filled, value))
+		if (!ReferenceEquals(filled, value) || f.FieldType.IsValueType)
 			f.SetValue(holder, filled);
 	}
 

@@ -95,7 +95,7 @@ public class ActionPhase : Phase {
                 continue;
             }
 
-            var playerObject = mapData.GetPlayerObject_UID(playerData.uid);
+            var playerObject = mapData.GetPlayerObject_UID(playerData.uid, false);
             if (playerObject != null) {
                 yield return HandleActionAlivePlayer_Online(playerObject, turnTimer);
             }
@@ -267,7 +267,7 @@ public class ActionPhase : Phase {
             // fresh timer of the full turn time.
             yield return StartOfflineTurnTimer(turnTime);
             
-            var playerObject = mapData.GetPlayerObject_UID(playerData.uid);
+            var playerObject = mapData.GetPlayerObject_UID(playerData.uid, false);
             if (playerObject != null) {
                 yield return HandleActionAlivePlayer_Offline(playerObject);
             }

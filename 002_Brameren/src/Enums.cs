@@ -113,6 +113,13 @@ public enum SearchState
 	ErrorRemotePlayerLeft
 }
 
+public enum ServerConnection
+{
+    MasterServer,
+    GameServer,
+    NameServer
+}
+
 /// <summary>
 /// Stored as short, so explicit values must stay within -32768 to 32767.
 /// </summary>

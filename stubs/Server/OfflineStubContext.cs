@@ -24,6 +24,12 @@ public class OfflineStubContext : StubContext
 	// the private match this player hosts, if any
 	string hostedMatchId;
 
+	/// <summary>The account's id, which the matchmaker (OfflineMatchmakerContext) puts in a match.</summary>
+	public string Uid
+	{
+		get { return uid; }
+	}
+
 	public OfflineStubContext()
 	{
 		handlers = new Dictionary<string, Action>
@@ -467,7 +473,7 @@ public class OfflineStubContext : StubContext
 
 	// CLASS CARDS AND GEAR ---------------------------
 
-	static string CharacterSection(int classIndex)
+	internal static string CharacterSection(int classIndex)
 	{
 		return "character_card_" + classIndex;
 	}

@@ -124,6 +124,13 @@ namespace Brameren
                             this.Set(payload[i].value as string, let[j].value as string, let[j+1].value, false);
                         }
                     }
+                    else
+                    {
+                        // A plain top-level value is an argument of a command sent through
+                        // ServerMessenger.Send (e.g. matchmake); a "_custom" argument of the same
+                        // name wins.
+                        request.TryAdd(payload[i].value as string, payload[i + 1].value);
+                    }
                 }
             }
 
@@ -134,8 +141,8 @@ namespace Brameren
         }
 
         /// <summary>
-        /// Only string, long, int, bool, nested dictionaries and int or string lists are written;
-        /// any other type is logged and left out of the output.
+        /// Only string, long, int, bool, nested dictionaries, int or string lists and lists of
+        /// objects are written; any other type is logged and left out of the output.
         /// </summary>
         void FormatValue(Json json, string key, object val)
         {
@@ -175,6 +182,17 @@ namespace Brameren
             {
                 json.Name(key).BeginArray();
                 foreach (string v in val as List<string>) json.Value(v);
+                json.EndArray();
+            }
+            else if (val is List<Dictionary<string, object>>)
+            {
+                json.Name(key).BeginArray();
+                foreach (Dictionary<string, object> o in val as List<Dictionary<string, object>>)
+                {
+                    json.BeginObject();
+                    foreach (KeyValuePair<string, object> kv in o) this.FormatValue(json, kv.Key, kv.Value);
+                    json.EndObject();
+                }
                 json.EndArray();
             }
             else

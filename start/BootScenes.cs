@@ -1,0 +1,145 @@
+// The start's scene builders for the boot: LaunchScene (the first scene), Managers (the managers that live for the
+// whole run, the backend object among them), and the scene-group templates the GalraTix settings hold.
+using System.Collections.Generic;
+using Brameren;
+using FENRIREX;
+using GalraTix;
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Program
+{
+	/// <summary>The scene groups: what each template loads (the assets GalraTixSettings and the loaders refer to).</summary>
+	static SceneGroupTemplate always, menu, game, tutorial;
+
+	/// <summary>The in-process connection of the offline server, made when the backend object wakes.</summary>
+	public static StubConnection ServerConnection { get; private set; }
+
+	/// <summary>Registers the builder of every scene the code loads (the scene files), and makes the templates.</summary>
+	public static void RegisterScenes()
+	{
+		always = Template("Always", null, "GUI_Popup", "GUI_Common");
+		menu = Template("Menu", "GUI_Menu", "TeamSelect3D");
+		game = Template("Game", "Game", "GUI_Ingame");
+		tutorial = Template("Tutorial", "Tutorial", "GUI_Ingame");
+
+		ConcreteFor[typeof(TSEffectsGroup)] = typeof(TSEffectsGroupNormal);
+		HiddenTypes.Add(typeof(TSViewController));
+		UntouchableTypes.Add(typeof(TSEffectsGroup));
+		OptionalAssets.Add(typeof(TSEffectGroupTriggerSettings));
+		EmptyFields.Add("RootViewController.nextViewController");
+		PrefabFields.UnionWith(new[]
+		{
+			"ActionVisualReferencer.floatingText", "ActionVisualReferencer.dustStormWWarning", "ActionVisualReferencer.cannonTriggerHighlight",
+			"FlyOffReferencer.*", "ParticleSystemReferencer.*",
+		});
+
+		Register(LaunchScene, BuildLaunchScene);
+		Register("Managers", BuildManagers);
+		RegisterGuiScenes();
+		RegisterMenuScenes();
+		RegisterGameScenes();
+	}
+
+	/// <summary>
+	/// The offline server: the in-process connection, with the server's stand-in serving the account "1" (requests
+	/// of a new device, which has no id yet, reach it too, and it hands the device that account's id).
+	/// </summary>
+	public static StubConnection ConnectOfflineServer()
+	{
+		var context = new OfflineStubContext();
+		ServerConnection = new StubConnection();
+		ServerConnection.RegisterContext(string.Empty, context);
+		ServerConnection.RegisterContext("1", context);
+		return ServerConnection;
+	}
+
+	static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)
+	{
+		var template = ScriptableObject.CreateInstance<SceneGroupTemplate>();
+		template.name = name;
+		template.ActiveScene = activeScene;
+		Set(template, "normalScenes", normalScenes);
+		return template;
+	}
+
+	/// <summary>LaunchScene: LaunchSceneScript, which drives the boot, and the startup sound it keeps alive.</summary>
+	static void BuildLaunchScene()
+	{
+		AudioSource startupSFX = Add<AudioSource>(Object("StartupSFX"));
+		var launch = Make<LaunchSceneScript>("LaunchSceneScript", null, s =>
+		{
+			Set(s, "framesToWait", 1);
+			Set(s, "managerSceneName", "Managers");
+			Set(s, "startupSFX", startupSFX);
+		});
+		Activate(startupSFX, launch);
+	}
+
+	/// <summary>
+	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
+	/// MetaGame, PlayerProfile, GDPRHelper), the data and localization managers, the match and Photon managers and the
+	/// debug console.
+	/// </summary>
+	static void BuildManagers()
+	{
+		var initializer = Make<SceneInitializer>("SceneInitializer");
+		var fenrirex = Make<FENRIREXSettingsImplementation>("FENRIREXSettings");
+		var settings = Make<GalraTixSettings>("GalraTixSettings", null, s =>
+		{
+			s.Menu = menu;
+			s.Game = game;
+			s.Tutorial = tutorial;
+		});
+
+		var messenger = Prefab<ServerMessenger>("Foxglove");
+		GameObject foxglove = messenger.gameObject;
+		Add<OfflineServer>(foxglove);
+		var dataset = Add<Dataset>(foxglove, d =>
+		{
+			d.model = "user";
+			d.messenger = messenger;
+		});
+		Add<MetaGame>(foxglove, m =>
+		{
+			m.Messenger = messenger;
+			m.UserData = dataset;
+		});
+		Add<PlayerProfile>(foxglove, p => Set(p, "UserData", dataset));
+		Add<GDPRHelper>(foxglove, g => g.UserData = dataset);
+		var loader = Make<FoxgloveLoader>("FoxgloveLoader", null, l => Set(l, "foxglovePrefab", dataset));
+
+		var data = Make<RuntimeModelDataManager>("RuntimeModelDataManager");
+		var localization = Make<TSLocalization>("TSLocalization", null, l => Set(l, "settings", Resources.Load<LocalizationSettings>("LocalizationSettings")));
+		var console = Make<Opencoding.Console.DebugConsole>("DebugConsole");
+		Add<BPDebugConsole>(console.gameObject);
+		Fill(console.GetComponent<BPDebugConsole>());
+
+		GameObject network = Object("Multiplayer");
+		Add<GameStarter>(network);
+		Add<MultiplayerPlayerManager>(network);
+		Add<NetworkConnectionManager>(network);
+		Add<NetworkPlayersManager>(network);
+		Add<NetworkPrivateLobbyManager>(network);
+		Add<NetworkAllSyncCallHandler>(network);
+		Add<NetworkAllSyncCallBytesHandler>(network);
+		Add<NetworkReconnectSyncCallBytesHandler>(network);
+		Add<NetworkSendDataToOthersHandler>(network);
+		foreach (MonoBehaviour manager in network.GetComponents<MonoBehaviour>())
+			Fill(manager);
+
+		Activate(initializer, fenrirex, settings, loader, data, localization, console, network.transform);
+	}
+}
+
+/// <summary>
+/// The offline server's wiring on the backend object: before ServerMessenger starts, it gets the in-process connection
+/// to the server's stand-in instead of a websocket.
+/// </summary>
+public class OfflineServer : MonoBehaviour
+{
+	void Awake()
+	{
+		GetComponent<ServerMessenger>().SetConnection(Program.ConnectOfflineServer());
+	}
+}

@@ -1,0 +1,182 @@
+// The start's scene builders for the Game and Tutorial templates: the match scene (board, simulation and its phases,
+// map loading and visuals, player input), GUI_Ingame (the in-match GUI) and a scene per map ("<map>Final").
+using System;
+using System.Collections.Generic;
+using FENRIREX;
+using GalraTix;
+using UnityEngine;
+using static SceneKit;
+
+public static partial class Program
+{
+	/// <summary>The most players a match seats (the HUD has a place for each).</summary>
+	const int Seats = 4;
+
+	static void RegisterGameScenes()
+	{
+		// The gear slot art: a slot setting per slot shape.
+		AssetContent[typeof(GearSelectViewSettings)] = asset =>
+		{
+			var settings = new List<GearSelectViewSetting>();
+			foreach (GearSelectViewType type in Enum.GetValues(typeof(GearSelectViewType)))
+				settings.Add(new GearSelectViewSetting { type = type, size = 100f });
+			Set(asset, "viewSettings", settings);
+		};
+		Register("Game", () => BuildMatch(game, false));
+		Register("Tutorial", () => BuildMatch(tutorial, true));
+		Register("GUI_Ingame", BuildIngameGui);
+		foreach (MapIdentifier map in Enum.GetValues(typeof(MapIdentifier)))
+		{
+			if (map != MapIdentifier.None)
+				Register(map + "Final", BuildMap);
+		}
+	}
+
+	/// <summary>
+	/// The match scene: BoardManager with the map loader, visualizer and player controller, the visual referencers,
+	/// and GameSimulation with its phases in the order the code's constraints allow (the scene initializer completes
+	/// after the spawn phase, before the phase that waits for the switch to finish; the victory check jumps back to
+	/// the new turn).
+	/// </summary>
+	static void BuildMatch(SceneGroupTemplate template, bool isTutorial)
+	{
+		var initializer = Make<SceneInitializer>("SceneInitializer");
+		var mapSceneLoader = Make<MapSceneLoader>("MapSceneLoader");
+		var mapVisualizer = Make<MapVisualizer>("MapVisualizer", null, v => Set(v, "sceneName", template.ActiveScene));
+		var playerController = Make<PlayerController>("PlayerController");
+		var board = Make<BoardManager>("BoardManager", null, b =>
+		{
+			b.mapVisualizer = mapVisualizer;
+			Set(b, "mapSceneLoader", mapSceneLoader);
+			Set(b, "playerController", playerController);
+		});
+		var referencers = new Component[]
+		{
+			Make<ActionVisualReferencer>("ActionVisualReferencer"),
+			Make<BorderCreator>("BorderCreator"),
+			Make<ConfirmIconReferencer>("ConfirmIconReferencer"),
+			Make<BannerReferencer>("BannerReferencer"),
+			Make<FlyOffReferencer>("FlyOffReferencer"),
+			Make<ParticleSystemReferencer>("ParticleSystemReferencer"),
+		};
+
+		GameObject simulationObject = Object("GameSimulation");
+		var phases = new List<Phase>();
+		T AddPhase<T>(Action<T> set = null) where T : Phase
+		{
+			T phase = Make<T>(typeof(T).Name, simulationObject.transform, set);
+			phases.Add(phase);
+			return phase;
+		}
+		int completeInitializerAt;
+		if (!isTutorial)
+		{
+			AddPhase<GenerateMapPhase>(p => { Set(p, "mapSceneLoader", mapSceneLoader); Set(p, "mapVisualizer", mapVisualizer); });
+			AddPhase<InitialSpawnPhase>();
+			completeInitializerAt = phases.Count - 1;
+			AddPhase<WaitForScenePhase>(p => Set(p, "waitingTemplate", template));
+			AddPhase<ZoomCameraPhase>();
+			AddPhase<CountdownPhase>();
+			AddPhase<StartRoundPhase>();
+			var newTurn = AddPhase<StartTurnPhase>();
+			AddPhase<ActionPhase>();
+			AddPhase<SyncActionsPhase>();
+			AddPhase<CalculationPhase>();
+			AddPhase<SyncCalculationResultPhase>();
+			AddPhase<ResolvePhase>();
+			AddPhase<HandleReconnectedPlayersPhase>();
+			AddPhase<EndTurnPhase>();
+			AddPhase<CheckEndOfTurnGameVictoryPhase>(p => Set(p, "jumpToNewTurnPhase", newTurn));
+			AddPhase<EndGamePhase>();
+		}
+		else
+		{
+			AddPhase<GenerateMapPhase>(p => { Set(p, "mapSceneLoader", mapSceneLoader); Set(p, "mapVisualizer", mapVisualizer); });
+			AddPhase<InitialSpawnPhase_Tutorial_PreWaitForScene>();
+			completeInitializerAt = phases.Count - 1;
+			AddPhase<WaitForScenePhase_Tutorial>(p => Set(p, "waitingTemplate", template));
+			AddPhase<InitialSpawnPhase_Tutorial_PostWaitForScene>();
+			AddPhase<StartRoundPhase>();
+			var newTurn = AddPhase<StartTurnPhase>();
+			AddPhase<ActionPhase_Tutorial>();
+			AddPhase<SyncActionsPhase>();
+			AddPhase<CalculationPhase_Tutorial>();
+			AddPhase<ResolvePhase_Tutorial>();
+			AddPhase<CheckEndOfTurnGameVictoryPhase>(p => Set(p, "jumpToNewTurnPhase", newTurn));
+			AddPhase<EndGamePhase_Tutorial>();
+		}
+		var simulation = Add<GameSimulation>(simulationObject, s =>
+		{
+			Set(s, "phases", phases.ToArray());
+			Set(s, "phaseIndexToCompleteInitializer", completeInitializerAt);
+		});
+
+		var roots = new List<Component> { initializer, mapSceneLoader, mapVisualizer, playerController };
+		roots.AddRange(referencers);
+		roots.Add(simulation);
+		roots.Add(board);
+		if (isTutorial)
+			roots.Add(Make<TutorialTextStepManager>("TutorialTextStepManager"));
+		Activate(roots.ToArray());
+	}
+
+	/// <summary>
+	/// GUI_Ingame: IngameGUIManager on its canvas, with the root navigation (its root view pushes the HUD, which has a
+	/// turn indicator per seat, a stats view per opponent and places for the two classes a player can spawn next) and
+	/// the sub navigation (pause and results), the emote handler and the countdown.
+	/// </summary>
+	static void BuildIngameGui()
+	{
+		var initializer = Make<SceneInitializer>("SceneInitializer");
+		GameObject gui = Object("IngameGUIManager");
+		Canvas canvas = UICanvas(gui);
+		var raycaster = Add<TSGraphicRaycaster>(gui);
+		var rootNav = Make<TSNavigationController>("RootNavigation", gui.transform, n =>
+		{
+			Set(n, "canvas", canvas);
+			Set(n, "graphicRayCaster", raycaster);
+		}, "rootViewController");
+		var hud = Make<HUDViewController>("HUDViewController", rootNav.transform, h =>
+		{
+			Set(h, "turnActionIndicator", Make<TurnActionIndicator>("turnActionIndicator", h.transform, t => Sized(t, "indicators", Seats)));
+			Set(h, "playerChooseNextClassView", Make<PlayerChooseNextClassView>("playerChooseNextClassView", h.transform, v => Sized(v, "classCellParents", 2)));
+			Sized(h, "opponentStatsViews", Seats - 1);
+		});
+		hud.gameObject.SetActive(false);
+		var rootView = Make<RootViewController>("RootViewController", rootNav.transform, v => Set(v, "defaultNextViewController", hud));
+		rootNav.rootViewController = rootView;
+		var subNav = Make<TSNavigationController>("SubNavigation", gui.transform, n =>
+		{
+			Set(n, "canvas", canvas);
+			Set(n, "graphicRayCaster", raycaster);
+		}, "rootViewController");
+		subNav.gameObject.SetActive(false);
+		var results = Make<ResultsViewController>("ResultsViewController", subNav.transform);
+		results.gameObject.SetActive(false);
+		Add<IngameGUIManager>(gui, m =>
+		{
+			Set(m, "rootNavController", rootNav);
+			Set(m, "subNavController", subNav);
+			Set(m, "rootViewController", rootView);
+			Set(m, "hudViewController", hud);
+			Set(m, "resultsVC", results);
+			Set(m, "resultsMatchEndView", results.resultsMatchEndView);
+			Set(m, "graphicsRaycaster", raycaster);
+		});
+		Fill(gui.GetComponent<IngameGUIManager>());
+		var emotes = Make<EmoteHandler>("EmoteHandler");
+		var countdown = Make<CountdownShower>("CountdownShower");
+		Activate(initializer, gui.transform, emotes, countdown);
+	}
+
+	/// <summary>A map's scene: the map art is missing; its camera registers as the main map camera, with its transition.</summary>
+	static void BuildMap()
+	{
+		var camera = Make<Camera>("Main Camera");
+		Add<TSEffectsGroupNormal>(camera.gameObject);
+		Fill(camera.GetComponent<TSEffectsGroupNormal>());
+		Add<CanvasGroup>(camera.gameObject).blocksRaycasts = false;
+		Add<MapCameraSetter>(camera.gameObject);
+		Activate(camera);
+	}
+}
