@@ -190,7 +190,7 @@ namespace FENRIREX {
 		public bool IsPlaying {
 			get {
 				for (int i = 0; i < tweeners.Count; i++) {
-					if (!tweeners[i].isPlaying) {
+					if (tweeners[i].isPlaying) {
 						return true;
 					}
 				}

@@ -114,7 +114,8 @@ public class OfflineMatchmakerContext : StubContext
 				}
 				botClasses.Add(ClassData((int)c, random.Next(1, DataManager.CardRarityModel.RarityCount), gear));
 			}
-			// bots have no account: their uids are below 1, so the client counts only real players
+			// bots are matched at the player's rank; they have no account: their uids are below 1,
+			// so the client counts only real players
 			players.Add(Player(i, (-i).ToString(), region, DataManager.SettingsModel.TryGetRandomBotName(), level, true, botClasses, ante, false, 0, 0));
 		}
 
