@@ -78,8 +78,8 @@ public static partial class Program
 
 	/// <summary>
 	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
-	/// MetaGame, PlayerProfile, GDPRHelper), the data and localization managers, the match and Photon managers and the
-	/// debug console.
+	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase and localization
+	/// managers, the match and Photon managers and the debug console.
 	/// </summary>
 	static void BuildManagers()
 	{
@@ -107,9 +107,12 @@ public static partial class Program
 		});
 		Add<PlayerProfile>(foxglove, p => Set(p, "UserData", dataset));
 		Add<GDPRHelper>(foxglove, g => g.UserData = dataset);
+		Add<IronSourceHelper>(foxglove, h => h.UserData = dataset);
+		Add<FacebookHelper>(foxglove, h => h.userData = dataset);
 		var loader = Make<FoxgloveLoader>("FoxgloveLoader", null, l => Set(l, "foxglovePrefab", dataset));
 
 		var data = Make<RuntimeModelDataManager>("RuntimeModelDataManager");
+		var purchases = Make<ObverenIAP>("ObverenIAP");
 		var localization = Make<TSLocalization>("TSLocalization", null, l => Set(l, "settings", Resources.Load<LocalizationSettings>("LocalizationSettings")));
 		var console = Make<Opencoding.Console.DebugConsole>("DebugConsole");
 		Add<BPDebugConsole>(console.gameObject);
@@ -121,6 +124,7 @@ public static partial class Program
 		Add<NetworkConnectionManager>(network);
 		Add<NetworkPlayersManager>(network);
 		Add<NetworkPrivateLobbyManager>(network);
+		Add<PrivateGameStarter>(network);
 		Add<NetworkAllSyncCallHandler>(network);
 		Add<NetworkAllSyncCallBytesHandler>(network);
 		Add<NetworkReconnectSyncCallBytesHandler>(network);
@@ -128,7 +132,7 @@ public static partial class Program
 		foreach (MonoBehaviour manager in network.GetComponents<MonoBehaviour>())
 			Fill(manager);
 
-		Activate(initializer, fenrirex, settings, loader, data, localization, console, network.transform);
+		Activate(initializer, fenrirex, settings, loader, data, purchases, localization, console, network.transform);
 	}
 }
 

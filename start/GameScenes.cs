@@ -33,7 +33,8 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The match scene: BoardManager with the map loader, visualizer and player controller, the visual referencers,
+	/// The match scene: BoardManager with the map loader, visualizer (the one the scene's visual objects refer to) and
+	/// player controller, the visual referencers (the bomber's move visualizer is the mine-laying one),
 	/// and GameSimulation with its phases in the order the code's constraints allow (the scene initializer completes
 	/// after the spawn phase, before the phase that waits for the switch to finish; the victory check jumps back to
 	/// the new turn).
@@ -42,7 +43,7 @@ public static partial class Program
 	{
 		var initializer = Make<SceneInitializer>("SceneInitializer");
 		var mapSceneLoader = Make<MapSceneLoader>("MapSceneLoader");
-		var mapVisualizer = Make<MapVisualizer>("MapVisualizer", null, v => Set(v, "sceneName", template.ActiveScene));
+		var mapVisualizer = Shared(Make<MapVisualizer>("MapVisualizer", null, v => Set(v, "sceneName", template.ActiveScene)));
 		var playerController = Make<PlayerController>("PlayerController");
 		var board = Make<BoardManager>("BoardManager", null, b =>
 		{
@@ -52,7 +53,7 @@ public static partial class Program
 		});
 		var referencers = new Component[]
 		{
-			Make<ActionVisualReferencer>("ActionVisualReferencer"),
+			Make<ActionVisualReferencer>("ActionVisualReferencer", null, r => Set(r, "moveLayMineAction", Make<MineLayingActionVisualizer>("moveLayMineAction", r.transform))),
 			Make<BorderCreator>("BorderCreator"),
 			Make<ConfirmIconReferencer>("ConfirmIconReferencer"),
 			Make<BannerReferencer>("BannerReferencer"),
@@ -75,7 +76,8 @@ public static partial class Program
 			AddPhase<InitialSpawnPhase>();
 			completeInitializerAt = phases.Count - 1;
 			AddPhase<WaitForScenePhase>(p => Set(p, "waitingTemplate", template));
-			AddPhase<ZoomCameraPhase>();
+			// ZoomCameraPhase (the map camera's opening move over the players' pieces) is left out: it hides and shows
+			// the pieces' visuals, which are art from the board-object asset bundles, not in the tree.
 			AddPhase<CountdownPhase>();
 			AddPhase<StartRoundPhase>();
 			var newTurn = AddPhase<StartTurnPhase>();
@@ -150,7 +152,6 @@ public static partial class Program
 			Set(n, "canvas", canvas);
 			Set(n, "graphicRayCaster", raycaster);
 		}, "rootViewController");
-		subNav.gameObject.SetActive(false);
 		var results = Make<ResultsViewController>("ResultsViewController", subNav.transform);
 		results.gameObject.SetActive(false);
 		Add<IngameGUIManager>(gui, m =>
@@ -169,7 +170,10 @@ public static partial class Program
 		Activate(initializer, gui.transform, emotes, countdown);
 	}
 
-	/// <summary>A map's scene: the map art is missing; its camera registers as the main map camera, with its transition.</summary>
+	/// <summary>
+	/// A map's scene: the map art is missing; its camera registers as the main map camera, with its transition (an
+	/// effects group with nothing to play, which takes no touches).
+	/// </summary>
 	static void BuildMap()
 	{
 		var camera = Make<Camera>("Main Camera");

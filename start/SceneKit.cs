@@ -132,14 +132,26 @@ internal static class SceneKit
 	/// <summary>The root that holds the prefabs of the scene being built.</summary>
 	static Transform prefabRoot;
 
+	/// <summary>The objects of the scene being built that its other objects refer to wherever they need one of that type.</summary>
+	static readonly List<Component> shared = new List<Component>();
+
+	/// <summary>Makes <paramref name="component"/> the one that fields of its type in the scene being built refer to.</summary>
+	public static T Shared<T>(T component) where T : Component
+	{
+		shared.Add(component);
+		return component;
+	}
+
 	/// <summary>Registers the builder of a scene: it runs each time the scene loads.</summary>
 	public static void Register(string sceneName, Action build)
 	{
 		EngineLoop.RegisterScene(sceneName, () =>
 		{
 			prefabRoot = null;
+			shared.Clear();
 			build();
 			prefabRoot = null;
+			shared.Clear();
 		});
 	}
 
@@ -173,7 +185,7 @@ internal static class SceneKit
 	/// itself filled in turn), an asset reference a blank asset, a list or array an empty one (the empty entries of
 	/// one that is there are filled), a nested serializable value a new one. References to
 	/// singletons stay empty (the scene's builder places each once); a field whose type is an ancestor on the way
-	/// gets that ancestor.
+	/// gets that ancestor, one whose type a shared object of the scene has gets that object.
 	/// </summary>
 	public static void Fill(Component component, params string[] keepEmpty)
 	{
@@ -199,7 +211,7 @@ internal static class SceneKit
 		}
 	}
 
-	const int MaxDepth = 6;
+	const int MaxDepth = 10;
 
 	static void Fill(object holder, Transform parent, List<Component> path, int depth, string[] keepEmpty = null)
 	{
@@ -209,7 +221,7 @@ internal static class SceneKit
 				break;
 			foreach (FieldInfo f in t.GetFields(InstanceFields))
 			{
-				if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
+				if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
 					continue;
 				if ((keepEmpty != null && Array.IndexOf(keepEmpty, f.Name) >= 0) || EmptyFields.Contains(t.Name + "." + f.Name))
 					continue;
@@ -256,11 +268,11 @@ internal static class SceneKit
 				list[i] = FillValue(type.GetGenericArguments()[0], list[i], name + i, parent, path, depth, prefab);
 			return list;
 		}
-		if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsSerializable && !IsEngineType(type) && depth < MaxDepth)
+		if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false) && !IsEngineType(type) && depth < MaxDepth)
 		{
 			Fill(value, parent, path, depth + 1);
 		}
-		else if (type.IsClass && type != typeof(string) && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type)
+		else if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type)
 			&& !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && depth < MaxDepth)
 		{
 			value = value ?? Activator.CreateInstance(type);
@@ -283,7 +295,7 @@ internal static class SceneKit
 			return Object(name, parent).transform;
 		if (typeof(ScriptableObject).IsAssignableFrom(type))
 		{
-			if (type.IsAbstract || OptionalAssets.Contains(type) || depth >= MaxDepth)
+			if (type.IsAbstract || OptionalAssets.Contains(type))
 				return null;
 			ScriptableObject asset = ScriptableObject.CreateInstance(type);
 			asset.name = name;
@@ -301,6 +313,9 @@ internal static class SceneKit
 			if (type.IsInstanceOfType(ancestor))
 				return ancestor;
 		}
+		Component sharedOne = shared.Find(c => type.IsInstanceOfType(c));
+		if (sharedOne != null)
+			return sharedOne;
 		Type concrete = Concrete(type, name);
 		if (concrete == null || IsSingleton(concrete) || (!IsEngineType(concrete) && depth >= MaxDepth))
 			return null;

@@ -99,6 +99,8 @@ public class ActionResultsModel : DataSheetModel<ActionResultsRecord, ActionResu
                 return record.tornado;
             case ActionResultsIdentifier.Horse:
                 return record.horse;
+            // A wanted player rides the wanted horse, so others meet him as a mounted player.
+            case ActionResultsIdentifier.WantedStarted:
             case ActionResultsIdentifier.HorseMounted:
                 return record.horseMounted;
             case ActionResultsIdentifier.PowderKeg:

@@ -393,6 +393,14 @@ public class CalculationPhase : Phase
                     boardObject1.latestIteration = iteration;
 
                     Tile interactionTile = boardObject1.currentPosition.GetValue();
+
+                    // An object put on a tile and taken off again in the same round (flung by a
+                    // tornado, then killed) has no tile left to pair on.
+                    if (interactionTile == null)
+                    {
+                        continue;
+                    }
+
                     PriorityInteractions priorityInteractions = new PriorityInteractions(boardObject1, interactionTile);
                     priorityCollection.priorityInteractions.Add(priorityInteractions);
 

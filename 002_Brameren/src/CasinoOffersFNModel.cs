@@ -77,7 +77,8 @@ public class CasinoOffersFNModel : BaseFoxgloveNetworkModel
                 return;
             }
 
-            ds.Get("offer_index", out offerIndex, 0);
+            // A new section is Added before its values arrive: it then stands for its own offer.
+            ds.Get("offer_index", out offerIndex, sectionIndex);
             ds.Get("hand_index", out handIndex, 0);
             ds.Get("hand_reward_index", out handRewardIndex, 0);
             ds.Get("reward_detail_index", out rewardDetailIndex, 0);

@@ -419,6 +419,7 @@ public class GameEventFNModel : BaseFoxgloveNetworkModel
             locallyUpdatedfameTiersClaimed[i] = gameEvent.fameRewardsClaimed[i];
         }
         locallyUpdatedfameTiersClaimed[locallyUpdatedfameTiersClaimed.Length - 1] = fameTierRecord.tier;
+        gameEvent.fameRewardsClaimed = locallyUpdatedfameTiersClaimed;
 
         if (OnPlayerEventDataUpdated != null)
         {

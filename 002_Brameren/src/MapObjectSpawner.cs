@@ -237,7 +237,8 @@ public class MapObjectSpawner
     private List<TileLink[]> GetPossibleDirectionsForShapeSize(ObjectShape shape, int size)
     {
         // A single tile needs no links; the one empty layout still lets every tile be scored.
-        if (shape == ObjectShape.Tile)
+        // Hazards report the Default shape, which is a single tile too.
+        if (shape == ObjectShape.Tile || shape == ObjectShape.Default)
         {
             return new List<TileLink[]> { new TileLink[0] };
         }

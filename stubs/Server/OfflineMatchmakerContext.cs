@@ -50,9 +50,9 @@ public class OfflineMatchmakerContext : StubContext
 	}
 
 	/// <summary>
-	/// This server runs no game event ("game event user update" reports none): EVENT_INACTIVE. A
-	/// town tier above the player's level: NOT_UNLOCKED. Otherwise OK with the room, the map, the
-	/// seed and the players: the local player first, then the bots.
+	/// This matchmaker makes no game event matches (their antes have no MATCH ANTE rows):
+	/// EVENT_INACTIVE. A town tier above the player's level: NOT_UNLOCKED. Otherwise OK with the
+	/// room, the map, the seed and the players: the local player first, then the bots.
 	/// </summary>
 	void Matchmake()
 	{

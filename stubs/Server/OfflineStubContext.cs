@@ -64,13 +64,13 @@ public class OfflineStubContext : StubContext
 			{ "warbox open", () => Send(null, "error", "ERR_NO_WARBOX") },
 			{ "warbox point test", Nothing },
 			{ "pokerbox open free", OpenFreePokerbox },
-			{ "casino check offers invalidated", Nothing },
-			{ "poker trade in hand", () => Send("UNAVAILABLE_HAND", 1) },
+			{ "casino check offers invalidated", CheckCasinoOffers },
+			{ "poker trade in hand", TradeInPokerHand },
 			{ "claim casino reward ad", () => Send("UNAVAILABLE_HAND", 1) },
 			{ "dailyquest renew", RenewDailyQuests },
-			{ "dailyquest replace", Nothing },
+			{ "dailyquest replace", ReplaceDailyQuest },
 			{ "dailyquest viewed", DailyQuestsViewed },
-			{ "game event user update", Nothing },
+			{ "game event user update", UpdateGameEvents },
 			{ "game event select multiplier", () => Set("gameevent_" + ReqInt("eventIndex", 0), "gameeventmultiplier_selected", ReqInt("eventMultiplier", 0)) },
 			{ "game event claim reward", ClaimEventReward },
 			{ "develop give fame", () => Inc("gameevent_" + ReqInt("eventIndex", 0), "fame", ReqInt("amount", 0)) },
@@ -93,7 +93,7 @@ public class OfflineStubContext : StubContext
 	/// <summary>
 	/// A new player: the profile from the data sheets' start values (currencies, level 1 and the
 	/// town tier it unlocks, the first tutorial chapter, a team of the first unlocked classes),
-	/// zeroed stats, and a section per available class and per gear.
+	/// zeroed stats, a section per available class and per gear, and the first daily quests.
 	/// </summary>
 	public override void InitData()
 	{
@@ -150,6 +150,7 @@ public class OfflineStubContext : StubContext
 			Set(section, "is_seen", 0, false);
 			Set(section, "active_cooldown", 0, false);
 		}
+		GiveDailyQuests(true, false);
 	}
 
 	public override void Execute(string msgId)
@@ -337,11 +338,21 @@ public class OfflineStubContext : StubContext
 			case RewardCategory.Gold: Grant(BPCurrencyType.Gold, value); break;
 			case RewardCategory.Stars: Grant(BPCurrencyType.Stars, value); break;
 			case RewardCategory.Gear:
-				Set("gear_" + value, "is_purchased", 1);
-				Set("gear_" + value, "is_unlocked", 1);
+				GearIdentifier gear;
+				if (record.rewardValue.TryParseIdentifierEnum(out gear))
+				{
+					Set("gear_" + (int)gear, "is_purchased", 1);
+					Set("gear_" + (int)gear, "is_unlocked", 1);
+				}
 				break;
 			case RewardCategory.Strongbox:
-				Send("RANDOMREWARDS", RewardsJson(StrongboxRewards((StrongboxIdentifier)value, GetInt(PROFILE, "towntier_selected"))));
+				// the value picks one of the store strongboxes for the player's rank, as the store lists it
+				StrongboxRewardsIdentifier[] boxes = DataManager.SettingsModel.GetStoreStrongboxRewardsForRank(GetInt(PROFILE, "level"));
+				if (boxes.Length > 0)
+				{
+					StrongboxIdentifier box = DataManager.StrongboxRewardsModel.GetStrongboxIdentifierFromId(boxes[Math.Min(Math.Max(value, 0), boxes.Length - 1)]);
+					Send("RANDOMREWARDS", RewardsJson(StrongboxRewards(box, GetInt(PROFILE, "towntier_selected"))));
+				}
 				break;
 			case RewardCategory.Pokerbox:
 				Send("RANDOMREWARDS", RewardsJson(PokerCards(value)));
@@ -393,6 +404,12 @@ public class OfflineStubContext : StubContext
 			- ReqInt("deaths", 0) * Setting(SettingsIdentifier.EarningsXPPerDeathPenalty);
 		AddXP(Math.Max(0, xp));
 		Inc(STATS, "matchesPlayed", 1);
+		CountDailyQuests(position);
+		// the starter bundle's offer (and its promo timer) starts once the player has played enough
+		if (GetLong(PROFILE, "starter_bundle_ts") == 0 && GetInt(STATS, "matchesPlayed") >= Setting(SettingsIdentifier.HowdyLevelUnlock))
+		{
+			Set(PROFILE, "starter_bundle_ts", TimeHelper.now);
+		}
 		Set(PROFILE, "wanted_streak", ReqInt("killStreak", 0));
 		Set(PROFILE, "wanted_bounty", ReqInt("wantedBounty", 0));
 		Set(PROFILE, "wanted_timestamp", TimeHelper.now);
@@ -765,59 +782,384 @@ public class OfflineStubContext : StubContext
 		Send("BOX_REWARDS", RewardsJson(PokerCards(1)));
 	}
 
-	// LIVE OPS --------------------------------------------
+	static string OfferSection(int offer)
+	{
+		return "casino_offer_" + offer;
+	}
+
+	bool OwnsCard(int card)
+	{
+		return (GetInt(PROFILE, card < 32 ? "pokercards_part1" : "pokercards_part2") & (1 << (card % 32))) != 0;
+	}
 
 	/// <summary>
-	/// A player without quests gets the DailyQuestInitialQuests of the settings.
+	/// The casino's offers run out at the next midnight (UTC) after they were made. New ones: one
+	/// per POKER HANDS row within the player's rank, each with one of the hand's POKER HAND REWARDS
+	/// rows at random; cards go to a random unlocked class (reward_detail_index).
+	/// </summary>
+	void CheckCasinoOffers()
+	{
+		if (GetLong(PROFILE, "casino_offers_timestamp") / DAY_MS >= TimeHelper.now / DAY_MS)
+		{
+			return;
+		}
+		List<int> classes = new List<int>();
+		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
+		{
+			if (GetInt(CharacterSection((int)c), "is_unlocked") == 1)
+			{
+				classes.Add((int)c);
+			}
+		}
+		int offer = 0;
+		foreach (PokerHandsIdentifier hand in Enum.GetValues(typeof(PokerHandsIdentifier)))
+		{
+			List<PokerHandRewardsIdentifier> rewards = new List<PokerHandRewardsIdentifier>();
+			foreach (PokerHandRewardsIdentifier reward in Enum.GetValues(typeof(PokerHandRewardsIdentifier)))
+			{
+				if (DataManager.PokerHandRewardsModel.GetHandIdentifier(reward) == hand)
+				{
+					rewards.Add(reward);
+				}
+			}
+			if (rewards.Count == 0 || DataManager.PokerHandsModel.GetRank(hand) > GetInt(PROFILE, "level"))
+			{
+				continue;
+			}
+			PokerHandRewardsIdentifier picked = rewards[random.Next(rewards.Count)];
+			bool cards = DataManager.PokerHandRewardsModel.IsClassReward(picked) && classes.Count > 0;
+			Set(OfferSection(offer), "offer_index", offer);
+			Set(OfferSection(offer), "hand_index", (int)hand);
+			Set(OfferSection(offer), "hand_reward_index", (int)picked);
+			Set(OfferSection(offer), "reward_detail_index", cards ? classes[random.Next(classes.Count)] : 0);
+			Set(OfferSection(offer), "is_claimed", 0);
+			Set(OfferSection(offer), "ad_reward", 0);
+			offer++;
+		}
+		Set(PROFILE, "casino_offers_timestamp", TimeHelper.now);
+		Send("NEW_OFFERS", 1);
+	}
+
+	/// <summary>
+	/// Trades owned, distinct poker cards that make the offer's POKER HANDS hand for the offer's
+	/// POKER HAND REWARDS reward: gold, class cards of a rarity, or a gear. The cards are spent and
+	/// the offer is claimed.
+	/// </summary>
+	void TradeInPokerHand()
+	{
+		string section = OfferSection(ReqInt("offerIndex", -1));
+		if (!HasSection(section) || GetInt(section, "is_claimed") == 1)
+		{
+			Send("UNAVAILABLE_HAND", 1);
+			return;
+		}
+		PokerHandRewardsIdentifier rewardId = (PokerHandRewardsIdentifier)GetInt(section, "hand_reward_index");
+		PokerHandsIdentifier hand = DataManager.PokerHandRewardsModel.GetHandIdentifier(rewardId);
+		if (DataManager.PokerHandsModel.GetRank(hand) > GetInt(PROFILE, "level"))
+		{
+			Send("NOT_UNLOCKED_HAND", 1);
+			return;
+		}
+		CasinoOffersFNModel.CardsContainer container = UnityEngine.JsonUtility.FromJson<CasinoOffersFNModel.CardsContainer>(ReqStr("cardsContainer", "{}"));
+		int[] cards = container.cards ?? new int[0];
+		List<Card> hold = new List<Card>();
+		foreach (int card in cards)
+		{
+			if (card < 0 || card >= 52 || !OwnsCard(card) || hold.Exists(c => (int)c == card))
+			{
+				Send("INVALID_CARDS", 1);
+				return;
+			}
+			hold.Add(card);
+		}
+		if (!CardDeck.IsHandType(hand, hold))
+		{
+			Send("INVALID_HAND", 1);
+			return;
+		}
+		foreach (int card in cards)
+		{
+			string key = card < 32 ? "pokercards_part1" : "pokercards_part2";
+			Set(PROFILE, key, GetInt(PROFILE, key) & ~(1 << (card % 32)));
+		}
+		Set(section, "is_claimed", 1);
+		PokerHandRewardData reward = DataManager.PokerHandRewardsModel.GetReward(rewardId);
+		switch (reward.rewardType.GetCroppedType())
+		{
+			case CroppedPokerHandRewardType.Gold:
+				Grant(BPCurrencyType.Gold, reward.value);
+				break;
+			case CroppedPokerHandRewardType.Gear:
+				Set("gear_" + reward.value, "is_purchased", 1);
+				Set("gear_" + reward.value, "is_unlocked", 1);
+				break;
+			default:
+				string cardSection = CharacterSection(GetInt(section, "reward_detail_index"));
+				string cardKey = "card_count_" + (int)reward.rewardType.ToCardRarity();
+				Set(cardSection, cardKey, GetInt(cardSection, cardKey) + reward.value);
+				break;
+		}
+	}
+
+	// LIVE OPS --------------------------------------------
+
+	const long DAY_MS = 86400000L;
+
+	static string QuestSection(int quest)
+	{
+		return "dailyquest_" + quest;
+	}
+
+	/// <summary>
+	/// The available DAILY QUEST rows within the player's rank that the player has not got now.
+	/// </summary>
+	List<int> QuestCandidates()
+	{
+		List<int> quests = new List<int>();
+		foreach (DailyQuestIdentifier q in Enum.GetValues(typeof(DailyQuestIdentifier)))
+		{
+			DailyQuestRecord record = DataManager.DailyQuestModel.GetById(q);
+			if (record != null && record.available && record.rankRequired <= GetInt(PROFILE, "level") && !HasSection(QuestSection((int)q)))
+			{
+				quests.Add((int)q);
+			}
+		}
+		return quests;
+	}
+
+	/// <summary>
+	/// Fills the empty quest slots (BattlePassIntSlotsCount) with unviewed quests: a new account's
+	/// with the DailyQuestInitialQuests, otherwise with DAILY QUEST rows at random. One of the rows
+	/// left over becomes the next replacement (dailyquest_replace_id).
+	/// </summary>
+	void GiveDailyQuests(bool initial, bool send)
+	{
+		List<int> slots = new List<int>();
+		for (int i = 0; i < Setting(SettingsIdentifier.BattlePassIntSlotsCount); i++)
+		{
+			slots.Add(i);
+		}
+		foreach (DailyQuestIdentifier q in Enum.GetValues(typeof(DailyQuestIdentifier)))
+		{
+			if (HasSection(QuestSection((int)q)))
+			{
+				slots.Remove(GetInt(QuestSection((int)q), "slot_index"));
+			}
+		}
+		DailyQuestIdentifier[] preferred = new DailyQuestIdentifier[0];
+		if (initial)
+		{
+			(SettingText(SettingsIdentifier.DailyQuestInitialQuests) ?? string.Empty).TryParseStringToIdentifierCollection(out preferred);
+		}
+		foreach (int slot in slots)
+		{
+			List<int> candidates = QuestCandidates();
+			if (candidates.Count == 0)
+			{
+				break;
+			}
+			DailyQuestIdentifier first = Array.Find(preferred, q => candidates.Contains((int)q));
+			int quest = first != 0 ? (int)first : candidates[random.Next(candidates.Count)];
+			Set(QuestSection(quest), "slot_index", slot, send);
+			Set(QuestSection(quest), "progress", 0, send);
+			Set(QuestSection(quest), "viewed_progress", -1, send);
+		}
+		Set(PROFILE, "dailyquest_renew_ts", TimeHelper.now, send);
+		PickReplacementQuest(send);
+	}
+
+	void PickReplacementQuest(bool send)
+	{
+		List<int> candidates = QuestCandidates();
+		Set(PROFILE, "dailyquest_replace_id", candidates.Count == 0 ? 0 : candidates[random.Next(candidates.Count)], send);
+	}
+
+	/// <summary>
+	/// Once a day (UTC) the empty quest slots are filled.
 	/// </summary>
 	void RenewDailyQuests()
 	{
-		int[] quests = Ints(SettingText(SettingsIdentifier.DailyQuestInitialQuests));
-		for (int i = 0; i < quests.Length; i++)
+		if (GetLong(PROFILE, "dailyquest_renew_ts") / DAY_MS < TimeHelper.now / DAY_MS)
 		{
-			if (HasSection("dailyquest_" + quests[i]))
-			{
-				return;
-			}
+			GiveDailyQuests(false, true);
 		}
-		for (int i = 0; i < quests.Length; i++)
-		{
-			Set("dailyquest_" + quests[i], "slot_index", i);
-			Set("dailyquest_" + quests[i], "progress", 0);
-			Set("dailyquest_" + quests[i], "viewed_progress", 0);
-		}
-		Set(PROFILE, "dailyquest_renew_ts", TimeHelper.now);
 	}
 
+	/// <summary>
+	/// Once a day (UTC) an unfinished quest can be swapped for the replacement quest, which takes
+	/// its slot from the start (NEW_QUEST); the other quests keep their progress.
+	/// </summary>
+	void ReplaceDailyQuest()
+	{
+		int old = ReqInt("questIndex", 0);
+		int next = GetInt(PROFILE, "dailyquest_replace_id");
+		DailyQuestRecord record = DataManager.DailyQuestModel.GetById((DailyQuestIdentifier)old);
+		if (!HasSection(QuestSection(old)) || record == null || GetInt(QuestSection(old), "progress") >= record.target
+			|| next == 0 || HasSection(QuestSection(next)) || GetLong(PROFILE, "dailyquest_replace_ts") / DAY_MS >= TimeHelper.now / DAY_MS)
+		{
+			return;
+		}
+		int slot = GetInt(QuestSection(old), "slot_index");
+		DeleteSection(QuestSection(old));
+		Set(QuestSection(next), "slot_index", slot);
+		Set(QuestSection(next), "progress", 0);
+		Set(QuestSection(next), "viewed_progress", -1);
+		Set(PROFILE, "dailyquest_replace_ts", TimeHelper.now);
+		PickReplacementQuest(true);
+		Send("NEW_QUEST", next);
+	}
+
+	/// <summary>
+	/// Counts a resolved match for the player's quests by their condition: shots, moves, the match
+	/// itself, a first place with the class the quest names. Progress stops at the target.
+	/// </summary>
+	void CountDailyQuests(int position)
+	{
+		foreach (DailyQuestIdentifier q in Enum.GetValues(typeof(DailyQuestIdentifier)))
+		{
+			string section = QuestSection((int)q);
+			DailyQuestRecord record = DataManager.DailyQuestModel.GetById(q);
+			if (!HasSection(section) || record == null)
+			{
+				continue;
+			}
+			PlayerClassIdentifier playerClass;
+			int amount = 0;
+			switch (record.conditionType)
+			{
+				case "Shoot": amount = ReqInt("shootCount", 0); break;
+				case "Move": amount = ReqInt("moveCount", 0); break;
+				case "Play": amount = 1; break;
+				case "FinishFirstClass":
+					amount = position == 1 && record.conditionData.TryParseIdentifierEnum(out playerClass) && (int)playerClass == ReqInt("classIdentifier", 0) ? 1 : 0;
+					break;
+			}
+			int progress = GetInt(section, "progress");
+			if (amount > 0 && progress < record.target)
+			{
+				Set(section, "progress", (int)Math.Min(record.target, progress + amount));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Marks the quests viewed; a finished quest pays its DAILY QUEST reward (QUEST_REWARDS) and
+	/// leaves its slot to the next renewal.
+	/// </summary>
 	void DailyQuestsViewed()
 	{
+		List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
 		foreach (string id in ReqStrList("questIdentifiers"))
 		{
+			int quest;
 			string section = "dailyquest_" + id;
-			if (HasSection(section))
+			if (!HasSection(section) || !int.TryParse(id, out quest))
+			{
+				continue;
+			}
+			DailyQuestRecord record = DataManager.DailyQuestModel.GetById((DailyQuestIdentifier)quest);
+			BPCurrencyType currency;
+			int value;
+			if (record != null && GetInt(section, "progress") >= record.target && record.rewardCategory.TryParseIdentifierEnum(out currency)
+				&& int.TryParse(record.rewardValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+			{
+				Grant(currency, value);
+				rewards.Add(new Dictionary<string, object> { { "rarity", record.rewardCategory }, { "identifier", 0 }, { "amount", value } });
+				DeleteSection(section);
+			}
+			else
 			{
 				Set(section, "viewed_progress", GetInt(section, "progress"));
 			}
 		}
+		if (rewards.Count > 0)
+		{
+			Send("QUEST_REWARDS", RewardsJson(rewards));
+		}
+	}
+
+	static List<FameBoardRecord> FameTiers(GameEventIdentifier ev)
+	{
+		return DataManager.FameBoardModel.GetTierListForBoard(DataManager.GameEventModel.GetFameBoardName(ev) ?? string.Empty);
 	}
 
 	/// <summary>
-	/// Pays a FAME BOARD tier of the event once its fame is reached.
+	/// The weekly events of the GAME EVENT sheet take turns, one a week from Monday 00:00 UTC: the
+	/// current one goes out as WEEKLY_EVENT and the player gets a fresh section for its week. An
+	/// event whose week is over pays once the spurs of the highest FAME BOARD tier its fame reached
+	/// (END_EVENT_REWARDS).
+	/// </summary>
+	void UpdateGameEvents()
+	{
+		long now = TimeHelper.now;
+		long weekStart = (now / DAY_MS - (now / DAY_MS + 3) % 7) * DAY_MS;
+		Json ended = new Json().BeginObject().Name("data").BeginArray();
+		int endedCount = 0;
+		List<GameEventIdentifier> weekly = new List<GameEventIdentifier>();
+		foreach (GameEventIdentifier ev in Enum.GetValues(typeof(GameEventIdentifier)))
+		{
+			string section = "gameevent_" + (int)ev;
+			if (DataManager.GameEventModel.GetEventType(ev) == GameEventType.Weekly)
+			{
+				weekly.Add(ev);
+			}
+			if (!HasSection(section) || GetLong(section, "end_rewards_claimed_timestamp") != 0 || GetLong(section, "event_start_timestamp") + 7 * DAY_MS > now)
+			{
+				continue;
+			}
+			int spurs = 0;
+			foreach (FameBoardRecord tier in FameTiers(ev))
+			{
+				if (tier.famePoints <= GetInt(section, "fame"))
+				{
+					spurs = tier.spurs;
+				}
+			}
+			Grant(BPCurrencyType.Spurs, spurs);
+			Set(section, "end_rewards_claimed_timestamp", now);
+			ended.BeginObject().Name("id").Value((int)ev).Name("spurs").Value(spurs).EndObject();
+			endedCount++;
+		}
+		if (endedCount > 0)
+		{
+			Send("END_EVENT_REWARDS", ended.EndArray().EndObject().ToString());
+		}
+		if (weekly.Count == 0)
+		{
+			return;
+		}
+		GameEventIdentifier current = weekly[(int)((weekStart / DAY_MS + 3) / 7 % weekly.Count)];
+		string currentSection = "gameevent_" + (int)current;
+		if (!HasSection(currentSection) || GetLong(currentSection, "event_start_timestamp") != weekStart)
+		{
+			Set(currentSection, "event_start_timestamp", weekStart);
+			Set(currentSection, "end_rewards_claimed_timestamp", 0L);
+			Set(currentSection, "fame", 0);
+			Set(currentSection, "fame_rewards_claimed", new List<int>());
+			Set(currentSection, "gameeventmultiplier_selected", 0);
+		}
+		Send("WEEKLY_EVENT", new Json().BeginObject().Name("id").Value((int)current).Name("start").Value(weekStart)
+			.Name("end").Value(weekStart + 7 * DAY_MS).EndObject().ToString());
+	}
+
+	/// <summary>
+	/// Pays the checkpoint bonus of a FAME BOARD tier once the event's fame reaches it: a strongbox
+	/// opens into its rewards (CHECKPOINT_REWARD_STRONGBOX), gold or stars are added.
 	/// </summary>
 	void ClaimEventReward()
 	{
 		GameEventIdentifier ev = (GameEventIdentifier)ReqInt("eventIndex", 0);
 		int tier = ReqInt("tierIndex", -1);
 		string section = "gameevent_" + (int)ev;
-		FameBoardRecord record = null;
-		if (HasSection(section))
-		{
-			record = DataManager.FameBoardModel.GetTierListForBoard(DataManager.GameEventModel.GetFameBoardName(ev)).Find(r => r.tier == tier);
-		}
+		FameBoardRecord record = HasSection(section) ? FameTiers(ev).Find(r => r.tier == tier) : null;
 		List<int> claimed = GetIntList(section, "fame_rewards_claimed");
 		if (record == null)
 		{
 			Send("INVALID_EVENT", 1);
+		}
+		else if (!record.HasCheckpointReward())
+		{
+			Send("NO_REWARD", 1);
 		}
 		else if (claimed.Contains(tier))
 		{
@@ -831,7 +1173,20 @@ public class OfflineStubContext : StubContext
 		{
 			claimed.Add(tier);
 			Set(section, "fame_rewards_claimed", claimed);
-			Grant(BPCurrencyType.Spurs, record.spurs);
+			StrongboxIdentifier box;
+			int amount;
+			int.TryParse(record.checkpointBonusValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out amount);
+			switch (record.checkpointBonusType)
+			{
+				case RewardCategory.Strongbox:
+					if (record.checkpointBonusValue.TryParseIdentifierEnum(out box))
+					{
+						Send("CHECKPOINT_REWARD_STRONGBOX", RewardsJson(StrongboxRewards(box, GetInt(PROFILE, "towntier_selected"))));
+					}
+					break;
+				case RewardCategory.Gold: Grant(BPCurrencyType.Gold, amount); break;
+				case RewardCategory.Stars: Grant(BPCurrencyType.Stars, amount); break;
+			}
 		}
 	}
 

@@ -106,12 +106,14 @@ public class DataTests
 	public void ARowNamingNoIdentifierIsLeftOutAndTheRestOfTheSheetLoads()
 	{
 		Boot();
-		Assert.Equal(new List<GearIdentifier> { GearIdentifier.Saw, GearIdentifier.QuickDrawGloves }, DataManager.GearModel.GetGearsList());
+		List<GearIdentifier> gears = DataManager.GearModel.GetGearsList();
+		Assert.Equal(new[] { GearIdentifier.Saw, GearIdentifier.QuickDrawGloves }, gears.GetRange(0, 2));
 
 		// Row 0 of GEAR is the Saw; a tuned identifier that no GearIdentifier names makes the record throw.
 		SendTuning("Gear", "{\"0\":{\"identifier\":\"Chainsaw\"}}");
 
-		Assert.Equal(new List<GearIdentifier> { GearIdentifier.QuickDrawGloves }, DataManager.GearModel.GetGearsList());
+		gears.RemoveAt(0);
+		Assert.Equal(gears, DataManager.GearModel.GetGearsList());
 		Assert.Equal(0, DataManager.GearModel.GetGearSize(GearIdentifier.Saw));
 	}
 }
