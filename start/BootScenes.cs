@@ -12,9 +12,6 @@ public static partial class Program
 	/// <summary>The scene groups: what each template loads (the assets GalraTixSettings and the loaders refer to).</summary>
 	static SceneGroupTemplate always, menu, game, tutorial;
 
-	/// <summary>The in-process connection of the offline server, made when the backend object wakes.</summary>
-	public static StubConnection ServerConnection { get; private set; }
-
 	/// <summary>Registers the builder of every scene the code loads (the scene files), and makes the templates.</summary>
 	public static void RegisterScenes()
 	{
@@ -48,10 +45,10 @@ public static partial class Program
 	public static StubConnection ConnectOfflineServer()
 	{
 		var context = new OfflineStubContext();
-		ServerConnection = new StubConnection();
-		ServerConnection.RegisterContext(string.Empty, context);
-		ServerConnection.RegisterContext("1", context);
-		return ServerConnection;
+		var connection = new StubConnection();
+		connection.RegisterContext(string.Empty, context);
+		connection.RegisterContext("1", context);
+		return connection;
 	}
 
 	static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)

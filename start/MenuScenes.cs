@@ -29,6 +29,11 @@ public static partial class Program
 
 		GameObject gui = Object("MenuGUIManager");
 		Canvas canvas = UICanvas(gui);
+		// The screen's size: the canvas fills it, each main screen is as wide, and the canvas camera looks at the
+		// canvas from where it fills its view.
+		var screenSize = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+		((RectTransform)gui.transform).sizeDelta = screenSize;
+		canvas.worldCamera.transform.localPosition = new Vector3(0f, 0f, -screenSize.y / 2f / (float)System.Math.Tan(canvas.worldCamera.fieldOfView * Mathf.Deg2Rad / 2f));
 
 		var rootNav = Make<TSNavigationController>("RootNavigation", gui.transform, n => Set(n, "canvas", canvas), "rootViewController");
 		var rootView = Make<RootViewController>("RootViewController", rootNav.transform);
@@ -83,8 +88,10 @@ public static partial class Program
 	/// </summary>
 	static T Screen<T>(SwipeController swipe, string name) where T : TSViewController
 	{
-		T view = Make<T>(typeof(T).Name, Object(name + "Screen", swipe.transform).transform);
+		GameObject screen = Object(name + "Screen", swipe.transform);
+		T view = Make<T>(typeof(T).Name, screen.transform);
 		Add<Canvas>(view.gameObject);
+		((RectTransform)screen.transform).sizeDelta = ((RectTransform)view.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 		return view;
 	}
 

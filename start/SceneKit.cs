@@ -18,13 +18,13 @@ internal static class SceneKit
 	internal static readonly Dictionary<Type, Type> ConcreteFor = new Dictionary<Type, Type>();
 
 	/// <summary>Types whose placeholders are made inactive: views that their navigation shows when it pushes them.</summary>
-	internal static readonly List<Type> HiddenTypes = new List<Type>();
+	internal static readonly HashSet<Type> HiddenTypes = new HashSet<Type>();
 
 	/// <summary>
 	/// Types whose placeholders take no touches: they would react to presses on the art they sit on, which is missing
 	/// (a CanvasGroup lets the touches through).
 	/// </summary>
-	internal static readonly List<Type> UntouchableTypes = new List<Type>();
+	internal static readonly HashSet<Type> UntouchableTypes = new HashSet<Type>();
 
 	/// <summary>
 	/// Fields that hold prefabs though their names don't say "prefab": "Type.field", or "Type.*" for every object
@@ -39,7 +39,7 @@ internal static class SceneKit
 	internal static readonly Dictionary<Type, Action<ScriptableObject>> AssetContent = new Dictionary<Type, Action<ScriptableObject>>();
 
 	/// <summary>Asset types that a scene leaves unset when it has none (the code checks them for null).</summary>
-	internal static readonly List<Type> OptionalAssets = new List<Type>();
+	internal static readonly HashSet<Type> OptionalAssets = new HashSet<Type>();
 
 	/// <summary>A new object: a root of the scene being built (made inactive until Activate) or a child of <paramref name="parent"/>.</summary>
 	public static GameObject Object(string name, Transform parent = null)
@@ -114,11 +114,6 @@ internal static class SceneKit
 				entries.Add(entry);
 		}
 		f.SetValue(target, entries);
-	}
-
-	public static T Get<T>(object target, string name)
-	{
-		return (T)Field(target.GetType(), name).GetValue(target);
 	}
 
 	/// <summary>A button under <paramref name="parent"/> whose click calls <paramref name="onClick"/>, as the scene wires it.</summary>
@@ -349,8 +344,7 @@ internal static class SceneKit
 	{
 		for (Type t = type; t != null; t = t.BaseType)
 		{
-			if (t.IsGenericType && (t.GetGenericTypeDefinition().Name.StartsWith("SingleSceneSingleton", StringComparison.Ordinal)
-				|| t.GetGenericTypeDefinition().Name.StartsWith("Singleton", StringComparison.Ordinal)))
+			if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(SingleSceneSingleton<>) || t.GetGenericTypeDefinition() == typeof(Singleton<>)))
 				return true;
 		}
 		return false;

@@ -63,8 +63,8 @@ public partial class HelperObject : AIControllingObject
         {
             //Get directions from tile towards neighbour tiles
             neighbouringTile.TryGetTileDirectionStraight(tile, out TileDirection direction);
-            //Get tiles that cannon could hit
-            List<Tile> shootableTiles = tile.GetTilesInStraightLine(direction, shootDistance, minimumShootDistance);
+            //Get tiles that cannon could hit (between the minimum and the shoot distance)
+            List<Tile> shootableTiles = tile.GetTilesInStraightLine(direction, minimumShootDistance, shootDistance);
             //Verify that there is at least one walkable tile in shootable range
             List<Tile> walkable = shootableTiles.WhereSafeList((i) => i.IsBlocking(MovementType.Walking) == false);
             if (walkable.Count >= 1)
@@ -147,8 +147,8 @@ public partial class HelperObject : AIControllingObject
             {
                 //Get directions from tile towards neighbour tiles
                 neighbouringTile.TryGetTileDirectionStraight(myTile, out TileDirection direction);
-                //Get tiles that cannon could hit
-                List<Tile> shootableTiles = myTile.GetTilesInStraightLine(direction, shootDistance, minimumShootDistance);
+                //Get tiles that cannon could hit (between the minimum and the shoot distance)
+                List<Tile> shootableTiles = myTile.GetTilesInStraightLine(direction, minimumShootDistance, shootDistance);
                 //Verify that there is at least one walkable tile in shootable range
                 List<Tile> walkable = shootableTiles.WhereSafeList((i) => i.IsBlocking(MovementType.Walking) == false);
                 // The first neighbour that gives a walkable target fixes both the neighbour passed
