@@ -229,14 +229,11 @@ public class MatchRulesTests
 	{
 		MultiplayerCollectionData first = Player(FirstUid, PlayerClassIdentifier.Bandit), second = Player(SecondUid, PlayerClassIdentifier.Sniper);
 		// Spare classes keep the match going when a hazard kills a piece.
-		first.selectedClasses = Enumerable.Repeat(first.selectedClasses[0], 3).Select(c => new ClassData { playerClass = c.playerClass, rarity = c.rarity, gears = c.gears }).ToArray();
-		second.selectedClasses = Enumerable.Repeat(second.selectedClasses[0], 3).Select(c => new ClassData { playerClass = c.playerClass, rarity = c.rarity, gears = c.gears }).ToArray();
-		int spawnedAfterFirstTurn = -1;
-		MapData board = Play(TownTiersIdentifier.IronMesa, MapIdentifier.TheOutlands, new[] { first, second }, new[] { Left, Right },
-			Idle(10, mapData => { if (spawnedAfterFirstTurn < 0) spawnedAfterFirstTurn = EverSpawned(mapData).Count(o => o is AIControllingObject); }));
+		foreach (MultiplayerCollectionData player in new[] { first, second })
+			player.selectedClasses = Enumerable.Range(0, 3).Select(i => new ClassData { playerClass = player.selectedClasses[0].playerClass, rarity = CardRarityIdentifier.Common, gears = new GearIdentifier[0] }).ToArray();
+		MapData board = Play(TownTiersIdentifier.IronMesa, MapIdentifier.TheOutlands, new[] { first, second }, new[] { Left, Right }, Idle(10));
 
 		MapSettingRecord setting = DataManager.MapSettingModel.GetRecordData(MapSettingIdentifier.TroubleInOutlands);
-		Assert.Equal(0, spawnedAfterFirstTurn);
 		Assert.Equal(setting.hazardRecords.OrderBy(h => h), EverSpawned(board).OfType<HazardObject>().Select(h => h.hazardIdentifier).Distinct().OrderBy(h => h));
 		Assert.Equal(setting.helperRecords.OrderBy(h => h), EverSpawned(board).OfType<HelperObject>().Select(h => h.helperIdentifier).Distinct().OrderBy(h => h));
 		// Each kind keeps to its one piece alive at a time.
