@@ -39,15 +39,15 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// The offline server: the in-process connection, with the server's stand-in serving the account "1" (requests
-	/// of a new device, which has no id yet, reach it too, and it hands the device that account's id).
+	/// The offline server: the in-process connection, with the server's stand-in serving the account "1", and under ""
+	/// (requests without an id) its matchmaker, which also hands a new device (no id yet) that account.
 	/// </summary>
 	public static StubConnection ConnectOfflineServer()
 	{
-		var context = new OfflineStubContext();
+		var account = new OfflineStubContext();
 		var connection = new StubConnection();
-		connection.RegisterContext(string.Empty, context);
-		connection.RegisterContext("1", context);
+		connection.RegisterContext("1", account);
+		connection.RegisterContext(string.Empty, new OfflineMatchmakerContext(account));
 		return connection;
 	}
 
@@ -141,6 +141,8 @@ public class OfflineServer : MonoBehaviour
 {
 	void Awake()
 	{
+		// the public-IP lookup asks this machine's local server, never the live host the code names
+		ServerMessenger.serverForPublicIp = ServerMessenger.localServerAddress.Replace("ws://", "http://");
 		GetComponent<ServerMessenger>().SetConnection(Program.ConnectOfflineServer());
 	}
 }

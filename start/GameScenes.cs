@@ -43,7 +43,11 @@ public static partial class Program
 	{
 		var initializer = Make<SceneInitializer>("SceneInitializer");
 		var mapSceneLoader = Make<MapSceneLoader>("MapSceneLoader");
-		var mapVisualizer = Shared(Make<MapVisualizer>("MapVisualizer", null, v => Set(v, "sceneName", template.ActiveScene)));
+		var mapVisualizer = Shared(Make<MapVisualizer>("MapVisualizer", null, v =>
+		{
+			Set(v, "sceneName", template.ActiveScene);
+			Set(v, "tilePrefab", TilePrefab());
+		}));
 		var playerController = Make<PlayerController>("PlayerController");
 		var board = Make<BoardManager>("BoardManager", null, b =>
 		{
@@ -123,8 +127,25 @@ public static partial class Program
 	}
 
 	/// <summary>
+	/// The board's tile prefab: the tile with its sprite (a hex one unit wide: the board spaces the tiles by the
+	/// sprite's width) and, on a child on the tile layer, the collider that the board's touch raycast hits, with the
+	/// VisualTileCollider that names the tile it belongs to.
+	/// </summary>
+	static VisualTile TilePrefab()
+	{
+		var tile = Prefab<VisualTile>("tilePrefab");
+		tile.SpriteRenderer.sprite = Sprite.Create(null, new Rect(0f, 0f, 100f, 115.47f), new Vector2(0.5f, 0.5f));
+		GameObject collider = Object("collider", tile.transform);
+		collider.layer = ObverenHash.LAYER_TILES;
+		Add<BoxCollider>(collider, b => b.size = tile.SpriteRenderer.bounds.size);
+		Add<VisualTileCollider>(collider, c => Set(c, "owner", tile));
+		return tile;
+	}
+
+	/// <summary>
 	/// GUI_Ingame: IngameGUIManager on its canvas, with the root navigation (its root view pushes the HUD, which has a
-	/// turn indicator per seat, a stats view per opponent and places for the two classes a player can spawn next) and
+	/// turn indicator per seat, a stats view per opponent, places for the two classes a player can spawn next and the
+	/// submit button of the player's act) and
 	/// the sub navigation (pause and results), the emote handler and the countdown.
 	/// </summary>
 	static void BuildIngameGui()
@@ -143,6 +164,12 @@ public static partial class Program
 			Set(h, "turnActionIndicator", Make<TurnActionIndicator>("turnActionIndicator", h.transform, t => Sized(t, "indicators", Seats)));
 			Set(h, "playerChooseNextClassView", Make<PlayerChooseNextClassView>("playerChooseNextClassView", h.transform, v => Sized(v, "classCellParents", 2)));
 			Sized(h, "opponentStatsViews", Seats - 1);
+			// The submit button over the chosen tile: its canvas group (on the view) shows it and lets it take touches.
+			Set(h, "playerControllerView", Make<PlayerControllerView>("playerControllerView", h.transform, v =>
+			{
+				Set(v, "canvasGroup", Add<CanvasGroup>(v.gameObject));
+				Set(v, "submitActionButton", Button("submitActionButton", v.transform, v.OnSubmitActionPressed));
+			}));
 		});
 		hud.gameObject.SetActive(false);
 		var rootView = Make<RootViewController>("RootViewController", rootNav.transform, v => Set(v, "defaultNextViewController", hud));
@@ -171,12 +198,12 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// A map's scene: the map art is missing; its camera registers as the main map camera, with its transition (an
-	/// effects group with nothing to play, which takes no touches).
+	/// A map's scene: the map art is missing; its camera (facing the board, which lies around the origin) registers as
+	/// the main map camera, with its transition (an effects group with nothing to play, which takes no touches).
 	/// </summary>
 	static void BuildMap()
 	{
-		var camera = Make<Camera>("Main Camera");
+		var camera = Make<Camera>("Main Camera", null, c => c.transform.position = new Vector3(0f, 0f, -20f));
 		Add<TSEffectsGroupNormal>(camera.gameObject);
 		Fill(camera.GetComponent<TSEffectsGroupNormal>());
 		Add<CanvasGroup>(camera.gameObject).blocksRaycasts = false;

@@ -1,8 +1,9 @@
 // The start: plays Unity's part for the game's scripts. It registers a builder per scene the code loads (the scene
 // files are not in the tree), loads the first scene, drives the frame loop paced to real time and reads commands
-// from standard input: the touch screen's stand-in (click, type) and the debug console.
+// from standard input: the touch screen's stand-in (click, drag, type) and the debug console.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -51,7 +52,8 @@ public static partial class Program
 		double nextFrame = 0;
 		while (!EngineLoop.QuitRequested)
 		{
-			while (lines.TryDequeue(out string line))
+			// A line waits while the finger is on the screen, so that what it touches comes first.
+			while (!Input.touching && lines.TryDequeue(out string line))
 			{
 				HandleLine(line);
 				lastInput = clock.Elapsed.TotalSeconds;
@@ -74,9 +76,10 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// One typed line: "click NAME" presses the button, toggle or pointer handler named NAME, "type NAME TEXT" enters
-	/// TEXT into the input field named NAME; any other line goes to the debug console. A name that can't be pressed
-	/// now prints the names that can.
+	/// One typed line: "click NAME" presses the button, toggle or pointer handler named NAME, else taps the object
+	/// named NAME that the finger can touch (see Touchables); "drag FROM TO" puts the finger down on FROM, moves it to
+	/// TO and lifts it; "type NAME TEXT" enters TEXT into the input field named NAME; any other line goes to the debug
+	/// console. A name that can't be pressed or touched now prints the names that can.
 	/// </summary>
 	public static void HandleLine(string line)
 	{
@@ -89,7 +92,11 @@ public static partial class Program
 			switch (words[0])
 			{
 				case "click":
-					if (words.Length < 2 || !EventSystem.Press(line.Substring(6).Trim()))
+					if (words.Length < 2 || !(EventSystem.Press(line.Substring(6).Trim()) || Touch(line.Substring(6).Trim())))
+						PrintPressable();
+					break;
+				case "drag":
+					if (words.Length < 3 || !Touch(words[1], words[2]))
 						PrintPressable();
 					break;
 				case "type":
@@ -112,5 +119,58 @@ public static partial class Program
 	{
 		string[] names = EventSystem.PressableObjects().Select(go => go.name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToArray();
 		Console.WriteLine("Can be pressed now: " + (names.Length == 0 ? "(nothing)" : string.Join(", ", names)));
+		string[] touchable = Touchables().Select(t => t.name + PlayersOn(t.collider)).Distinct().ToArray();
+		if (touchable.Length > 0)
+			Console.WriteLine("Can be touched now: " + string.Join(", ", touchable));
+	}
+
+	/// <summary>
+	/// What the finger can touch now: the active colliders in the board camera's view, each at its screen point. A
+	/// board tile's collider goes by the tile's place as the game writes it (Tile.TileLocationToString, "x.y"): the
+	/// tiles are clones of one prefab, so their objects share one name. Any other goes by its object's name.
+	/// </summary>
+	static List<(string name, Collider collider, Vector3 point)> Touchables()
+	{
+		var found = new List<(string, Collider, Vector3)>();
+		Camera camera = MapCameraManager.Instance.GetMainCamera();
+		if (camera == null)
+			return found;
+		foreach (Collider collider in UnityEngine.Object.FindObjectsOfType<Collider>())
+		{
+			Vector3 point = camera.WorldToScreenPoint(collider.transform.position);
+			if (point.z <= 0f || point.x < 0f || point.y < 0f || point.x > camera.pixelWidth || point.y > camera.pixelHeight)
+				continue;
+			VisualTileCollider tile = collider.GetComponent<VisualTileCollider>();
+			found.Add((tile != null && tile.Owner.tile != null ? tile.Owner.tile.TileLocationToString() : collider.gameObject.name, collider, point));
+		}
+		return found;
+	}
+
+	/// <summary>The players standing on a tile's collider, as the board would show them: " (NAME, ...)", or "".</summary>
+	static string PlayersOn(Collider collider)
+	{
+		VisualTileCollider tile = collider.GetComponent<VisualTileCollider>();
+		string[] players = tile == null || tile.Owner.tile == null ? new string[0]
+			: tile.Owner.tile.boardObjects.OfType<PlayerObject>().Select(p => p.playerData.nickName).ToArray();
+		return players.Length == 0 ? "" : " (" + string.Join(", ", players) + ")";
+	}
+
+	/// <summary>
+	/// Puts the finger down on the first named object, moves it over the others and lifts it on the last (one name is
+	/// a tap). False, with no touch, when a name is not among the Touchables.
+	/// </summary>
+	static bool Touch(params string[] names)
+	{
+		var touchables = Touchables();
+		var points = new Vector3[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			int index = touchables.FindIndex(t => t.name == names[i]);
+			if (index < 0)
+				return false;
+			points[i] = touchables[index].point;
+		}
+		Input.Touch(points);
+		return true;
 	}
 }

@@ -1,3 +1,5 @@
+using LinqExtensions;
+
 public class GhostSpawnerAilment : BaseAilment
 {
 	public PlayerObject playerObject;
@@ -18,6 +20,32 @@ public class GhostSpawnerAilment : BaseAilment
 		playerObject = (mapData.GetPlayerObject(saveData.playerObjectUniqueIdentifier));
 		timer = (saveData.timer);
 		timerRemaining = (saveData.timerRemaining);
+	}
+	/// <summary>
+	/// Counts down in the ghost-spawn phase. At zero the spawner goes and, when the player has no
+	/// class left alive, the dead piece rises on its tile as the player's ghost.
+	/// </summary>
+	public override void PrePriority(Priority priority)
+	{
+		if (priority != Priority.GhostSpawn)
+			return;
+		timerRemaining -= 1;
+		if (timerRemaining != 0)
+			return;
+		PriorityBoardAct act = new PriorityBoardAct(target, priority);
+		new CallbackEffects(act, OnGhostSpawnCallback);
+	}
+	private void OnGhostSpawnCallback(object[] args)
+	{
+		Tile tile = target.currentPosition.GetValue();
+		SingleSceneSingleton<BoardManager>.Instance.extraInteractionManager.AddInteraction(target, target, ActionSettingsIdentifier.Remove);
+		if (playerObject.playerData.selectedClasses.AnySafe(i => !i.dead))
+			return;
+		PlayerObject ghost = new PlayerObject(mapData, playerObject.playerData, new ClassData { playerClass = PlayerClassIdentifier.Ghost }, tile);
+		ghost.visualIdentifier = playerObject.visualGhostIdentifier;
+		EffectsEvent.NewAnimationList(true);
+		EffectsEvent.SpecialSpawn((int)ghost, tile, true, true);
+		EffectsEvent.BindPlayerToHud(ghost, true);
 	}
 	public override AilmentSaveData CreateSaveData()
 	{

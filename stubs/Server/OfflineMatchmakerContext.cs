@@ -1,8 +1,9 @@
-// Stand-in for the game server's matchmaking service. The client sends "matchmake" and "cancel
-// matchmake" through ServerMessenger.Send without a uid, so Brameren.StubConnection hands them to the
-// context registered under "": this one, which matches the player of an OfflineStubContext at once.
-// The map comes from the requested town tier's match rules, the map's player count is filled with
-// bots flagged isAI, and the room and seed are new for each match; nothing is a canned reply.
+// Stand-in for the game server's session-less services. The client sends "matchmake" and "cancel
+// matchmake" through ServerMessenger.Send without a uid, and a new device's "gu3new" carries none yet,
+// so Brameren.StubConnection hands them to the context registered under "": this one. It hands a new
+// device the account of an OfflineStubContext and matches that player at once. The map comes from the
+// requested town tier's or game event's match rules, the map's player count is filled with bots
+// flagged isAI, and the room and seed are new for each match; nothing is a canned reply.
 using System;
 using System.Collections.Generic;
 using Brameren;
@@ -35,6 +36,11 @@ public class OfflineMatchmakerContext : StubContext
 		switch (msgId)
 		{
 			case null:
+			case "gu3ip":
+				// the device's public IP: nothing here keeps it
+				break;
+			case "gu3new":
+				HandOutAccount();
 				break;
 			case "matchmake":
 				Matchmake();
@@ -50,34 +56,110 @@ public class OfflineMatchmakerContext : StubContext
 	}
 
 	/// <summary>
-	/// This matchmaker makes no game event matches (their antes have no MATCH ANTE rows):
-	/// EVENT_INACTIVE. A town tier above the player's level: NOT_UNLOCKED. Otherwise OK with the
-	/// room, the map, the seed and the players: the local player first, then the bots.
+	/// A new device (no uid yet) gets the account: the account's own answer to gu3new (its
+	/// sections with the full-sync mark, its uid and token), which the device keeps from then on.
+	/// </summary>
+	void HandOutAccount()
+	{
+		List<ParseNode> answer = (List<ParseNode>)Parse.Tree(player.Execute("gu3new", null), 0)[0].value;
+		for (int i = 0; i < answer.Count; i++)
+		{
+			if (answer[i].token == ParseToken.Let)
+			{
+				Send(null, (string)answer[i].value, Value(answer[i + 1]));
+			}
+		}
+	}
+
+	/// <summary>
+	/// A parsed value of the account's answer as the value Send writes back: an object as a
+	/// dictionary, a list of numbers or of texts, true/false, a number or a text.
+	/// </summary>
+	static object Value(ParseNode node)
+	{
+		switch (node.token)
+		{
+			case ParseToken.Brace:
+				Dictionary<string, object> members = new Dictionary<string, object>();
+				List<ParseNode> nodes = (List<ParseNode>)node.value;
+				for (int i = 0; i < nodes.Count; i++)
+				{
+					if (nodes[i].token == ParseToken.Let)
+					{
+						members[(string)nodes[i].value] = Value(nodes[i + 1]);
+					}
+				}
+				return members;
+			case ParseToken.Bracket:
+				List<ParseNode> items = ((List<ParseNode>)node.value).FindAll(n => n.token != ParseToken.Comma);
+				if (items.TrueForAll(n => n.token == ParseToken.Int))
+				{
+					return items.ConvertAll(n => (int)(long)n.value);
+				}
+				return items.ConvertAll(n => n.value as string);
+			case ParseToken.Word:
+				return (string)node.value == "true";
+			default:
+				return node.value;
+		}
+	}
+
+	/// <summary>
+	/// A town tier match, or a game event match at one of its multipliers. An event that isn't
+	/// running: EVENT_INACTIVE. A town tier above the player's level, or an event whose rank
+	/// requirement it is below: NOT_UNLOCKED. Otherwise OK with the room, the map, the seed and the
+	/// players: the local player first, then the bots.
 	/// </summary>
 	void Matchmake()
 	{
 		TownTiersIdentifier tier = (TownTiersIdentifier)ReqInt("townTierId", 0);
-		if (ReqInt("gameEventId", 0) != 0)
-		{
-			Send("errCode", "EVENT_INACTIVE");
-			return;
-		}
-		if (tier == TownTiersIdentifier.None || DataManager.TownTiersModel.GetRecord(tier) == null)
-		{
-			Send("errCode", "USER_ERROR");
-			return;
-		}
+		GameEventIdentifier gameEvent = (GameEventIdentifier)ReqInt("gameEventId", 0);
 		int level = player.GetInt(PROFILE, "level");
-		if (level < DataManager.UserLevelModel.GetLevelToUnlockTownTierId(tier))
+		MatchRulesIdentifier rulesId;
+		int ante;
+		if (gameEvent != GameEventIdentifier.None)
 		{
-			Send("errCode", "NOT_UNLOCKED");
-			return;
+			MatchAnteIdentifier[] antes = DataManager.GameEventModel.GetCostAntes(gameEvent);
+			int multiplier = ReqInt("gameEventMultiplierIndex", 0);
+			int rankRequired;
+			// the account runs weekly events only
+			DataManager.SettingsModel.TryGetValue(SettingsIdentifier.RANK_REQUIREMENT_WEEKLY_EVENT, out rankRequired);
+			if (!player.IsEventRunning(gameEvent))
+			{
+				Send("errCode", "EVENT_INACTIVE");
+				return;
+			}
+			if (level < rankRequired)
+			{
+				Send("errCode", "NOT_UNLOCKED");
+				return;
+			}
+			if (multiplier < 0 || multiplier >= antes.Length || antes[multiplier] == MatchAnteIdentifier.None)
+			{
+				Send("errCode", "USER_ERROR");
+				return;
+			}
+			rulesId = DataManager.GameEventModel.GetMatchRules(gameEvent);
+			ante = (int)antes[multiplier];
+		}
+		else
+		{
+			if (tier == TownTiersIdentifier.None || DataManager.TownTiersModel.GetRecord(tier) == null)
+			{
+				Send("errCode", "USER_ERROR");
+				return;
+			}
+			if (level < DataManager.UserLevelModel.GetLevelToUnlockTownTierId(tier))
+			{
+				Send("errCode", "NOT_UNLOCKED");
+				return;
+			}
+			rulesId = DataManager.TownTiersModel.GetMatchRules(tier);
+			ante = (int)DataManager.TownTiersModel.GetMatchAnteForId(tier);
 		}
 
-		MatchRulesIdentifier rulesId = DataManager.TownTiersModel.GetMatchRules(tier);
 		MatchRules rules = DataManager.MatchRulesModel.CreateMatchRulesFromId(rulesId);
 		MapIdentifier map = rules.mapFilters[random.Next(rules.mapFilters.Length)];
-		int ante = (int)DataManager.TownTiersModel.GetMatchAnteForId(tier);
 		int region = ReqInt("reg", 0);
 
 		List<Dictionary<string, object>> classes = new List<Dictionary<string, object>>();

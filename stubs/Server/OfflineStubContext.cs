@@ -21,6 +21,9 @@ public class OfflineStubContext : StubContext
 	// the ante of the match "start match" began, for "resolve match"
 	MatchAnteIdentifier? matchAnte;
 	TownTiersIdentifier matchTier = TownTiersIdentifier.CopperCreek;
+	// the game event of that match, if any, and its fame ante
+	GameEventIdentifier matchEvent;
+	MatchAnteIdentifier matchFameAnte;
 	// the private match this player hosts, if any
 	string hostedMatchId;
 
@@ -363,11 +366,16 @@ public class OfflineStubContext : StubContext
 	// MATCHES ------------------------------------
 
 	/// <summary>
-	/// Takes the match ante in gold (a custom match costs the private match price).
+	/// Takes the match ante in gold (a custom match costs the private match price). A game event
+	/// match also keeps the fame ante of its multiplier, for the fame it pays.
 	/// </summary>
 	void StartMatch()
 	{
 		matchTier = (TownTiersIdentifier)ReqInt("townTierId", 0);
+		matchEvent = (GameEventIdentifier)ReqInt("gameEventId", 0);
+		MatchAnteIdentifier[] fameAntes = DataManager.GameEventModel.GetFameAntes(matchEvent);
+		int multiplier = ReqInt("gameEventMultiplierIndex", 0);
+		matchFameAnte = multiplier >= 0 && multiplier < fameAntes.Length ? fameAntes[multiplier] : MatchAnteIdentifier.None;
 		MatchAnteIdentifier requested = (MatchAnteIdentifier)ReqInt("matchAnteIdentifier", 0);
 		long ante = ReqInt("isCustomMatch", 0) == 1 ? Setting(SettingsIdentifier.PRIVATE_MATCH_COST) : DataManager.MatchAnteModel.GetMatchAnte(requested);
 		if (GetLong(PROFILE, "gold") < ante)
@@ -382,7 +390,8 @@ public class OfflineStubContext : StubContext
 	/// <summary>
 	/// Pays out the started match: the ante's payout for the end position plus the bounty, holdup
 	/// and swindle gold the match reports; XP from the EarningsXP settings with the level that
-	/// follows from it; a strongbox for the positions StrongboxEarnedOnPosition lists.
+	/// follows from it, or in a game event match instead the fame ante's payout for the end
+	/// position as the event's fame; a strongbox for the positions StrongboxEarnedOnPosition lists.
 	/// </summary>
 	void ResolveMatch()
 	{
@@ -402,7 +411,14 @@ public class OfflineStubContext : StubContext
 			+ ReqInt("revenge", 0) * Setting(SettingsIdentifier.EarningsXPPerRevenge)
 			+ ReqInt("distinctions", 0) * Setting(SettingsIdentifier.EarningsXPPerDistinction)
 			- ReqInt("deaths", 0) * Setting(SettingsIdentifier.EarningsXPPerDeathPenalty);
-		AddXP(Math.Max(0, xp));
+		if (matchAnte.HasValue && matchFameAnte != MatchAnteIdentifier.None)
+		{
+			Inc("gameevent_" + (int)matchEvent, "fame", DataManager.MatchAnteModel.GetMatchRewardForPosition(matchFameAnte, positions, position));
+		}
+		else
+		{
+			AddXP(Math.Max(0, xp));
+		}
 		Inc(STATS, "matchesPlayed", 1);
 		CountDailyQuests(position);
 		// the starter bundle's offer (and its promo timer) starts once the player has played enough
@@ -1140,6 +1156,16 @@ public class OfflineStubContext : StubContext
 		}
 		Send("WEEKLY_EVENT", new Json().BeginObject().Name("id").Value((int)current).Name("start").Value(weekStart)
 			.Name("end").Value(weekStart + 7 * DAY_MS).EndObject().ToString());
+	}
+
+	/// <summary>
+	/// An event runs during the week it was handed out for (UpdateGameEvents).
+	/// </summary>
+	internal bool IsEventRunning(GameEventIdentifier ev)
+	{
+		string section = "gameevent_" + (int)ev;
+		long start = GetLong(section, "event_start_timestamp");
+		return HasSection(section) && start <= TimeHelper.now && TimeHelper.now < start + 7 * DAY_MS;
 	}
 
 	/// <summary>

@@ -24,6 +24,7 @@ namespace UnityEngine
 	{
 		[SerializeField] Keyframe[] m_Curve;
 
+		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
 		/// <summary>The keys, sorted by time.</summary>

@@ -81,7 +81,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A fresh world: destroys every object (OnDisable/OnDestroy run), unloads all scenes, forgets the scene builders,
-		/// saves and forgets PlayerPrefs, and sets the clock back to zero.
+		/// saves and forgets PlayerPrefs, lifts the touch screen's finger and sets the clock back to zero.
 		/// </summary>
 		public static void Reset()
 		{
@@ -90,6 +90,7 @@ namespace UnityEngine
 			World.Clear();
 			CoroutineRunner.Clear();
 			PlayerPrefs.Unload();
+			Input.Reset();
 			s_Time = s_UnscaledTime = s_FixedTime = 0;
 			s_DeltaTime = s_UnscaledDeltaTime = 0f;
 			s_TimeScale = 1f;

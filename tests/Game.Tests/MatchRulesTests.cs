@@ -25,7 +25,7 @@ public class MatchRulesTests
 		}
 	}
 
-	static MultiplayerCollectionData Player(long uid, PlayerClassIdentifier playerClass, CardRarityIdentifier rarity = CardRarityIdentifier.Common, params GearIdentifier[] gears)
+	internal static MultiplayerCollectionData Player(long uid, PlayerClassIdentifier playerClass, CardRarityIdentifier rarity = CardRarityIdentifier.Common, params GearIdentifier[] gears)
 	{
 		return new MultiplayerCollectionData
 		{
@@ -39,7 +39,7 @@ public class MatchRulesTests
 	/// Loads the sheets, sets up the tier's match on the map given, places the players (the second one plays on this
 	/// device) and runs one submit and one calculation per turn given.
 	/// </summary>
-	static MapData Play(TownTiersIdentifier tier, MapIdentifier map, MultiplayerCollectionData[] players, TileLocation[] places, params Func<MapData, NewSaveableBoardAct[]>[] turns)
+	internal static MapData Play(TownTiersIdentifier tier, MapIdentifier map, MultiplayerCollectionData[] players, TileLocation[] places, params Func<MapData, NewSaveableBoardAct[]>[] turns)
 	{
 		EngineLoop.Reset();
 		FoxgloveLoader.Dataset = null;
@@ -107,7 +107,7 @@ public class MatchRulesTests
 		return Enumerable.Repeat<Func<MapData, NewSaveableBoardAct[]>>(mapData => { eachTurn?.Invoke(mapData); return new NewSaveableBoardAct[0]; }, turns).ToArray();
 	}
 
-	static PlayerObject PlayerOf(MapData mapData, long uid)
+	internal static PlayerObject PlayerOf(MapData mapData, long uid)
 	{
 		return mapData.GetPlayerObject_UID(uid);
 	}

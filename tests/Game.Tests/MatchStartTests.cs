@@ -26,6 +26,9 @@ public class MatchStartTests
 		throw new MissingFieldException(target.GetType().Name, name);
 	}
 
+	/// <summary>The offline server's account of the session.</summary>
+	static OfflineStubContext account;
+
 	/// <summary>
 	/// A fresh device signed in as user 1 and the Managers scene as it holds them: the data sheets,
 	/// the offline server (the account under "1", the matchmaker under ""), the Foxglove object, and
@@ -52,7 +55,7 @@ public class MatchStartTests
 		managers.SetActive(true);
 
 		StubConnection connection = new StubConnection();
-		OfflineStubContext account = new OfflineStubContext();
+		account = new OfflineStubContext();
 		connection.RegisterContext("1", account);
 		connection.RegisterContext("", new OfflineMatchmakerContext(account));
 		GameObject go = new GameObject("Foxglove");
@@ -118,6 +121,47 @@ public class MatchStartTests
 		PhotonPlayer local = Assert.Single(PhotonNetwork.playerList);
 		Assert.Equal(local.ID, players[0].photonId);
 		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == gold - Ante(tier), 100));
+	}
+
+	[Fact]
+	public void AWeeklyEventStartPaysTheMultipliersAnteAndItsResolveGivesTheEventFameInsteadOfXP()
+	{
+		PlayerProfile profile = StartSession();
+		GameEventFNModel events = MetaGame.GameEvents;
+		Assert.True(EngineLoop.StepUntil(() => events.ActiveWeeklyEventData != null, 300));
+		GameEventIdentifier ev = (GameEventIdentifier)(short)events.ActiveWeeklyEventData.id;
+		int rankRequired;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.RANK_REQUIREMENT_WEEKLY_EVENT, out rankRequired);
+		account.Set("profile", "level", rankRequired, false);
+		long gold = profile.Gold.value;
+		int xp = profile.XP.value;
+
+		// as EventPlayGameModeView.TryStartGame with the second multiplier, then MenuGUIManager.SwitchToGame
+		GameStartParams startParams = new GameStartParams(ev, 1);
+		MultiplayerResponseType? result = null;
+		NetworkPingPhotonRegions.GetBestPhotonRegion(code =>
+		{
+			startParams.SetPhotonRegion(code);
+			GameStarter.TryStartGame(startParams, r => result = r);
+		});
+		Assert.True(EngineLoop.StepUntil(() => result.HasValue, 3000));
+		Assert.Equal(MultiplayerResponseType.Success, result);
+		GameModeData mode = GameController.Instance.GameModeData;
+		Assert.Equal(ev, mode.gameEventId);
+		Assert.Contains(mode.map, DataManager.MatchRulesModel.CreateMatchRulesFromId(DataManager.GameEventModel.GetMatchRules(ev)).mapFilters);
+		Assert.Equal(DataManager.GameEventModel.GetCostAntes(ev)[1], mode.goldMatchAnte);
+		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == gold - DataManager.MatchAnteModel.GetMatchAnte(mode.goldMatchAnte), 100));
+
+		// won, as ResolvePhase resolves it: the event's fame is what the results reckon
+		MultiplayerCollectionData player = MultiplayerPlayerManager.Instance.PlayersData[0];
+		int[] positions = { 1, 2, 3, 4 };
+		int fame = MetaGame.MatchEarnings.CalculateMatchRewards(mode, positions, 1, player).totalFame;
+		bool? resolved = null;
+		SingleSceneSingleton<MetaGame>.Instance.ResolveMatch(mode, positions, 1, mode.matchRules.goal, player, (ok, rows) => resolved = ok);
+		Assert.True(EngineLoop.StepUntil(() => resolved.HasValue, 300));
+		Assert.True(fame > 0);
+		Assert.Equal(fame, events.GetCurrentFameFromEvent(ev));
+		Assert.Equal(xp, profile.XP.value);
 	}
 
 	[Fact]
