@@ -76,7 +76,7 @@ public static partial class Program
 	/// <summary>
 	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
 	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase and localization
-	/// managers, the match and Photon managers and the debug console.
+	/// managers, the match and Photon managers and the debug console (with the FPS counter's commands).
 	/// </summary>
 	static void BuildManagers()
 	{
@@ -114,6 +114,7 @@ public static partial class Program
 		var console = Make<Opencoding.Console.DebugConsole>("DebugConsole");
 		Add<BPDebugConsole>(console.gameObject);
 		Fill(console.GetComponent<BPDebugConsole>());
+		Add<FPSCounterCheats>(console.gameObject);
 
 		GameObject network = Object("Multiplayer");
 		Add<GameStarter>(network);

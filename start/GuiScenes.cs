@@ -91,7 +91,13 @@ public static partial class Program
 		var initializer = Make<SceneInitializer>("SceneInitializer");
 		var camera = Make<Camera>("GUI_Common Camera");
 		Add<SceneObjectReference>(camera.gameObject, r => Set(r, "referenceName", "GUI_Common Camera"));
-		var rewards = Make<RewardManager>("RewardManager");
+		// The event-ended view's field names no view class (GameEventEndedRevealViewController), so it is placed here.
+		var rewards = Make<RewardManager>("RewardManager", null, r =>
+		{
+			var eventEnded = Make<GameEventEndedRevealViewController>("gameEventEndedViewController", r.transform);
+			eventEnded.gameObject.SetActive(false);
+			Set(r, "gameEventEndedViewController", eventEnded);
+		});
 		var tooltip = Make<UITooltip>("UITooltip");
 		var flyoff = Make<UICommonFlyoff>("UICommonFlyoff");
 		var notifications = Make<NotificationManager>("NotificationManager");

@@ -85,7 +85,7 @@ public class OfflineMatchMaking : BaseMatchMaking
 		}
 		else
 		{
-			AI = false;
+			AI = true;
 			List<PlayerClassIdentifier> allClasses = DataManager.PlayerClassModel.GetClassList();
 			// Bots get uid -index, so their uids are distinct and never positive.
 			uid = -index;

@@ -1103,7 +1103,7 @@ public class OfflineStubContext : StubContext
 	/// The weekly events of the GAME EVENT sheet take turns, one a week from Monday 00:00 UTC: the
 	/// current one goes out as WEEKLY_EVENT and the player gets a fresh section for its week. An
 	/// event whose week is over pays once the spurs of the highest FAME BOARD tier its fame reached
-	/// (END_EVENT_REWARDS).
+	/// (END_EVENT_REWARDS). The date events whose days hold today go out as DATE_EVENTS.
 	/// </summary>
 	void UpdateGameEvents()
 	{
@@ -1140,6 +1140,27 @@ public class OfflineStubContext : StubContext
 		{
 			Send("END_EVENT_REWARDS", ended.EndArray().EndObject().ToString());
 		}
+		// the sheet's date events (from day-month to day-month, each year) that hold today
+		Json dated = new Json().BeginObject().Name("data").BeginArray();
+		DateTime today = TimeHelper.nowDT.Date;
+		foreach (GameEventIdentifier ev in Enum.GetValues(typeof(GameEventIdentifier)))
+		{
+			GameEventRecord record = DataManager.GameEventModel.GetEventType(ev) == GameEventType.Date ? DataManager.GameEventModel.GetRecord(ev) : null;
+			if (record == null || record.dateStartDay < 1 || record.dateEndDay < 1)
+			{
+				continue;
+			}
+			DateTime start = new DateTime(today.Year, record.dateStartMonth, record.dateStartDay, 0, 0, 0, DateTimeKind.Utc);
+			start = start > today ? start.AddYears(-1) : start;
+			DateTime end = new DateTime(start.Year, record.dateEndMonth, record.dateEndDay, 0, 0, 0, DateTimeKind.Utc).AddDays(1);
+			end = end <= start ? end.AddYears(1) : end;
+			if (today < end)
+			{
+				dated.BeginObject().Name("id").Value((int)ev).Name("start").Value(new DateTimeOffset(start).ToUnixTimeMilliseconds())
+					.Name("end").Value(new DateTimeOffset(end).ToUnixTimeMilliseconds()).EndObject();
+			}
+		}
+		Send("DATE_EVENTS", dated.EndArray().EndObject().ToString());
 		if (weekly.Count == 0)
 		{
 			return;
