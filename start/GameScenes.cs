@@ -58,7 +58,7 @@ public static partial class Program
 		var referencers = new Component[]
 		{
 			Make<ActionVisualReferencer>("ActionVisualReferencer", null, r => Set(r, "moveLayMineAction", Make<MineLayingActionVisualizer>("moveLayMineAction", r.transform))),
-			Make<BorderCreator>("BorderCreator"),
+			Make<BorderCreator>("BorderCreator", null, c => Set(c, "borderPrefab", BorderPrefab())),
 			Make<ConfirmIconReferencer>("ConfirmIconReferencer"),
 			Make<BannerReferencer>("BannerReferencer"),
 			Make<FlyOffReferencer>("FlyOffReferencer"),
@@ -140,6 +140,19 @@ public static partial class Program
 		Add<BoxCollider>(collider, b => b.size = tile.SpriteRenderer.bounds.size);
 		Add<VisualTileCollider>(collider, c => Set(c, "owner", tile));
 		return tile;
+	}
+
+	/// <summary>
+	/// The board's border prefab: its mesh filter and renderer sit on the border's own object, where the first-kill
+	/// border fader (BorderFaderEffectPiece) reads the renderer of each copy.
+	/// </summary>
+	static Border BorderPrefab()
+	{
+		return Prefab<Border>("borderPrefab", b =>
+		{
+			b.MeshFilter = Add<MeshFilter>(b.gameObject);
+			b.MeshRenderer = Add<MeshRenderer>(b.gameObject);
+		});
 	}
 
 	/// <summary>

@@ -122,8 +122,8 @@ public class OfflineMatchmakerContext : StubContext
 			MatchAnteIdentifier[] antes = DataManager.GameEventModel.GetCostAntes(gameEvent);
 			int multiplier = ReqInt("gameEventMultiplierIndex", 0);
 			int rankRequired;
-			// the account runs weekly events only
-			DataManager.SettingsModel.TryGetValue(SettingsIdentifier.RANK_REQUIREMENT_WEEKLY_EVENT, out rankRequired);
+			DataManager.SettingsModel.TryGetValue(DataManager.GameEventModel.GetEventType(gameEvent) == GameEventType.Date
+				? SettingsIdentifier.RANK_REQUIREMENT_DATED_EVENT : SettingsIdentifier.RANK_REQUIREMENT_WEEKLY_EVENT, out rankRequired);
 			if (!player.IsEventRunning(gameEvent))
 			{
 				Send("errCode", "EVENT_INACTIVE");

@@ -96,7 +96,8 @@ public class OfflineStubContext : StubContext
 	/// <summary>
 	/// A new player: the profile from the data sheets' start values (currencies, level 1 and the
 	/// town tier it unlocks, the first tutorial chapter, a team of the first unlocked classes),
-	/// zeroed stats, a section per available class and per gear, and the first daily quests.
+	/// zeroed stats, a section per available class and per gear, the first daily quests and the
+	/// unearned stamps of their streak.
 	/// </summary>
 	public override void InitData()
 	{
@@ -154,6 +155,12 @@ public class OfflineStubContext : StubContext
 			Set(section, "active_cooldown", 0, false);
 		}
 		GiveDailyQuests(true, false);
+		for (int i = 0; i < Setting(SettingsIdentifier.BattlePassIntDailyQuestSize); i++)
+		{
+			Set(StampSection(i), "progress", 0, false);
+			Set(StampSection(i), "viewed_progress", 0, false);
+			Set(StampSection(i), "achieved_day_ts", 0L, false);
+		}
 	}
 
 	public override void Execute(string msgId)
@@ -926,6 +933,32 @@ public class OfflineStubContext : StubContext
 		return "dailyquest_" + quest;
 	}
 
+	static string StampSection(int index)
+	{
+		return "queststamp_" + index;
+	}
+
+	/// <summary>
+	/// A finished quest earns the next stamp of the streak, one a day (UTC): its progress becomes 1
+	/// and the day it was earned is kept.
+	/// </summary>
+	void EarnQuestStamp()
+	{
+		for (int i = 0; HasSection(StampSection(i)); i++)
+		{
+			if (GetLong(StampSection(i), "achieved_day_ts") / DAY_MS == TimeHelper.now / DAY_MS)
+			{
+				return;
+			}
+			if (GetInt(StampSection(i), "progress") < 1)
+			{
+				Set(StampSection(i), "progress", 1);
+				Set(StampSection(i), "achieved_day_ts", TimeHelper.now);
+				return;
+			}
+		}
+	}
+
 	/// <summary>
 	/// The available DAILY QUEST rows within the player's rank that the player has not got now.
 	/// </summary>
@@ -1054,16 +1087,24 @@ public class OfflineStubContext : StubContext
 			if (amount > 0 && progress < record.target)
 			{
 				Set(section, "progress", (int)Math.Min(record.target, progress + amount));
+				if (progress + amount >= record.target)
+				{
+					EarnQuestStamp();
+				}
 			}
 		}
 	}
 
 	/// <summary>
-	/// Marks the quests viewed; a finished quest pays its DAILY QUEST reward (QUEST_REWARDS) and
-	/// leaves its slot to the next renewal.
+	/// Marks the quests and the stamps viewed; a finished quest pays its DAILY QUEST reward
+	/// (QUEST_REWARDS) and leaves its slot to the next renewal.
 	/// </summary>
 	void DailyQuestsViewed()
 	{
+		for (int i = 0; HasSection(StampSection(i)); i++)
+		{
+			Set(StampSection(i), "viewed_progress", GetInt(StampSection(i), "progress"));
+		}
 		List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
 		foreach (string id in ReqStrList("questIdentifiers"))
 		{
@@ -1140,21 +1181,11 @@ public class OfflineStubContext : StubContext
 		{
 			Send("END_EVENT_REWARDS", ended.EndArray().EndObject().ToString());
 		}
-		// the sheet's date events (from day-month to day-month, each year) that hold today
 		Json dated = new Json().BeginObject().Name("data").BeginArray();
-		DateTime today = TimeHelper.nowDT.Date;
 		foreach (GameEventIdentifier ev in Enum.GetValues(typeof(GameEventIdentifier)))
 		{
-			GameEventRecord record = DataManager.GameEventModel.GetEventType(ev) == GameEventType.Date ? DataManager.GameEventModel.GetRecord(ev) : null;
-			if (record == null || record.dateStartDay < 1 || record.dateEndDay < 1)
-			{
-				continue;
-			}
-			DateTime start = new DateTime(today.Year, record.dateStartMonth, record.dateStartDay, 0, 0, 0, DateTimeKind.Utc);
-			start = start > today ? start.AddYears(-1) : start;
-			DateTime end = new DateTime(start.Year, record.dateEndMonth, record.dateEndDay, 0, 0, 0, DateTimeKind.Utc).AddDays(1);
-			end = end <= start ? end.AddYears(1) : end;
-			if (today < end)
+			DateTime start, end;
+			if (DateEventDays(ev, out start, out end))
 			{
 				dated.BeginObject().Name("id").Value((int)ev).Name("start").Value(new DateTimeOffset(start).ToUnixTimeMilliseconds())
 					.Name("end").Value(new DateTimeOffset(end).ToUnixTimeMilliseconds()).EndObject();
@@ -1180,10 +1211,36 @@ public class OfflineStubContext : StubContext
 	}
 
 	/// <summary>
-	/// An event runs during the week it was handed out for (UpdateGameEvents).
+	/// A date event of the sheet (from day-month to day-month, each year) whose days hold today:
+	/// their start and end.
+	/// </summary>
+	static bool DateEventDays(GameEventIdentifier ev, out DateTime start, out DateTime end)
+	{
+		DateTime today = TimeHelper.nowDT.Date;
+		GameEventRecord record = DataManager.GameEventModel.GetEventType(ev) == GameEventType.Date ? DataManager.GameEventModel.GetRecord(ev) : null;
+		start = end = today;
+		if (record == null || record.dateStartDay < 1 || record.dateEndDay < 1)
+		{
+			return false;
+		}
+		start = new DateTime(today.Year, record.dateStartMonth, record.dateStartDay, 0, 0, 0, DateTimeKind.Utc);
+		start = start > today ? start.AddYears(-1) : start;
+		end = new DateTime(start.Year, record.dateEndMonth, record.dateEndDay, 0, 0, 0, DateTimeKind.Utc).AddDays(1);
+		end = end <= start ? end.AddYears(1) : end;
+		return today < end;
+	}
+
+	/// <summary>
+	/// An event runs during the days that hold it (a date event) or the week it was handed out for
+	/// (a weekly event), as UpdateGameEvents hands them out.
 	/// </summary>
 	internal bool IsEventRunning(GameEventIdentifier ev)
 	{
+		DateTime dateStart, dateEnd;
+		if (DataManager.GameEventModel.GetEventType(ev) == GameEventType.Date)
+		{
+			return DateEventDays(ev, out dateStart, out dateEnd);
+		}
 		string section = "gameevent_" + (int)ev;
 		long start = GetLong(section, "event_start_timestamp");
 		return HasSection(section) && start <= TimeHelper.now && TimeHelper.now < start + 7 * DAY_MS;

@@ -146,6 +146,19 @@ namespace UnityEngine
 			return RuntimeHelpers.GetUninitializedObject(t);
 		}
 
+		/// <summary>
+		/// What Unity's serializer gives a new component: its serialized strings, arrays, lists and nested serializable
+		/// objects are never null (empty ones where unset); engine object references stay null.
+		/// </summary>
+		internal static void FillNulls(object obj)
+		{
+			foreach (FieldInfo f in Fields(obj.GetType(), false))
+			{
+				if (f.GetValue(obj) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+					f.SetValue(obj, Clone(null, f.FieldType, null, 0));
+			}
+		}
+
 		internal static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map, int depth)
 		{
 			(src as ISerializationCallbackReceiver)?.OnBeforeSerialize();

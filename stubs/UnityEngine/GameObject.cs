@@ -71,7 +71,10 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		/// <summary>Adds the component (and the ones its [RequireComponent] names); Awake and OnEnable run now when the object is active in the hierarchy.</summary>
+		/// <summary>
+		/// Adds the component (and the ones its [RequireComponent] names), its serialized fields filled as Unity's serializer
+		/// fills them; Awake and OnEnable run now when the object is active in the hierarchy.
+		/// </summary>
 		public Component AddComponent(Type componentType)
 		{
 			if (typeof(Transform).IsAssignableFrom(componentType))
@@ -89,6 +92,7 @@ namespace UnityEngine
 				}
 			}
 			Component c = AddComponentInternal(componentType);
+			SerializedFields.FillNulls(c);
 			if (c is MonoBehaviour mb && activeInHierarchy)
 				World.Wake(mb);
 			return c;
