@@ -30,6 +30,47 @@ public static partial class Program
 			"ActionVisualReferencer.floatingText", "ActionVisualReferencer.dustStormWWarning", "ActionVisualReferencer.cannonTriggerHighlight",
 			"FlyOffReferencer.*", "ParticleSystemReferencer.*",
 		});
+		// The battle screen's arrows step its tab bar (hidden at either end, as the tab bar stops there); the HUD's
+		// pause button opens the pause screen.
+		ButtonHandlers["BattlePlayGameView.leftButton"] = "tabBarMenu.SelectPreviousTab";
+		ButtonHandlers["BattlePlayGameView.rightButton"] = "tabBarMenu.SelectNextTab";
+		ButtonHandlers["HUDViewController.pauseButton"] = "OnPressMenu";
+		// Buttons that sit in the objects their views show only when the press can act: a class cell's choose and details
+		// buttons while its class is previewed, a gear slot's remove button, a complete poker hand's claim button, the
+		// war chest's open button, the search's cancel button, the friendly match's host and lobby buttons, a warrant's
+		// replace and info buttons on a warrant (not on an empty place).
+		HandlerPlaces["ClassGridViewCell.OnPressTeamSelectChoose"] = "teamSelectButtonContainer";
+		HandlerPlaces["ClassGridViewCell.OnPressTeamSelectLoadout"] = "teamSelectButtonContainer";
+		HandlerPlaces["GearSlotViewSubCell.OnPressRemoveCell"] = "removeButton";
+		HandlerPlaces["CasinoPokerCardClaimRequirement.OnPress_Claim"] = "enabledClaimButton";
+		HandlerPlaces["WarChestCell.OnPressOpenWarBox"] = "buttonContainer";
+		HandlerPlaces["SearchingViewController.OnPressCancelSearch"] = "cancelButtonObject";
+		HandlerPlaces["FriendlyMatchViewController.OnPressHostMatch"] = "hostGameButtonContainer";
+		HandlerPlaces["CreateJoinViewController.OnPressStartGame"] = "startGameHostButton";
+		HandlerPlaces["LobbyPlayerCell.OnPressInvite"] = "inviteButtonContainer";
+		HandlerPlaces["LobbyPlayerCell.OnPressKick"] = "kickButtonContainer";
+		HandlerPlaces["WarrantsQuestCell.OnPressReplace"] = "questContainer";
+		HandlerPlaces["WarrantsQuestCell.OnPressInfo"] = "questContainer";
+		// The team's three slots, on the overlay over the 3D team; an event's three ante multipliers, on its battle button;
+		// the two classes a player can spawn next.
+		IndexedHandlers["TeamSelectViewController.OnPressTeamSlot"] = 3;
+		HandlerPlaces["TeamSelectViewController.OnPressTeamSlot"] = "classSelect3DButtonOverlay";
+		IndexedHandlers["BattlePlayGameView.OnPressMultiplierbutton"] = 3;
+		HandlerPlaces["BattlePlayGameView.OnPressMultiplierbutton"] = "eventBattleButton";
+		IndexedHandlers["PlayerChooseNextClassView.OnPressClassCell"] = 2;
+		// The team screen's class grid sits in the grid's container (hidden while a class is being placed) within the team
+		// screen's container (hidden while a class's details show); the choice of a slot shows its cells only while it shows.
+		FieldPlaces["TeamSelectViewController.gridContainer"] = "teamSelectContainer";
+		FieldPlaces["TeamSelectViewController.classesTableView"] = "gridContainer";
+		FieldPlaces["ChooseClassView.classCellParent"] = "mainContainer";
+		HiddenFields.Add("ChooseClassView.mainContainer");
+		// The results' continue button sits in its canvas group, which lets it take touches once the scores are shown;
+		// while they are revealed, the skip area takes the taps that skip the reveal.
+		HandlerPlaces["ScoreScreenTableView.OnPressContinue"] = "continueCanvasGroup";
+		HandlerPlaces["ScoreScreenTableView.OnPressSkipRoutines"] = "skipRaycastable";
+		HandlerPlaces["ResultsViewController.OnPressContinue"] = "scoreScreenView.tableView.skipRaycastable";
+		// The menu popups' back buttons.
+		PrivateHandlers.UnionWith(new[] { "PopupMenuViewController.OnPressBack", "FameBoardViewController.OnPressBack", "SettingsViewController.OnPressBack" });
 
 		Register(LaunchScene, BuildLaunchScene);
 		Register("Managers", BuildManagers);
@@ -75,8 +116,8 @@ public static partial class Program
 
 	/// <summary>
 	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
-	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase and localization
-	/// managers, the match and Photon managers and the debug console (with the FPS counter's commands).
+	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase, audio settings and
+	/// localization managers, the match and Photon managers and the debug console (with the FPS counter's commands).
 	/// </summary>
 	static void BuildManagers()
 	{
@@ -105,11 +146,22 @@ public static partial class Program
 		Add<PlayerProfile>(foxglove, p => Set(p, "UserData", dataset));
 		Add<GDPRHelper>(foxglove, g => g.UserData = dataset);
 		Add<IronSourceHelper>(foxglove, h => h.UserData = dataset);
-		Add<FacebookHelper>(foxglove, h => h.userData = dataset);
+		var facebook = Add<FacebookHelper>(foxglove, h => h.userData = dataset);
+		Add<TSFacebookUtil>(foxglove, u =>
+		{
+			u.UserData = dataset;
+			Set(u, "facebookHelper", facebook);
+		});
 		var loader = Make<FoxgloveLoader>("FoxgloveLoader", null, l => Set(l, "foxglovePrefab", dataset));
 
 		var data = Make<RuntimeModelDataManager>("RuntimeModelDataManager");
 		var purchases = Make<ObverenIAP>("ObverenIAP");
+		// The player's sound and music switches pick the audio mixer's snapshots (there is no mixer to blend).
+		var audioSettings = Make<PlayerAudioSettingsApplier>("PlayerAudioSettingsApplier", null, a =>
+		{
+			foreach (string snapshot in new[] { "nonMuted", "musicMuted", "SFXMuted", "masterMuted" })
+				Set(a, snapshot, new UnityEngine.Audio.AudioMixerSnapshot { name = snapshot });
+		});
 		var localization = Make<TSLocalization>("TSLocalization", null, l => Set(l, "settings", Resources.Load<LocalizationSettings>("LocalizationSettings")));
 		var console = Make<Opencoding.Console.DebugConsole>("DebugConsole");
 		Add<BPDebugConsole>(console.gameObject);
@@ -130,7 +182,7 @@ public static partial class Program
 		foreach (MonoBehaviour manager in network.GetComponents<MonoBehaviour>())
 			Fill(manager);
 
-		Activate(initializer, fenrirex, settings, loader, data, purchases, localization, console, network.transform);
+		Activate(initializer, fenrirex, settings, loader, data, purchases, audioSettings, localization, console, network.transform);
 	}
 }
 

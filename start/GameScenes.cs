@@ -175,7 +175,16 @@ public static partial class Program
 		var hud = Make<HUDViewController>("HUDViewController", rootNav.transform, h =>
 		{
 			Set(h, "turnActionIndicator", Make<TurnActionIndicator>("turnActionIndicator", h.transform, t => Sized(t, "indicators", Seats)));
-			Set(h, "playerChooseNextClassView", Make<PlayerChooseNextClassView>("playerChooseNextClassView", h.transform, v => Sized(v, "classCellParents", 2)));
+			// The choice of the next class: its canvas group (on the view) hides it and keeps touches off until it shows.
+			Set(h, "playerChooseNextClassView", Make<PlayerChooseNextClassView>("playerChooseNextClassView", h.transform, v =>
+			{
+				Sized(v, "classCellParents", 2);
+				Set(v, "canvasGroup", Add<CanvasGroup>(v.gameObject, g =>
+				{
+					g.alpha = 0f;
+					g.interactable = g.blocksRaycasts = false;
+				}));
+			}));
 			Sized(h, "opponentStatsViews", Seats - 1);
 			// The submit button over the chosen tile: its canvas group (on the view) shows it and lets it take touches.
 			Set(h, "playerControllerView", Make<PlayerControllerView>("playerControllerView", h.transform, v =>

@@ -17,6 +17,8 @@ public static partial class Program
 		Register("GUI_LoadingScreenPlayerIntro", () => BuildLoadingScreen("GUI_LoadingScreenPlayerIntro"));
 		Register("GUI_Popup", BuildPopupScene);
 		Register("GUI_Common", BuildCommonScene);
+		Register("JailBreakBefore", () => BuildJailScene(true));
+		Register("JailBreakAfter", () => BuildJailScene(false));
 	}
 
 	/// <summary>A loading screen: the scene-group loader with its loading panel, and the load progress bar.</summary>
@@ -99,6 +101,12 @@ public static partial class Program
 			Set(r, "gameEventEndedViewController", eventEnded);
 		});
 		var tooltip = Make<UITooltip>("UITooltip");
+		// A tooltip's arrow points with its tip, the arrow's first child.
+		foreach (NormalTooltip shape in tooltip.GetComponentsInChildren<NormalTooltip>(true))
+		{
+			foreach (string arrow in new[] { "arrowTopLeft", "arrowTopCenter", "arrowTopRight", "arrowBottomLeft", "arrowBottomCenter", "arrowBottomRight" })
+				Object("Tip", ((GameObject)typeof(NormalTooltip).GetField(arrow, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(shape)).transform);
+		}
 		var flyoff = Make<UICommonFlyoff>("UICommonFlyoff");
 		var notifications = Make<NotificationManager>("NotificationManager");
 		Make<WarrantNewNotificationReceiver>("WarrantNewNotificationReceiver", notifications.transform);
@@ -107,6 +115,26 @@ public static partial class Program
 		var currencyIcons = Make<CurrencyIconsLoader>("CurrencyIconsLoader");
 		var icons = Make<IconsAssetBundleLoader>("IconsAssetBundleLoader");
 		Activate(initializer, camera, Gui(rewards), Gui(tooltip), Gui(flyoff), Gui(notifications), currencyIcons, icons);
+	}
+
+	/// <summary>
+	/// A scene of the break-out-of-jail reveal (JailBreakBefore, JailBreakAfter; the jail art is missing): its container
+	/// with the object the reveal shows (hidden until then) and the detonator's animator; the before scene also holds
+	/// the place where the freed character stands.
+	/// </summary>
+	static void BuildJailScene(bool before)
+	{
+		var roots = new List<Component>();
+		if (before)
+			roots.Add(Object("CharacterContainer").transform);
+		roots.Add(Make<SceneContainerObject>("JailBreak", null, c =>
+		{
+			GameObject shown = Object("Jail", c.transform);
+			shown.SetActive(false);
+			Set(c, "reference", shown);
+			Add<Animator>(Object("Detonator", c.transform));
+		}));
+		Activate(roots.ToArray());
 	}
 
 	/// <summary>A GUI root of the scene: its canvas.</summary>

@@ -1,5 +1,6 @@
 // The start's scene builders for the Menu template: GUI_Menu (the menu GUI: navigation, the swipeable main screens
 // and the view controllers) and TeamSelect3D (the team's 3D view and the menu music).
+using System;
 using System.Collections.Generic;
 using FENRIREX;
 using GalraTix;
@@ -17,9 +18,9 @@ public static partial class Program
 
 	/// <summary>
 	/// GUI_Menu: MenuGUIManager on its canvas, with the root navigation (its root view pushes the next view), the
-	/// main swipe controller over the five main screens (MenuSegment order: casino, team select, play, crew, more)
-	/// and the other view controllers; the objects found by reference ("MatchMakingSearchUI",
-	/// "TTSELECT_AnimateToPosition").
+	/// main swipe controller over the five main screens (MenuSegment order: casino, team select, play, crew, more; the
+	/// play screen's event battle button with its three ante multipliers) and the other view controllers; the objects
+	/// found by reference ("MatchMakingSearchUI", "TTSELECT_AnimateToPosition").
 	/// </summary>
 	static void BuildMenu()
 	{
@@ -39,11 +40,16 @@ public static partial class Program
 		var rootView = Make<RootViewController>("RootViewController", rootNav.transform);
 		rootNav.rootViewController = rootView;
 		var popupsNav = Make<TSNavigationController>("MenuPopupsNavigation", gui.transform, n => Set(n, "canvas", canvas));
+		// The scene's player of the particles that fly rewards to their counters.
+		Make<UIParticleMoveToPlayer>("UIParticleMoveToPlayer", gui.transform);
 
 		var swipe = Add<SwipeController>(Object("MainSwipeController", gui.transform), s =>
 		{
 			Set(s, "canvas", canvas);
 			Set(s, "canvasCamera", canvas.worldCamera);
+			// A tab's press slides the screens over (a fraction of the way left and a steady step each second).
+			Set(s, "fractionMovementPerSecond", 8f);
+			Set(s, "pixelMovementPerSecond", 1000f);
 		});
 		var screens = new List<TSViewController>
 		{
@@ -51,7 +57,7 @@ public static partial class Program
 			Screen<TeamSelectViewController>(swipe, "TeamSelect"),
 			Screen<BattleViewController>(swipe, "Play"),
 			Screen<GangViewController>(swipe, "Crew"),
-			Screen<TownViewController>(swipe, "More"),
+			Screen<TownViewController>(swipe, "More", TownScreen),
 		};
 		var buttons = new List<SwipeControllerButton>();
 		foreach (TSViewController screen in screens)
@@ -64,6 +70,7 @@ public static partial class Program
 		{
 			Set(v, "rankedGameModeViewPrefab", GameModeViewPrefab<RankedPlayGameModeView, RankedTownSign>("rankedGameModeViewPrefab"));
 			Set(v, "eventGameModeViewPrefab", GameModeViewPrefab<EventPlayGameModeView, EventTownSign>("eventGameModeViewPrefab"));
+			Set(v, "eventBattleButton", Make<EventBattleButton>("eventBattleButton", v.transform, b => Sized(b, "multiplierButtons", 3)));
 		});
 
 		Add<MenuGUIManager>(gui, m =>
@@ -75,6 +82,16 @@ public static partial class Program
 			Set(m, "gangViewController", screens[(int)MenuSegment.Crew]);
 			Set(m, "townViewController", screens[(int)MenuSegment.More]);
 			Set(m, "battlePlayGameView", battlePlayGameView);
+			// Two views held in fields of the views' base type: the town tier select and the settings.
+			Set(m, "townTierViewController", Hidden(Make<TownTierSelectViewController>("townTierViewController", gui.transform)));
+			Set(m, "settingsViewController", Hidden(Make<SettingsViewController>("settingsViewController", gui.transform)));
+			// The promotion popup's cost: a text with its outline.
+			Set(m, "promotionPopupViewController", Hidden(Make<PromotionPopupViewController>("promotionPopupViewController", gui.transform, p =>
+			{
+				GameObject cost = Object("promoteCostText", p.transform);
+				Set(p, "promoteCostTexts", new[] { Add<Text>(cost) });
+				Set(p, "promoteCostTextsOutlines", new[] { Add<NicestOutline>(cost, o => o.Outlines.Add(new NicestOutline.Outline())) });
+			})));
 			Set(m, "mainSwipeController", swipe);
 			Set(m, "sceneInitializer", initializer);
 		});
@@ -86,20 +103,52 @@ public static partial class Program
 	/// A main screen of the swipe controller: its view controller, on its own canvas, on a screen object the
 	/// controller lays out.
 	/// </summary>
-	static T Screen<T>(SwipeController swipe, string name) where T : TSViewController
+	static T Screen<T>(SwipeController swipe, string name, Action<T> set = null) where T : TSViewController
 	{
 		GameObject screen = Object(name + "Screen", swipe.transform);
-		T view = Make<T>(typeof(T).Name, screen.transform);
+		T view = Make<T>(typeof(T).Name, screen.transform, set);
 		Add<Canvas>(view.gameObject);
 		((RectTransform)screen.transform).sizeDelta = ((RectTransform)view.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
 		return view;
 	}
 
-	/// <summary>A battle screen's game mode prefab: a container whose first child holds the view, with its town sign prefab.</summary>
+	/// <summary>
+	/// The More screen's town: a container per tab (store, bank), which the tab bar shows (the store's first, as its tab
+	/// is), each with its table; the bank's table is the second, where the view looks for it.
+	/// </summary>
+	static void TownScreen(TownViewController town)
+	{
+		GameObject store = Object("storeContainer", town.transform);
+		GameObject bank = Object("bankContainer", town.transform);
+		bank.SetActive(false);
+		Set(town, "subViews", new[]
+		{
+			new TownViewController.TownViewTypeContainer { townViewType = TownViewController.TownViewType.Store, container = store },
+			new TownViewController.TownViewTypeContainer { townViewType = TownViewController.TownViewType.Bank, container = bank },
+		});
+		Set(town, "tableViews", new List<BaseTownTableViewHandler>
+		{
+			Make<GeneralStoreTableViewHandler>("storeTableView", store.transform),
+			Make<BankTableViewHandler>("bankTableView", bank.transform),
+		});
+	}
+
+	/// <summary>A view that its navigation shows when it pushes it: inactive until then.</summary>
+	static T Hidden<T>(T view) where T : Component
+	{
+		view.gameObject.SetActive(false);
+		return view;
+	}
+
+	/// <summary>
+	/// A battle screen's game mode prefab: a container whose first child holds the view, with its town sign prefab (the
+	/// sign's canvas group, on the sign, takes no touches until the view makes the sign pressable).
+	/// </summary>
 	static GameObject GameModeViewPrefab<TView, TSign>(string name) where TView : BaseGameModeView where TSign : BaseTownSign
 	{
 		GameObject container = PrefabObject(name);
-		Make<TView>(typeof(TView).Name, container.transform, v => Set(v, "townSignPrefab", Prefab<TSign>(name + "TownSign")));
+		Make<TView>(typeof(TView).Name, container.transform, v => Set(v, "townSignPrefab", Prefab<TSign>(name + "TownSign", s =>
+			Set(s, "canvasGroup", Add<CanvasGroup>(s.gameObject, g => g.interactable = g.blocksRaycasts = false)))));
 		return container;
 	}
 

@@ -76,10 +76,10 @@ public static partial class Program
 	}
 
 	/// <summary>
-	/// One typed line: "click NAME" presses the button, toggle or pointer handler named NAME, else taps the object
-	/// named NAME that the finger can touch (see Touchables); "drag FROM TO" puts the finger down on FROM, moves it to
-	/// TO and lifts it; "type NAME TEXT" enters TEXT into the input field named NAME; any other line goes to the debug
-	/// console. A name that can't be pressed or touched now prints the names that can.
+	/// One typed line: "click NAME" presses the button, toggle or pointer handler that goes by NAME (see Pressables),
+	/// else taps the object named NAME that the finger can touch (see Touchables); "drag FROM TO" puts the finger down
+	/// on FROM, moves it to TO and lifts it; "type NAME TEXT" enters TEXT into the input field that goes by NAME; any
+	/// other line goes to the debug console. A name that can't be pressed or touched now prints the names that can.
 	/// </summary>
 	public static void HandleLine(string line)
 	{
@@ -92,7 +92,7 @@ public static partial class Program
 			switch (words[0])
 			{
 				case "click":
-					if (words.Length < 2 || !(EventSystem.Press(line.Substring(6).Trim()) || Touch(line.Substring(6).Trim())))
+					if (words.Length < 2 || !(Press(line.Substring(6).Trim()) || Touch(line.Substring(6).Trim())))
 						PrintPressable();
 					break;
 				case "drag":
@@ -100,7 +100,7 @@ public static partial class Program
 						PrintPressable();
 					break;
 				case "type":
-					if (words.Length < 3 || !EventSystem.Type(words[1], words[2]))
+					if (words.Length < 3 || !EventSystem.Type(Pressables().Find(p => p.name == words[1]).target, words[2]))
 						PrintPressable();
 					break;
 				default:
@@ -117,11 +117,68 @@ public static partial class Program
 
 	static void PrintPressable()
 	{
-		string[] names = EventSystem.PressableObjects().Select(go => go.name).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToArray();
+		string[] names = Pressables().Select(p => p.name).OrderBy(n => n, StringComparer.Ordinal).ToArray();
 		Console.WriteLine("Can be pressed now: " + (names.Length == 0 ? "(nothing)" : string.Join(", ", names)));
 		string[] touchable = Touchables().Select(t => t.name + PlayersOn(t.collider)).Distinct().ToArray();
 		if (touchable.Length > 0)
 			Console.WriteLine("Can be touched now: " + string.Join(", ", touchable));
+	}
+
+	/// <summary>Presses the object that goes by <paramref name="name"/> (see Pressables); false when none does.</summary>
+	static bool Press(string name)
+	{
+		GameObject target = Pressables().Find(p => p.name == name).target;
+		return target != null && EventSystem.Press(target);
+	}
+
+	/// <summary>
+	/// The objects that can be pressed now, by the names a player types: an object's own name, or, where other
+	/// pressable objects have the same name, "ANCESTOR/NAME" with its nearest ancestor whose name none of the others
+	/// has as high above it (the main tabs' "PlayScreenTab/OnPressButton"); the clones of one prefab, whose names all
+	/// agree, go by their order on the screen, "NAME#2" (a tab bar's second tab).
+	/// </summary>
+	static List<(string name, GameObject target)> Pressables()
+	{
+		var named = new List<(string, GameObject)>();
+		foreach (IGrouping<string, GameObject> group in EventSystem.PressableObjects().OrderBy(ScreenOrder, StringComparer.Ordinal).GroupBy(go => go.name))
+		{
+			GameObject[] same = group.ToArray();
+			int clone = 0;
+			foreach (GameObject go in same)
+			{
+				string name = same.Length == 1 ? group.Key : null;
+				int height = 1;
+				for (Transform a = go.transform.parent; a != null && name == null; a = a.parent, height++)
+				{
+					if (!same.Any(other => other != go && Above(other.transform, height)?.name == a.name))
+						name = a.name + "/" + group.Key;
+				}
+				named.Add((name ?? group.Key + "#" + ++clone, go));
+			}
+		}
+		return named;
+	}
+
+	/// <summary>The ancestor <paramref name="height"/> levels above <paramref name="t"/>, or null.</summary>
+	static Transform Above(Transform t, int height)
+	{
+		for (; t != null && height > 0; height--)
+			t = t.parent;
+		return t;
+	}
+
+	/// <summary>An object's place in its hierarchy (its and its ancestors' sibling indices), which orders a layout's cells as they show.</summary>
+	static string ScreenOrder(GameObject go)
+	{
+		string order = "";
+		for (Transform t = go.transform; t.parent != null; t = t.parent)
+		{
+			int index = 0;
+			while (t.parent.GetChild(index) != t)
+				index++;
+			order = index.ToString("D4", CultureInfo.InvariantCulture) + "." + order;
+		}
+		return order;
 	}
 
 	/// <summary>

@@ -41,6 +41,33 @@ internal static class SceneKit
 	/// <summary>Asset types that a scene leaves unset when it has none (the code checks them for null).</summary>
 	internal static readonly HashSet<Type> OptionalAssets = new HashSet<Type>();
 
+	/// <summary>
+	/// The buttons ("Type.field") that the scene wires to a handler, as the code never wires them itself: a method of
+	/// the view, or ("field.Method") of the object in one of its fields. Such a handler gets no button of its own.
+	/// </summary>
+	internal static readonly Dictionary<string, string> ButtonHandlers = new Dictionary<string, string>();
+
+	/// <summary>
+	/// Press handlers ("Type.Method") whose button sits in the object of one of the view's fields (named here, or a
+	/// path of fields "field.field"), which the view shows and hides, rather than on the view itself.
+	/// </summary>
+	internal static readonly Dictionary<string, string> HandlerPlaces = new Dictionary<string, string>();
+
+	/// <summary>
+	/// Press handlers ("Type.Method") taking an index, and how many buttons the scene wires to each: the first passes 0,
+	/// the next 1, and so on (all named after the method, in their place in HandlerPlaces or on the view).
+	/// </summary>
+	internal static readonly Dictionary<string, int> IndexedHandlers = new Dictionary<string, int>();
+
+	/// <summary>Fields ("Type.field") whose objects sit in the object of another field of the view (named here), which the view shows and hides.</summary>
+	internal static readonly Dictionary<string, string> FieldPlaces = new Dictionary<string, string>();
+
+	/// <summary>Fields ("Type.field") whose objects the scene holds hidden until the view shows them.</summary>
+	internal static readonly HashSet<string> HiddenFields = new HashSet<string>();
+
+	/// <summary>Press handlers ("Type.Method") that the code keeps private and the scene wires all the same (their names say so).</summary>
+	internal static readonly HashSet<string> PrivateHandlers = new HashSet<string>();
+
 	/// <summary>A new object: a root of the scene being built (made inactive until Activate) or a child of <paramref name="parent"/>.</summary>
 	public static GameObject Object(string name, Transform parent = null)
 	{
@@ -120,7 +147,10 @@ internal static class SceneKit
 	public static Button Button(string name, Transform parent, UnityAction onClick)
 	{
 		Button button = Add<Button>(Object(name, parent));
-		button.onClick.AddListener(onClick);
+		if (onClick.Target is UnityEngine.Object)
+			button.onClick.AddPersistentListener(onClick);
+		else
+			button.onClick.AddListener(onClick);
 		return button;
 	}
 
@@ -189,27 +219,74 @@ internal static class SceneKit
 	}
 
 	/// <summary>
-	/// The buttons the scene wires to the component's press handlers (its public parameterless OnPress... and
-	/// OnClick... methods): one button each, named after the method.
+	/// The buttons the scene wires to the component's press handlers: its buttons named in ButtonHandlers, and one
+	/// button for each other public (or PrivateHandlers) parameterless OnPress... and OnClick... method (those in
+	/// IndexedHandlers get theirs with their indices), named after the method, on the component's object or in the
+	/// place HandlerPlaces names.
 	/// </summary>
 	static void WireHandlers(Component component)
 	{
 		if (IsEngineType(component.GetType()))
 			return;
-		foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+		var carried = new HashSet<string>();
+		for (Type t = component.GetType(); !IsEngineType(t); t = t.BaseType)
 		{
-			if (m.ReturnType != typeof(void) || m.GetParameters().Length != 0 || IsEngineType(m.DeclaringType)
+			foreach (FieldInfo f in t.GetFields(InstanceFields))
+			{
+				if (!ButtonHandlers.TryGetValue(t.Name + "." + f.Name, out string handler))
+					continue;
+				string[] parts = handler.Split('.');
+				if (parts.Length == 1)
+					carried.Add(handler);
+				var button = (Button)f.GetValue(component);
+				if (button != null && button.onClick.GetPersistentEventCount() == 0)
+					button.onClick.AddPersistentListener(Handler(parts.Length == 1 ? component : Field(t, parts[0]).GetValue(component), parts[parts.Length - 1]));
+			}
+		}
+		var methods = new List<MethodInfo>(component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public));
+		for (Type t = component.GetType(); !IsEngineType(t); t = t.BaseType)
+			methods.AddRange(t.GetMethods(InstanceFields).Where(m => !m.IsPublic && PrivateHandlers.Contains(t.Name + "." + m.Name)));
+		foreach (MethodInfo m in methods)
+		{
+			IndexedHandlers.TryGetValue(m.DeclaringType.Name + "." + m.Name, out int count);
+			bool indexed = count > 0 && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(int);
+			if (m.ReturnType != typeof(void) || (m.GetParameters().Length != 0 && !indexed) || IsEngineType(m.DeclaringType) || carried.Contains(m.Name)
 				|| !(m.Name.StartsWith("OnPress", StringComparison.Ordinal) || m.Name.StartsWith("OnClick", StringComparison.Ordinal)))
 				continue;
-			if (component.transform.Find(m.Name) == null)
-				Button(m.Name, component.transform, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, m));
+			Transform place = component.transform;
+			if (HandlerPlaces.TryGetValue(m.DeclaringType.Name + "." + m.Name, out string placeField))
+			{
+				object holder = component;
+				foreach (string field in placeField.Split('.'))
+					holder = Field(holder.GetType(), field).GetValue(holder);
+				place = holder is GameObject go ? go.transform : ((Component)holder).transform;
+			}
+			if (place.Find(m.Name) != null)
+				continue;
+			if (!indexed)
+				Button(m.Name, place, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, m));
+			for (int i = 0; indexed && i < count; i++)
+				Add<Button>(Object(m.Name, place)).onClick.AddIntPersistentListener((UnityAction<int>)Delegate.CreateDelegate(typeof(UnityAction<int>), component, m), i);
 		}
+	}
+
+	/// <summary>The parameterless method <paramref name="name"/> of <paramref name="target"/> (public or not, in its class or a base class).</summary>
+	static UnityAction Handler(object target, string name)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			MethodInfo m = t.GetMethod(name, InstanceFields, null, Type.EmptyTypes, null);
+			if (m != null)
+				return (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, m);
+		}
+		throw new MissingMethodException(target.GetType().Name, name);
 	}
 
 	const int MaxDepth = 10;
 
 	static void Fill(object holder, Transform parent, List<Component> path, int depth, string[] keepEmpty = null)
 	{
+		var later = new List<FieldInfo>();
 		for (Type t = holder.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
 		{
 			if (IsEngineType(t))
@@ -220,9 +297,26 @@ internal static class SceneKit
 					continue;
 				if ((keepEmpty != null && Array.IndexOf(keepEmpty, f.Name) >= 0) || EmptyFields.Contains(t.Name + "." + f.Name))
 					continue;
-				FillField(holder, f, parent, path, depth);
+				if (FieldPlaces.ContainsKey(t.Name + "." + f.Name))
+					later.Add(f);
+				else
+					FillField(holder, f, parent, path, depth);
 			}
 		}
+		// The fields whose objects sit in another field's object, each once that object is there.
+		while (later.Count > 0)
+		{
+			FieldInfo f = later.Find(l => Container(holder, l) != null) ?? later[0];
+			later.Remove(f);
+			FillField(holder, f, Container(holder, f) ?? parent, path, depth);
+		}
+	}
+
+	/// <summary>The object that FieldPlaces names for the field's object to sit in, once it is there.</summary>
+	static Transform Container(object holder, FieldInfo f)
+	{
+		object container = Field(holder.GetType(), FieldPlaces[f.DeclaringType.Name + "." + f.Name]).GetValue(holder);
+		return container is GameObject go && go != null ? go.transform : container is Component c && c != null ? c.transform : null;
 	}
 
 	static void FillField(object holder, FieldInfo f, Transform parent, List<Component> path, int depth)
@@ -233,6 +327,8 @@ internal static class SceneKit
 		object filled = FillValue(f.FieldType, value, f.Name, parent, path, depth, prefab);
 		if (!ReferenceEquals(filled, value) || f.FieldType.IsValueType)
 			f.SetValue(holder, filled);
+		if (!ReferenceEquals(filled, value) && HiddenFields.Contains(f.DeclaringType.Name + "." + f.Name))
+			(filled as GameObject ?? ((Component)filled).gameObject).SetActive(false);
 	}
 
 	/// <summary>

@@ -129,7 +129,9 @@ public class PlayerObject : BoardObject
             Debug.LogError("Playerdata is somehow not loaded properly.");
         }
 
-        classData = playerData.selectedClasses[saveData.classDataIndex];
+        // Index -1 is a class outside the player's selection: the player's ghost, as the ghost
+        // spawner raises it.
+        classData = saveData.classDataIndex == -1 ? new ClassData { playerClass = PlayerClassIdentifier.Ghost } : playerData.selectedClasses[saveData.classDataIndex];
 
         ammo = new LateVariable<short>(saveData.ammo);
         maxAmmo = new LateVariable<short>(saveData.maxAmmo);

@@ -30,7 +30,15 @@ namespace EnhancedUI.EnhancedScroller
 		/// <summary>The scroll position the game's table views go back to when they reset.</summary>
 		public float resetToNormalizedPosition;
 
-		public IEnhancedScrollerDelegate Delegate { get; set; }
+		/// <summary>The source of the cells: setting it reloads them on the next frame, unless ReloadData runs first.</summary>
+		public IEnhancedScrollerDelegate Delegate
+		{
+			get { return scrollerDelegate; }
+			set { scrollerDelegate = value; reloadPending = true; }
+		}
+
+		private IEnhancedScrollerDelegate scrollerDelegate;
+		private bool reloadPending;
 
 		private readonly List<EnhancedScrollerCellView> activeCellViews = new List<EnhancedScrollerCellView>();
 		private readonly List<EnhancedScrollerCellView> recycledCellViews = new List<EnhancedScrollerCellView>();
@@ -65,6 +73,7 @@ namespace EnhancedUI.EnhancedScroller
 		/// </summary>
 		public void ReloadData(float scrollPositionFactor = 0f)
 		{
+			reloadPending = false;
 			foreach (EnhancedScrollerCellView view in activeCellViews)
 			{
 				if (view != null)
@@ -174,6 +183,10 @@ namespace EnhancedUI.EnhancedScroller
 
 		private void Update()
 		{
+			if (reloadPending)
+			{
+				ReloadData();
+			}
 			if (IsTweening && Time.unscaledTime >= tweenEndTime)
 			{
 				IsTweening = false;

@@ -1,7 +1,10 @@
 // Stand-in for Unity's events (UnityEngine.Events): UnityAction and UnityEvent, lists of listeners that the
-// code adds and removes at run time and that Invoke calls in the order they were added.
+// code adds and removes at run time and that Invoke calls in the order they were added. A UnityEvent also holds the
+// listeners that a scene or prefab file wires (persistent calls): they are serialized, so a clone keeps them, aimed
+// at the clone's objects, and Invoke calls them first, as Unity does.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -15,7 +18,26 @@ namespace UnityEngine.Events
 	{
 		private readonly List<UnityAction> listeners = new List<UnityAction>();
 
+		[SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
 		public void AddListener(UnityAction call) { listeners.Add(call); }
+
+		/// <summary>The number of listeners that the scene or prefab file wires.</summary>
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+
+		/// <summary>Wires <paramref name="call"/> (a method of an engine object) as a scene or prefab file holds it (the
+		/// editor's UnityEventTools.AddPersistentListener): the start lays out the scenes with it.</summary>
+		public void AddPersistentListener(UnityAction call)
+		{
+			m_PersistentCalls.Add(new PersistentCall { m_Target = (UnityEngine.Object)call.Target, m_MethodName = call.Method.Name });
+		}
+
+		/// <summary>Wires <paramref name="call"/> with a fixed <paramref name="argument"/>, as a scene or prefab file holds
+		/// it (the editor's UnityEventTools.AddIntPersistentListener).</summary>
+		public void AddIntPersistentListener(UnityAction<int> call, int argument)
+		{
+			m_PersistentCalls.Add(new PersistentCall { m_Target = (UnityEngine.Object)call.Target, m_MethodName = call.Method.Name, m_HasIntArgument = true, m_IntArgument = argument });
+		}
 
 		/// <summary>Removes every listener equal to <paramref name="call"/> (same method on the same target).</summary>
 		public void RemoveListener(UnityAction call) { listeners.RemoveAll(l => l.Equals(call)); }
@@ -25,8 +47,39 @@ namespace UnityEngine.Events
 		/// <summary>Calls the listeners added so far; a listener added or removed during the call takes effect next time.</summary>
 		public void Invoke()
 		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				call.Invoke();
 			foreach (UnityAction listener in listeners.ToArray())
 				listener();
+		}
+	}
+
+	/// <summary>A listener that a scene or prefab file wires: a method of an object, by name, parameterless or called
+	/// with a fixed int. A destroyed target gets no call.</summary>
+	[Serializable]
+	public class PersistentCall
+	{
+		[SerializeField] internal UnityEngine.Object m_Target;
+		[SerializeField] internal string m_MethodName;
+		[SerializeField] internal bool m_HasIntArgument;
+		[SerializeField] internal int m_IntArgument;
+
+		internal void Invoke()
+		{
+			if (m_Target == null)
+				return;
+			Type[] parameters = m_HasIntArgument ? new[] { typeof(int) } : Type.EmptyTypes;
+			for (Type t = m_Target.GetType(); t != null; t = t.BaseType)
+			{
+				MethodInfo method = t.GetMethod(m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
+				if (method == null)
+					continue;
+				if (m_HasIntArgument)
+					((UnityAction<int>)Delegate.CreateDelegate(typeof(UnityAction<int>), m_Target, method))(m_IntArgument);
+				else
+					((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), m_Target, method))();
+				return;
+			}
 		}
 	}
 

@@ -39,5 +39,10 @@ public class GhostTests
 		Assert.Equal(2, board.GetLivingPlayerObjectCount());
 		// Meeting the ghost paralyzes the Bandit (for the turn) and counts for the ghost's player.
 		Assert.Equal(1, risen.playerData.MatchResolveData.ghostParalyzeCount);
+
+		// The turn before, reloaded from the match's history, holds the player's ghost again.
+		BoardManager.Instance.LoadPreviousTurn();
+		Assert.True(UnityEngine.EngineLoop.StepUntil(() => BoardManager.Instance.MapData != board, 40));
+		Assert.Equal(PlayerClassIdentifier.Ghost, BoardManager.Instance.MapData.GetPlayerObject_UID(Sniper, false).classData.playerClass);
 	}
 }

@@ -8,8 +8,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The meta game's jobs that rest on the store, bundle, poker, daily quest, game tip and game event
-/// sheets, as the program joins them: MetaGame and PlayerProfile over the backend client with the
+/// The meta game's jobs that rest on the store, bundle, poker, daily quest, tutorial chapter, game
+/// tip and game event sheets, as the program joins them: MetaGame and PlayerProfile over the backend client with the
 /// offline server (OfflineStubContext), on the engine's frame loop.
 /// </summary>
 public class MetaJobsTests
@@ -229,6 +229,7 @@ public class MetaJobsTests
 		Assert.NotNull(shoot);
 		Assert.NotNull(play);
 		Assert.Equal(-1f, play.ViewedProgress);
+		Assert.False(BPQuestManager.Instance.GetClueByIndex(0).Completed);
 
 		// a match counts its shots for the shooting quest and itself for the playing quest
 		ResolveMatch(3, 4, 0);
@@ -236,6 +237,10 @@ public class MetaJobsTests
 		play = BPQuestManager.Instance.GetQuestById(play.Identifier);
 		Assert.Equal(4f, shoot.Progress);
 		Assert.True(play.Progress >= play.Target);
+		// the finished quest earns the streak's first stamp, today's
+		Assert.True(BPQuestManager.Instance.GetClueByIndex(0).Completed);
+		Assert.False(BPQuestManager.Instance.GetClueByIndex(1).Completed);
+		Assert.Same(BPQuestManager.Instance.GetClueByIndex(0), BPQuestManager.Instance.GetClueOfToday());
 
 		// viewed, the finished quest pays its reward and leaves its slot
 		long gold = Profile.Gold.value;
@@ -243,6 +248,7 @@ public class MetaJobsTests
 		Assert.True(EngineLoop.StepUntil(() => BPQuestManager.Instance.GetQuestById(play.Identifier) == null, 300));
 		Assert.Equal(gold + long.Parse(play.RewardValue), Profile.Gold.value);
 		Assert.Equal(4f, BPQuestManager.Instance.GetQuestById(shoot.Identifier).ViewedProgress);
+		Assert.Equal(1L, ServerValue(dataset, "queststamp_0", "viewed_progress"));
 
 		// the shooting quest swapped for the replacement takes its slot from the start
 		bool? replaced = null;
@@ -257,6 +263,19 @@ public class MetaJobsTests
 		Assert.Equal(slots - 1, BPQuestManager.Instance.GetAllQuests().Count);
 		// one replacement a day
 		Assert.False(MetaGame.DailyQuests.TryReplaceQuest(next, ok => { }));
+	}
+
+	[Fact]
+	public void AnOnDemandTutorialChapterWithoutStepsEndsAtOnceAndTheServerKeepsItCompleted()
+	{
+		// only this session's tutorial model hears the chapter end (every model made stays subscribed)
+		typeof(TutorialStepMessenger).GetField("onChapterCompleted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Dataset dataset = StartSession();
+		MetaGame.Tutorial.TriggerOnDemandTutorial(TutorialChaptersIdentifier.ODCasino);
+		Assert.True(EngineLoop.StepUntil(() => dataset.GetSection("tutorialod_" + (int)TutorialChaptersIdentifier.ODCasino) != null, 300));
+		Assert.Equal(1L, ServerValue(dataset, "tutorialod_" + (int)TutorialChaptersIdentifier.ODCasino, "completed"));
+		Assert.False(TutorialStepMessenger.IsInTutorial);
+		Assert.False(SwipeController.TutorialBlockSwiping);
 	}
 
 	[Fact]

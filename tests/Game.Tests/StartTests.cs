@@ -14,13 +14,15 @@ public class StartTests
 {
 	/// <summary>
 	/// A fresh device (its own data folder) and a fresh process: FoxgloveLoader keeps the backend object it made in a
-	/// static for the rest of the process, which a test's boot must not inherit. Then LaunchScene loads.
+	/// static for the rest of the process, and every tutorial model made stays subscribed to the static chapter-completed
+	/// event, which a test's boot must not inherit. Then LaunchScene loads.
 	/// </summary>
 	internal static void Boot()
 	{
 		EngineLoop.Reset();
 		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "start-tests", Guid.NewGuid().ToString("N"));
 		typeof(FoxgloveLoader).GetField("DidInitFoxglove", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(TutorialStepMessenger).GetField("onChapterCompleted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		FoxgloveLoader.Dataset = null;
 		Program.RegisterScenes();
 		SceneManager.LoadScene(Program.LaunchScene);
@@ -67,7 +69,9 @@ public class StartTests
 		Assert.True(SingleSceneSingleton<BoardManager>.Instance.ScoreManager.IsThereAWinner());
 		Assert.Equal(1, SingleSceneSingleton<PlayerProfile>.Instance.MatchesPlayed);
 
-		Assert.True(EngineLoop.StepUntil(() => EventSystem.PressableObjects().Exists(go => go.name == "OnPressContinue"), 3000));
+		// while the scores are revealed, a tap skips the reveal; then the continue button takes it
+		Assert.True(EngineLoop.StepUntil(() => EventSystem.PressableObjects().Exists(go => go.name == "OnPressContinue")
+			&& !EventSystem.PressableObjects().Exists(go => go.name == "OnPressSkipRoutines"), 3000));
 		Program.HandleLine("click OnPressContinue");
 		Assert.True(EngineLoop.StepUntil(MenuReady, 20000));
 		Assert.False(SceneManager.GetSceneByName("Game").isLoaded);
