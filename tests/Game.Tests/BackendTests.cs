@@ -1,9 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using Brameren;
 using UnityEngine;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The backend client as the program joins it: ServerMessenger and Dataset over StubConnection with
@@ -11,29 +10,6 @@ using Xunit;
 /// </summary>
 public class BackendTests
 {
-	/// <summary>
-	/// A fresh device (its own PlayerPrefs folder) with the user id 1 in the keychain, and the
-	/// Foxglove object as the start builds it.
-	/// </summary>
-	static Dataset Connect()
-	{
-		EngineLoop.Reset();
-		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "backend-tests", Guid.NewGuid().ToString("N"));
-		DataManager.Create();
-		Keychain.Set("uid", "1");
-		StubConnection connection = new StubConnection();
-		connection.RegisterContext("1", new OfflineStubContext());
-		GameObject go = new GameObject("Foxglove");
-		go.SetActive(false);
-		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
-		messenger.SetConnection(connection);
-		Dataset dataset = go.AddComponent<Dataset>();
-		dataset.model = "user";
-		dataset.messenger = messenger;
-		go.SetActive(true);
-		return dataset;
-	}
-
 	static ParseToken[] Tokens(object list)
 	{
 		return ((List<ParseNode>)list).ConvertAll(n => n.token).ToArray();

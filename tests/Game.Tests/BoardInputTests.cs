@@ -11,7 +11,7 @@ public class BoardInputTests
 	[Fact]
 	public void ThePlayerDragsTheirPieceToATileAndSubmitsTheMoveBeforeTheTurnTimerRunsOutAndTheTurnMovesIt()
 	{
-		StartTests.BootToMenu();
+		TestSession.BootToMenu();
 		Program.HandleLine("OfflineGameStart");
 		// The player's turn: the controller has put up the previews of their actions.
 		PlayerObject player = null;

@@ -23,7 +23,7 @@ public class CommandsTests
 	[Fact]
 	public void LoadPreviousTurnPutsBackTheBoardOfTheTurnBeforeAndTheMatchReplaysFromIt()
 	{
-		StartTests.BootToMenu();
+		TestSession.BootToMenu();
 		Program.HandleLine("OfflineGameStart");
 		Assert.True(EngineLoop.StepUntil(() => ActingInTurn(1), 20000));
 		string[] turnOne = Pieces(BoardManager.Instance);

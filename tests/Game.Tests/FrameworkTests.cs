@@ -6,27 +6,13 @@ using GalraTix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The scene-group switch, the effects groups and tweens on the frame loop, and the load progress.
 /// </summary>
 public class FrameworkTests
 {
-	/// <summary>Sets a serialized field, as the scene or asset file would.</summary>
-	static void SetField(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(field);
-	}
-
 	static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)
 	{
 		var template = ScriptableObject.CreateInstance<SceneGroupTemplate>();

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The match rules that need more than one plain match's rows (the other classes, hazards, helpers, sudden deaths,
@@ -64,20 +65,20 @@ public class MatchRulesTests
 		GameObject tile = new GameObject("Tile");
 		tile.SetActive(false);
 		VisualTile tilePrefab = tile.AddComponent<VisualTile>();
-		Set(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
+		SetField(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
 		MapVisualizer mapVisualizer = game.AddComponent<MapVisualizer>();
-		Set(mapVisualizer, "tilePrefab", tilePrefab);
+		SetField(mapVisualizer, "tilePrefab", tilePrefab);
 		mapVisualizer.tileParent = new GameObject("Tiles").transform;
 		BoardManager boardManager = game.AddComponent<BoardManager>();
 		boardManager.mapVisualizer = mapVisualizer;
-		Set(boardManager, "playerController", game.AddComponent<PlayerController>());
+		SetField(boardManager, "playerController", game.AddComponent<PlayerController>());
 		List<Phase> phases = new List<Phase> { game.AddComponent<MatchTests.PlaceBoardPhase>() };
 		foreach (var turn in turns)
 		{
 			phases.Add(game.AddComponent<MatchTests.SubmitActsPhase>());
 			phases.Add(game.AddComponent<CalculationPhase>());
 		}
-		Set(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
+		SetField(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
 
 		MatchTests.PlaceBoardPhase.places = new Dictionary<long, TileLocation>();
 		for (int i = 0; i < players.Length; i++)
@@ -88,19 +89,6 @@ public class MatchRulesTests
 		return boardManager.MapData;
 	}
 
-	static void Set(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
 
 	static Func<MapData, NewSaveableBoardAct[]>[] Idle(int turns, Action<MapData> eachTurn = null)
 	{

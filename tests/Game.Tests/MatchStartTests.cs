@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Reflection;
 using Brameren;
 using UnityEngine;
 using Xunit;
@@ -12,20 +9,6 @@ using Xunit;
 /// </summary>
 public class MatchStartTests
 {
-	static void SetField(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
-
 	/// <summary>The offline server's account of the session.</summary>
 	static OfflineStubContext account;
 
@@ -36,8 +19,7 @@ public class MatchStartTests
 	/// </summary>
 	static PlayerProfile StartSession()
 	{
-		EngineLoop.Reset();
-		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "matchstart-tests", Guid.NewGuid().ToString("N"));
+		TestSession.NewDevice();
 		Keychain.Set("uid", "1");
 		GameObject managers = new GameObject("Managers");
 		managers.SetActive(false);
@@ -58,27 +40,27 @@ public class MatchStartTests
 		account = new OfflineStubContext();
 		connection.RegisterContext("1", account);
 		connection.RegisterContext("", new OfflineMatchmakerContext(account));
-		GameObject go = new GameObject("Foxglove");
-		go.SetActive(false);
-		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
-		messenger.SetConnection(connection);
-		Dataset dataset = go.AddComponent<Dataset>();
-		dataset.model = "user";
-		dataset.messenger = messenger;
-		MetaGame meta = go.AddComponent<MetaGame>();
-		meta.Messenger = messenger;
-		meta.UserData = dataset;
-		PlayerProfile profile = go.AddComponent<PlayerProfile>();
-		SetField(profile, "UserData", dataset);
-		go.SetActive(true);
+		Dataset dataset = TestSession.Foxglove(connection, true);
 		FoxgloveLoader.Dataset = dataset;
-		Assert.True(EngineLoop.StepUntil(() => profile.IsReady, 600));
-		return profile;
+		return TestSession.ProfileReady(dataset);
 	}
 
 	static long Ante(TownTiersIdentifier tier)
 	{
 		return DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(tier));
+	}
+
+	/// <summary>As MenuGUIManager.SwitchToGame: no region chosen yet, so the best one is found first, then the match starts.</summary>
+	static MultiplayerResponseType? SwitchToGame(GameStartParams startParams)
+	{
+		MultiplayerResponseType? result = null;
+		NetworkPingPhotonRegions.GetBestPhotonRegion(code =>
+		{
+			startParams.SetPhotonRegion(code);
+			GameStarter.TryStartGame(startParams, r => result = r);
+		});
+		Assert.True(EngineLoop.StepUntil(() => result.HasValue, 3000));
+		return result;
 	}
 
 	[Fact]
@@ -88,16 +70,8 @@ public class MatchStartTests
 		TownTiersIdentifier tier = profile.TownTierSelected.value;
 		long gold = profile.Gold.value;
 
-		// as MenuGUIManager.SwitchToGame: no region chosen yet, so the best one is found first
 		GameStartParams startParams = new GameStartParams(tier);
-		MultiplayerResponseType? result = null;
-		NetworkPingPhotonRegions.GetBestPhotonRegion(code =>
-		{
-			startParams.SetPhotonRegion(code);
-			GameStarter.TryStartGame(startParams, r => result = r);
-		});
-		Assert.True(EngineLoop.StepUntil(() => result.HasValue, 3000));
-		Assert.Equal(MultiplayerResponseType.Success, result);
+		Assert.Equal(MultiplayerResponseType.Success, SwitchToGame(startParams));
 
 		GameModeData mode = GameController.Instance.GameModeData;
 		Assert.True(mode.isOnline);
@@ -138,14 +112,7 @@ public class MatchStartTests
 
 		// as EventPlayGameModeView.TryStartGame with the second multiplier, then MenuGUIManager.SwitchToGame
 		GameStartParams startParams = new GameStartParams(ev, 1);
-		MultiplayerResponseType? result = null;
-		NetworkPingPhotonRegions.GetBestPhotonRegion(code =>
-		{
-			startParams.SetPhotonRegion(code);
-			GameStarter.TryStartGame(startParams, r => result = r);
-		});
-		Assert.True(EngineLoop.StepUntil(() => result.HasValue, 3000));
-		Assert.Equal(MultiplayerResponseType.Success, result);
+		Assert.Equal(MultiplayerResponseType.Success, SwitchToGame(startParams));
 		GameModeData mode = GameController.Instance.GameModeData;
 		Assert.Equal(ev, mode.gameEventId);
 		Assert.Contains(mode.map, DataManager.MatchRulesModel.CreateMatchRulesFromId(DataManager.GameEventModel.GetMatchRules(ev)).mapFilters);

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The match engine on the shipped 7x7 board, run by BoardManager and GameSimulation's phases as the
@@ -59,19 +60,6 @@ public class MatchTests
 		}
 	}
 
-	static void Set(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
 
 	static MultiplayerCollectionData Player(long uid, PlayerClassIdentifier playerClass, params GearIdentifier[] gears)
 	{
@@ -115,20 +103,20 @@ public class MatchTests
 		GameObject tile = new GameObject("Tile");
 		tile.SetActive(false);
 		VisualTile tilePrefab = tile.AddComponent<VisualTile>();
-		Set(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
+		SetField(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
 		MapVisualizer mapVisualizer = game.AddComponent<MapVisualizer>();
-		Set(mapVisualizer, "tilePrefab", tilePrefab);
+		SetField(mapVisualizer, "tilePrefab", tilePrefab);
 		mapVisualizer.tileParent = new GameObject("Tiles").transform;
 		BoardManager boardManager = game.AddComponent<BoardManager>();
 		boardManager.mapVisualizer = mapVisualizer;
-		Set(boardManager, "playerController", game.AddComponent<PlayerController>());
+		SetField(boardManager, "playerController", game.AddComponent<PlayerController>());
 		List<Phase> phases = new List<Phase> { game.AddComponent<PlaceBoardPhase>() };
 		foreach (var turn in turns)
 		{
 			phases.Add(game.AddComponent<SubmitActsPhase>());
 			phases.Add(game.AddComponent<CalculationPhase>());
 		}
-		Set(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
+		SetField(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
 
 		PlaceBoardPhase.places = places;
 		SubmitActsPhase.turns = new Queue<Func<MapData, NewSaveableBoardAct[]>>(turns);

@@ -23,7 +23,7 @@ public class MenuReachTests
 	[Fact]
 	public void TheBattleTabBarsSecondTabShowsTheEventScreenAndItsLeftArrowGoesBackToRanked()
 	{
-		StartTests.BootToMenu();
+		TestSession.BootToMenu();
 		Assert.False(Pressable("OnPressMultiplierbutton"));
 		Assert.True(Pressable("rightButton"));
 
@@ -41,7 +41,7 @@ public class MenuReachTests
 	[Fact]
 	public void OnTheTeamScreenTheLeadersChooseButtonAndTheSecondSlotMoveTheLeaderThere()
 	{
-		StartTests.BootToMenu();
+		TestSession.BootToMenu();
 		Click("TeamSelectScreenTab/OnPressButton");
 		Assert.True(EngineLoop.StepUntil(() => Pressable("OnPressTeamSelectChoose"), 300));
 		PlayerClassIdentifier leader = MetaGame.CharacterCards.TeamSelected[0];

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Brameren;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The menu's screens and their models as the program joins them: MetaGame and PlayerProfile over
@@ -13,49 +12,6 @@ using Xunit;
 /// </summary>
 public class MenuTests
 {
-	static void SetField(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
-
-	/// <summary>
-	/// A fresh device signed in as user 1 with the offline server, and the Managers scene's
-	/// MetaGame and PlayerProfile over its dataset, stepped until the profile is ready.
-	/// </summary>
-	static Dataset StartSession()
-	{
-		EngineLoop.Reset();
-		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "menu-tests", Guid.NewGuid().ToString("N"));
-		DataManager.Create();
-		Keychain.Set("uid", "1");
-		StubConnection connection = new StubConnection();
-		connection.RegisterContext("1", new OfflineStubContext());
-		GameObject go = new GameObject("Foxglove");
-		go.SetActive(false);
-		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
-		messenger.SetConnection(connection);
-		Dataset dataset = go.AddComponent<Dataset>();
-		dataset.model = "user";
-		dataset.messenger = messenger;
-		MetaGame meta = go.AddComponent<MetaGame>();
-		meta.Messenger = messenger;
-		meta.UserData = dataset;
-		PlayerProfile profile = go.AddComponent<PlayerProfile>();
-		SetField(profile, "UserData", dataset);
-		go.SetActive(true);
-		Assert.True(EngineLoop.StepUntil(() => profile.IsReady, 600));
-		return dataset;
-	}
-
 	static List<int> ServerTeam(Dataset dataset)
 	{
 		List<int> team = new List<int>();

@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using Brameren;
 using IdentifierExtensions;
 using UnityEngine;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The meta game's jobs that rest on the store, bundle, poker, daily quest, tutorial chapter, game
@@ -14,35 +13,6 @@ using Xunit;
 /// </summary>
 public class MetaJobsTests
 {
-	/// <summary>
-	/// A fresh device signed in as user 1 with the offline server, and the Managers scene's
-	/// MetaGame and PlayerProfile over its dataset, stepped until the profile is ready.
-	/// </summary>
-	static Dataset StartSession()
-	{
-		EngineLoop.Reset();
-		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "metajobs-tests", Guid.NewGuid().ToString("N"));
-		DataManager.Create();
-		Keychain.Set("uid", "1");
-		StubConnection connection = new StubConnection();
-		connection.RegisterContext("1", new OfflineStubContext());
-		GameObject go = new GameObject("Foxglove");
-		go.SetActive(false);
-		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
-		messenger.SetConnection(connection);
-		Dataset dataset = go.AddComponent<Dataset>();
-		dataset.model = "user";
-		dataset.messenger = messenger;
-		MetaGame meta = go.AddComponent<MetaGame>();
-		meta.Messenger = messenger;
-		meta.UserData = dataset;
-		PlayerProfile profile = go.AddComponent<PlayerProfile>();
-		typeof(PlayerProfile).GetField("UserData", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(profile, dataset);
-		go.SetActive(true);
-		Assert.True(EngineLoop.StepUntil(() => profile.IsReady, 600));
-		return dataset;
-	}
-
 	static PlayerProfile Profile
 	{
 		get { return SingleSceneSingleton<PlayerProfile>.Instance; }

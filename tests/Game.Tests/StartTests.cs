@@ -1,10 +1,8 @@
-using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The start as the program runs it: its scene builders, the boot through LaunchScene, and the player's typed lines
@@ -12,41 +10,6 @@ using Xunit;
 /// </summary>
 public class StartTests
 {
-	/// <summary>
-	/// A fresh device (its own data folder) and a fresh process: FoxgloveLoader keeps the backend object it made in a
-	/// static for the rest of the process, and every tutorial model made stays subscribed to the static chapter-completed
-	/// event, which a test's boot must not inherit. Then LaunchScene loads.
-	/// </summary>
-	internal static void Boot()
-	{
-		EngineLoop.Reset();
-		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "start-tests", Guid.NewGuid().ToString("N"));
-		typeof(FoxgloveLoader).GetField("DidInitFoxglove", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		typeof(TutorialStepMessenger).GetField("onChapterCompleted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		FoxgloveLoader.Dataset = null;
-		Program.RegisterScenes();
-		SceneManager.LoadScene(Program.LaunchScene);
-	}
-
-	/// <summary>The menu is initialized and the switch to it is over (its loading screen is gone).</summary>
-	internal static bool MenuReady()
-	{
-		return SingleSceneSingleton<MenuGUIManager>.Exists && SingleSceneSingleton<MenuGUIManager>.Instance.IsInitialized
-			&& !SceneManager.GetSceneByName("GUI_LoadingScreen").isLoaded;
-	}
-
-	/// <summary>Boots to the privacy-terms popup, which holds the boot until the player accepts, then on to the menu.</summary>
-	internal static void BootToMenu()
-	{
-		Boot();
-		Assert.True(EngineLoop.StepUntil(() => GDPRPopupReferencer.GDPRPopup != null && GDPRPopupReferencer.GDPRPopup.gameObject.activeInHierarchy, 3000));
-		EngineLoop.StepUntil(() => false, 300);
-		Assert.False(SingleSceneSingleton<MenuGUIManager>.Exists);
-
-		Program.HandleLine("click OnPressAccept");
-		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
-	}
-
 	[Fact]
 	public void TheBootGoesThroughThePrivacyTermsTheNewPlayersProfileAndTheLoadingScreenToTheMainMenu()
 	{

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The UI framework's controls pressed through the EventSystem stand-in, as a player's finger would.
@@ -13,21 +14,6 @@ using Xunit;
 public class UITests
 {
 	enum Priority { Normal = 1 }
-
-	/// <summary>Sets a serialized field, as the scene file would.</summary>
-	static void SetField(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new ArgumentException(field);
-	}
 
 	/// <summary>A popup's button group: a panel holding one button (with a label) per name.</summary>
 	static TSPopupStandardView.ButtonsGroup ButtonGroup(Transform parent, params string[] buttonNames)

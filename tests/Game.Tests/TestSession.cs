@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Brameren;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// The setup the tests share: serialized fields set as a scene file would, a fresh device signed in to the offline
+/// server (OfflineStubContext) with the Foxglove object as the start builds it, and the boot through the start's scenes.
+/// </summary>
+internal static class TestSession
+{
+	/// <summary>Sets a serialized field, as the scene or asset file would.</summary>
+	internal static void SetField(object target, string name, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new MissingFieldException(target.GetType().Name, name);
+	}
+
+	/// <summary>A fresh device: the engine reset and its own data folder (PlayerPrefs and saves).</summary>
+	internal static void NewDevice()
+	{
+		EngineLoop.Reset();
+		EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+	}
+
+	/// <summary>
+	/// The Foxglove object as the start builds it over the connection: ServerMessenger and the user's Dataset, and
+	/// when <paramref name="menu"/> the Managers scene's MetaGame and PlayerProfile over that dataset.
+	/// </summary>
+	internal static Dataset Foxglove(StubConnection connection, bool menu)
+	{
+		GameObject go = new GameObject("Foxglove");
+		go.SetActive(false);
+		ServerMessenger messenger = go.AddComponent<ServerMessenger>();
+		messenger.SetConnection(connection);
+		Dataset dataset = go.AddComponent<Dataset>();
+		dataset.model = "user";
+		dataset.messenger = messenger;
+		if (menu)
+		{
+			MetaGame meta = go.AddComponent<MetaGame>();
+			meta.Messenger = messenger;
+			meta.UserData = dataset;
+			SetField(go.AddComponent<PlayerProfile>(), "UserData", dataset);
+		}
+		go.SetActive(true);
+		return dataset;
+	}
+
+	/// <summary>
+	/// A fresh device with the data sheets and the user id 1 in the keychain, the offline server's account under "1",
+	/// and the Foxglove object (see Foxglove).
+	/// </summary>
+	internal static Dataset Connect(bool menu = false)
+	{
+		NewDevice();
+		DataManager.Create();
+		Keychain.Set("uid", "1");
+		StubConnection connection = new StubConnection();
+		connection.RegisterContext("1", new OfflineStubContext());
+		return Foxglove(connection, menu);
+	}
+
+	/// <summary>Steps the frame loop until the session's PlayerProfile is ready.</summary>
+	internal static PlayerProfile ProfileReady(Dataset dataset)
+	{
+		PlayerProfile profile = dataset.GetComponent<PlayerProfile>();
+		Assert.True(EngineLoop.StepUntil(() => profile.IsReady, 600));
+		return profile;
+	}
+
+	/// <summary>
+	/// A fresh device signed in as user 1 with the offline server, and the Managers scene's
+	/// MetaGame and PlayerProfile over its dataset, stepped until the profile is ready.
+	/// </summary>
+	internal static Dataset StartSession()
+	{
+		Dataset dataset = Connect(true);
+		ProfileReady(dataset);
+		return dataset;
+	}
+
+	/// <summary>
+	/// A fresh device (its own data folder) and a fresh process: FoxgloveLoader keeps the backend object it made in a
+	/// static for the rest of the process, and every tutorial model made stays subscribed to the static chapter-completed
+	/// event, which a test's boot must not inherit. Then LaunchScene loads.
+	/// </summary>
+	internal static void Boot()
+	{
+		NewDevice();
+		typeof(FoxgloveLoader).GetField("DidInitFoxglove", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(TutorialStepMessenger).GetField("onChapterCompleted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		FoxgloveLoader.Dataset = null;
+		Program.RegisterScenes();
+		SceneManager.LoadScene(Program.LaunchScene);
+	}
+
+	/// <summary>The menu is initialized and the switch to it is over (its loading screen is gone).</summary>
+	internal static bool MenuReady()
+	{
+		return SingleSceneSingleton<MenuGUIManager>.Exists && SingleSceneSingleton<MenuGUIManager>.Instance.IsInitialized
+			&& !SceneManager.GetSceneByName("GUI_LoadingScreen").isLoaded;
+	}
+
+	/// <summary>Boots to the privacy-terms popup, which holds the boot until the player accepts, then on to the menu.</summary>
+	internal static void BootToMenu()
+	{
+		Boot();
+		Assert.True(EngineLoop.StepUntil(() => GDPRPopupReferencer.GDPRPopup != null && GDPRPopupReferencer.GDPRPopup.gameObject.activeInHierarchy, 3000));
+		EngineLoop.StepUntil(() => false, 300);
+		Assert.False(SingleSceneSingleton<MenuGUIManager>.Exists);
+
+		Program.HandleLine("click OnPressAccept");
+		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
+	}
+}
