@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public string name { get; set; }
 		public AnimatorControllerParameterType type { get; set; }
-		public int nameHash => Animator.StringToHash(name);
 	}
 
 	public class AnimationClip : Object
@@ -47,9 +46,6 @@ namespace UnityEngine
 		int m_FullPathHash;
 
 		internal AnimatorStateInfo(int shortNameHash, int fullPathHash) { m_ShortNameHash = shortNameHash; m_FullPathHash = fullPathHash; }
-
-		public int shortNameHash => m_ShortNameHash;
-		public int fullPathHash => m_FullPathHash;
 
 		/// <summary>True when <paramref name="name"/> is this state's name or its "Layer.State" path.</summary>
 		public bool IsName(string name)

@@ -35,9 +35,6 @@ namespace UnityEngine
 			pixels = new Color[Math.Max(0, w) * Math.Max(0, h)];
 		}
 
-		/// <summary>All pixels, row by row from the bottom left.</summary>
-		public Color[] GetPixels() => (Color[])pixels.Clone();
-
 		/// <summary>A block of pixels, row by row from its bottom left.</summary>
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
