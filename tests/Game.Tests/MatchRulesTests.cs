@@ -42,6 +42,18 @@ public class MatchRulesTests
 	/// </summary>
 	internal static MapData Play(TownTiersIdentifier tier, MapIdentifier map, MultiplayerCollectionData[] players, TileLocation[] places, params Func<MapData, NewSaveableBoardAct[]>[] turns)
 	{
+		BoardManager boardManager = LayOut(tier, map, players, places, turns);
+		Assert.True(EngineLoop.StepUntil(() => GameSimulation.Instance.CurrentPhase == null && boardManager.CurrentTurn == turns.Length, 40));
+		return boardManager.MapData;
+	}
+
+	/// <summary>
+	/// Loads the sheets and lays out the tier's match on the map given with the Game template's board objects, inactive
+	/// while their fields are set as the scene file holds them, then wakes them: the board phase, then one submit and
+	/// one calculation per turn given.
+	/// </summary>
+	internal static BoardManager LayOut(TownTiersIdentifier tier, MapIdentifier map, MultiplayerCollectionData[] players, TileLocation[] places, Func<MapData, NewSaveableBoardAct[]>[] turns)
+	{
 		EngineLoop.Reset();
 		FoxgloveLoader.Dataset = null;
 		new GameObject("Managers").AddComponent<RuntimeModelDataManager>();
@@ -85,8 +97,7 @@ public class MatchRulesTests
 			MatchTests.PlaceBoardPhase.places[players[i].uid] = places[i];
 		MatchTests.SubmitActsPhase.turns = new Queue<Func<MapData, NewSaveableBoardAct[]>>(turns);
 		game.SetActive(true);
-		Assert.True(EngineLoop.StepUntil(() => GameSimulation.Instance.CurrentPhase == null && boardManager.CurrentTurn == turns.Length, 40));
-		return boardManager.MapData;
+		return boardManager;
 	}
 
 
