@@ -92,7 +92,7 @@ public static partial class Program
 		return connection;
 	}
 
-	static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)
+	internal static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)
 	{
 		var template = ScriptableObject.CreateInstance<SceneGroupTemplate>();
 		template.name = name;

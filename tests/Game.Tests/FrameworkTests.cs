@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using FENRIREX;
 using GalraTix;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static SceneKit;
 using static TestSession;
 
 /// <summary>
@@ -13,15 +13,6 @@ using static TestSession;
 /// </summary>
 public class FrameworkTests
 {
-	static SceneGroupTemplate Template(string name, string activeScene, params string[] normalScenes)
-	{
-		var template = ScriptableObject.CreateInstance<SceneGroupTemplate>();
-		template.name = name;
-		template.ActiveScene = activeScene;
-		SetField(template, "normalScenes", normalScenes);
-		return template;
-	}
-
 	/// <summary>Holds its scene's initializer open for 3 s, longer than the loading panel shows, like a view that
 	/// loads its data.</summary>
 	class SlowSceneSetup : MonoBehaviour
@@ -51,9 +42,9 @@ public class FrameworkTests
 	{
 		EngineLoop.Reset();
 		SlowSceneSetup.Completed = false;
-		SceneGroupTemplate always = Template("Always", null, "GUI_Common");
-		SceneGroupTemplate menu = Template("Menu", "Menu", "GUI_Menu");
-		SceneGroupTemplate game = Template("Game", "Game", "GUI_Ingame");
+		SceneGroupTemplate always = Program.Template("Always", null, "GUI_Common");
+		SceneGroupTemplate menu = Program.Template("Menu", "Menu", "GUI_Menu");
+		SceneGroupTemplate game = Program.Template("Game", "Game", "GUI_Ingame");
 
 		EngineLoop.RegisterScene("LaunchScene", () => new GameObject("Launch"));
 		EngineLoop.RegisterScene("GUI_LoadingScreen", () =>
@@ -62,9 +53,9 @@ public class FrameworkTests
 			go.SetActive(false);
 			var loader = go.AddComponent<SceneGroupLoader>();
 			var loadingObject = new SceneGroupLoadingObject { backgroundObject = new SceneGroupLoadingObject.VisualObject { showDuration = 0.5f, fadeDuration = 0.2f } };
-			SetField(loader, "loadingObject", loadingObject);
-			SetField(loader, "loadingSceneName", "GUI_LoadingScreen");
-			SetField(loader, "alwaysIncludedTemplate", always);
+			Set(loader, "loadingObject", loadingObject);
+			Set(loader, "loadingSceneName", "GUI_LoadingScreen");
+			Set(loader, "alwaysIncludedTemplate", always);
 			go.SetActive(true);
 		});
 		EngineLoop.RegisterScene("GUI_Common", () => new GameObject("Common"));

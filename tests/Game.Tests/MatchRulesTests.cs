@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 using static TestSession;
 
 /// <summary>
@@ -77,20 +78,20 @@ public class MatchRulesTests
 		GameObject tile = new GameObject("Tile");
 		tile.SetActive(false);
 		VisualTile tilePrefab = tile.AddComponent<VisualTile>();
-		SetField(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
+		Set(tilePrefab, "spriteRenderer", tile.AddComponent<SpriteRenderer>());
 		MapVisualizer mapVisualizer = game.AddComponent<MapVisualizer>();
-		SetField(mapVisualizer, "tilePrefab", tilePrefab);
+		Set(mapVisualizer, "tilePrefab", tilePrefab);
 		mapVisualizer.tileParent = new GameObject("Tiles").transform;
 		BoardManager boardManager = game.AddComponent<BoardManager>();
 		boardManager.mapVisualizer = mapVisualizer;
-		SetField(boardManager, "playerController", game.AddComponent<PlayerController>());
+		Set(boardManager, "playerController", game.AddComponent<PlayerController>());
 		List<Phase> phases = new List<Phase> { game.AddComponent<MatchTests.PlaceBoardPhase>() };
 		foreach (var turn in turns)
 		{
 			phases.Add(game.AddComponent<MatchTests.SubmitActsPhase>());
 			phases.Add(game.AddComponent<CalculationPhase>());
 		}
-		SetField(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
+		Set(game.AddComponent<GameSimulation>(), "phases", phases.ToArray());
 
 		MatchTests.PlaceBoardPhase.places = new Dictionary<long, TileLocation>();
 		for (int i = 0; i < players.Length; i++)

@@ -4,6 +4,7 @@ using Brameren;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneKit;
 using static TestSession;
 
 /// <summary>
@@ -128,12 +129,12 @@ public class MenuTests
 		field.onEndEdit.AddListener(text => popup.OnChangeNickNameInput());
 		valid = new GameObject("validStateContainer");
 		failed = new GameObject("failedStateContainer");
-		SetField(popup, "nickNameInputField", field);
-		SetField(popup, "inProgressStateContainer", new GameObject("inProgressStateContainer"));
-		SetField(popup, "failedStateContainer", failed);
-		SetField(popup, "validStateContainer", valid);
-		SetField(popup, "continueButtonGraphic", new GameObject("continue", typeof(RectTransform)).AddComponent<Image>());
-		SetField(popup, "continueButtonSheen", new GameObject("sheen", typeof(RectTransform)).AddComponent<Image>());
+		Set(popup, "nickNameInputField", field);
+		Set(popup, "inProgressStateContainer", new GameObject("inProgressStateContainer"));
+		Set(popup, "failedStateContainer", failed);
+		Set(popup, "validStateContainer", valid);
+		Set(popup, "continueButtonGraphic", new GameObject("continue", typeof(RectTransform)).AddComponent<Image>());
+		Set(popup, "continueButtonSheen", new GameObject("sheen", typeof(RectTransform)).AddComponent<Image>());
 		go.SetActive(true);
 		return popup;
 	}
@@ -172,14 +173,14 @@ public class MenuTests
 		tabs.transform.SetParent(root.transform, false);
 		GameObject tabPrefab = new GameObject("tabPrefab", typeof(RectTransform));
 		tabPrefab.SetActive(false);
-		SetField(tabs, "tabPrefab", tabPrefab.AddComponent<TabBarButton>());
-		SetField(tabs, "tabContainer", tabs.transform);
+		Set(tabs, "tabPrefab", tabPrefab.AddComponent<TabBarButton>());
+		Set(tabs, "tabContainer", tabs.transform);
 		GameObject store = new GameObject("store"), bank = new GameObject("bank");
 		store.transform.SetParent(root.transform, false);
 		bank.transform.SetParent(root.transform, false);
-		SetField(town, "tabBarMenu", tabs);
-		SetField(town, "tableViews", new List<BaseTownTableViewHandler>());
-		SetField(town, "subViews", new[]
+		Set(town, "tabBarMenu", tabs);
+		Set(town, "tableViews", new List<BaseTownTableViewHandler>());
+		Set(town, "subViews", new[]
 		{
 			new TownViewController.TownViewTypeContainer { townViewType = TownViewController.TownViewType.Store, container = store },
 			new TownViewController.TownViewTypeContainer { townViewType = TownViewController.TownViewType.Bank, container = bank },

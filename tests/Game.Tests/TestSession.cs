@@ -7,26 +7,11 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The setup the tests share: serialized fields set as a scene file would, a fresh device signed in to the offline
-/// server (OfflineStubContext) with the Foxglove object as the start builds it, and the boot through the start's scenes.
+/// The setup the tests share: a fresh device signed in to the offline server (OfflineStubContext) with the Foxglove
+/// object as the start builds it, and the boot through the start's scenes.
 /// </summary>
 internal static class TestSession
 {
-	/// <summary>Sets a serialized field, as the scene or asset file would.</summary>
-	internal static void SetField(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, name);
-	}
-
 	/// <summary>A fresh device: the engine reset and its own data folder (PlayerPrefs and saves).</summary>
 	internal static void NewDevice()
 	{
@@ -52,7 +37,7 @@ internal static class TestSession
 			MetaGame meta = go.AddComponent<MetaGame>();
 			meta.Messenger = messenger;
 			meta.UserData = dataset;
-			SetField(go.AddComponent<PlayerProfile>(), "UserData", dataset);
+			SceneKit.Set(go.AddComponent<PlayerProfile>(), "UserData", dataset);
 		}
 		go.SetActive(true);
 		return dataset;

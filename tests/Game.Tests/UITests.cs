@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using FENRIREX;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static SceneKit;
 using static TestSession;
 
 /// <summary>
@@ -41,11 +40,11 @@ public class UITests
 		var view = popup.AddComponent<TSPopupStandardView>();
 		var title = popup.AddComponent<Text>();
 		var groups = new[] { ButtonGroup(popup.transform, "Close"), ButtonGroup(popup.transform, "Ok", "Cancel") };
-		SetField(view, "titleTXT", new[] { title });
-		SetField(view, "buttonGroups", groups);
-		SetField(view, "canvasGroup", popup.GetComponent<CanvasGroup>());
+		Set(view, "titleTXT", new[] { title });
+		Set(view, "buttonGroups", groups);
+		Set(view, "canvasGroup", popup.GetComponent<CanvasGroup>());
 		var handler = new GameObject("PopupHandler").AddComponent<TSStandardPopupViewHandler>();
-		SetField(handler, "view", view);
+		Set(handler, "view", view);
 		// The scene wires each button to the handler with its index in the group.
 		foreach (var group in groups)
 		{
