@@ -987,7 +987,7 @@ public class PlayerObject : BoardObject
 
         foreach (BoardObject boardObject in responsibleObjects)
         {
-            if (deathsHandled.Contains(boardObject.uniqueIdentifier))
+            if (boardObject == this || deathsHandled.Contains(boardObject.uniqueIdentifier))
             {
                 continue;
             }

@@ -374,6 +374,18 @@ public class MatchRulesTests
 	}
 
 	[Fact]
+	public void APlayerPunishedToDeathForIdlingCountsNoKillForHimself()
+	{
+		MultiplayerCollectionData idler = Player(FirstUid, PlayerClassIdentifier.Demolitionist);
+		Func<MapData, NewSaveableBoardAct[]> idle = mapData => new NewSaveableBoardAct[] { new SaveablePunishAct(PlayerOf(mapData, FirstUid)) };
+		Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands, new[] { idler, Player(SecondUid, PlayerClassIdentifier.Bandit) }, new[] { Left, Right }, idle, idle);
+
+		Assert.True(idler.selectedClasses[0].dead);
+		Assert.Equal(0, idler.MatchResolveData.kills);
+		Assert.Equal(0, idler.MatchResolveData.killStreak);
+	}
+
+	[Fact]
 	public void AKillStreakOfTheSettingsLengthMakesTheKillerWantedWithTheTiersBounty()
 	{
 		// Three players stand around the tile the Demolitionist's dynamite lands on.
