@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), a sign-in and Graph API service: the SDK
-// initializes, but no one is ever signed in. A login ends in its callback with an error and no access
-// token, and a Graph API call ends with an error and no data.
+// initializes, but no one is signed in: a login ends in its callback with an error and no access token,
+// and a Graph API call ends with an error and no data. Only a test's own call (FB.TestSignIn) signs in a
+// test user.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,11 +33,11 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		/// <summary>The signed-in user's token; null, since no one signs in.</summary>
-		public static AccessToken CurrentAccessToken { get; private set; }
+		/// <summary>The signed-in user's token; null unless a test signed in its test user.</summary>
+		public static AccessToken CurrentAccessToken { get; internal set; }
 
-		public string UserId { get; private set; }
-		public string TokenString { get; private set; }
+		public string UserId { get; internal set; }
+		public string TokenString { get; internal set; }
 	}
 
 	public static class FB
@@ -74,13 +75,23 @@ namespace Facebook.Unity
 
 		public static void LogOut()
 		{
+			AccessToken.CurrentAccessToken = null;
+		}
+
+		/// <summary>
+		/// For tests only: signs in a test user with this id, as a login on the device before would have left
+		/// it. Nothing in the game or the start calls it; LogOut signs the user out.
+		/// </summary>
+		public static void TestSignIn(string userId)
+		{
+			AccessToken.CurrentAccessToken = new AccessToken { UserId = userId, TokenString = "test-" + userId };
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
 		{
 			if (callback != null)
 			{
-				callback(new Result("Graph API request '" + query + "' failed: not signed in"));
+				callback(new Result("Graph API request '" + query + "' failed: not available"));
 			}
 		}
 

@@ -37,7 +37,7 @@ public class OfflineStubContext : StubContext
 	{
 		handlers = new Dictionary<string, Action>
 		{
-			{ "gu3new", Sync }, { "gu3sync", Sync }, { "gu3close", Nothing }, { "gu3ip", Nothing },
+			{ "gu3new", Sync }, { "gu3sync", Sync }, { "gu3close", Nothing }, { "gu3ip", Nothing }, { "gu3fblogin", Nothing },
 			{ "gdpr", Gdpr },
 			{ "profile update online timestamp", Nothing },
 			{ "profile check disconnected during game", Nothing },
