@@ -64,6 +64,8 @@ public static partial class Program
 		FieldPlaces["TeamSelectViewController.classesTableView"] = "gridContainer";
 		FieldPlaces["ChooseClassView.classCellParent"] = "mainContainer";
 		HiddenFields.Add("ChooseClassView.mainContainer");
+		// The friendly match's overlay shows only while a host request runs.
+		HiddenFields.Add("FriendlyMatchViewController.hostingGameOverlay");
 		// The results' continue button sits in its canvas group, which lets it take touches once the scores are shown;
 		// while they are revealed, the skip area takes the taps that skip the reveal.
 		HandlerPlaces["ScoreScreenTableView.OnPressContinue"] = "continueCanvasGroup";

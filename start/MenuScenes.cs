@@ -92,6 +92,15 @@ public static partial class Program
 				Set(p, "promoteCostTexts", new[] { Add<Text>(cost) });
 				Set(p, "promoteCostTextsOutlines", new[] { Add<NicestOutline>(cost, o => o.Outlines.Add(new NicestOutline.Outline())) });
 			})));
+			// The friendly match's lobby: its game mode view with a friendly town sign (taking no touches, as the battle
+			// screen's), and the grid of its players' cells.
+			Set(m, "createJoinViewController", Hidden(Make<CreateJoinViewController>("createJoinViewController", gui.transform, c =>
+			{
+				Set(c, "friendlyGameModeViewPrefab", Prefab<FriendlyPlayGameModeView>("friendlyGameModeViewPrefab", v =>
+					Set(v, "townSignPrefab", Prefab<FriendlyTownSign>("friendlyGameModeViewPrefabTownSign", s =>
+						Set(s, "canvasGroup", Add<CanvasGroup>(s.gameObject, g => g.interactable = g.blocksRaycasts = false))))));
+				Make<LobbyGridView>("LobbyGridView", c.transform, g => Set(g, "lobbyPlayerCell", Prefab<LobbyPlayerCell>("lobbyPlayerCell")));
+			})));
 			Set(m, "mainSwipeController", swipe);
 			Set(m, "sceneInitializer", initializer);
 		});
