@@ -117,7 +117,8 @@ public static partial class Program
 	/// <summary>
 	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
 	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase, audio settings and
-	/// localization managers, the match and Photon managers and the debug console (with the FPS counter's commands).
+	/// localization managers, the match and Photon managers, the debug console (with the FPS counter's commands) and
+	/// the push reminders.
 	/// </summary>
 	static void BuildManagers()
 	{
@@ -167,6 +168,7 @@ public static partial class Program
 		Add<BPDebugConsole>(console.gameObject);
 		Fill(console.GetComponent<BPDebugConsole>());
 		Add<FPSCounterCheats>(console.gameObject);
+		var push = Make<PushNotificationManager>("PushNotificationManager");
 
 		GameObject network = Object("Multiplayer");
 		Add<GameStarter>(network);
@@ -182,7 +184,7 @@ public static partial class Program
 		foreach (MonoBehaviour manager in network.GetComponents<MonoBehaviour>())
 			Fill(manager);
 
-		Activate(initializer, fenrirex, settings, loader, data, purchases, audioSettings, localization, console, network.transform);
+		Activate(initializer, fenrirex, settings, loader, data, purchases, audioSettings, localization, console, push, network.transform);
 	}
 }
 

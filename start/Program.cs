@@ -18,8 +18,8 @@ public static partial class Program
 
 	/// <summary>
 	/// Usage: start [--linger SECONDS] [--fast]. At the end of input the frames keep running until nothing was typed
-	/// for SECONDS (default 5), so piped commands can finish; --fast runs frames as fast as they go instead of at
-	/// real time.
+	/// for SECONDS (default 5), so piped commands can finish, then the app loses the focus and quits; --fast runs
+	/// frames as fast as they go instead of at real time.
 	/// </summary>
 	public static int Main(string[] args)
 	{
@@ -59,7 +59,11 @@ public static partial class Program
 				lastInput = clock.Elapsed.TotalSeconds;
 			}
 			if (inputEnded && lines.IsEmpty && clock.Elapsed.TotalSeconds - lastInput > linger)
+			{
+				// The player leaves: the app loses the focus, as a device's does when it goes to the background.
+				EngineLoop.Focus(false);
 				break;
+			}
 			EngineLoop.Step();
 			if (paced)
 			{

@@ -56,10 +56,7 @@ public class PushNotificationManager : Singleton<PushNotificationManager>
         if (countingDownSlot == null)
             return;
 
-        // This subtracts now from the countdown start timestamp, so the result is positive only
-        // when that timestamp lies in the future.
-        var timeRemaining = countingDownSlot.countdownStartedTimestamp - DateTime.Now;
-        var timeRemainingInt = (int)timeRemaining.TotalSeconds;
+        var timeRemainingInt = (int)MetaGame.StrongBox.GetTimeLeftInSecondsToOpenStrongbox(countingDownSlot);
 
         // Skips anything due within a minute, and also negative times.
         if (timeRemainingInt < SECONDS_IN_MINUTE)

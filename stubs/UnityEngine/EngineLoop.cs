@@ -98,6 +98,9 @@ namespace UnityEngine
 			QuitRequested = false;
 		}
 
+		/// <summary>The app gains or loses the focus (the device's doing, e.g. it goes to the background): OnApplicationFocus to the behaviours.</summary>
+		public static void Focus(bool focus) { World.SendFocus(focus); }
+
 		/// <summary>The builder that creates the scene's root objects when a scene of that name loads.</summary>
 		public static void RegisterScene(string name, Action build) { SceneManagement.SceneManager.builders[name] = build; }
 	}

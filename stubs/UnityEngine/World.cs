@@ -18,7 +18,7 @@ namespace UnityEngine
 
 		internal sealed class Messages
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit;
+			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationFocus;
 		}
 
 		static readonly Dictionary<Type, Messages> messageCache = new Dictionary<Type, Messages>();
@@ -32,18 +32,19 @@ namespace UnityEngine
 					Awake = Find(type, "Awake"), OnEnable = Find(type, "OnEnable"), Start = Find(type, "Start"),
 					Update = Find(type, "Update"), LateUpdate = Find(type, "LateUpdate"), OnDisable = Find(type, "OnDisable"),
 					OnDestroy = Find(type, "OnDestroy"), OnApplicationQuit = Find(type, "OnApplicationQuit"),
+					OnApplicationFocus = Find(type, "OnApplicationFocus", typeof(bool)),
 				};
 				messageCache[type] = m;
 			}
 			return m;
 		}
 
-		/// <summary>A parameterless instance method of that name, public or not, on the type or a base below MonoBehaviour.</summary>
-		internal static MethodInfo Find(Type type, string name)
+		/// <summary>An instance method of that name (parameterless, or with the parameters given), public or not, on the type or a base below MonoBehaviour.</summary>
+		internal static MethodInfo Find(Type type, string name, params Type[] parameters)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
-				MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
 				if (m != null)
 					return m;
 			}
@@ -264,6 +265,16 @@ namespace UnityEngine
 			{
 				if (!mb.m_Destroyed && mb.m_Awoken && mb.gameObject.activeInHierarchy)
 					Send(mb, For(mb.GetType()).OnApplicationQuit);
+			}
+		}
+
+		/// <summary>OnApplicationFocus(focus) to every awake behaviour on an active object.</summary>
+		internal static void SendFocus(bool focus)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+			{
+				if (!mb.m_Destroyed && mb.m_Awoken && mb.gameObject.activeInHierarchy)
+					Send(mb, For(mb.GetType()).OnApplicationFocus, new object[] { focus });
 			}
 		}
 

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Linq;
+using Brameren;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static TestSession;
+
+/// <summary>
+/// The match and app objects the start's scenes place (the HUD's emotes, the push reminders, the debug console's
+/// developer scenes, the Google Play Games helper), reached as the player reaches them: typed lines
+/// (Program.HandleLine), and the app's focus as the device gives it.
+/// </summary>
+public class PlacedObjectsTests
+{
+	static bool Pressable(string name)
+	{
+		return EventSystem.PressableObjects().Any(go => go.name == name);
+	}
+
+	[Fact]
+	public void LeavingTheAppSetsTheRemindersOfTheStrongboxCountdownAndTheCasinosFreeCardAndComingBackCancelsThem()
+	{
+		BootToMenu();
+		StrongBoxFNModel boxes = MetaGame.StrongBox;
+		Program.HandleLine("StrongboxGive Wooden");
+		Assert.True(EngineLoop.StepUntil(() => boxes.SlotData[0].state == SlotState.Idle, 300));
+		boxes.StrongboxStartCountdown(0, null);
+		Assert.True(MetaGame.PokerCards.TryOpenFreePokerbox(null));
+		Assert.True(EngineLoop.StepUntil(() => boxes.SlotData[0].state == SlotState.Countdown && MetaGame.PokerCards.GetFreeCardCooldownTimeLeftInSeconds() > 0f, 300));
+
+		EngineLoop.Focus(false);
+		int Delay(string title) => NotificationHelper.pending.Single(n => n.title == TSLocalization.GetTranslation(title)).secondsFromNow;
+		int toOpen = DataManager.StrongboxModel.GetSecondsToOpen(StrongboxIdentifier.Wooden);
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.POKERBOX_FREE_COOLDOWN, out float cooldown);
+		Assert.InRange(Delay("pushnotification_strongbox_unlocked_title"), toOpen - 5, toOpen);
+		Assert.InRange(Delay("pushnotification_casino_title"), cooldown - 5, cooldown);
+		// a strongbox counts down: no reminder that none is opening
+		Assert.DoesNotContain(NotificationHelper.pending, n => n.title == TSLocalization.GetTranslation("pushnotification_strongbox_nounlocks_title"));
+
+		EngineLoop.Focus(true);
+		Assert.Empty(NotificationHelper.pending);
+	}
+}
