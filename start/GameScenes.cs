@@ -22,6 +22,11 @@ public static partial class Program
 				settings.Add(new GearSelectViewSetting { type = type, size = 100f });
 			Set(asset, "viewSettings", settings);
 		};
+		// The emotes' buttons (the list of emotes and their art are not in the tree: four), in their view, which the HUD
+		// shows in place of the player's view, where the button that shows them sits.
+		IndexedHandlers["HUDEmotesView.OnPressEmote"] = 4;
+		HandlerPlaces["HUDViewController.OnPressEmotesShow"] = "playerViewContainer";
+		HandlerPlaces["HUDViewController.OnPressEmotesHide"] = "emotesViewContainer";
 		Register("Game", () => BuildMatch(game, false));
 		Register("Tutorial", () => BuildMatch(tutorial, true));
 		Register("GUI_Ingame", BuildIngameGui);
@@ -157,8 +162,8 @@ public static partial class Program
 
 	/// <summary>
 	/// GUI_Ingame: IngameGUIManager on its canvas, with the root navigation (its root view pushes the HUD, which has a
-	/// turn indicator per seat, a stats view per opponent, places for the two classes a player can spawn next and the
-	/// submit button of the player's act) and
+	/// turn indicator per seat, a stats view per opponent, the emotes, places for the two classes a player can spawn
+	/// next and the submit button of the player's act) and
 	/// the sub navigation (pause and results), the emote handler and the countdown.
 	/// </summary>
 	static void BuildIngameGui()
@@ -186,6 +191,7 @@ public static partial class Program
 				}));
 			}));
 			Sized(h, "opponentStatsViews", Seats - 1);
+			Set(h, "emotesViewContainer", Make<HUDEmotesView>("emotesViewContainer", h.transform, e => Set(e, "hudViewController", h)).gameObject);
 			// The submit button over the chosen tile: its canvas group (on the view) shows it and lets it take touches.
 			Set(h, "playerControllerView", Make<PlayerControllerView>("playerControllerView", h.transform, v =>
 			{

@@ -20,6 +20,27 @@ public class PlacedObjectsTests
 	}
 
 	[Fact]
+	public void InAMatchTheHudShowsTheEmotesAndEachOneThePlayerPressesIsShown()
+	{
+		BootToMenu();
+		Program.HandleLine("OfflineGameStart");
+		Assert.True(EngineLoop.StepUntil(() => Pressable("OnPressEmotesShow"), 100000));
+		var shown = new List<(long, int)>();
+		SingleSceneSingleton<EmoteHandler>.Instance.OnShowEmote += (uid, index) => shown.Add((uid, index));
+
+		// a press shows the emote and hides the emotes again; the player's own emotes are not held back by the cooldown
+		foreach (string emote in new[] { "OnPressEmote#1", "OnPressEmote#3" })
+		{
+			Assert.False(Pressable("OnPressEmote"));
+			Program.HandleLine("click OnPressEmotesShow");
+			Program.HandleLine("click " + emote);
+		}
+		long player = SingleSceneSingleton<PlayerProfile>.Instance.UID;
+		Assert.Equal(new[] { (player, 0), (player, 2) }, shown);
+		Assert.True(Pressable("OnPressEmotesShow"));
+	}
+
+	[Fact]
 	public void LeavingTheAppSetsTheRemindersOfTheStrongboxCountdownAndTheCasinosFreeCardAndComingBackCancelsThem()
 	{
 		BootToMenu();
