@@ -62,7 +62,7 @@ public static partial class Program
 		});
 		var referencers = new Component[]
 		{
-			Make<ActionVisualReferencer>("ActionVisualReferencer", null, r => Set(r, "moveLayMineAction", Make<MineLayingActionVisualizer>("moveLayMineAction", r.transform))),
+			ActionVisuals(),
 			Make<BorderCreator>("BorderCreator", null, c => Set(c, "borderPrefab", BorderPrefab())),
 			Make<ConfirmIconReferencer>("ConfirmIconReferencer"),
 			Make<BannerReferencer>("BannerReferencer"),
@@ -129,6 +129,12 @@ public static partial class Program
 		if (isTutorial)
 			roots.Add(Make<TutorialTextStepManager>("TutorialTextStepManager"));
 		Activate(roots.ToArray());
+	}
+
+	/// <summary>The action visualizers, which a player's piece takes as it is made (the bomber's move visualizer is the mine-laying one).</summary>
+	static ActionVisualReferencer ActionVisuals()
+	{
+		return Make<ActionVisualReferencer>("ActionVisualReferencer", null, r => Set(r, "moveLayMineAction", Make<MineLayingActionVisualizer>("moveLayMineAction", r.transform)));
 	}
 
 	/// <summary>

@@ -63,4 +63,37 @@ public class PlacedObjectsTests
 		EngineLoop.Focus(true);
 		Assert.Empty(NotificationHelper.pending);
 	}
+
+	[Fact]
+	public void TheQuestTestSceneListsThePlayersQuestsOverTheMenuUntilItIsClosed()
+	{
+		BootToMenu();
+		Program.HandleLine("DailyQuestsTestOpen");
+		Assert.True(EngineLoop.StepUntil(() => Pressable("OnPressCellView"), 300));
+		QuestList list = Object.FindObjectOfType<QuestList>();
+		Assert.Equal(BPQuestManager.Instance.GetAllQuests().Select(q => q.Title + ": " + q.Description),
+			list.cellViews.Where(c => c.container.activeSelf).Select(c => c.text.text));
+		Assert.True(MenuReady());
+
+		Program.HandleLine("DailyQuestsTestClose");
+		Assert.True(EngineLoop.StepUntil(() => !SceneManager.GetSceneByName("DailyQuestsTestScene").isLoaded, 300));
+		Assert.Null(Object.FindObjectOfType<QuestList>());
+	}
+
+	[Fact]
+	public void ThePreviewerShowsItsPanelsAndLoadsItsFirstPieceThroughTheBundleLoaderWhoseBundleIsMissing()
+	{
+		BootToMenu();
+		Program.HandleLine("PreviewerOpen");
+		Assert.True(EngineLoop.StepUntil(() => Pressable("OnPress_ToggleLightSettings"), 300));
+		Assert.False(Pressable("TheOutlands Button"));
+		Program.HandleLine("click OnPress_ToggleLightSettings");
+		Assert.True(Pressable("TheOutlands Button"));
+
+		// the piece's load went through to the bundle loader (its audio's place is made): no piece stands
+		BOPreviewerBoardObjectLoader loader = Object.FindObjectOfType<BOPreviewerBoardObjectLoader>();
+		Assert.True(EngineLoop.StepUntil(() => SceneManager.GetSceneByName("BOPreviewer").GetRootGameObjects().Any(go => go.name == "BoardObject AudioControllers"), 300));
+		EngineLoop.StepUntil(() => false, 30);
+		Assert.Equal(0, loader.spawnContainer.transform.childCount);
+	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.SceneManagement (Unity is the host and is not rebuilt): SceneManager. A scene is loaded by
-// running the builder registered for its name (EngineLoop.RegisterScene; none: an empty scene), which creates its root
-// objects. LoadScene completes at the start of the next frame, LoadSceneAsync and UnloadSceneAsync at the end of it.
+// running the builder registered for its name (EngineLoop.RegisterScene; none: a scene not in the build, an error),
+// which creates its root objects. LoadScene completes at the start of the next frame, LoadSceneAsync and
+// UnloadSceneAsync at the end of it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -83,8 +84,14 @@ namespace UnityEngine.SceneManagement
 			return buildOrder[buildIndex];
 		}
 
+		/// <summary>Requests the load; a name with no builder is a scene not in the build: an error, nothing loads (no operation).</summary>
 		static AsyncOperation Load(string name, LoadSceneMode mode, AsyncOperation operation)
 		{
+			if (!builders.ContainsKey(name))
+			{
+				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+				return null;
+			}
 			var scene = NewScene(name);
 			scenes.Add(scene);
 			requests.Add(new Request { scene = scene, mode = mode, operation = operation, frame = EngineLoop.s_FrameCount });
