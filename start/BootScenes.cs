@@ -117,9 +117,9 @@ public static partial class Program
 
 	/// <summary>
 	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
-	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase, audio settings and
-	/// localization managers, the match and Photon managers, the debug console (with the FPS counter's commands) and
-	/// the push reminders.
+	/// MetaGame, PlayerProfile, GDPRHelper, the ads, Google Play Games and Facebook helpers), the data, purchase, audio
+	/// settings and localization managers, the match and Photon managers, the debug console (with the FPS counter's
+	/// commands) and the push reminders.
 	/// </summary>
 	static void BuildManagers()
 	{
@@ -148,6 +148,7 @@ public static partial class Program
 		Add<PlayerProfile>(foxglove, p => Set(p, "UserData", dataset));
 		Add<GDPRHelper>(foxglove, g => g.UserData = dataset);
 		Add<IronSourceHelper>(foxglove, h => h.UserData = dataset);
+		Add<GooglePlayServicesHelper>(foxglove, h => h.UserData = dataset);
 		var facebook = Add<FacebookHelper>(foxglove, h => h.userData = dataset);
 		Add<TSFacebookUtil>(foxglove, u =>
 		{

@@ -96,4 +96,15 @@ public class PlacedObjectsTests
 		EngineLoop.StepUntil(() => false, 30);
 		Assert.Equal(0, loader.spawnContainer.transform.childCount);
 	}
+
+	[Fact]
+	public void AtBootGooglePlayGamesSignsNobodyInAndThePlayerGoesOnUnverified()
+	{
+		BootToMenu();
+		GooglePlayServicesHelper helper = GooglePlayServicesHelper.Instance;
+		Assert.NotNull(helper);
+		Assert.False(helper.Authenticated);
+		Assert.False(helper.Authenticating);
+		Assert.False(helper.PlayerVerified);
+	}
 }
