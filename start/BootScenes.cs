@@ -79,6 +79,7 @@ public static partial class Program
 		RegisterGuiScenes();
 		RegisterMenuScenes();
 		RegisterGameScenes();
+		RegisterDevScenes();
 	}
 
 	/// <summary>
@@ -118,8 +119,9 @@ public static partial class Program
 
 	/// <summary>
 	/// Managers: the settings, the backend object (FoxgloveLoader and its prefab: ServerMessenger, the user Dataset,
-	/// MetaGame, PlayerProfile, GDPRHelper, the ads and Facebook helpers), the data, purchase, audio settings and
-	/// localization managers, the match and Photon managers and the debug console (with the FPS counter's commands).
+	/// MetaGame, PlayerProfile, GDPRHelper, the ads, Google Play Games and Facebook helpers), the data, purchase, audio
+	/// settings and localization managers, the match and Photon managers, the debug console (with the FPS counter's
+	/// commands) and the push reminders.
 	/// </summary>
 	static void BuildManagers()
 	{
@@ -148,6 +150,7 @@ public static partial class Program
 		Add<PlayerProfile>(foxglove, p => Set(p, "UserData", dataset));
 		Add<GDPRHelper>(foxglove, g => g.UserData = dataset);
 		Add<IronSourceHelper>(foxglove, h => h.UserData = dataset);
+		Add<GooglePlayServicesHelper>(foxglove, h => h.UserData = dataset);
 		var facebook = Add<FacebookHelper>(foxglove, h => h.userData = dataset);
 		Add<TSFacebookUtil>(foxglove, u =>
 		{
@@ -169,6 +172,7 @@ public static partial class Program
 		Add<BPDebugConsole>(console.gameObject);
 		Fill(console.GetComponent<BPDebugConsole>());
 		Add<FPSCounterCheats>(console.gameObject);
+		var push = Make<PushNotificationManager>("PushNotificationManager");
 
 		GameObject network = Object("Multiplayer");
 		Add<GameStarter>(network);
@@ -184,7 +188,7 @@ public static partial class Program
 		foreach (MonoBehaviour manager in network.GetComponents<MonoBehaviour>())
 			Fill(manager);
 
-		Activate(initializer, fenrirex, settings, loader, data, purchases, audioSettings, localization, console, network.transform);
+		Activate(initializer, fenrirex, settings, loader, data, purchases, audioSettings, localization, console, push, network.transform);
 	}
 }
 

@@ -22,6 +22,11 @@ public static partial class Program
 				settings.Add(new GearSelectViewSetting { type = type, size = 100f });
 			Set(asset, "viewSettings", settings);
 		};
+		// The emotes' buttons (the list of emotes and their art are not in the tree: four), in their view, which the HUD
+		// shows in place of the player's view, where the button that shows them sits.
+		IndexedHandlers["HUDEmotesView.OnPressEmote"] = 4;
+		HandlerPlaces["HUDViewController.OnPressEmotesShow"] = "playerViewContainer";
+		HandlerPlaces["HUDViewController.OnPressEmotesHide"] = "emotesViewContainer";
 		Register("Game", () => BuildMatch(game, false));
 		Register("Tutorial", () => BuildMatch(tutorial, true));
 		Register("GUI_Ingame", BuildIngameGui);
@@ -57,7 +62,7 @@ public static partial class Program
 		});
 		var referencers = new Component[]
 		{
-			Make<ActionVisualReferencer>("ActionVisualReferencer", null, r => Set(r, "moveLayMineAction", Make<MineLayingActionVisualizer>("moveLayMineAction", r.transform))),
+			ActionVisuals(),
 			Make<BorderCreator>("BorderCreator", null, c => Set(c, "borderPrefab", BorderPrefab())),
 			Make<ConfirmIconReferencer>("ConfirmIconReferencer"),
 			Make<BannerReferencer>("BannerReferencer"),
@@ -126,6 +131,12 @@ public static partial class Program
 		Activate(roots.ToArray());
 	}
 
+	/// <summary>The action visualizers, which a player's piece takes as it is made (the bomber's move visualizer is the mine-laying one).</summary>
+	static ActionVisualReferencer ActionVisuals()
+	{
+		return Make<ActionVisualReferencer>("ActionVisualReferencer", null, r => Set(r, "moveLayMineAction", Make<MineLayingActionVisualizer>("moveLayMineAction", r.transform)));
+	}
+
 	/// <summary>
 	/// The board's tile prefab: the tile with its sprite (a hex one unit wide: the board spaces the tiles by the
 	/// sprite's width) and, on a child on the tile layer, the collider that the board's touch raycast hits, with the
@@ -157,8 +168,8 @@ public static partial class Program
 
 	/// <summary>
 	/// GUI_Ingame: IngameGUIManager on its canvas, with the root navigation (its root view pushes the HUD, which has a
-	/// turn indicator per seat, a stats view per opponent, places for the two classes a player can spawn next and the
-	/// submit button of the player's act) and
+	/// turn indicator per seat, a stats view per opponent, the emotes, places for the two classes a player can spawn
+	/// next and the submit button of the player's act) and
 	/// the sub navigation (pause and results), the emote handler and the countdown.
 	/// </summary>
 	static void BuildIngameGui()
@@ -186,6 +197,7 @@ public static partial class Program
 				}));
 			}));
 			Sized(h, "opponentStatsViews", Seats - 1);
+			Set(h, "emotesViewContainer", Make<HUDEmotesView>("emotesViewContainer", h.transform, e => Set(e, "hudViewController", h)).gameObject);
 			// The submit button over the chosen tile: its canvas group (on the view) shows it and lets it take touches.
 			Set(h, "playerControllerView", Make<PlayerControllerView>("playerControllerView", h.transform, v =>
 			{
