@@ -38,6 +38,9 @@ public class OfflineMatchmakerContext : StubContext
 			case null:
 			case "gu3ip":
 				// the device's public IP: nothing here keeps it
+			case "gu3fblogin":
+				// a sign-in before the device has its account: the one account is handed out by
+				// gu3new, so the login links and switches nothing, as the account's own answer
 				break;
 			case "gu3new":
 				HandOutAccount();
