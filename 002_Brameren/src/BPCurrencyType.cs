@@ -1,7 +1,7 @@
 public enum BPCurrencyType
 {
 	/// <summary>
-	/// Numbering starts at 1, so default(BPCurrencyType), 0, names no currency.
+	/// default(BPCurrencyType), 0, is None: it names no currency.
 	/// </summary>
 	None = 0,
 	Gold = 1,

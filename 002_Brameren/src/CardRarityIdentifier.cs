@@ -1,7 +1,7 @@
 using IdentifierExtensions;
 
 /// <summary>
-/// Short-backed and starting at 1: Common is 1 and Legendary is 5, so 0 matches none.
+/// Short-backed: Common is 1 and Legendary is 5, and 0 is None.
 /// </summary>
 public enum CardRarityIdentifier : short
 {

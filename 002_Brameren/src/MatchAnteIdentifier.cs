@@ -14,7 +14,7 @@ public enum MatchAnteIdentifier : short
 	[IdentifierExtensions.Identifier("None")]
 	None = 0,
 	/// <summary>
-	/// No ante has the value 0, so an unassigned field of this type matches none of them. The
+	/// The value 0 is None, so an unassigned field of this type matches no ante. The
 	/// numbers are written out, so reordering entries leaves them unchanged, and each must fit in a
 	/// short.
 	/// </summary>

@@ -14,7 +14,7 @@ public enum MatchRulesIdentifier : short
 	[IdentifierExtensions.Identifier("None")]
 	None = 0,
 	/// <summary>
-	/// No rule set has the value 0, so an unassigned field matches none of them. The numbers are
+	/// The value 0 is None, so an unassigned field matches no rule set. The numbers are
 	/// explicit and must stay unique within the short range.
 	/// </summary>
 	[IdentifierExtensions.Identifier("STANDOFF_01")]

@@ -18,7 +18,7 @@ public enum PlayerClassIdentifier : short
 	[IdentifierExtensions.Identifier("Bandit")]
 	Bandit = 1,
 	/// <summary>
-	/// No class has the value 0, so an unassigned field matches none of them.
+	/// The value 0 is None, so an unassigned field matches no class.
 	/// </summary>
 	[IdentifierExtensions.Identifier("Outlaw")]
 	Outlaw = 2,

@@ -13,7 +13,7 @@ public enum PokerboxIdentifier : short
 	[IdentifierExtensions.Identifier("None")]
 	None = 0,
 	/// <summary>
-	/// No box has the value 0, so an unassigned field matches none. The four suit boxes take 3 to
+	/// The value 0 is None, so an unassigned field matches no box. The four suit boxes take 3 to
 	/// 6, between Standard and Royal.
 	/// </summary>
 	[IdentifierExtensions.Identifier("Free")]

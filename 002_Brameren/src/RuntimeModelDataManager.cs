@@ -42,10 +42,9 @@ public class RuntimeModelDataManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-        // Start subscribes only once the Dataset exists; destroyed before that, there is nothing
-        // to undo.
-        if (FoxgloveLoader.Dataset != null)
-            FoxgloveLoader.Dataset.Unsubscribe(OnSectionChange);
+        // If Dataset is still null here, for example when the object is destroyed before it
+        // loaded, this throws.
+        FoxgloveLoader.Dataset.Unsubscribe(OnSectionChange);
     }
 
     private void OnSectionChange(SectionChange change, DataSection dataSection)

@@ -1,5 +1,5 @@
 /// <summary>
-/// Stored as short and numbered from 1: War is 1 and Gacha is 18, so 0 names no box.
+/// Stored as short: War is 1 and Gacha is 18, and 0 is None.
 /// </summary>
 public enum StrongboxIdentifier : short
 {

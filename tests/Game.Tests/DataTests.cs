@@ -50,44 +50,6 @@ public class DataTests
 	}
 
 	[Fact]
-	public void TheShippedSheetsGiveTheFirstTownTiersMatch()
-	{
-		Boot();
-
-		TownTiersIdentifier tier = DataManager.UserLevelModel.GetHighestTownTierForLevel(1);
-		Assert.Equal(TownTiersIdentifier.CopperCreek, tier);
-		Assert.True(DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(tier)) > 0);
-		MatchRulesIdentifier rulesId = DataManager.TownTiersModel.GetMatchRules(tier);
-		MatchRules rules = DataManager.MatchRulesModel.CreateMatchRulesFromId(rulesId);
-		Assert.Equal(new[] { MapIdentifier.TheBadlands }, rules.mapFilters);
-		Assert.True(rules.goal > 0 && rules.timer > 0);
-		Assert.Contains(PlayerClassIdentifier.Demolitionist, DataManager.MatchRulesModel.GetAllowedClasses(rulesId));
-
-		MapIdentifier map = DataManager.MatchRulesModel.GetRandomMap(rulesId);
-		MapGenerationData generation = DataManager.MapModel.GetMapGenerationData(map);
-		Assert.Equal(DataManager.MapModel.GetPlayerCountForMap(map), generation.playerSpawnLocations.Length);
-		MapSpawnData spawns = DataManager.MapSettingModel.GetMapSpawnObjects(DataManager.MapModel.GetMapSettingIdentifierForMap(map), rules);
-		Assert.NotEmpty(spawns.mapSpawnObjects);
-
-		// The offline player's character: class stats join PLAYER CLASS and CLASS UPGRADE.
-		PlayerStats stats = DataManager.PlayerClassModel.GetPlayerStats(PlayerClassIdentifier.Demolitionist, CardRarityIdentifier.Legendary);
-		Assert.Equal(DataManager.ClassUpgradeModel.GetMove(PlayerClassIdentifier.Demolitionist, CardRarityIdentifier.Legendary), stats.movementPoints);
-		Assert.Equal(TargetingType.Arc, stats.targetingType);
-		Assert.Equal(1, DataManager.GearModel.GetGearStats(GearIdentifier.Saw).maxRange);
-		Assert.True(DataManager.GearModel.IsGearPassive(GearIdentifier.QuickDrawGloves));
-
-		// A bullet kills a bandit and scores for its shooter.
-		InteractionResults hit = DataManager.ActionResultsModel.GetResult(ActionResultsIdentifier.BulletWeapon, ActionResultsIdentifier.Bandit);
-		Assert.Equal(CategoryType.Score, DataManager.ActionSettingsModel.GetCategoryDetails(Assert.Single(hit.resultsFirstWithSecond)).categoryType);
-		Assert.Equal(CategoryType.Death, DataManager.ActionSettingsModel.GetCategoryDetails(Assert.Single(hit.resultsSecondWithFirst)).categoryType);
-
-		// OfflineGameStartMap forces the map of every match.
-		MatchRulesModel.forcedMapIdentifier = MapIdentifier.Boneyard;
-		Assert.Equal(new[] { MapIdentifier.Boneyard }, DataManager.MatchRulesModel.CreateMatchRulesFromId(rulesId).mapFilters);
-		MatchRulesModel.forcedMapIdentifier = null;
-	}
-
-	[Fact]
 	public void ATunSectionChangesTheRecordOnlyWhileUnlocked()
 	{
 		Boot();

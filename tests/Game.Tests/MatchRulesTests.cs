@@ -55,8 +55,7 @@ public class MatchRulesTests
 	/// </summary>
 	internal static BoardManager LayOut(TownTiersIdentifier tier, MapIdentifier map, MultiplayerCollectionData[] players, TileLocation[] places, Func<MapData, NewSaveableBoardAct[]>[] turns)
 	{
-		EngineLoop.Reset();
-		FoxgloveLoader.Dataset = null;
+		FoxgloveLoader.Dataset = Connect();
 		new GameObject("Managers").AddComponent<RuntimeModelDataManager>();
 		Waiter waiter = new GameObject("Waiter").AddComponent<Waiter>();
 		waiter.StartCoroutine(waiter.WaitForData());

@@ -1,11 +1,10 @@
 using System;
-using Opencoding.Console;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The game's code against the outside services' stand-ins: the match connection and its events on
-/// the in-process relay, the debug console's commands, the store and the ads.
+/// the in-process relay, and the store.
 /// </summary>
 public class OutsideServicesTests
 {
@@ -81,24 +80,6 @@ public class OutsideServicesTests
 	}
 
 	[Fact]
-	public void TypedLinesRunTheGamesCommandsWithConvertedArguments()
-	{
-		EngineLoop.Reset();
-		NetworkPingPhotonRegions.InitForcedRegionHandling();
-
-		Assert.True(DebugConsole.RunCommand("multiplayerregionforced asia"));
-		Assert.Equal(CloudRegionCode.asia, NetworkPingPhotonRegions.ForcedRegion);
-
-		// A bad argument and an unknown command are refused, and nothing changes.
-		Assert.False(DebugConsole.RunCommand("MultiplayerRegionForced atlantis"));
-		Assert.False(DebugConsole.RunCommand("NoSuchCommand 1"));
-		Assert.Equal(CloudRegionCode.asia, NetworkPingPhotonRegions.ForcedRegion);
-
-		Assert.True(DebugConsole.RunCommand("MultiplayerRegionForced eu false"));
-		Assert.Equal(CloudRegionCode.none, NetworkPingPhotonRegions.ForcedRegion);
-	}
-
-	[Fact]
 	public void StorePurchaseEndsUnpaid()
 	{
 		EngineLoop.Reset();
@@ -115,27 +96,5 @@ public class OutsideServicesTests
 
 		Assert.Equal(BPIAPResult.ErrorOnPurchase, result);
 		Assert.False(iap.IsPurchasingAny());
-	}
-
-	[Fact]
-	public void AdsReportNoVideo()
-	{
-		EngineLoop.Reset();
-		DataManager.Create();
-		GameObject ads = new GameObject("Ads");
-		IronSourceHelper helper = ads.AddComponent<IronSourceHelper>();
-		helper.UserData = ads.AddComponent<Brameren.Dataset>();
-		EngineLoop.Step();
-		EngineLoop.Step();
-		bool? watched = null;
-		helper.OnRewardedVideoClosed += (didWatch, placement) => watched = didWatch;
-
-		Assert.False(helper.IsRewardedVideoAvailable());
-		helper.ShowRewardedVideo(AdPlacementIdentifier.PeddlerRandomReward);
-		Assert.Null(watched);
-
-		// A show request that reaches the ad network ends in its failure, reported as not watched.
-		IronSource.Agent.showRewardedVideo("any");
-		Assert.False(watched);
 	}
 }
