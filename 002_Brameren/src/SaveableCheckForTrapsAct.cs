@@ -25,8 +25,8 @@ public class SaveableCheckForTrapsAct : NewSaveableBoardAct {
     }
     private void SetActiveSkillUsed(object[] extraData) {
         PlayerObject playerObject = extraData[0] as PlayerObject;
-        playerObject.activeSkill.UnSelectActiveSkill();
         playerObject.activeAbilityUsed = true;
+        playerObject.activeSkill.UnSelectActiveSkill();
         // The player takes the swapped object's tile and that object is removed from the board.
         BoardObject boardObject = (BoardObject)this.swappingObject;
         Tile value = boardObject.currentPosition.GetValue();

@@ -31,8 +31,8 @@ public class SaveableComebackAct : NewSaveableBoardAct {
     private void SetActiveSkillUsed(object[] extraData) {
         MapData mapData = extraData[0] as MapData;
         PlayerObject playerObject = extraData[1] as PlayerObject;
-        playerObject.activeSkill.UnSelectActiveSkill();
         playerObject.activeAbilityUsed = true;
+        playerObject.activeSkill.UnSelectActiveSkill();
         // The ailment is created with the recorded duration and holds the comeback effect.
         new ComebackAilment(mapData, playerObject, this.duration);
     }

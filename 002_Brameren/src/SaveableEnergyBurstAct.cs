@@ -30,8 +30,8 @@ public class SaveableEnergyBurstAct : NewSaveableBoardAct {
     private void SetActiveSkillUsed(object[] extraData) {
         MapData mapData = extraData[0] as MapData;
         PlayerObject playerObject = extraData[1] as PlayerObject;
-        playerObject.activeSkill.UnSelectActiveSkill();
         playerObject.activeAbilityUsed = true;
+        playerObject.activeSkill.UnSelectActiveSkill();
         // The burst takes effect through the ailment added when the callback runs.
         new EnergyBurstAilment(mapData, playerObject, this.duration, this.movespeed);
     }

@@ -42,8 +42,8 @@ public class SaveableExplosiveShotsAct : NewSaveableBoardAct {
         MapData mapData = extraData[0] as MapData;
         PlayerObject playerObject = extraData[1] as PlayerObject;
 
-        playerObject.activeSkill.UnSelectActiveSkill();
         playerObject.activeAbilityUsed = true;
+        playerObject.activeSkill.UnSelectActiveSkill();
         new ExplosiveShotsAilment(mapData, playerObject, shots);
     }
 

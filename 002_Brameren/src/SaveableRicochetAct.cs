@@ -36,8 +36,8 @@ public class SaveableRicochetAct : NewSaveableBoardAct {
         MapData mapData = extraData[0] as MapData;
         PlayerObject playerObject = extraData[1] as PlayerObject;
 
-        playerObject.activeSkill.UnSelectActiveSkill();
         playerObject.activeAbilityUsed = true;
+        playerObject.activeSkill.UnSelectActiveSkill();
         new ArcShotAilment(mapData, playerObject, duration);
     }
 

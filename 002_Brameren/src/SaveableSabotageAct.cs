@@ -37,8 +37,8 @@ public class SaveableSabotageAct : NewSaveableBoardAct
     {
         PlayerObject playerObject = extraData[0] as PlayerObject;
         MapData mapData = extraData[1] as MapData;
-        playerObject.activeSkill.UnSelectActiveSkill();
         playerObject.activeAbilityUsed = true;
+        playerObject.activeSkill.UnSelectActiveSkill();
         foreach (PlayerObject player in mapData.playerObjects)
         {
             // Reference comparison skips the user itself, so a player never gets a sabotage

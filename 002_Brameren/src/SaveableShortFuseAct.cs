@@ -50,8 +50,8 @@ public class SaveableShortFuseAct : NewSaveableBoardAct
         MapData map = extraData[0] as MapData;
         PlayerObject player = extraData[1] as PlayerObject;
 
-        player.activeSkill.UnSelectActiveSkill();
         player.activeAbilityUsed = true;
+        player.activeSkill.UnSelectActiveSkill();
         // The constructor is called only for its effect; the new object is not kept here.
         new ShortFuseAilment(map, player, shots);
     }

@@ -41,7 +41,7 @@ public class SaveableSixShooterAct : NewSaveableBoardAct
     {
         PlayerObject player = extraData[0] as PlayerObject;
 
-        player.activeSkill.UnSelectActiveSkill();
         player.activeAbilityUsed = true;
+        player.activeSkill.UnSelectActiveSkill();
     }
 }

@@ -49,8 +49,8 @@ public class SaveableSlugShotAct : NewSaveableBoardAct
         MapData map = extraData[0] as MapData;
         PlayerObject player = extraData[1] as PlayerObject;
 
-        player.activeSkill.UnSelectActiveSkill();
         player.activeAbilityUsed = true;
+        player.activeSkill.UnSelectActiveSkill();
         // The ailment is created only once the act resolves, using the values stored when the act
         // was saved.
         new SlugShotAilment(map, player, shots, range);

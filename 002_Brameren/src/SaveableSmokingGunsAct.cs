@@ -73,8 +73,8 @@ public class SaveableSmokingGunsAct : NewSaveableBoardAct
     {
         PlayerObject player = extraData[0] as PlayerObject;
 
-        player.activeSkill.UnSelectActiveSkill();
         player.activeAbilityUsed = true;
+        player.activeSkill.UnSelectActiveSkill();
     }
 
     public override string GetActPrimaryTargetCoordinates()

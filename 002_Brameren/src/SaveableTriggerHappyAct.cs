@@ -39,8 +39,8 @@ public class SaveableTriggerHappyAct : NewSaveableBoardAct
     {
         PlayerObject player = extraData[0] as PlayerObject;
         MapData mapData = extraData[1] as MapData;
-        player.activeSkill.UnSelectActiveSkill();
         player.activeAbilityUsed = true;
+        player.activeSkill.UnSelectActiveSkill();
         foreach(BoardObject boardObject in mapData.boardObjects)
         {
             if (boardObject.relationshipIdentifier.GetValue() == ActionResultsIdentifier.Mine)

@@ -46,7 +46,7 @@ public class SaveableWittleAct : NewSaveableBoardAct
     private void SetActiveSkillUsed(object[] extraData)
     {
         PlayerObject player = extraData[0] as PlayerObject;
-        player.activeSkill.UnSelectActiveSkill();
         player.activeAbilityUsed = true;
+        player.activeSkill.UnSelectActiveSkill();
     }
 }

@@ -333,6 +333,35 @@ public class MatchRulesTests
 	}
 
 	[Fact]
+	public void ASkillStillSelectedWhenItResolvesLeavesItsButtonDisabledSoItCanNotBePickedAgain()
+	{
+		// The HUD's skill button; the turn's act is handed on with the skill still selected, as the tutorial's
+		// ActionPhase does, so the act's callback is what deselects it.
+		PlayerClassActiveSkillView button = null;
+		bool pickedAgain = true;
+		Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands,
+			new[] { Player(FirstUid, PlayerClassIdentifier.Demolitionist, CardRarityIdentifier.Uncommon), Player(SecondUid, PlayerClassIdentifier.Bandit) }, new[] { Left, Right },
+			mapData =>
+			{
+				PlayerObject demolitionist = PlayerOf(mapData, FirstUid);
+				button = Make<PlayerClassActiveSkillView>("activeSkillView");
+				Activate(button);
+				button.data.value = demolitionist.activeSkill;
+				button.OnPressedIcon();
+				Assert.True(demolitionist.activeSkill.selected.value);
+				return new NewSaveableBoardAct[] { demolitionist.activeSkill.action.GetBoardAct() };
+			},
+			mapData =>
+			{
+				button.OnPressedIcon();
+				pickedAgain = PlayerOf(mapData, FirstUid).activeSkill.selected.value;
+				return new NewSaveableBoardAct[0];
+			});
+
+		Assert.False(pickedAgain);
+	}
+
+	[Fact]
 	public void ARareSniperWhoStandsStillDropsOutOfTheOthersSight()
 	{
 		foreach (CardRarityIdentifier rarity in new[] { CardRarityIdentifier.Common, CardRarityIdentifier.Rare })
