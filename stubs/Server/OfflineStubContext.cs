@@ -95,9 +95,10 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// A new player: the profile from the data sheets' start values (currencies, level 1 and the
-	/// town tier it unlocks, the first tutorial chapter, a team of the first unlocked classes),
-	/// zeroed stats, a section per available class and per gear, the first daily quests and the
-	/// unearned stamps of their streak.
+	/// town tier it unlocks, the first tutorial chapter, the team the client starts with, whose
+	/// classes are unlocked), zeroed stats, a section per class (available from its rank on, the
+	/// classes of the start tier at once) and per gear, the first daily quests and the unearned
+	/// stamps of their streak.
 	/// </summary>
 	public override void InitData()
 	{
@@ -122,27 +123,20 @@ public class OfflineStubContext : StubContext
 			Set(STATS, key, 0, false);
 		}
 
-		List<int> team = new List<int>();
+		List<int> team = new List<int>(Array.ConvertAll(new CharacterCardsFNModel(null).TeamSelected, c => (int)c));
 		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
 		{
 			string section = CharacterSection((int)c);
+			bool starting = team.Contains((int)c);
 			Set(section, "class_index", (int)c, false);
-			Set(section, "is_available", 1, false);
-			Set(section, "is_unlocked", DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= 1 ? 1 : 0, false);
+			Set(section, "is_available", starting || DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= 1 ? 1 : 0, false);
+			Set(section, "is_unlocked", starting ? 1 : 0, false);
 			Set(section, "active_rarity", (int)CardRarityIdentifier.Common, false);
 			for (int r = 1; r <= 5; r++)
 			{
 				Set(section, "card_count_" + r, 0, false);
 			}
 			Set(section, "gear_selection", new List<int>(), false);
-			if (team.Count < 3 && GetInt(section, "is_unlocked") == 1)
-			{
-				team.Add((int)c);
-			}
-		}
-		while (team.Count < 3)
-		{
-			team.Add((int)PlayerClassIdentifier.None);
 		}
 		Set(PROFILE, "class_team_selected", team, false);
 
@@ -453,7 +447,7 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// Adds XP and raises the level to the highest USER LEVEL row whose total XP it reaches;
-	/// classes and gear of the tiers unlocked on the way are unlocked.
+	/// classes of the tiers unlocked on the way become available (jailed) and their gear unlocked.
 	/// </summary>
 	void AddXP(int amount)
 	{
@@ -474,9 +468,9 @@ public class OfflineStubContext : StubContext
 		Set(PROFILE, "level", level);
 		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
 		{
-			if (DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= level)
+			if (DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= level && GetInt(CharacterSection((int)c), "is_available") != 1)
 			{
-				Set(CharacterSection((int)c), "is_unlocked", 1);
+				Set(CharacterSection((int)c), "is_available", 1);
 			}
 		}
 		foreach (GearIdentifier g in DataManager.GearModel.GetGearsList())

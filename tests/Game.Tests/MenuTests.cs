@@ -24,6 +24,7 @@ public class MenuTests
 	public void PickingAClassForATeamSlotSwapsItInAndTheServerKeepsTheTeam()
 	{
 		Dataset dataset = StartSession();
+		BreakOut(PlayerClassIdentifier.Sniper, PlayerClassIdentifier.Marauder);
 		CharacterCardsFNModel cards = MetaGame.CharacterCards;
 		PlayerClassIdentifier leader = cards.TeamSelected[0];
 		PlayerClassIdentifier second = cards.TeamSelected[1];

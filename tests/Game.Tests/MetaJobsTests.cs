@@ -308,4 +308,38 @@ public class MetaJobsTests
 		EngineLoop.StepUntil(() => false, 10);
 		Assert.Null(claimed);
 	}
+
+	[Fact]
+	public void ANewPlayerLeadsWithTheStartingClassBreaksTheJailedOnesOutAndARankFreesItsClassesForTheJail()
+	{
+		Dataset dataset = StartSession();
+		CharacterCardsFNModel cards = MetaGame.CharacterCards;
+		Assert.Equal(new[] { PlayerClassIdentifier.Bandit, PlayerClassIdentifier.None, PlayerClassIdentifier.None }, cards.TeamSelected);
+		Assert.True(cards.GetCardData(PlayerClassIdentifier.Bandit).isUnlocked);
+		Assert.True(cards.GetCardData(PlayerClassIdentifier.Sniper).isAvailable && !cards.GetCardData(PlayerClassIdentifier.Sniper).isUnlocked);
+		Assert.True(cards.GetCardData(PlayerClassIdentifier.Marauder).isAvailable && !cards.GetCardData(PlayerClassIdentifier.Marauder).isUnlocked);
+		PlayerClassIdentifier ranked = PlayerClassIdentifier.Outlaw;
+		int rank = DataManager.UserLevelModel.GetLevelToUnlockClass(ranked);
+		Assert.True(rank > Profile.Level.value);
+		Assert.False(cards.GetCardData(ranked).isAvailable);
+
+		// below its rank a class stays locked; the jailed ones break out into the team
+		bool? freed = null;
+		Assert.True(cards.TryBreakOutOfJail(ranked, ok => freed = ok));
+		Assert.True(EngineLoop.StepUntil(() => freed.HasValue, 300));
+		Assert.False(freed.Value);
+		Assert.Equal(0L, ServerValue(dataset, "character_card_" + (int)ranked, "is_unlocked"));
+		BreakOut(PlayerClassIdentifier.Sniper, PlayerClassIdentifier.Marauder);
+		Assert.Equal(new[] { PlayerClassIdentifier.Marauder, PlayerClassIdentifier.Bandit, PlayerClassIdentifier.Sniper }, cards.TeamSelected);
+
+		// reaching the rank brings the class to the jail, and it breaks out
+		while (Profile.Level.value < rank)
+		{
+			ResolveMatch(1, 0, 0);
+		}
+		Assert.True(cards.GetCardData(ranked).isAvailable);
+		Assert.False(cards.GetCardData(ranked).isUnlocked);
+		BreakOut(ranked);
+		Assert.Equal(1L, ServerValue(dataset, "character_card_" + (int)ranked, "is_unlocked"));
+	}
 }

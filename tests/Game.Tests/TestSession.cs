@@ -98,6 +98,23 @@ internal static class TestSession
 			&& !SceneManager.GetSceneByName("GUI_LoadingScreen").isLoaded;
 	}
 
+	/// <summary>
+	/// Breaks each class out of jail as its class cell does (TryBreakOutOfJail, then the class is picked to lead the
+	/// team), stepping until the server has answered both.
+	/// </summary>
+	internal static void BreakOut(params PlayerClassIdentifier[] classes)
+	{
+		foreach (PlayerClassIdentifier c in classes)
+		{
+			bool? freed = null, picked = null;
+			Assert.True(MetaGame.CharacterCards.TryBreakOutOfJail(c, ok => freed = ok));
+			Assert.True(EngineLoop.StepUntil(() => freed.HasValue, 300));
+			Assert.True(freed.Value);
+			Assert.True(MetaGame.CharacterCards.TrySelectClass(c, 0, ok => picked = ok));
+			Assert.True(EngineLoop.StepUntil(() => picked == true, 300));
+		}
+	}
+
 	/// <summary>Boots to the privacy-terms popup, which holds the boot until the player accepts, then on to the menu.</summary>
 	internal static void BootToMenu()
 	{
