@@ -56,7 +56,7 @@ public class OfflineStubContext : StubContext
 			{ "resolve match", ResolveMatch },
 			{ "classcards promote", Promote },
 			{ "classcards break out of jail", BreakOutOfJail },
-			{ "gear update selection", () => Set(CharacterSection(ReqInt("playerClassIdentifier", 0)), "gear_selection", ReqIntList("newGearSelection")) },
+			{ "gear update selection", UpdateGearSelection },
 			{ "gear seen", GearSeen },
 			{ "gear used", GearUsed },
 			{ "strongbox give", () => GiveStrongbox((StrongboxIdentifier)ReqInt("chestId", 0), ReqInt("tierId", 0), true) },
@@ -313,7 +313,7 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// A store item priced in game currency. Items sold for money go through the app store, which
-	/// is not here: they answer PURCHASE_FAILED.
+	/// is not here: they answer PURCHASE_FAILED. Gear is sold once it is unlocked, and only once.
 	/// </summary>
 	void BuySku()
 	{
@@ -322,6 +322,13 @@ public class OfflineStubContext : StubContext
 		if (record == null || !record.isActive)
 		{
 			Send(record == null ? "INVALID_SKU" : "UNAVAILABLE", 1);
+			return;
+		}
+		GearIdentifier gear;
+		if (record.rewardCategory == RewardCategory.Gear && (!record.rewardValue.TryParseIdentifierEnum(out gear)
+			|| GetInt("gear_" + (int)gear, "is_unlocked") != 1 || GetInt("gear_" + (int)gear, "is_purchased") == 1))
+		{
+			Send("UNAVAILABLE", 1);
 			return;
 		}
 		BPCurrencyType currency;
@@ -342,12 +349,8 @@ public class OfflineStubContext : StubContext
 			case RewardCategory.Gold: Grant(BPCurrencyType.Gold, value); break;
 			case RewardCategory.Stars: Grant(BPCurrencyType.Stars, value); break;
 			case RewardCategory.Gear:
-				GearIdentifier gear;
-				if (record.rewardValue.TryParseIdentifierEnum(out gear))
-				{
-					Set("gear_" + (int)gear, "is_purchased", 1);
-					Set("gear_" + (int)gear, "is_unlocked", 1);
-				}
+				record.rewardValue.TryParseIdentifierEnum(out gear);
+				Set("gear_" + (int)gear, "is_purchased", 1);
 				break;
 			case RewardCategory.Strongbox:
 				// the value picks one of the store strongboxes for the player's rank, as the store lists it
@@ -556,6 +559,37 @@ public class OfflineStubContext : StubContext
 		{
 			Set(section, "is_unlocked", 1);
 		}
+	}
+
+	/// <summary>
+	/// The gear the client chose for a class. Refused (ERR_GEAR_SELECTION, and the stored selection
+	/// goes back to the client) for a class not available and unlocked, gear not bought or that
+	/// doesn't fit the class (GEAR noncompatibleclasses), or more gear than the slots of the class's
+	/// rarity (CLASS UPGRADE).
+	/// </summary>
+	void UpdateGearSelection()
+	{
+		PlayerClassIdentifier playerClass = (PlayerClassIdentifier)ReqInt("playerClassIdentifier", 0);
+		string section = CharacterSection((int)playerClass);
+		List<int> selection = ReqIntList("newGearSelection");
+		if (!HasSection(section))
+		{
+			Send(null, "error", "ERR_UNKNOWN_CLASS");
+			return;
+		}
+		int size = 0;
+		bool fits = GetInt(section, "is_available") == 1 && GetInt(section, "is_unlocked") == 1;
+		foreach (int g in selection)
+		{
+			size += DataManager.GearModel.GetGearSize((GearIdentifier)g);
+			fits &= GetInt("gear_" + g, "is_purchased") == 1 && DataManager.GearModel.IsGearCompatibleWithClass((GearIdentifier)g, playerClass);
+		}
+		if (!fits || size > DataManager.ClassUpgradeModel.GetGearSlots(playerClass, (CardRarityIdentifier)GetInt(section, "active_rarity")))
+		{
+			Send(null, "error", "ERR_GEAR_SELECTION");
+			selection = GetIntList(section, "gear_selection");
+		}
+		Set(section, "gear_selection", selection);
 	}
 
 	/// <summary>

@@ -342,4 +342,55 @@ public class MetaJobsTests
 		BreakOut(ranked);
 		Assert.Equal(1L, ServerValue(dataset, "character_card_" + (int)ranked, "is_unlocked"));
 	}
+
+	[Fact]
+	public void GearBoughtInTheStoreGoesOnAClassAndGearNotBoughtOrNotFittingTheClassIsRefused()
+	{
+		Dataset dataset = StartSession();
+		CharacterCardsFNModel cards = MetaGame.CharacterCards;
+		PlayerClassIdentifier leader = cards.TeamSelected[0];
+		List<TownRecord> store = DataManager.TownModel.GetAllRecordsFor(TownRecord.BuyLocation.Store).FindAll(r => r.rewardCategory == RewardCategory.Gear);
+		GearIdentifier fits = store.ConvertAll(r => r.rewardValue.ParseIdentifierEnum<GearIdentifier>()).Find(g => DataManager.GearModel.IsGearCompatibleWithClass(g, leader));
+		GearIdentifier misfit = store.ConvertAll(r => r.rewardValue.ParseIdentifierEnum<GearIdentifier>()).Find(g => !DataManager.GearModel.IsGearCompatibleWithClass(g, leader));
+		Assert.NotEqual(GearIdentifier.None, fits);
+		Assert.NotEqual(GearIdentifier.None, misfit);
+		string section = "character_card_" + (int)leader;
+
+		// not bought yet: the server keeps the empty selection and the client takes it back
+		Assert.True(cards.TrySelectGearAtSlot(leader, fits, 0));
+		Assert.True(EngineLoop.StepUntil(() => cards.GetCardData(leader).gearSelection.Length == 0, 300));
+
+		long gold = Profile.Gold.value;
+		foreach (TownRecord record in store)
+		{
+			bool? bought = null;
+			SingleSceneSingleton<MetaGame>.Instance.BuySKU(record.identifier, (ok, extra) => bought = ok);
+			Assert.True(EngineLoop.StepUntil(() => bought.HasValue, 300));
+			Assert.True(bought.Value);
+			Assert.Equal(BPCurrencyType.Gold, record.ingameCostCurrency);
+			gold -= record.ingameCost;
+		}
+		Assert.Equal(gold, Profile.Gold.value);
+		// gear is sold once
+		bool? again = null;
+		SingleSceneSingleton<MetaGame>.Instance.BuySKU(store[0].identifier, (ok, extra) => again = ok);
+		Assert.True(EngineLoop.StepUntil(() => again.HasValue, 300));
+		Assert.False(again.Value);
+		Assert.Equal(gold, Profile.Gold.value);
+		PlayerGearData owned;
+		Assert.True(MetaGame.Gears.TryGetGearData(misfit, out owned) && owned.isPurchased);
+
+		List<int> selection = new List<int>();
+		Assert.True(cards.TrySelectGearAtSlot(leader, fits, 0));
+		Assert.True(EngineLoop.StepUntil(() => { selection.Clear(); dataset.GetSection(section).Get("gear_selection", selection); return selection.Count == 1; }, 300));
+		Assert.Equal((int)fits, selection[0]);
+
+		// the gear the class can't use is refused, the fitting one stays on
+		Assert.True(cards.TrySelectGearAtSlot(leader, misfit, 0));
+		Assert.Equal(new[] { misfit }, cards.GetCardData(leader).gearSelection);
+		Assert.True(EngineLoop.StepUntil(() => cards.GetCardData(leader).gearSelection[0] == fits, 300));
+		selection.Clear();
+		dataset.GetSection(section).Get("gear_selection", selection);
+		Assert.Equal(new[] { (int)fits }, selection);
+	}
 }
