@@ -674,8 +674,10 @@ public class OfflineStubContext : StubContext
 	}
 
 	/// <summary>
-	/// Opens a box whose countdown (STRONGBOX sheet) has run out for free; an earlier opening costs
-	/// the StrongboxCountdownSkipCost in stars. The rewards go to the player and the slot empties.
+	/// Opens a box whose countdown (STRONGBOX sheet) has run out for free; one still counting down
+	/// costs what the client shows: the minutes left times StrongboxCountdownSpeedMultiplier (0.5
+	/// without the row) in stars, rounded up. A box whose countdown never started is not opened.
+	/// The rewards go to the player and the slot empties.
 	/// </summary>
 	void OpenStrongbox()
 	{
@@ -688,13 +690,18 @@ public class OfflineStubContext : StubContext
 		StrongboxIdentifier box = (StrongboxIdentifier)GetInt(section, "chest_index");
 		int status = GetInt(section, "status");
 		long ready = GetLong(section, "countdown_started_timestamp") + DataManager.StrongboxModel.GetSecondsToOpen(box) * 1000L;
-		if (status != (int)SlotState.Idle && status != (int)SlotState.Countdown && status != (int)SlotState.Ready)
+		if (status != (int)SlotState.Countdown && status != (int)SlotState.Ready)
 		{
 			Send("INVALID_CHEST_STATUS", 1);
 			return;
 		}
-		bool free = status == (int)SlotState.Ready || (status == (int)SlotState.Countdown && TimeHelper.now >= ready);
-		if (!free && !Pay(BPCurrencyType.Stars, Setting(SettingsIdentifier.StrongboxCountdownSkipCost)))
+		float multiplier;
+		if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.StrongboxCountdownSpeedMultiplier, out multiplier))
+		{
+			multiplier = 0.5f;
+		}
+		long cost = status == (int)SlotState.Ready ? 0 : (long)Math.Ceiling((ready - TimeHelper.now) / 1000f / 60 * multiplier);
+		if (cost > 0 && !Pay(BPCurrencyType.Stars, cost))
 		{
 			return;
 		}

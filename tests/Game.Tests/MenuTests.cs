@@ -53,36 +53,53 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void AStrongboxCountsDownAndOpensEarlyForStarsIntoItsRewards()
+	public void AStrongboxCountsDownAndOpensEarlyForTheStarsItsMinutesLeftCostIntoItsRewards()
 	{
 		StartSession();
 		StrongBoxFNModel boxes = MetaGame.StrongBox;
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
 		bool? given = null;
 		boxes.StrongboxGive(StrongboxIdentifier.Wooden, 1, ok => given = ok);
 		Assert.True(EngineLoop.StepUntil(() => given.HasValue && boxes.SlotData[0].state == SlotState.Idle, 300));
 		Assert.True(given.Value);
 		Assert.Equal(StrongboxIdentifier.Wooden, boxes.SlotData[0].strongboxIdentifier);
 
+		// a box whose countdown never started is not opened
+		bool? opened = null;
+		boxes.StrongboxOpen(0, (ok, r) => opened = ok);
+		Assert.True(EngineLoop.StepUntil(() => opened.HasValue, 300));
+		Assert.False(opened.Value);
+
 		bool? counting = null;
 		boxes.StrongboxStartCountdown(0, ok => counting = ok);
 		Assert.True(EngineLoop.StepUntil(() => counting.HasValue && boxes.SlotData[0].state == SlotState.Countdown, 300));
 		Assert.True(counting.Value);
 		Assert.True(boxes.IsOpeningAnyStrongbox());
-		float left = boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]);
-		Assert.InRange(left, 1f, DataManager.StrongboxModel.GetSecondsToOpen(StrongboxIdentifier.Wooden));
 
-		// opened before its time: the skip is paid in stars, the rewards come back, the slot empties
-		long stars = SingleSceneSingleton<PlayerProfile>.Instance.Stars.value;
-		bool? opened = null;
+		// the whole countdown costs more stars than a new player has: refused, nothing paid
+		float multiplier;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.StrongboxCountdownSpeedMultiplier, out multiplier);
+		long stars = profile.Stars.value;
+		Assert.True(Mathf.CeilToInt(boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]) / 60 * multiplier) > stars);
+		opened = null;
+		boxes.StrongboxOpen(0, (ok, r) => opened = ok);
+		EngineLoop.StepUntil(() => false, 30);
+		Assert.Equal(stars, profile.Stars.value);
+		Assert.Equal(SlotState.Countdown, boxes.SlotData[0].state);
+
+		// with 10 minutes left it costs what the strongbox cell shows, and the rewards come back
+		float frame = EngineLoop.FrameSeconds;
+		EngineLoop.FrameSeconds = boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]) - 600;
+		EngineLoop.Step();
+		EngineLoop.FrameSeconds = frame;
+		int cost = Mathf.CeilToInt(boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]) / 60 * multiplier);
+		Assert.InRange(cost, 1, stars);
 		CompleteRewardData reward = null;
 		boxes.StrongboxOpen(0, (ok, r) => { opened = ok; reward = r; });
-		Assert.True(EngineLoop.StepUntil(() => opened.HasValue && boxes.SlotData[0].state == SlotState.Empty, 300));
+		Assert.True(EngineLoop.StepUntil(() => reward != null && boxes.SlotData[0].state == SlotState.Empty, 300));
 		Assert.True(opened.Value);
-		Assert.NotNull(reward);
 		Assert.Equal(RewardViewType.Strongbox, reward.rewardViewType);
-		long skipCost;
-		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.StrongboxCountdownSkipCost, out skipCost);
-		Assert.Equal(stars - skipCost, SingleSceneSingleton<PlayerProfile>.Instance.Stars.value);
+		Assert.Equal(stars - cost, profile.Stars.value);
 		Assert.False(boxes.IsOpeningAnyStrongbox());
 	}
 
