@@ -14,6 +14,7 @@ public class OfflineStubContext : StubContext
 	const string PROFILE = "profile";
 	const string STATS = "stats";
 	const int STRONGBOX_SLOTS = 4;
+	const string WARBOX = "warbox_0";
 
 	readonly Dictionary<string, Action> handlers;
 	readonly System.Random random = new System.Random();
@@ -64,8 +65,8 @@ public class OfflineStubContext : StubContext
 			{ "strongbox open", OpenStrongbox },
 			{ "strongbox open reward ad", NoAdWatched },
 			{ "give reward ad rewards", NoAdWatched },
-			{ "warbox open", () => Send(null, "error", "ERR_NO_WARBOX") },
-			{ "warbox point test", Nothing },
+			{ "warbox open", OpenWarBox },
+			{ "warbox point test", () => AddWarBoxScore(1) },
 			{ "pokerbox open free", OpenFreePokerbox },
 			{ "casino check offers invalidated", CheckCasinoOffers },
 			{ "poker trade in hand", TradeInPokerHand },
@@ -148,6 +149,9 @@ public class OfflineStubContext : StubContext
 			Set(section, "is_seen", 0, false);
 			Set(section, "active_cooldown", 0, false);
 		}
+		Set(PROFILE, "warbox_current_index", 0, false);
+		Set(WARBOX, "score", 0, false);
+		Set(WARBOX, "available_at_timestamp", 0L, false);
 		GiveDailyQuests(true, false);
 		for (int i = 0; i < Setting(SettingsIdentifier.BattlePassIntDailyQuestSize); i++)
 		{
@@ -408,6 +412,7 @@ public class OfflineStubContext : StubContext
 			Grant(BPCurrencyType.Gold, gold);
 		}
 		int kills = ReqInt("kills", 0);
+		AddWarBoxScore(kills);
 		int[] placements = Ints(SettingText(SettingsIdentifier.EarningsXPPlacements));
 		int xp = (position >= 1 && position <= placements.Length ? placements[position - 1] : 0)
 			+ kills * Setting(SettingsIdentifier.EarningsXPPerKill)
@@ -709,6 +714,33 @@ public class OfflineStubContext : StubContext
 		Send("strongboxIdentifier", (int)box);
 		Send("wantedMultiplier", GetStr(section, "wanted_multiplier"));
 		DeleteSection(section);
+	}
+
+	/// <summary>
+	/// Kills count for the war box, up to WarBox_MaxScore.
+	/// </summary>
+	void AddWarBoxScore(int kills)
+	{
+		Set(WARBOX, "score", Math.Min(Setting(SettingsIdentifier.WarBox_MaxScore), GetInt(WARBOX, "score") + kills));
+	}
+
+	/// <summary>
+	/// Opens the war box once its score is full and its cooldown is over: the rewards of the War
+	/// strongbox for the player's town tier; the score starts again and the cooldown (War Strongbox
+	/// Cooldown Time seconds) runs.
+	/// </summary>
+	void OpenWarBox()
+	{
+		if (GetInt(WARBOX, "score") < Setting(SettingsIdentifier.WarBox_MaxScore) || TimeHelper.now < GetLong(WARBOX, "available_at_timestamp"))
+		{
+			Send(null, "error", "ERR_WARBOX_NOT_READY");
+			return;
+		}
+		Send("CHEST_REWARDS", RewardsJson(StrongboxRewards(StrongboxIdentifier.War, GetInt(PROFILE, "towntier_selected"))));
+		Send("strongboxIdentifier", (int)StrongboxIdentifier.War);
+		Send("wantedMultiplier", 1);
+		Set(WARBOX, "score", 0);
+		Set(WARBOX, "available_at_timestamp", TimeHelper.now + Setting(SettingsIdentifier.WarStrongboxCooldownTime) * 1000L);
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ using static TestSession;
 
 /// <summary>
 /// The meta game's jobs that rest on the store, bundle, poker, daily quest, tutorial chapter, game
-/// tip and game event sheets, as the program joins them: MetaGame and PlayerProfile over the backend client with the
+/// tip, game event, class, gear and war chest sheets, as the program joins them: MetaGame and PlayerProfile over the backend client with the
 /// offline server (OfflineStubContext), on the engine's frame loop.
 /// </summary>
 public class MetaJobsTests
@@ -35,11 +35,11 @@ public class MetaJobsTests
 	}
 
 	/// <summary>A match resolved through MetaGame for the leader class, with the given stats.</summary>
-	static void ResolveMatch(int position, byte shots, byte moves)
+	static void ResolveMatch(int position, byte shots, byte moves, byte kills = 0)
 	{
 		MultiplayerCollectionData data = new MultiplayerCollectionData();
 		data.selectedClasses = new[] { new ClassData { playerClass = MetaGame.CharacterCards.TeamSelected[0] } };
-		data.MatchResolveData = new MatchResolveData { shootCount = shots, moveCount = moves };
+		data.MatchResolveData = new MatchResolveData { shootCount = shots, moveCount = moves, kills = kills };
 		bool? done = null;
 		SingleSceneSingleton<MetaGame>.Instance.ResolveMatch(new GameModeData(), new[] { 1, 2, 3, 4 }, position, 0, data, (ok, rows) => done = ok);
 		Assert.True(EngineLoop.StepUntil(() => done.HasValue, 300));
@@ -392,5 +392,52 @@ public class MetaJobsTests
 		selection.Clear();
 		dataset.GetSection(section).Get("gear_selection", selection);
 		Assert.Equal(new[] { (int)fits }, selection);
+	}
+
+	[Fact]
+	public void TheWarChestFillsWithKillsOpensIntoTheWarStrongboxsRewardsAndCoolsDownBeforeItOpensAgain()
+	{
+		StartSession();
+		WarBoxFNModel war = MetaGame.WarBox;
+		int max;
+		float cooldown;
+		Assert.True(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out max) && max > 1);
+		Assert.True(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarStrongboxCooldownTime, out cooldown));
+		bool? opened = null;
+		CompleteRewardData reward = null;
+		System.Action open = () =>
+		{
+			opened = null;
+			war.TryOpenWarBox((ok, r) => { opened = ok; reward = r; });
+			Assert.True(EngineLoop.StepUntil(() => opened.HasValue, 300));
+		};
+
+		// the match's kills count, short of the full score the chest refuses
+		ResolveMatch(1, 0, 0, (byte)(max - 1));
+		Assert.Equal(max - 1, war.WarBoxData[0].score);
+		open();
+		Assert.False(opened.Value);
+
+		// the test points fill it (never past the full score), and it opens into the war strongbox's rewards
+		war.TestWarBoxPointGive();
+		war.TestWarBoxPointGive();
+		Assert.True(EngineLoop.StepUntil(() => war.WarBoxData[0].score == max, 300));
+		long gold = Profile.Gold.value;
+		open();
+		Assert.True(opened.Value);
+		Assert.Equal(StrongboxIdentifier.War, ((StrongboxRevealExtraData)reward.extraData).StrongboxIdentifier);
+		Assert.NotEmpty(reward.rewards);
+		Assert.True(Profile.Gold.value > gold);
+		Assert.Equal(0, war.WarBoxData[0].score);
+		Assert.InRange(war.GetCurrentCooldownTimeLeft(), cooldown - 5, cooldown);
+
+		// full again, it waits for the cooldown
+		ResolveMatch(1, 0, 0, (byte)max);
+		Assert.Equal(max, war.WarBoxData[0].score);
+		open();
+		Assert.False(opened.Value);
+		Wait(cooldown + 1);
+		open();
+		Assert.True(opened.Value);
 	}
 }
