@@ -181,6 +181,9 @@ public class OfflineMatchmakerContext : StubContext
 
 		List<PlayerClassIdentifier> allowed = new List<PlayerClassIdentifier>(DataManager.MatchRulesModel.GetAllowedClasses(rulesId));
 		List<GearIdentifier> gears = DataManager.GearModel.GetGearsList();
+		string names;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BotFirstNames, out names);
+		List<string> unused = new List<string>();
 		for (int i = 1; i < DataManager.MapModel.GetPlayerCountForMap(map); i++)
 		{
 			List<Dictionary<string, object>> botClasses = new List<Dictionary<string, object>>();
@@ -198,7 +201,18 @@ public class OfflineMatchmakerContext : StubContext
 			}
 			// bots are matched at the player's rank; they have no account: their uids are below 1,
 			// so the client counts only real players
-			players.Add(Player(i, (-i).ToString(), region, DataManager.SettingsModel.TryGetRandomBotName(), level, true, botClasses, ante, false, 0, 0));
+			// each bot a name of the sheet's list that no one else in the match has (until the list runs out)
+			if (unused.Count == 0)
+			{
+				unused.AddRange(Array.ConvertAll((names ?? string.Empty).Split(','), n => n.Trim()));
+				if (unused.Count > 1)
+				{
+					unused.Remove(player.GetStr(PROFILE, "nick"));
+				}
+			}
+			string nick = unused[random.Next(unused.Count)];
+			unused.Remove(nick);
+			players.Add(Player(i, (-i).ToString(), region, nick, level, true, botClasses, ante, false, 0, 0));
 		}
 
 		Send("errCode", "OK");

@@ -84,6 +84,8 @@ public class MatchStartTests
 		Assert.Equal(profile.Nick.value, players[0].nickName);
 		Assert.Equal(MetaGame.CharacterCards.TeamSelected[0], players[0].selectedClasses[0].playerClass);
 		Assert.All(players, p => Assert.NotEmpty(p.selectedClasses));
+		// everyone in the match goes by a name of their own
+		Assert.Equal(players.Length, new System.Collections.Generic.HashSet<string>(System.Array.ConvertAll(players, p => p.nickName)).Count);
 		for (int i = 1; i < players.Length; i++)
 		{
 			Assert.True(players[i].aiControlled);

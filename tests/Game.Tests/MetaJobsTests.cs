@@ -440,4 +440,15 @@ public class MetaJobsTests
 		open();
 		Assert.True(opened.Value);
 	}
+
+	[Fact]
+	public void TheMenusNewspaperShowsTheNewsletterPageOfTheSettings()
+	{
+		BootToMenu();
+		string url;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.NewsletterURL, out url);
+		Assert.StartsWith("https://", url);
+		Program.HandleLine("click OnPressNewsPaper");
+		Assert.Equal(url, Object.FindObjectOfType<UniWebView>().Url);
+	}
 }
