@@ -14,6 +14,7 @@ public class OfflineStubContext : StubContext
 	const string PROFILE = "profile";
 	const string STATS = "stats";
 	const int STRONGBOX_SLOTS = 4;
+	const string WARBOX = "warbox_0";
 
 	readonly Dictionary<string, Action> handlers;
 	readonly System.Random random = new System.Random();
@@ -56,7 +57,7 @@ public class OfflineStubContext : StubContext
 			{ "resolve match", ResolveMatch },
 			{ "classcards promote", Promote },
 			{ "classcards break out of jail", BreakOutOfJail },
-			{ "gear update selection", () => Set(CharacterSection(ReqInt("playerClassIdentifier", 0)), "gear_selection", ReqIntList("newGearSelection")) },
+			{ "gear update selection", UpdateGearSelection },
 			{ "gear seen", GearSeen },
 			{ "gear used", GearUsed },
 			{ "strongbox give", () => GiveStrongbox((StrongboxIdentifier)ReqInt("chestId", 0), ReqInt("tierId", 0), true) },
@@ -64,8 +65,8 @@ public class OfflineStubContext : StubContext
 			{ "strongbox open", OpenStrongbox },
 			{ "strongbox open reward ad", NoAdWatched },
 			{ "give reward ad rewards", NoAdWatched },
-			{ "warbox open", () => Send(null, "error", "ERR_NO_WARBOX") },
-			{ "warbox point test", Nothing },
+			{ "warbox open", OpenWarBox },
+			{ "warbox point test", () => AddWarBoxScore(1) },
 			{ "pokerbox open free", OpenFreePokerbox },
 			{ "casino check offers invalidated", CheckCasinoOffers },
 			{ "poker trade in hand", TradeInPokerHand },
@@ -95,9 +96,10 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// A new player: the profile from the data sheets' start values (currencies, level 1 and the
-	/// town tier it unlocks, the first tutorial chapter, a team of the first unlocked classes),
-	/// zeroed stats, a section per available class and per gear, the first daily quests and the
-	/// unearned stamps of their streak.
+	/// town tier it unlocks, the first tutorial chapter, the team the client starts with, whose
+	/// classes are unlocked), zeroed stats, a section per class (available from its rank on, the
+	/// classes of the start tier at once) and per gear, the first daily quests and the unearned
+	/// stamps of their streak.
 	/// </summary>
 	public override void InitData()
 	{
@@ -122,27 +124,20 @@ public class OfflineStubContext : StubContext
 			Set(STATS, key, 0, false);
 		}
 
-		List<int> team = new List<int>();
+		List<int> team = new List<int>(Array.ConvertAll(new CharacterCardsFNModel(null).TeamSelected, c => (int)c));
 		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
 		{
 			string section = CharacterSection((int)c);
+			bool starting = team.Contains((int)c);
 			Set(section, "class_index", (int)c, false);
-			Set(section, "is_available", 1, false);
-			Set(section, "is_unlocked", DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= 1 ? 1 : 0, false);
+			Set(section, "is_available", starting || DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= 1 ? 1 : 0, false);
+			Set(section, "is_unlocked", starting ? 1 : 0, false);
 			Set(section, "active_rarity", (int)CardRarityIdentifier.Common, false);
 			for (int r = 1; r <= 5; r++)
 			{
 				Set(section, "card_count_" + r, 0, false);
 			}
 			Set(section, "gear_selection", new List<int>(), false);
-			if (team.Count < 3 && GetInt(section, "is_unlocked") == 1)
-			{
-				team.Add((int)c);
-			}
-		}
-		while (team.Count < 3)
-		{
-			team.Add((int)PlayerClassIdentifier.None);
 		}
 		Set(PROFILE, "class_team_selected", team, false);
 
@@ -154,6 +149,9 @@ public class OfflineStubContext : StubContext
 			Set(section, "is_seen", 0, false);
 			Set(section, "active_cooldown", 0, false);
 		}
+		Set(PROFILE, "warbox_current_index", 0, false);
+		Set(WARBOX, "score", 0, false);
+		Set(WARBOX, "available_at_timestamp", 0L, false);
 		GiveDailyQuests(true, false);
 		for (int i = 0; i < Setting(SettingsIdentifier.BattlePassIntDailyQuestSize); i++)
 		{
@@ -319,7 +317,7 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// A store item priced in game currency. Items sold for money go through the app store, which
-	/// is not here: they answer PURCHASE_FAILED.
+	/// is not here: they answer PURCHASE_FAILED. Gear is sold once it is unlocked, and only once.
 	/// </summary>
 	void BuySku()
 	{
@@ -328,6 +326,13 @@ public class OfflineStubContext : StubContext
 		if (record == null || !record.isActive)
 		{
 			Send(record == null ? "INVALID_SKU" : "UNAVAILABLE", 1);
+			return;
+		}
+		GearIdentifier gear;
+		if (record.rewardCategory == RewardCategory.Gear && (!record.rewardValue.TryParseIdentifierEnum(out gear)
+			|| GetInt("gear_" + (int)gear, "is_unlocked") != 1 || GetInt("gear_" + (int)gear, "is_purchased") == 1))
+		{
+			Send("UNAVAILABLE", 1);
 			return;
 		}
 		BPCurrencyType currency;
@@ -348,12 +353,8 @@ public class OfflineStubContext : StubContext
 			case RewardCategory.Gold: Grant(BPCurrencyType.Gold, value); break;
 			case RewardCategory.Stars: Grant(BPCurrencyType.Stars, value); break;
 			case RewardCategory.Gear:
-				GearIdentifier gear;
-				if (record.rewardValue.TryParseIdentifierEnum(out gear))
-				{
-					Set("gear_" + (int)gear, "is_purchased", 1);
-					Set("gear_" + (int)gear, "is_unlocked", 1);
-				}
+				record.rewardValue.TryParseIdentifierEnum(out gear);
+				Set("gear_" + (int)gear, "is_purchased", 1);
 				break;
 			case RewardCategory.Strongbox:
 				// the value picks one of the store strongboxes for the player's rank, as the store lists it
@@ -411,6 +412,7 @@ public class OfflineStubContext : StubContext
 			Grant(BPCurrencyType.Gold, gold);
 		}
 		int kills = ReqInt("kills", 0);
+		AddWarBoxScore(kills);
 		int[] placements = Ints(SettingText(SettingsIdentifier.EarningsXPPlacements));
 		int xp = (position >= 1 && position <= placements.Length ? placements[position - 1] : 0)
 			+ kills * Setting(SettingsIdentifier.EarningsXPPerKill)
@@ -453,7 +455,7 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// Adds XP and raises the level to the highest USER LEVEL row whose total XP it reaches;
-	/// classes and gear of the tiers unlocked on the way are unlocked.
+	/// classes of the tiers unlocked on the way become available (jailed) and their gear unlocked.
 	/// </summary>
 	void AddXP(int amount)
 	{
@@ -474,9 +476,9 @@ public class OfflineStubContext : StubContext
 		Set(PROFILE, "level", level);
 		foreach (PlayerClassIdentifier c in DataManager.PlayerClassModel.GetClassList())
 		{
-			if (DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= level)
+			if (DataManager.UserLevelModel.GetLevelToUnlockClass(c) <= level && GetInt(CharacterSection((int)c), "is_available") != 1)
 			{
-				Set(CharacterSection((int)c), "is_unlocked", 1);
+				Set(CharacterSection((int)c), "is_available", 1);
 			}
 		}
 		foreach (GearIdentifier g in DataManager.GearModel.GetGearsList())
@@ -565,6 +567,37 @@ public class OfflineStubContext : StubContext
 	}
 
 	/// <summary>
+	/// The gear the client chose for a class. Refused (ERR_GEAR_SELECTION, and the stored selection
+	/// goes back to the client) for a class not available and unlocked, gear not bought or that
+	/// doesn't fit the class (GEAR noncompatibleclasses), or more gear than the slots of the class's
+	/// rarity (CLASS UPGRADE).
+	/// </summary>
+	void UpdateGearSelection()
+	{
+		PlayerClassIdentifier playerClass = (PlayerClassIdentifier)ReqInt("playerClassIdentifier", 0);
+		string section = CharacterSection((int)playerClass);
+		List<int> selection = ReqIntList("newGearSelection");
+		if (!HasSection(section))
+		{
+			Send(null, "error", "ERR_UNKNOWN_CLASS");
+			return;
+		}
+		int size = 0;
+		bool fits = GetInt(section, "is_available") == 1 && GetInt(section, "is_unlocked") == 1;
+		foreach (int g in selection)
+		{
+			size += DataManager.GearModel.GetGearSize((GearIdentifier)g);
+			fits &= GetInt("gear_" + g, "is_purchased") == 1 && DataManager.GearModel.IsGearCompatibleWithClass((GearIdentifier)g, playerClass);
+		}
+		if (!fits || size > DataManager.ClassUpgradeModel.GetGearSlots(playerClass, (CardRarityIdentifier)GetInt(section, "active_rarity")))
+		{
+			Send(null, "error", "ERR_GEAR_SELECTION");
+			selection = GetIntList(section, "gear_selection");
+		}
+		Set(section, "gear_selection", selection);
+	}
+
+	/// <summary>
 	/// Every unlocked gear counts as seen.
 	/// </summary>
 	void GearSeen()
@@ -646,8 +679,10 @@ public class OfflineStubContext : StubContext
 	}
 
 	/// <summary>
-	/// Opens a box whose countdown (STRONGBOX sheet) has run out for free; an earlier opening costs
-	/// the StrongboxCountdownSkipCost in stars. The rewards go to the player and the slot empties.
+	/// Opens a box whose countdown (STRONGBOX sheet) has run out for free; one still counting down
+	/// costs what the client shows: the minutes left times StrongboxCountdownSpeedMultiplier (0.5
+	/// without the row) in stars, rounded up. A box whose countdown never started is not opened.
+	/// The rewards go to the player and the slot empties.
 	/// </summary>
 	void OpenStrongbox()
 	{
@@ -660,13 +695,18 @@ public class OfflineStubContext : StubContext
 		StrongboxIdentifier box = (StrongboxIdentifier)GetInt(section, "chest_index");
 		int status = GetInt(section, "status");
 		long ready = GetLong(section, "countdown_started_timestamp") + DataManager.StrongboxModel.GetSecondsToOpen(box) * 1000L;
-		if (status != (int)SlotState.Idle && status != (int)SlotState.Countdown && status != (int)SlotState.Ready)
+		if (status != (int)SlotState.Countdown && status != (int)SlotState.Ready)
 		{
 			Send("INVALID_CHEST_STATUS", 1);
 			return;
 		}
-		bool free = status == (int)SlotState.Ready || (status == (int)SlotState.Countdown && TimeHelper.now >= ready);
-		if (!free && !Pay(BPCurrencyType.Stars, Setting(SettingsIdentifier.StrongboxCountdownSkipCost)))
+		float multiplier;
+		if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.StrongboxCountdownSpeedMultiplier, out multiplier))
+		{
+			multiplier = 0.5f;
+		}
+		long cost = status == (int)SlotState.Ready ? 0 : (long)Math.Ceiling((ready - TimeHelper.now) / 1000f / 60 * multiplier);
+		if (cost > 0 && !Pay(BPCurrencyType.Stars, cost))
 		{
 			return;
 		}
@@ -674,6 +714,33 @@ public class OfflineStubContext : StubContext
 		Send("strongboxIdentifier", (int)box);
 		Send("wantedMultiplier", GetStr(section, "wanted_multiplier"));
 		DeleteSection(section);
+	}
+
+	/// <summary>
+	/// Kills count for the war box, up to WarBox_MaxScore.
+	/// </summary>
+	void AddWarBoxScore(int kills)
+	{
+		Set(WARBOX, "score", Math.Min(Setting(SettingsIdentifier.WarBox_MaxScore), GetInt(WARBOX, "score") + kills));
+	}
+
+	/// <summary>
+	/// Opens the war box once its score is full and its cooldown is over: the rewards of the War
+	/// strongbox for the player's town tier; the score starts again and the cooldown (War Strongbox
+	/// Cooldown Time seconds) runs.
+	/// </summary>
+	void OpenWarBox()
+	{
+		if (GetInt(WARBOX, "score") < Setting(SettingsIdentifier.WarBox_MaxScore) || TimeHelper.now < GetLong(WARBOX, "available_at_timestamp"))
+		{
+			Send(null, "error", "ERR_WARBOX_NOT_READY");
+			return;
+		}
+		Send("CHEST_REWARDS", RewardsJson(StrongboxRewards(StrongboxIdentifier.War, GetInt(PROFILE, "towntier_selected"))));
+		Send("strongboxIdentifier", (int)StrongboxIdentifier.War);
+		Send("wantedMultiplier", 1);
+		Set(WARBOX, "score", 0);
+		Set(WARBOX, "available_at_timestamp", TimeHelper.now + Setting(SettingsIdentifier.WarStrongboxCooldownTime) * 1000L);
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ using static TestSession;
 
 /// <summary>
 /// The meta game's jobs that rest on the store, bundle, poker, daily quest, tutorial chapter, game
-/// tip and game event sheets, as the program joins them: MetaGame and PlayerProfile over the backend client with the
+/// tip, game event, class, gear and war chest sheets, as the program joins them: MetaGame and PlayerProfile over the backend client with the
 /// offline server (OfflineStubContext), on the engine's frame loop.
 /// </summary>
 public class MetaJobsTests
@@ -35,11 +35,11 @@ public class MetaJobsTests
 	}
 
 	/// <summary>A match resolved through MetaGame for the leader class, with the given stats.</summary>
-	static void ResolveMatch(int position, byte shots, byte moves)
+	static void ResolveMatch(int position, byte shots, byte moves, byte kills = 0)
 	{
 		MultiplayerCollectionData data = new MultiplayerCollectionData();
 		data.selectedClasses = new[] { new ClassData { playerClass = MetaGame.CharacterCards.TeamSelected[0] } };
-		data.MatchResolveData = new MatchResolveData { shootCount = shots, moveCount = moves };
+		data.MatchResolveData = new MatchResolveData { shootCount = shots, moveCount = moves, kills = kills };
 		bool? done = null;
 		SingleSceneSingleton<MetaGame>.Instance.ResolveMatch(new GameModeData(), new[] { 1, 2, 3, 4 }, position, 0, data, (ok, rows) => done = ok);
 		Assert.True(EngineLoop.StepUntil(() => done.HasValue, 300));
@@ -307,5 +307,148 @@ public class MetaJobsTests
 		events.TryClaimCheckpointRewardForEvent(ev, checkpoint.identifier, (ok, json) => claimed = ok);
 		EngineLoop.StepUntil(() => false, 10);
 		Assert.Null(claimed);
+	}
+
+	[Fact]
+	public void ANewPlayerLeadsWithTheStartingClassBreaksTheJailedOnesOutAndARankFreesItsClassesForTheJail()
+	{
+		Dataset dataset = StartSession();
+		CharacterCardsFNModel cards = MetaGame.CharacterCards;
+		Assert.Equal(new[] { PlayerClassIdentifier.Bandit, PlayerClassIdentifier.None, PlayerClassIdentifier.None }, cards.TeamSelected);
+		Assert.True(cards.GetCardData(PlayerClassIdentifier.Bandit).isUnlocked);
+		Assert.True(cards.GetCardData(PlayerClassIdentifier.Sniper).isAvailable && !cards.GetCardData(PlayerClassIdentifier.Sniper).isUnlocked);
+		Assert.True(cards.GetCardData(PlayerClassIdentifier.Marauder).isAvailable && !cards.GetCardData(PlayerClassIdentifier.Marauder).isUnlocked);
+		PlayerClassIdentifier ranked = PlayerClassIdentifier.Outlaw;
+		int rank = DataManager.UserLevelModel.GetLevelToUnlockClass(ranked);
+		Assert.True(rank > Profile.Level.value);
+		Assert.False(cards.GetCardData(ranked).isAvailable);
+
+		// below its rank a class stays locked; the jailed ones break out into the team
+		bool? freed = null;
+		Assert.True(cards.TryBreakOutOfJail(ranked, ok => freed = ok));
+		Assert.True(EngineLoop.StepUntil(() => freed.HasValue, 300));
+		Assert.False(freed.Value);
+		Assert.Equal(0L, ServerValue(dataset, "character_card_" + (int)ranked, "is_unlocked"));
+		BreakOut(PlayerClassIdentifier.Sniper, PlayerClassIdentifier.Marauder);
+		Assert.Equal(new[] { PlayerClassIdentifier.Marauder, PlayerClassIdentifier.Bandit, PlayerClassIdentifier.Sniper }, cards.TeamSelected);
+
+		// reaching the rank brings the class to the jail, and it breaks out
+		while (Profile.Level.value < rank)
+		{
+			ResolveMatch(1, 0, 0);
+		}
+		Assert.True(cards.GetCardData(ranked).isAvailable);
+		Assert.False(cards.GetCardData(ranked).isUnlocked);
+		BreakOut(ranked);
+		Assert.Equal(1L, ServerValue(dataset, "character_card_" + (int)ranked, "is_unlocked"));
+	}
+
+	[Fact]
+	public void GearBoughtInTheStoreGoesOnAClassAndGearNotBoughtOrNotFittingTheClassIsRefused()
+	{
+		Dataset dataset = StartSession();
+		CharacterCardsFNModel cards = MetaGame.CharacterCards;
+		PlayerClassIdentifier leader = cards.TeamSelected[0];
+		List<TownRecord> store = DataManager.TownModel.GetAllRecordsFor(TownRecord.BuyLocation.Store).FindAll(r => r.rewardCategory == RewardCategory.Gear);
+		GearIdentifier fits = store.ConvertAll(r => r.rewardValue.ParseIdentifierEnum<GearIdentifier>()).Find(g => DataManager.GearModel.IsGearCompatibleWithClass(g, leader));
+		GearIdentifier misfit = store.ConvertAll(r => r.rewardValue.ParseIdentifierEnum<GearIdentifier>()).Find(g => !DataManager.GearModel.IsGearCompatibleWithClass(g, leader));
+		Assert.NotEqual(GearIdentifier.None, fits);
+		Assert.NotEqual(GearIdentifier.None, misfit);
+		string section = "character_card_" + (int)leader;
+
+		// not bought yet: the server keeps the empty selection and the client takes it back
+		Assert.True(cards.TrySelectGearAtSlot(leader, fits, 0));
+		Assert.True(EngineLoop.StepUntil(() => cards.GetCardData(leader).gearSelection.Length == 0, 300));
+
+		long gold = Profile.Gold.value;
+		foreach (TownRecord record in store)
+		{
+			bool? bought = null;
+			SingleSceneSingleton<MetaGame>.Instance.BuySKU(record.identifier, (ok, extra) => bought = ok);
+			Assert.True(EngineLoop.StepUntil(() => bought.HasValue, 300));
+			Assert.True(bought.Value);
+			Assert.Equal(BPCurrencyType.Gold, record.ingameCostCurrency);
+			gold -= record.ingameCost;
+		}
+		Assert.Equal(gold, Profile.Gold.value);
+		// gear is sold once
+		bool? again = null;
+		SingleSceneSingleton<MetaGame>.Instance.BuySKU(store[0].identifier, (ok, extra) => again = ok);
+		Assert.True(EngineLoop.StepUntil(() => again.HasValue, 300));
+		Assert.False(again.Value);
+		Assert.Equal(gold, Profile.Gold.value);
+		PlayerGearData owned;
+		Assert.True(MetaGame.Gears.TryGetGearData(misfit, out owned) && owned.isPurchased);
+
+		List<int> selection = new List<int>();
+		Assert.True(cards.TrySelectGearAtSlot(leader, fits, 0));
+		Assert.True(EngineLoop.StepUntil(() => { selection.Clear(); dataset.GetSection(section).Get("gear_selection", selection); return selection.Count == 1; }, 300));
+		Assert.Equal((int)fits, selection[0]);
+
+		// the gear the class can't use is refused, the fitting one stays on
+		Assert.True(cards.TrySelectGearAtSlot(leader, misfit, 0));
+		Assert.Equal(new[] { misfit }, cards.GetCardData(leader).gearSelection);
+		Assert.True(EngineLoop.StepUntil(() => cards.GetCardData(leader).gearSelection[0] == fits, 300));
+		selection.Clear();
+		dataset.GetSection(section).Get("gear_selection", selection);
+		Assert.Equal(new[] { (int)fits }, selection);
+	}
+
+	[Fact]
+	public void TheWarChestFillsWithKillsOpensIntoTheWarStrongboxsRewardsAndCoolsDownBeforeItOpensAgain()
+	{
+		StartSession();
+		WarBoxFNModel war = MetaGame.WarBox;
+		int max;
+		float cooldown;
+		Assert.True(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out max) && max > 1);
+		Assert.True(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarStrongboxCooldownTime, out cooldown));
+		bool? opened = null;
+		CompleteRewardData reward = null;
+		System.Action open = () =>
+		{
+			opened = null;
+			war.TryOpenWarBox((ok, r) => { opened = ok; reward = r; });
+			Assert.True(EngineLoop.StepUntil(() => opened.HasValue, 300));
+		};
+
+		// the match's kills count, short of the full score the chest refuses
+		ResolveMatch(1, 0, 0, (byte)(max - 1));
+		Assert.Equal(max - 1, war.WarBoxData[0].score);
+		open();
+		Assert.False(opened.Value);
+
+		// the test points fill it (never past the full score), and it opens into the war strongbox's rewards
+		war.TestWarBoxPointGive();
+		war.TestWarBoxPointGive();
+		Assert.True(EngineLoop.StepUntil(() => war.WarBoxData[0].score == max, 300));
+		long gold = Profile.Gold.value;
+		open();
+		Assert.True(opened.Value);
+		Assert.Equal(StrongboxIdentifier.War, ((StrongboxRevealExtraData)reward.extraData).StrongboxIdentifier);
+		Assert.NotEmpty(reward.rewards);
+		Assert.True(Profile.Gold.value > gold);
+		Assert.Equal(0, war.WarBoxData[0].score);
+		Assert.InRange(war.GetCurrentCooldownTimeLeft(), cooldown - 5, cooldown);
+
+		// full again, it waits for the cooldown
+		ResolveMatch(1, 0, 0, (byte)max);
+		Assert.Equal(max, war.WarBoxData[0].score);
+		open();
+		Assert.False(opened.Value);
+		Wait(cooldown + 1);
+		open();
+		Assert.True(opened.Value);
+	}
+
+	[Fact]
+	public void TheMenusNewspaperShowsTheNewsletterPageOfTheSettings()
+	{
+		BootToMenu();
+		string url;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.NewsletterURL, out url);
+		Assert.StartsWith("https://", url);
+		Program.HandleLine("click OnPressNewsPaper");
+		Assert.Equal(url, Object.FindObjectOfType<UniWebView>().Url);
 	}
 }
