@@ -44,6 +44,8 @@ public class FriendlyMatchTests
 		try
 		{
 			TestSession.BootToMenu();
+			// a full team, as the tutorial's Classes chapter leaves it
+			TestSession.BreakOut(PlayerClassIdentifier.Sniper, PlayerClassIdentifier.Marauder);
 			Click("CrewScreenTab/OnPressButton");
 			Click("OnPressFriendlyMatch");
 
