@@ -78,8 +78,9 @@ public static partial class Program
 	/// <summary>
 	/// One typed line: "click NAME" presses the button, toggle or pointer handler that goes by NAME (see Pressables),
 	/// else taps the object named NAME that the finger can touch (see Touchables); "drag FROM TO" puts the finger down
-	/// on FROM, moves it to TO and lifts it; "type NAME TEXT" enters TEXT into the input field that goes by NAME; any
-	/// other line goes to the debug console. A name that can't be pressed or touched now prints the names that can.
+	/// on FROM, moves it to TO and lifts it; "type NAME TEXT" enters TEXT (without TEXT: an empty text) into the input
+	/// field that goes by NAME; any other line goes to the debug console. A name that can't be pressed or touched now
+	/// prints the names that can.
 	/// </summary>
 	public static void HandleLine(string line)
 	{
@@ -100,7 +101,7 @@ public static partial class Program
 						PrintPressable();
 					break;
 				case "type":
-					if (words.Length < 3 || !EventSystem.Type(Pressables().Find(p => p.name == words[1]).target, words[2]))
+					if (words.Length < 2 || !EventSystem.Type(Pressables().Find(p => p.name == words[1]).target, words.Length > 2 ? words[2] : string.Empty))
 						PrintPressable();
 					break;
 				default:

@@ -55,7 +55,9 @@ internal static class SceneKit
 
 	/// <summary>
 	/// Press handlers ("Type.Method") taking an index, and how many buttons the scene wires to each: the first passes 0,
-	/// the next 1, and so on (all named after the method, in their place in HandlerPlaces or on the view).
+	/// the next 1, and so on (all named after the method, in their place in HandlerPlaces or on the view; where
+	/// HandlerPlaces names several places, separated by commas, each button sits in the place of its index, the last
+	/// place taking the rest).
 	/// </summary>
 	internal static readonly Dictionary<string, int> IndexedHandlers = new Dictionary<string, int>();
 
@@ -64,6 +66,12 @@ internal static class SceneKit
 
 	/// <summary>Fields ("Type.field") whose objects the scene holds hidden until the view shows them.</summary>
 	internal static readonly HashSet<string> HiddenFields = new HashSet<string>();
+
+	/// <summary>Fields ("Type.field") whose objects sit in a container of their own ("fieldContainer"), which the code shows and hides.</summary>
+	internal static readonly HashSet<string> ContainedFields = new HashSet<string>();
+
+	/// <summary>Fields ("Type.field") whose placeholder objects also hold a component of another type (art that the code finds on them).</summary>
+	internal static readonly Dictionary<string, Type> FieldParts = new Dictionary<string, Type>();
 
 	/// <summary>Press handlers ("Type.Method") that the code keeps private and the scene wires all the same (their names say so).</summary>
 	internal static readonly HashSet<string> PrivateHandlers = new HashSet<string>();
@@ -253,21 +261,26 @@ internal static class SceneKit
 			if (m.ReturnType != typeof(void) || (m.GetParameters().Length != 0 && !indexed) || IsEngineType(m.DeclaringType) || carried.Contains(m.Name)
 				|| !(m.Name.StartsWith("OnPress", StringComparison.Ordinal) || m.Name.StartsWith("OnClick", StringComparison.Ordinal)))
 				continue;
-			Transform place = component.transform;
-			if (HandlerPlaces.TryGetValue(m.DeclaringType.Name + "." + m.Name, out string placeField))
-			{
-				object holder = component;
-				foreach (string field in placeField.Split('.'))
-					holder = Field(holder.GetType(), field).GetValue(holder);
-				place = holder is GameObject go ? go.transform : ((Component)holder).transform;
-			}
-			if (place.Find(m.Name) != null)
+			HandlerPlaces.TryGetValue(m.DeclaringType.Name + "." + m.Name, out string placeFields);
+			Transform[] places = Array.ConvertAll((placeFields ?? "").Split(','), fields => Place(component, fields));
+			if (places[0].Find(m.Name) != null)
 				continue;
 			if (!indexed)
-				Button(m.Name, place, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, m));
+				Button(m.Name, places[0], (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, m));
 			for (int i = 0; indexed && i < count; i++)
-				Add<Button>(Object(m.Name, place)).onClick.AddIntPersistentListener((UnityAction<int>)Delegate.CreateDelegate(typeof(UnityAction<int>), component, m), i);
+				Add<Button>(Object(m.Name, places[Math.Min(i, places.Length - 1)])).onClick.AddIntPersistentListener((UnityAction<int>)Delegate.CreateDelegate(typeof(UnityAction<int>), component, m), i);
 		}
+	}
+
+	/// <summary>The object at the end of a path of fields ("field.field") from the component, or the component's own (an empty path).</summary>
+	static Transform Place(Component component, string fields)
+	{
+		if (fields.Length == 0)
+			return component.transform;
+		object holder = component;
+		foreach (string field in fields.Split('.'))
+			holder = Field(holder.GetType(), field).GetValue(holder);
+		return holder is GameObject go ? go.transform : ((Component)holder).transform;
 	}
 
 	/// <summary>The parameterless method <paramref name="name"/> of <paramref name="target"/> (public or not, in its class or a base class).</summary>
@@ -323,12 +336,17 @@ internal static class SceneKit
 	{
 		bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
 			|| PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
+		string key = f.DeclaringType.Name + "." + f.Name;
 		object value = f.GetValue(holder);
+		if (ContainedFields.Contains(key) && (value as UnityEngine.Object) == null)
+			parent = Object(f.Name + "Container", parent).transform;
 		object filled = FillValue(f.FieldType, value, f.Name, parent, path, depth, prefab);
 		if (!ReferenceEquals(filled, value) || f.FieldType.IsValueType)
 			f.SetValue(holder, filled);
-		if (!ReferenceEquals(filled, value) && HiddenFields.Contains(f.DeclaringType.Name + "." + f.Name))
+		if (!ReferenceEquals(filled, value) && HiddenFields.Contains(key))
 			(filled as GameObject ?? ((Component)filled).gameObject).SetActive(false);
+		if (!ReferenceEquals(filled, value) && FieldParts.TryGetValue(key, out Type part))
+			(filled as GameObject ?? ((Component)filled).gameObject).AddComponent(part);
 	}
 
 	/// <summary>

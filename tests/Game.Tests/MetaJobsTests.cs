@@ -25,15 +25,6 @@ public class MetaJobsTests
 		return value;
 	}
 
-	/// <summary>Moves the clock on by seconds in one frame.</summary>
-	static void Wait(float seconds)
-	{
-		float frame = EngineLoop.FrameSeconds;
-		EngineLoop.FrameSeconds = seconds;
-		EngineLoop.Step();
-		EngineLoop.FrameSeconds = frame;
-	}
-
 	/// <summary>A match resolved through MetaGame for the leader class, with the given stats.</summary>
 	static void ResolveMatch(int position, byte shots, byte moves)
 	{

@@ -77,13 +77,16 @@ internal static class TestSession
 	}
 
 	/// <summary>
-	/// A fresh device (its own data folder) and a fresh process: FoxgloveLoader keeps the backend object it made in a
-	/// static for the rest of the process, and every tutorial model made stays subscribed to the static chapter-completed
-	/// event, which a test's boot must not inherit. Then LaunchScene loads.
+	/// A fresh process on a fresh device (its own data folder), or on the device used last: FoxgloveLoader keeps the
+	/// backend object it made in a static for the rest of the process, and every tutorial model made stays subscribed to
+	/// the static chapter-completed event, which a test's boot must not inherit. Then LaunchScene loads.
 	/// </summary>
-	internal static void Boot()
+	internal static void Boot(bool newDevice = true)
 	{
-		NewDevice();
+		if (newDevice)
+			NewDevice();
+		else
+			EngineLoop.Reset();
 		typeof(FoxgloveLoader).GetField("DidInitFoxglove", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(TutorialStepMessenger).GetField("onChapterCompleted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		FoxgloveLoader.Dataset = null;
@@ -108,5 +111,31 @@ internal static class TestSession
 
 		Program.HandleLine("click OnPressAccept");
 		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
+	}
+
+	/// <summary>
+	/// Quits and starts the same device again, up to the menu (its terms were accepted on its first start);
+	/// <paramref name="account"/> first changes what the offline server keeps of the account, as the new start finds it.
+	/// </summary>
+	internal static void RestartToMenu(Action<OfflineStubContext> account = null)
+	{
+		EngineLoop.Reset();
+		if (account != null)
+		{
+			OfflineStubContext context = new OfflineStubContext();
+			context.SetUid("1");
+			account(context);
+		}
+		Boot(false);
+		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
+	}
+
+	/// <summary>Moves the clock on by seconds in one frame.</summary>
+	internal static void Wait(float seconds)
+	{
+		float frame = EngineLoop.FrameSeconds;
+		EngineLoop.FrameSeconds = seconds;
+		EngineLoop.Step();
+		EngineLoop.FrameSeconds = frame;
 	}
 }
