@@ -58,6 +58,12 @@ public static partial class Program
 		IndexedHandlers["BattlePlayGameView.OnPressMultiplierbutton"] = 3;
 		HandlerPlaces["BattlePlayGameView.OnPressMultiplierbutton"] = "eventBattleButton";
 		IndexedHandlers["PlayerChooseNextClassView.OnPressClassCell"] = 2;
+		// The custom popups' buttons: the not-enough-currency prompt's purchase, extra and close buttons, each in its
+		// container, and the Facebook privacy prompt's privacy policy, accept and close buttons.
+		IndexedHandlers["BPPopupView.OnPressNotEnoughCurrency"] = 3;
+		HandlerPlaces["BPPopupView.OnPressNotEnoughCurrency"] = "notEnoughCurrencyView.purchaseButtonContainer,notEnoughCurrencyView.extraButtonContainer,closeButtonContainer";
+		IndexedHandlers["BPPopupView.OnPressGDPRFacebook"] = 3;
+		HandlerPlaces["BPPopupView.OnPressGDPRFacebook"] = "gdprFacebookView.buttonsContainer";
 		// The team screen's class grid sits in the grid's container (hidden while a class is being placed) within the team
 		// screen's container (hidden while a class's details show); the choice of a slot shows its cells only while it shows.
 		FieldPlaces["TeamSelectViewController.gridContainer"] = "teamSelectContainer";

@@ -19,11 +19,15 @@ public class BPPopupView : TSPopupStandardView
     private GDPRFacebookView gdprFacebookView;
 
     /// <summary>
-    /// Each ExtraDataSubMessage in the array overwrites the sub message, so the last one wins.
+    /// Each ExtraDataSubMessage in the array overwrites the sub message, so the last one wins. A
+    /// not-enough-currency or Facebook prompt's data goes to its view, whose buttons answer it and
+    /// then close the popup.
     /// </summary>
     protected override void UpdateTextViewComponents(TSPopupMessageData data)
     {
         bool foundExtraData = false;
+        BPPopup.ExtraDataNotEnoughCurrency notEnoughCurrencyData = null;
+        BPPopup.ExtraDataGDPRFacebook gdprFacebookData = null;
 
 		// This cast expects extraData to be the params object array built by TSPopup.
 		foreach (object extraData in (object[])data.extraData)
@@ -35,7 +39,13 @@ public class BPPopupView : TSPopupStandardView
                 UpdateSubMessageText(subMessageDataObject);
                 foundExtraData = true;
             }
+            notEnoughCurrencyData = extraData as BPPopup.ExtraDataNotEnoughCurrency ?? notEnoughCurrencyData;
+            gdprFacebookData = extraData as BPPopup.ExtraDataGDPRFacebook ?? gdprFacebookData;
 		}
+
+        notEnoughCurrencyView.UpdateView(notEnoughCurrencyData, Back);
+        gdprFacebookView.UpdateView(gdprFacebookData, Back);
+        GUIUtil.SetActive(closeButtonContainer, notEnoughCurrencyData != null);
 
         // When no sub message is found, the line is hidden and cleared so text from an earlier
         // popup does not remain.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Brameren;
 using UnityEngine;
 using UnityEngine.UI;
@@ -250,5 +251,48 @@ public class MenuTests
 		menu.Finish(menu.received[2]);
 		Assert.False(events.IsCurrentOrUpcomingEvent(MenuViewEventType.Promo));
 		Assert.Equal(3, menu.received.Count);
+	}
+
+	[Fact]
+	public void TooLittleGoldForAMatchIsBoughtWithStarsFromThePromptAndTheMatchStarts()
+	{
+		BootToMenu();
+		RestartToMenu(account =>
+		{
+			account.Set("profile", "gold", 0L, false);
+			account.Set("profile", "stars", 1L, false);
+		});
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long ante = DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(profile.TownTierSelected.value));
+
+		Click("OnPressStartGame");
+		Assert.Equal("popup_notenoughgold_title", Popup());
+		Click("closeButtonContainer/OnPressNotEnoughCurrency");
+		Assert.Null(Popup());
+
+		// the missing gold for a star
+		Click("OnPressStartGame");
+		Click("purchaseButtonContainer/OnPressNotEnoughCurrency");
+		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == ante, 300));
+		Assert.Equal(1 - DataManager.SettingsModel.GetStarsToBuyGoldAmount(ante), profile.Stars.value);
+		Assert.Null(Popup());
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<IngameGUIManager>.Exists, 10000));
+	}
+
+	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
+	static void Click(string name)
+	{
+		string button = name.Split('/').Last().Split('#')[0];
+		EngineLoop.StepUntil(() => UnityEngine.EventSystems.EventSystem.PressableObjects().Exists(go => go.name == button), 300);
+		Program.HandleLine("click " + name);
+		EngineLoop.StepUntil(() => false, 30);
+	}
+
+	/// <summary>The title of the popup on screen, once it is there (null when none is).</summary>
+	static string Popup()
+	{
+		EngineLoop.StepUntil(() => false, 30);
+		BPPopupView view = UnityEngine.Object.FindObjectOfType<BPPopupView>();
+		return view == null ? null : view.transform.Find("Title").GetComponent<Text>().text;
 	}
 }
