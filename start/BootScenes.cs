@@ -37,13 +37,13 @@ public static partial class Program
 		ButtonHandlers["HUDViewController.pauseButton"] = "OnPressMenu";
 		// Buttons that sit in the objects their views show only when the press can act: a class cell's choose and details
 		// buttons while its class is previewed, a gear slot's remove button, a complete poker hand's claim button, the
-		// war chest's open button, the search's cancel button, the friendly match's host and lobby buttons, a warrant's
-		// replace and info buttons on a warrant (not on an empty place).
+		// search's cancel button, the friendly match's host and lobby buttons, a warrant's replace and info buttons on a
+		// warrant (not on an empty place). (The war chest's open button is the cell itself: pressed before the chest is
+		// full, it says how many kills are missing.)
 		HandlerPlaces["ClassGridViewCell.OnPressTeamSelectChoose"] = "teamSelectButtonContainer";
 		HandlerPlaces["ClassGridViewCell.OnPressTeamSelectLoadout"] = "teamSelectButtonContainer";
 		HandlerPlaces["GearSlotViewSubCell.OnPressRemoveCell"] = "removeButton";
 		HandlerPlaces["CasinoPokerCardClaimRequirement.OnPress_Claim"] = "enabledClaimButton";
-		HandlerPlaces["WarChestCell.OnPressOpenWarBox"] = "buttonContainer";
 		HandlerPlaces["SearchingViewController.OnPressCancelSearch"] = "cancelButtonObject";
 		HandlerPlaces["FriendlyMatchViewController.OnPressHostMatch"] = "hostGameButtonContainer";
 		HandlerPlaces["CreateJoinViewController.OnPressStartGame"] = "startGameHostButton";

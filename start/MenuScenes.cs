@@ -72,6 +72,23 @@ public static partial class Program
 			Set(v, "eventGameModeViewPrefab", GameModeViewPrefab<EventPlayGameModeView, EventTownSign>("eventGameModeViewPrefab"));
 			Set(v, "eventBattleButton", Make<EventBattleButton>("eventBattleButton", v.transform, b => Sized(b, "multiplierButtons", 3)));
 		});
+		// The play screen's strongbox slots (a cell per slot, from the cell prefab), war chest (a strike per point of its
+		// score, up to the max score) and wanted status (the indicator's streak and time left, the poster's bounty).
+		Transform play = screens[(int)MenuSegment.Play].transform;
+		Make<StrongboxView>("StrongboxView", play);
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out int warBoxMaxScore);
+		Make<WarChestCell>("WarChestCell", play, c => Sized(c, "allStrikes", warBoxMaxScore));
+		Make<BattleWantedView>("BattleWantedView", play, w =>
+		{
+			GameObject indicator = Object("wantedIndicator", w.transform);
+			Set(w, "wantedIndicator", new BattleWantedView.WantedIndicator
+			{
+				container = indicator,
+				kills = Echo(Add<Text>(Object("kills", indicator.transform))),
+				timeLeft = Echo(Add<Text>(Object("timeLeft", indicator.transform))),
+			});
+			Set(w, "wantedPosterPrefab", Prefab<WantedPosterObject>("wantedPosterPrefab", p => Set(p, "rewardText", Echo(Add<Text>(Object("rewardText", p.transform))))));
+		});
 
 		Add<MenuGUIManager>(gui, m =>
 		{

@@ -279,6 +279,84 @@ public class MenuTests
 		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<IngameGUIManager>.Exists, 10000));
 	}
 
+	[Fact]
+	public void OnThePlayScreenOneChestCountsDownAtATimeAndOpensEarlyOnlyForEnoughStars()
+	{
+		BootToMenu();
+		Program.HandleLine("StrongboxGive");
+		Program.HandleLine("StrongboxGive");
+		List<StrongboxSlotData> slots = MetaGame.StrongBox.SlotData;
+		Assert.True(EngineLoop.StepUntil(() => slots[1].state == SlotState.Idle, 300));
+
+		Click("OnPressChestButton#1");
+		Assert.Equal(SlotState.Countdown, slots[0].state);
+		Click("OnPressChestButton#2");
+		Assert.Equal("popup_strongbox_otheropening_title", Popup());
+		Assert.Equal(SlotState.Idle, slots[1].state);
+		Click("PopupButton1");
+
+		// opened early, the skip costs more stars than a new player has: the stars offer shows and the chest stays shut
+		Click("OnPressChestButton#1");
+		Assert.Equal("popup_notenoughstars_title", Popup());
+		Click("closeButtonContainer/OnPressNotEnoughCurrency");
+		Assert.Null(Popup());
+		Assert.Equal(SlotState.Countdown, slots[0].state);
+
+		// once its time is up it opens for free into its rewards
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long gold = profile.Gold.value, stars = profile.Stars.value;
+		Wait(DataManager.StrongboxModel.GetSecondsToOpen(StrongboxIdentifier.Wooden));
+		Click("OnPressChestButton#1");
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<RewardManager>.Instance.IsShowingRewards, 300));
+		Assert.Equal(SlotState.Empty, slots[0].state);
+		Assert.True(profile.Gold.value > gold);
+		Assert.Equal(stars, profile.Stars.value);
+	}
+
+	[Fact]
+	public void TheWarChestShowsItsScoreAndOpensOnlyOnceFull()
+	{
+		BootToMenu();
+		int maxScore;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out maxScore);
+		RestartToMenu(account => account.Set("warbox_0", "score", maxScore - 1, false));
+		WarChestCell cell = UnityEngine.Object.FindObjectOfType<WarChestCell>();
+		Assert.Equal(maxScore - 1, cell.GetComponentsInChildren<FENRIREX.TSEffectsGroup>().Count(strike => strike.name == "strikeEffect"));
+
+		// short of the max score the open says that kills are missing; full, it asks the server for the chest
+		Click("OnPressOpenWarBox");
+		Assert.Equal("popup_warbox_notenoughkills_title", Popup());
+		RestartToMenu(account => account.Set("warbox_0", "score", maxScore, false));
+		Click("OnPressOpenWarBox");
+		string answer = Popup();
+		Assert.True(answer != null || SingleSceneSingleton<RewardManager>.Instance.IsShowingRewards);
+		Assert.NotEqual("popup_warbox_notenoughkills_title", answer);
+	}
+
+	[Fact]
+	public void AWantedPlayerSeesHisStreakAndPosterAndTheMenuEndsTheStreakOnceItExpired()
+	{
+		BootToMenu();
+		long expiration;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WantedPlayerExpiration, out expiration);
+		Action<OfflineStubContext, long> wanted = (account, secondsAgo) =>
+		{
+			account.Set("profile", "wanted_streak", 3, false);
+			account.Set("profile", "wanted_bounty", 150, false);
+			account.Set("profile", "wanted_timestamp", TimeHelper.now - secondsAgo * 1000L, false);
+		};
+		RestartToMenu(account => wanted(account, 60));
+		Transform indicator = UnityEngine.Object.FindObjectOfType<BattleWantedView>().transform.Find("wantedIndicator");
+		Assert.True(indicator.gameObject.activeSelf);
+		Assert.Equal("3", indicator.Find("kills").GetComponent<Text>().text);
+		Assert.Equal("150", UnityEngine.Object.FindObjectOfType<WantedPosterObject>().transform.Find("rewardText").GetComponent<Text>().text);
+
+		// the menu asks the server whether the streak ran out: past its expiration, it ends
+		RestartToMenu(account => wanted(account, expiration + 60));
+		Assert.True(EngineLoop.StepUntil(() => !MetaGame.Wanted.WantedStatus.value, 300));
+		Assert.False(UnityEngine.Object.FindObjectOfType<BattleWantedView>().transform.Find("wantedIndicator").gameObject.activeSelf);
+	}
+
 	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
 	static void Click(string name)
 	{
