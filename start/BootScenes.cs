@@ -64,6 +64,10 @@ public static partial class Program
 		HandlerPlaces["BPPopupView.OnPressNotEnoughCurrency"] = "notEnoughCurrencyView.purchaseButtonContainer,notEnoughCurrencyView.extraButtonContainer,closeButtonContainer";
 		IndexedHandlers["BPPopupView.OnPressGDPRFacebook"] = 3;
 		HandlerPlaces["BPPopupView.OnPressGDPRFacebook"] = "gdprFacebookView.buttonsContainer";
+		// A town tier cell's "unlocks at rank" line, which the cell hides (its container) for an unlocked tier; the
+		// particles of a town sign's unlock effect, which the sign sets free when it flies to the battle screen.
+		ContainedFields.Add("TownTierSelectCell.unlocksAtRankText");
+		FieldParts["TownTierSelectEffects.unlockParticlePlay"] = typeof(ParticleSystem);
 		// The team screen's class grid sits in the grid's container (hidden while a class is being placed) within the team
 		// screen's container (hidden while a class's details show); the choice of a slot shows its cells only while it shows.
 		FieldPlaces["TeamSelectViewController.gridContainer"] = "teamSelectContainer";

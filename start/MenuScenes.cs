@@ -20,13 +20,12 @@ public static partial class Program
 	/// GUI_Menu: MenuGUIManager on its canvas, with the root navigation (its root view pushes the next view), the
 	/// main swipe controller over the five main screens (MenuSegment order: casino, team select, play, crew, more; the
 	/// play screen's event battle button with its three ante multipliers) and the other view controllers; the objects
-	/// found by reference ("MatchMakingSearchUI", "TTSELECT_AnimateToPosition").
+	/// found by reference ("MatchMakingSearchUI", and on the battle screen "TTSELECT_AnimateToPosition").
 	/// </summary>
 	static void BuildMenu()
 	{
 		var initializer = Make<SceneInitializer>("SceneInitializer");
 		var searchUI = Make<SceneObjectReference>("MatchMakingSearchUI", null, r => Set(r, "referenceName", "MatchMakingSearchUI"));
-		var townTierAnchor = Make<SceneObjectReference>("TTSELECT_AnimateToPosition", null, r => Set(r, "referenceName", "TTSELECT_AnimateToPosition"));
 
 		GameObject gui = Object("MenuGUIManager");
 		Canvas canvas = UICanvas(gui);
@@ -72,6 +71,8 @@ public static partial class Program
 			Set(v, "eventGameModeViewPrefab", GameModeViewPrefab<EventPlayGameModeView, EventTownSign>("eventGameModeViewPrefab"));
 			Set(v, "eventBattleButton", Make<EventBattleButton>("eventBattleButton", v.transform, b => Sized(b, "multiplierButtons", 3)));
 		});
+		// Where a picked town tier's sign flies to: the battle screen's town sign.
+		Make<SceneObjectReference>("TTSELECT_AnimateToPosition", battlePlayGameView.transform, r => Set(r, "referenceName", "TTSELECT_AnimateToPosition"));
 		// The play screen's strongbox slots (a cell per slot, from the cell prefab), war chest (a strike per point of its
 		// score, up to the max score) and wanted status (the indicator's streak and time left, the poster's bounty).
 		Transform play = screens[(int)MenuSegment.Play].transform;
@@ -113,7 +114,7 @@ public static partial class Program
 			Set(m, "sceneInitializer", initializer);
 		});
 		Fill(gui.GetComponent<MenuGUIManager>());
-		Activate(initializer, searchUI, townTierAnchor, gui.transform);
+		Activate(initializer, searchUI, gui.transform);
 	}
 
 	/// <summary>

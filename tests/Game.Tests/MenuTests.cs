@@ -357,6 +357,37 @@ public class MenuTests
 		Assert.False(UnityEngine.Object.FindObjectOfType<BattleWantedView>().transform.Find("wantedIndicator").gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void ThePickerSelectsAnUnlockedTownTierByHandAndALockedOneNot()
+	{
+		BootToMenu();
+		Func<int> serverTier = () =>
+		{
+			int tier;
+			FoxgloveLoader.Dataset.GetSection("profile").Get("towntier_selected", out tier, 0);
+			return tier;
+		};
+		// the rows run from the highest tier down: the second tier is locked at the first level
+		Click("RankedPlayGameModeView/OnPressTownSign");
+		Click("OnPressSelectTier#1");
+		Assert.Equal((int)TownTiersIdentifier.CopperCreek, serverTier());
+		Click("OnPressBackButton");
+
+		Program.HandleLine("TestResolveMatch");
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<PlayerProfile>.Instance.Level.value == 2, 300));
+		// the rank's reveal: a tap skips it, then it goes on
+		Click("OnPressContinue");
+		Click("OnPressContinue");
+		Click("RankedPlayGameModeView/OnPressTownSign");
+		Click("OnPressSelectTier#1");
+		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.IronMesa, 300));
+		// a pick closes the picker
+		Assert.True(EngineLoop.StepUntil(() => UnityEngine.Object.FindObjectOfType<TownTierSelectViewController>() == null, 300));
+		Click("RankedPlayGameModeView/OnPressTownSign");
+		Click("OnPressSelectTier#2");
+		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.CopperCreek, 300));
+	}
+
 	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
 	static void Click(string name)
 	{
