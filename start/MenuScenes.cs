@@ -110,6 +110,10 @@ public static partial class Program
 				Set(p, "promoteCostTexts", new[] { Add<Text>(cost) });
 				Set(p, "promoteCostTextsOutlines", new[] { Add<NicestOutline>(cost, o => o.Outlines.Add(new NicestOutline.Outline())) });
 			})));
+			// The header's player name; the nickname popup, whose input field passes each edit and its end to the popup.
+			Set(m, "playerStatsViewController", Hidden(Make<PlayerStatsViewController>("playerStatsViewController", gui.transform, p =>
+				Set(p, "playerNameTextCollection", Echo(Add<Text>(Object("playerNameTextCollection", p.transform)))))));
+			Set(m, "editNamePopupPrefab", Prefab<EditNamePopup>("editNamePopupPrefab", NameInput));
 			Set(m, "mainSwipeController", swipe);
 			Set(m, "sceneInitializer", initializer);
 		});
@@ -149,6 +153,15 @@ public static partial class Program
 			Make<GeneralStoreTableViewHandler>("storeTableView", store.transform),
 			Make<BankTableViewHandler>("bankTableView", bank.transform),
 		});
+	}
+
+	/// <summary>A name input popup's field, wired as the popup prefab wires it: each change and the end of an edit go to the popup.</summary>
+	static void NameInput(BaseNameInputPopup popup)
+	{
+		InputField field = Add<InputField>(Object("nickNameInputField", popup.transform));
+		field.onValueChanged.AddPersistentListener(popup.OnInputFieldTextChanged);
+		field.onEndEdit.AddVoidPersistentListener(popup.OnChangeNickNameInput);
+		Set(popup, "nickNameInputField", field);
 	}
 
 	/// <summary>A view that its navigation shows when it pushes it: inactive until then.</summary>

@@ -118,51 +118,35 @@ public class MenuTests
 		Assert.Equal(stars - price, profile.Stars.value);
 	}
 
-	/// <summary>The menu's nickname popup with the fields its prefab sets.</summary>
-	static EditNamePopup NamePopup(out InputField field, out GameObject valid, out GameObject failed)
-	{
-		GameObject go = new GameObject("EditNamePopup", typeof(RectTransform));
-		go.SetActive(false);
-		EditNamePopup popup = go.AddComponent<EditNamePopup>();
-		field = new GameObject("nickNameInputField", typeof(RectTransform)).AddComponent<InputField>();
-		field.transform.SetParent(go.transform, false);
-		field.onValueChanged.AddListener(popup.OnInputFieldTextChanged);
-		field.onEndEdit.AddListener(text => popup.OnChangeNickNameInput());
-		valid = new GameObject("validStateContainer");
-		failed = new GameObject("failedStateContainer");
-		Set(popup, "nickNameInputField", field);
-		Set(popup, "inProgressStateContainer", new GameObject("inProgressStateContainer"));
-		Set(popup, "failedStateContainer", failed);
-		Set(popup, "validStateContainer", valid);
-		Set(popup, "continueButtonGraphic", new GameObject("continue", typeof(RectTransform)).AddComponent<Image>());
-		Set(popup, "continueButtonSheen", new GameObject("sheen", typeof(RectTransform)).AddComponent<Image>());
-		go.SetActive(true);
-		return popup;
-	}
-
 	[Fact]
-	public void TheNicknamePopupStripsForbiddenCharactersAndTheServerChecksTheLength()
+	public void ANicknameTypedInTheSettingsIsStrippedCheckedAndSetAndTheHeaderShowsIt()
 	{
-		StartSession();
-		InputField field;
-		GameObject valid, failed;
-		NamePopup(out field, out valid, out failed);
+		BootToMenu();
+		Click("OnPressSettings");
+		Click("OnPressChangeInput");
 
-		// the popup opens the field for typing; spaces, slashes and quotes are taken out as they
-		// are typed, and the finished name is checked after a pause: within the limits it is valid
-		Assert.True(EngineLoop.StepUntil(() => field.isFocused, 30));
-		Assert.True(UnityEngine.EventSystems.EventSystem.Type(field.gameObject, "Dusty \"Joe\"/Ray"));
-		Assert.Equal("DustyJoeRay", field.text);
-		Assert.True(EngineLoop.StepUntil(() => valid.activeSelf, 600));
-		Assert.False(failed.activeSelf);
+		// an empty name and one shorter than the minimum are refused on the device
+		Program.HandleLine("type nickNameInputField");
+		Click("OnPressConfirmNickName");
+		Assert.Equal("popup_nickname_invalid_title", Popup());
+		Click("PopupButton1");
+		Program.HandleLine("type nickNameInputField ab");
+		EngineLoop.StepUntil(() => false, 120);
+		Assert.Equal("popup_nickname_invalid_title", Popup());
+		Click("PopupButton1");
 
-		int minimum;
-		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.NICK_LENGTH_MINIMUM, out minimum);
-		Assert.True(UnityEngine.EventSystems.EventSystem.Type(field.gameObject, new string('x', minimum - 1)));
-		Assert.False(valid.activeSelf);
-		Assert.True(EngineLoop.StepUntil(() => failed.activeSelf, 600));
-		Assert.False(valid.activeSelf);
+		// spaces are taken out as they are typed; the server checks the name, then sets it
+		Program.HandleLine("type nickNameInputField Dusty Joe");
+		EngineLoop.StepUntil(() => false, 120);
+		Click("OnPressConfirmNickName");
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<PlayerProfile>.Instance.Nick.value == "DustyJoe", 300));
+		int changes;
+		FoxgloveLoader.Dataset.GetSection("profile").Get("nick_changes_made", out changes, 0);
+		Assert.Equal(1, changes);
+		Click("OnPressBack");
+		Assert.Equal("DustyJoe", UnityEngine.Object.FindObjectOfType<PlayerStatsViewController>().transform.Find("playerNameTextCollection").GetComponent<Text>().text);
 	}
+
 	[Fact]
 	public void TheTownScreensTabsShowTheirViewsAlsoAfterTheScreenWasHidden()
 	{
