@@ -36,11 +36,6 @@ public class CasinoPokerCardClaimRequirement : MonoBehaviour {
     }
 
     // Unity Events
-    private void Awake() {
-        // Card images come from a shared pool, so they are returned to it rather than destroyed.
-        PoolManager.AttemptCreatePool<PokerHandCardImage>("CASINO_POKERCARD", pokerHandCardImagePrefab);
-    }
-
     private void OnEnable() {
         this.data.onValueChangeImmediate+=this.OnValueChanged_Data;
     }
@@ -51,6 +46,11 @@ public class CasinoPokerCardClaimRequirement : MonoBehaviour {
 
     // Event Handlers
     private void OnValueChanged_Data(CasinoPokerCardClaimRequirement source, CasinoOfferCellData oldValue, CasinoOfferCellData newValue) {
+        // Card images come from a shared pool, so they are returned to it rather than destroyed.
+        // The pool is made where it is used: the pool manager lives in the scene that was active
+        // when it was made (during the menu's load, the loading screen) and goes with it.
+        PoolManager.AttemptCreatePool<PokerHandCardImage>("CASINO_POKERCARD", pokerHandCardImagePrefab);
+
         // Clear Cached Image Instances
         if(oldValue != null) {
             for( int i=0; i<this.pokerHandImageInstances.Count; i++ ) {

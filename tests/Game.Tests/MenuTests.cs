@@ -372,6 +372,26 @@ public class MenuTests
 		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.CopperCreek, 300));
 	}
 
+	[Fact]
+	public void OnTheNextStartAPairInHandIsTradedInForTheCasinosPairOffer()
+	{
+		BootToMenu();
+		Click("CasinoScreenTab/OnPressButton");
+		Assert.True(EngineLoop.StepUntil(() => MetaGame.CasinoOffers.GetSecondsUntilCasinoOffersEnd() > 0, 3000));
+		// two cards of one value (a card's index is its suit times 13 plus its value)
+		RestartToMenu(account => account.Set("profile", "pokercards_part1", 1 | 1 << 13, false));
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long gold = profile.Gold.value;
+
+		Click("CasinoScreenTab/OnPressButton");
+		Click("OnPress_Claim");
+		PokerHandRewardData pair = DataManager.PokerHandRewardsModel.GetReward(PokerHandRewardsIdentifier.OnePair1);
+		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == gold + pair.value, 300));
+		int cards;
+		FoxgloveLoader.Dataset.GetSection("profile").Get("pokercards_part1", out cards, -1);
+		Assert.Equal(0, cards);
+	}
+
 	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
 	static void Click(string name)
 	{
