@@ -74,7 +74,8 @@ public static partial class Program
 		// Where a picked town tier's sign flies to: the battle screen's town sign.
 		Make<SceneObjectReference>("TTSELECT_AnimateToPosition", battlePlayGameView.transform, r => Set(r, "referenceName", "TTSELECT_AnimateToPosition"));
 		// The play screen's strongbox slots (a cell per slot, from the cell prefab), war chest (a strike per point of its
-		// score, up to the max score) and wanted status (the indicator's streak and time left, the poster's bounty).
+		// score, up to the max score) and wanted status (the indicator's streak and time left, the poster's bounty; the
+		// streak and the bounty show on the console).
 		Transform play = screens[(int)MenuSegment.Play].transform;
 		Make<StrongboxView>("StrongboxView", play);
 		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out int warBoxMaxScore);
@@ -86,7 +87,7 @@ public static partial class Program
 			{
 				container = indicator,
 				kills = Echo(Add<Text>(Object("kills", indicator.transform))),
-				timeLeft = Echo(Add<Text>(Object("timeLeft", indicator.transform))),
+				timeLeft = Add<Text>(Object("timeLeft", indicator.transform)),
 			});
 			Set(w, "wantedPosterPrefab", Prefab<WantedPosterObject>("wantedPosterPrefab", p => Set(p, "rewardText", Echo(Add<Text>(Object("rewardText", p.transform))))));
 		});

@@ -359,17 +359,19 @@ public class MenuTests
 
 		Program.HandleLine("TestResolveMatch");
 		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<PlayerProfile>.Instance.Level.value == 2, 300));
-		// the rank's reveal: a tap skips it, then it goes on
+		// the rank's reveal (a tap skips it); the picker then shows the tier the new rank unlocked and picks it
 		Click("OnPressContinue");
 		Click("OnPressContinue");
 		Click("RankedPlayGameModeView/OnPressTownSign");
-		Click("OnPressSelectTier#1");
 		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.IronMesa, 300));
-		// a pick closes the picker
-		Assert.True(EngineLoop.StepUntil(() => UnityEngine.Object.FindObjectOfType<TownTierSelectViewController>() == null, 300));
-		Click("RankedPlayGameModeView/OnPressTownSign");
-		Click("OnPressSelectTier#2");
-		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.CopperCreek, 300));
+		foreach (TownTiersIdentifier tier in new[] { TownTiersIdentifier.CopperCreek, TownTiersIdentifier.IronMesa })
+		{
+			// a pick closes the picker
+			Assert.True(EngineLoop.StepUntil(() => UnityEngine.Object.FindObjectOfType<TownTierSelectViewController>() == null, 300));
+			Click("RankedPlayGameModeView/OnPressTownSign");
+			Click(tier == TownTiersIdentifier.IronMesa ? "OnPressSelectTier#1" : "OnPressSelectTier#2");
+			Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)tier, 300));
+		}
 	}
 
 	[Fact]
