@@ -37,13 +37,13 @@ public static partial class Program
 		ButtonHandlers["HUDViewController.pauseButton"] = "OnPressMenu";
 		// Buttons that sit in the objects their views show only when the press can act: a class cell's choose and details
 		// buttons while its class is previewed, a gear slot's remove button, a complete poker hand's claim button, the
-		// war chest's open button, the search's cancel button, the friendly match's host and lobby buttons, a warrant's
-		// replace and info buttons on a warrant (not on an empty place).
+		// search's cancel button, the friendly match's host and lobby buttons, a warrant's replace and info buttons on a
+		// warrant (not on an empty place). (The war chest's open button is the cell itself: pressed before the chest is
+		// full, it says how many kills are missing.)
 		HandlerPlaces["ClassGridViewCell.OnPressTeamSelectChoose"] = "teamSelectButtonContainer";
 		HandlerPlaces["ClassGridViewCell.OnPressTeamSelectLoadout"] = "teamSelectButtonContainer";
 		HandlerPlaces["GearSlotViewSubCell.OnPressRemoveCell"] = "removeButton";
 		HandlerPlaces["CasinoPokerCardClaimRequirement.OnPress_Claim"] = "enabledClaimButton";
-		HandlerPlaces["WarChestCell.OnPressOpenWarBox"] = "buttonContainer";
 		HandlerPlaces["SearchingViewController.OnPressCancelSearch"] = "cancelButtonObject";
 		HandlerPlaces["FriendlyMatchViewController.OnPressHostMatch"] = "hostGameButtonContainer";
 		HandlerPlaces["CreateJoinViewController.OnPressStartGame"] = "startGameHostButton";
@@ -58,6 +58,16 @@ public static partial class Program
 		IndexedHandlers["BattlePlayGameView.OnPressMultiplierbutton"] = 3;
 		HandlerPlaces["BattlePlayGameView.OnPressMultiplierbutton"] = "eventBattleButton";
 		IndexedHandlers["PlayerChooseNextClassView.OnPressClassCell"] = 2;
+		// The custom popups' buttons: the not-enough-currency prompt's purchase, extra and close buttons, each in its
+		// container, and the Facebook privacy prompt's privacy policy, accept and close buttons.
+		IndexedHandlers["BPPopupView.OnPressNotEnoughCurrency"] = 3;
+		HandlerPlaces["BPPopupView.OnPressNotEnoughCurrency"] = "notEnoughCurrencyView.purchaseButtonContainer,notEnoughCurrencyView.extraButtonContainer,closeButtonContainer";
+		IndexedHandlers["BPPopupView.OnPressGDPRFacebook"] = 3;
+		HandlerPlaces["BPPopupView.OnPressGDPRFacebook"] = "gdprFacebookView.buttonsContainer";
+		// A town tier cell's "unlocks at rank" line, which the cell hides (its container) for an unlocked tier; the
+		// particles of a town sign's unlock effect, which the sign sets free when it flies to the battle screen.
+		ContainedFields.Add("TownTierSelectCell.unlocksAtRankText");
+		FieldParts["TownTierSelectEffects.unlockParticlePlay"] = typeof(ParticleSystem);
 		// The team screen's class grid sits in the grid's container (hidden while a class is being placed) within the team
 		// screen's container (hidden while a class's details show); the choice of a slot shows its cells only while it shows.
 		FieldPlaces["TeamSelectViewController.gridContainer"] = "teamSelectContainer";

@@ -20,13 +20,12 @@ public static partial class Program
 	/// GUI_Menu: MenuGUIManager on its canvas, with the root navigation (its root view pushes the next view), the
 	/// main swipe controller over the five main screens (MenuSegment order: casino, team select, play, crew, more; the
 	/// play screen's event battle button with its three ante multipliers) and the other view controllers; the objects
-	/// found by reference ("MatchMakingSearchUI", "TTSELECT_AnimateToPosition").
+	/// found by reference ("MatchMakingSearchUI", and on the battle screen "TTSELECT_AnimateToPosition").
 	/// </summary>
 	static void BuildMenu()
 	{
 		var initializer = Make<SceneInitializer>("SceneInitializer");
 		var searchUI = Make<SceneObjectReference>("MatchMakingSearchUI", null, r => Set(r, "referenceName", "MatchMakingSearchUI"));
-		var townTierAnchor = Make<SceneObjectReference>("TTSELECT_AnimateToPosition", null, r => Set(r, "referenceName", "TTSELECT_AnimateToPosition"));
 
 		GameObject gui = Object("MenuGUIManager");
 		Canvas canvas = UICanvas(gui);
@@ -72,6 +71,26 @@ public static partial class Program
 			Set(v, "eventGameModeViewPrefab", GameModeViewPrefab<EventPlayGameModeView, EventTownSign>("eventGameModeViewPrefab"));
 			Set(v, "eventBattleButton", Make<EventBattleButton>("eventBattleButton", v.transform, b => Sized(b, "multiplierButtons", 3)));
 		});
+		// Where a picked town tier's sign flies to: the battle screen's town sign.
+		Make<SceneObjectReference>("TTSELECT_AnimateToPosition", battlePlayGameView.transform, r => Set(r, "referenceName", "TTSELECT_AnimateToPosition"));
+		// The play screen's strongbox slots (a cell per slot, from the cell prefab), war chest (a strike per point of its
+		// score, up to the max score) and wanted status (the indicator's streak and time left, the poster's bounty; the
+		// streak and the bounty show on the console).
+		Transform play = screens[(int)MenuSegment.Play].transform;
+		Make<StrongboxView>("StrongboxView", play);
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out int warBoxMaxScore);
+		Make<WarChestCell>("WarChestCell", play, c => Sized(c, "allStrikes", warBoxMaxScore));
+		Make<BattleWantedView>("BattleWantedView", play, w =>
+		{
+			GameObject indicator = Object("wantedIndicator", w.transform);
+			Set(w, "wantedIndicator", new BattleWantedView.WantedIndicator
+			{
+				container = indicator,
+				kills = Echo(Add<Text>(Object("kills", indicator.transform))),
+				timeLeft = Add<Text>(Object("timeLeft", indicator.transform)),
+			});
+			Set(w, "wantedPosterPrefab", Prefab<WantedPosterObject>("wantedPosterPrefab", p => Set(p, "rewardText", Echo(Add<Text>(Object("rewardText", p.transform))))));
+		});
 
 		Add<MenuGUIManager>(gui, m =>
 		{
@@ -101,11 +120,15 @@ public static partial class Program
 						Set(s, "canvasGroup", Add<CanvasGroup>(s.gameObject, g => g.interactable = g.blocksRaycasts = false))))));
 				Make<LobbyGridView>("LobbyGridView", c.transform, g => Set(g, "lobbyPlayerCell", Prefab<LobbyPlayerCell>("lobbyPlayerCell")));
 			})));
+			// The header's player name; the nickname popup, whose input field passes each edit and its end to the popup.
+			Set(m, "playerStatsViewController", Hidden(Make<PlayerStatsViewController>("playerStatsViewController", gui.transform, p =>
+				Set(p, "playerNameTextCollection", Echo(Add<Text>(Object("playerNameTextCollection", p.transform)))))));
+			Set(m, "editNamePopupPrefab", Prefab<EditNamePopup>("editNamePopupPrefab", NameInput));
 			Set(m, "mainSwipeController", swipe);
 			Set(m, "sceneInitializer", initializer);
 		});
 		Fill(gui.GetComponent<MenuGUIManager>());
-		Activate(initializer, searchUI, townTierAnchor, gui.transform);
+		Activate(initializer, searchUI, gui.transform);
 	}
 
 	/// <summary>
@@ -140,6 +163,15 @@ public static partial class Program
 			Make<GeneralStoreTableViewHandler>("storeTableView", store.transform),
 			Make<BankTableViewHandler>("bankTableView", bank.transform),
 		});
+	}
+
+	/// <summary>A name input popup's field, wired as the popup prefab wires it: each change and the end of an edit go to the popup.</summary>
+	static void NameInput(BaseNameInputPopup popup)
+	{
+		InputField field = Add<InputField>(Object("nickNameInputField", popup.transform));
+		field.onValueChanged.AddPersistentListener(popup.OnInputFieldTextChanged);
+		field.onEndEdit.AddVoidPersistentListener(popup.OnChangeNickNameInput);
+		Set(popup, "nickNameInputField", field);
 	}
 
 	/// <summary>A view that its navigation shows when it pushes it: inactive until then.</summary>

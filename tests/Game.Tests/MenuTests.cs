@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Brameren;
 using UnityEngine;
 using UnityEngine.UI;
@@ -135,51 +136,35 @@ public class MenuTests
 		Assert.Equal(stars - price, profile.Stars.value);
 	}
 
-	/// <summary>The menu's nickname popup with the fields its prefab sets.</summary>
-	static EditNamePopup NamePopup(out InputField field, out GameObject valid, out GameObject failed)
-	{
-		GameObject go = new GameObject("EditNamePopup", typeof(RectTransform));
-		go.SetActive(false);
-		EditNamePopup popup = go.AddComponent<EditNamePopup>();
-		field = new GameObject("nickNameInputField", typeof(RectTransform)).AddComponent<InputField>();
-		field.transform.SetParent(go.transform, false);
-		field.onValueChanged.AddListener(popup.OnInputFieldTextChanged);
-		field.onEndEdit.AddListener(text => popup.OnChangeNickNameInput());
-		valid = new GameObject("validStateContainer");
-		failed = new GameObject("failedStateContainer");
-		Set(popup, "nickNameInputField", field);
-		Set(popup, "inProgressStateContainer", new GameObject("inProgressStateContainer"));
-		Set(popup, "failedStateContainer", failed);
-		Set(popup, "validStateContainer", valid);
-		Set(popup, "continueButtonGraphic", new GameObject("continue", typeof(RectTransform)).AddComponent<Image>());
-		Set(popup, "continueButtonSheen", new GameObject("sheen", typeof(RectTransform)).AddComponent<Image>());
-		go.SetActive(true);
-		return popup;
-	}
-
 	[Fact]
-	public void TheNicknamePopupStripsForbiddenCharactersAndTheServerChecksTheLength()
+	public void ANicknameTypedInTheSettingsIsStrippedCheckedAndSetAndTheHeaderShowsIt()
 	{
-		StartSession();
-		InputField field;
-		GameObject valid, failed;
-		NamePopup(out field, out valid, out failed);
+		BootToMenu();
+		Click("OnPressSettings");
+		Click("OnPressChangeInput");
 
-		// the popup opens the field for typing; spaces, slashes and quotes are taken out as they
-		// are typed, and the finished name is checked after a pause: within the limits it is valid
-		Assert.True(EngineLoop.StepUntil(() => field.isFocused, 30));
-		Assert.True(UnityEngine.EventSystems.EventSystem.Type(field.gameObject, "Dusty \"Joe\"/Ray"));
-		Assert.Equal("DustyJoeRay", field.text);
-		Assert.True(EngineLoop.StepUntil(() => valid.activeSelf, 600));
-		Assert.False(failed.activeSelf);
+		// an empty name and one shorter than the minimum are refused on the device
+		Program.HandleLine("type nickNameInputField");
+		Click("OnPressConfirmNickName");
+		Assert.Equal("popup_nickname_invalid_title", Popup());
+		Click("PopupButton1");
+		Program.HandleLine("type nickNameInputField ab");
+		EngineLoop.StepUntil(() => false, 120);
+		Assert.Equal("popup_nickname_invalid_title", Popup());
+		Click("PopupButton1");
 
-		int minimum;
-		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.NICK_LENGTH_MINIMUM, out minimum);
-		Assert.True(UnityEngine.EventSystems.EventSystem.Type(field.gameObject, new string('x', minimum - 1)));
-		Assert.False(valid.activeSelf);
-		Assert.True(EngineLoop.StepUntil(() => failed.activeSelf, 600));
-		Assert.False(valid.activeSelf);
+		// spaces are taken out as they are typed; the server checks the name, then sets it
+		Program.HandleLine("type nickNameInputField Dusty Joe");
+		EngineLoop.StepUntil(() => false, 120);
+		Click("OnPressConfirmNickName");
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<PlayerProfile>.Instance.Nick.value == "DustyJoe", 300));
+		int changes;
+		FoxgloveLoader.Dataset.GetSection("profile").Get("nick_changes_made", out changes, 0);
+		Assert.Equal(1, changes);
+		Click("OnPressBack");
+		Assert.Equal("DustyJoe", UnityEngine.Object.FindObjectOfType<PlayerStatsViewController>().transform.Find("playerNameTextCollection").GetComponent<Text>().text);
 	}
+
 	[Fact]
 	public void TheTownScreensTabsShowTheirViewsAlsoAfterTheScreenWasHidden()
 	{
@@ -268,5 +253,181 @@ public class MenuTests
 		menu.Finish(menu.received[2]);
 		Assert.False(events.IsCurrentOrUpcomingEvent(MenuViewEventType.Promo));
 		Assert.Equal(3, menu.received.Count);
+	}
+
+	[Fact]
+	public void TooLittleGoldForAMatchIsBoughtWithStarsFromThePromptAndTheMatchStarts()
+	{
+		BootToMenu();
+		RestartToMenu(account =>
+		{
+			account.Set("profile", "gold", 0L, false);
+			account.Set("profile", "stars", 1L, false);
+		});
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long ante = DataManager.MatchAnteModel.GetMatchAnte(DataManager.TownTiersModel.GetMatchAnteForId(profile.TownTierSelected.value));
+
+		Click("OnPressStartGame");
+		Assert.Equal("popup_notenoughgold_title", Popup());
+		Click("closeButtonContainer/OnPressNotEnoughCurrency");
+		Assert.Null(Popup());
+
+		// the missing gold for a star
+		Click("OnPressStartGame");
+		Click("purchaseButtonContainer/OnPressNotEnoughCurrency");
+		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == ante, 300));
+		Assert.Equal(1 - DataManager.SettingsModel.GetStarsToBuyGoldAmount(ante), profile.Stars.value);
+		Assert.Null(Popup());
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<IngameGUIManager>.Exists, 10000));
+	}
+
+	[Fact]
+	public void OnThePlayScreenOneChestCountsDownAtATimeAndOpensEarlyOnlyForEnoughStars()
+	{
+		BootToMenu();
+		Program.HandleLine("StrongboxGive");
+		Program.HandleLine("StrongboxGive");
+		List<StrongboxSlotData> slots = MetaGame.StrongBox.SlotData;
+		Assert.True(EngineLoop.StepUntil(() => slots[1].state == SlotState.Idle, 300));
+
+		Click("OnPressChestButton#1");
+		Assert.Equal(SlotState.Countdown, slots[0].state);
+		Click("OnPressChestButton#2");
+		Assert.Equal("popup_strongbox_otheropening_title", Popup());
+		Assert.Equal(SlotState.Idle, slots[1].state);
+		Click("PopupButton1");
+
+		// opened early, the skip costs more stars than a new player has: the stars offer shows and the chest stays shut
+		Click("OnPressChestButton#1");
+		Assert.Equal("popup_notenoughstars_title", Popup());
+		Click("closeButtonContainer/OnPressNotEnoughCurrency");
+		Assert.Null(Popup());
+		Assert.Equal(SlotState.Countdown, slots[0].state);
+
+		// once its time is up it opens for free into its rewards
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long gold = profile.Gold.value, stars = profile.Stars.value;
+		Wait(DataManager.StrongboxModel.GetSecondsToOpen(StrongboxIdentifier.Wooden));
+		Click("OnPressChestButton#1");
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<RewardManager>.Instance.IsShowingRewards, 300));
+		Assert.Equal(SlotState.Empty, slots[0].state);
+		Assert.True(profile.Gold.value > gold);
+		Assert.Equal(stars, profile.Stars.value);
+	}
+
+	[Fact]
+	public void TheWarChestShowsItsScoreAndOpensOnlyOnceFull()
+	{
+		BootToMenu();
+		int maxScore;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WarBox_MaxScore, out maxScore);
+		RestartToMenu(account => account.Set("warbox_0", "score", maxScore - 1, false));
+		WarChestCell cell = UnityEngine.Object.FindObjectOfType<WarChestCell>();
+		Assert.Equal(maxScore - 1, cell.GetComponentsInChildren<FENRIREX.TSEffectsGroup>().Count(strike => strike.name == "strikeEffect"));
+
+		// short of the max score the open says that kills are missing; full, the server opens the chest and its
+		// cooldown starts
+		Click("OnPressOpenWarBox");
+		Assert.Equal("popup_warbox_notenoughkills_title", Popup());
+		RestartToMenu(account => account.Set("warbox_0", "score", maxScore, false));
+		long gold = PlayerProfile.Instance.Gold.value;
+		Click("OnPressOpenWarBox");
+		Assert.NotEqual("popup_warbox_notenoughkills_title", Popup());
+		Assert.True(EngineLoop.StepUntil(() => MetaGame.WarBox.GetCurrentCooldownTimeLeft() > 0, 300));
+		Assert.True(PlayerProfile.Instance.Gold.value > gold);
+	}
+
+	[Fact]
+	public void AWantedPlayerSeesHisStreakAndPosterAndTheMenuEndsTheStreakOnceItExpired()
+	{
+		BootToMenu();
+		long expiration;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.WantedPlayerExpiration, out expiration);
+		Action<OfflineStubContext, long> wanted = (account, secondsAgo) =>
+		{
+			account.Set("profile", "wanted_streak", 3, false);
+			account.Set("profile", "wanted_bounty", 150, false);
+			account.Set("profile", "wanted_timestamp", TimeHelper.now - secondsAgo * 1000L, false);
+		};
+		RestartToMenu(account => wanted(account, 60));
+		Transform indicator = UnityEngine.Object.FindObjectOfType<BattleWantedView>().transform.Find("wantedIndicator");
+		Assert.True(indicator.gameObject.activeSelf);
+		Assert.Equal("3", indicator.Find("kills").GetComponent<Text>().text);
+		Assert.Equal("150", UnityEngine.Object.FindObjectOfType<WantedPosterObject>().transform.Find("rewardText").GetComponent<Text>().text);
+
+		// the menu asks the server whether the streak ran out: past its expiration, it ends
+		RestartToMenu(account => wanted(account, expiration + 60));
+		Assert.True(EngineLoop.StepUntil(() => !MetaGame.Wanted.WantedStatus.value, 300));
+		Assert.False(UnityEngine.Object.FindObjectOfType<BattleWantedView>().transform.Find("wantedIndicator").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ThePickerSelectsAnUnlockedTownTierByHandAndALockedOneNot()
+	{
+		BootToMenu();
+		Func<int> serverTier = () =>
+		{
+			int tier;
+			FoxgloveLoader.Dataset.GetSection("profile").Get("towntier_selected", out tier, 0);
+			return tier;
+		};
+		// the rows run from the highest tier down: the second tier is locked at the first level
+		Click("RankedPlayGameModeView/OnPressTownSign");
+		Click("OnPressSelectTier#1");
+		Assert.Equal((int)TownTiersIdentifier.CopperCreek, serverTier());
+		Click("OnPressBackButton");
+
+		Program.HandleLine("TestResolveMatch");
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<PlayerProfile>.Instance.Level.value == 2, 300));
+		// the rank's reveal (a tap skips it); the picker then shows the tier the new rank unlocked and picks it
+		Click("OnPressContinue");
+		Click("OnPressContinue");
+		Click("RankedPlayGameModeView/OnPressTownSign");
+		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.IronMesa, 300));
+		foreach (TownTiersIdentifier tier in new[] { TownTiersIdentifier.CopperCreek, TownTiersIdentifier.IronMesa })
+		{
+			// a pick closes the picker
+			Assert.True(EngineLoop.StepUntil(() => UnityEngine.Object.FindObjectOfType<TownTierSelectViewController>() == null, 300));
+			Click("RankedPlayGameModeView/OnPressTownSign");
+			Click(tier == TownTiersIdentifier.IronMesa ? "OnPressSelectTier#1" : "OnPressSelectTier#2");
+			Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)tier, 300));
+		}
+	}
+
+	[Fact]
+	public void OnTheNextStartAPairInHandIsTradedInForTheCasinosPairOffer()
+	{
+		BootToMenu();
+		Click("CasinoScreenTab/OnPressButton");
+		Assert.True(EngineLoop.StepUntil(() => MetaGame.CasinoOffers.GetSecondsUntilCasinoOffersEnd() > 0, 3000));
+		// two cards of one value (a card's index is its suit times 13 plus its value)
+		RestartToMenu(account => account.Set("profile", "pokercards_part1", 1 | 1 << 13, false));
+		PlayerProfile profile = SingleSceneSingleton<PlayerProfile>.Instance;
+		long gold = profile.Gold.value;
+
+		Click("CasinoScreenTab/OnPressButton");
+		Click("OnPress_Claim");
+		PokerHandRewardData pair = DataManager.PokerHandRewardsModel.GetReward(PokerHandRewardsIdentifier.OnePair1);
+		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == gold + pair.value, 300));
+		int cards;
+		FoxgloveLoader.Dataset.GetSection("profile").Get("pokercards_part1", out cards, -1);
+		Assert.Equal(0, cards);
+	}
+
+	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
+	static void Click(string name)
+	{
+		string button = name.Split('/').Last().Split('#')[0];
+		EngineLoop.StepUntil(() => UnityEngine.EventSystems.EventSystem.PressableObjects().Exists(go => go.name == button), 300);
+		Program.HandleLine("click " + name);
+		EngineLoop.StepUntil(() => false, 30);
+	}
+
+	/// <summary>The title of the popup on screen, once it is there (null when none is).</summary>
+	static string Popup()
+	{
+		EngineLoop.StepUntil(() => false, 30);
+		BPPopupView view = UnityEngine.Object.FindObjectOfType<BPPopupView>();
+		return view == null ? null : view.transform.Find("Title").GetComponent<Text>().text;
 	}
 }
