@@ -77,6 +77,7 @@ public static partial class Program
 		RegisterGuiScenes();
 		RegisterMenuScenes();
 		RegisterGameScenes();
+		RegisterTutorialPrefabs();
 	}
 
 	/// <summary>

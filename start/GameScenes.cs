@@ -37,7 +37,7 @@ public static partial class Program
 	/// player controller, the visual referencers (the bomber's move visualizer is the mine-laying one),
 	/// and GameSimulation with its phases in the order the code's constraints allow (the scene initializer completes
 	/// after the spawn phase, before the phase that waits for the switch to finish; the victory check jumps back to
-	/// the new turn).
+	/// the new turn; the tutorial's phases sync no acts: its one player's act goes straight to the calculation).
 	/// </summary>
 	static void BuildMatch(SceneGroupTemplate template, bool isTutorial)
 	{
@@ -105,7 +105,6 @@ public static partial class Program
 			AddPhase<StartRoundPhase>();
 			var newTurn = AddPhase<StartTurnPhase>();
 			AddPhase<ActionPhase_Tutorial>();
-			AddPhase<SyncActionsPhase>();
 			AddPhase<CalculationPhase_Tutorial>();
 			AddPhase<ResolvePhase_Tutorial>();
 			AddPhase<CheckEndOfTurnGameVictoryPhase>(p => Set(p, "jumpToNewTurnPhase", newTurn));
@@ -122,7 +121,7 @@ public static partial class Program
 		roots.Add(simulation);
 		roots.Add(board);
 		if (isTutorial)
-			roots.Add(Make<TutorialTextStepManager>("TutorialTextStepManager"));
+			roots.Add(TutorialSteps());
 		Activate(roots.ToArray());
 	}
 

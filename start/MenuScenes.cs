@@ -19,8 +19,9 @@ public static partial class Program
 	/// <summary>
 	/// GUI_Menu: MenuGUIManager on its canvas, with the root navigation (its root view pushes the next view), the
 	/// main swipe controller over the five main screens (MenuSegment order: casino, team select, play, crew, more; the
-	/// play screen's event battle button with its three ante multipliers) and the other view controllers; the objects
-	/// found by reference ("MatchMakingSearchUI", "TTSELECT_AnimateToPosition").
+	/// play screen's event battle button with its three ante multipliers and strongbox slots) and the other view
+	/// controllers; the objects found by reference ("MatchMakingSearchUI", "TTSELECT_AnimateToPosition"); the
+	/// tutorial's step manager.
 	/// </summary>
 	static void BuildMenu()
 	{
@@ -73,6 +74,7 @@ public static partial class Program
 			Set(v, "eventBattleButton", Make<EventBattleButton>("eventBattleButton", v.transform, b => Sized(b, "multiplierButtons", 3)));
 		});
 
+		Make<StrongboxView>("StrongboxView", screens[(int)MenuSegment.Play].transform);
 		Add<MenuGUIManager>(gui, m =>
 		{
 			Set(m, "rootNavController", rootNav);
@@ -96,7 +98,7 @@ public static partial class Program
 			Set(m, "sceneInitializer", initializer);
 		});
 		Fill(gui.GetComponent<MenuGUIManager>());
-		Activate(initializer, searchUI, townTierAnchor, gui.transform);
+		Activate(initializer, searchUI, townTierAnchor, gui.transform, TutorialSteps());
 	}
 
 	/// <summary>

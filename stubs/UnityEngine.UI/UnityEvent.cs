@@ -83,13 +83,22 @@ namespace UnityEngine.Events
 		}
 	}
 
-	/// <summary>An event with one argument.</summary>
+	/// <summary>An event with one argument; the listeners a file wires take none.</summary>
 	[Serializable]
 	public class UnityEvent<T0>
 	{
 		private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
+		[SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+
+		/// <summary>Wires a parameterless <paramref name="call"/> (a method of an engine object) as a scene or prefab file
+		/// holds it.</summary>
+		public void AddPersistentListener(UnityAction call)
+		{
+			m_PersistentCalls.Add(new PersistentCall { m_Target = (UnityEngine.Object)call.Target, m_MethodName = call.Method.Name });
+		}
 
 		/// <summary>Removes every listener equal to <paramref name="call"/> (same method on the same target).</summary>
 		public void RemoveListener(UnityAction<T0> call) { listeners.RemoveAll(l => l.Equals(call)); }
@@ -99,6 +108,8 @@ namespace UnityEngine.Events
 		/// <summary>Calls the listeners added so far; a listener added or removed during the call takes effect next time.</summary>
 		public void Invoke(T0 arg0)
 		{
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
+				call.Invoke();
 			foreach (UnityAction<T0> listener in listeners.ToArray())
 				listener(arg0);
 		}

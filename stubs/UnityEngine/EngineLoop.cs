@@ -80,12 +80,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A fresh world: destroys every object (OnDisable/OnDestroy run), unloads all scenes, forgets the scene builders,
-		/// saves and forgets PlayerPrefs, lifts the touch screen's finger and sets the clock back to zero.
+		/// A fresh world: destroys every object (OnDisable/OnDestroy run), unloads all scenes, forgets the scene and prefab
+		/// builders, saves and forgets PlayerPrefs, lifts the touch screen's finger and sets the clock back to zero.
 		/// </summary>
 		public static void Reset()
 		{
 			SceneManagement.SceneManager.Reset();
+			Resources.builders.Clear();
 			World.ProcessDestroys();
 			World.Clear();
 			CoroutineRunner.Clear();
@@ -100,5 +101,8 @@ namespace UnityEngine
 
 		/// <summary>The builder that creates the scene's root objects when a scene of that name loads.</summary>
 		public static void RegisterScene(string name, Action build) { SceneManagement.SceneManager.builders[name] = build; }
+
+		/// <summary>The builder that makes the prefab Resources.Load finds at that path (an object in no scene that stays asleep).</summary>
+		public static void RegisterPrefab(string path, Func<GameObject> build) { Resources.builders[path] = build; }
 	}
 }

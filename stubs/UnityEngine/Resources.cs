@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine (Unity is the host and is not rebuilt): Resources, reading the Resources folder beside the
 // assembly (each part's Resources folder is copied there). "a/b" is the file Resources/a/b.* : a TextAsset for a text
-// or data file, a ScriptableObject from b.json (its serialized fields). Anything else (prefabs, sprites) is not there.
+// or data file, a ScriptableObject from b.json (its serialized fields), a prefab (a GameObject or one of its components)
+// from the builder the host registered for the path (EngineLoop.RegisterPrefab; the prefab files are not in the tree).
+// Anything else (sprites) is not there.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,6 +14,10 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		/// <summary>The prefab builders by path, and the prefab each made (made again once it is destroyed).</summary>
+		internal static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
+		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
 		/// <summary>The file for a resource path, whatever its extension, or null.</summary>
 		static string FindFile(string path)
@@ -37,6 +44,14 @@ namespace UnityEngine
 				JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so);
 				so.name = Path.GetFileName(path);
 				return so;
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				if (!builders.TryGetValue(path, out Func<GameObject> build))
+					return null;
+				if (!prefabs.TryGetValue(path, out GameObject prefab) || prefab == null)
+					prefabs[path] = prefab = build();
+				return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
 			}
 			if (!type.IsAssignableFrom(typeof(TextAsset)))
 				return null;
