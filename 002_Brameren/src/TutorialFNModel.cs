@@ -277,12 +277,13 @@ public class TutorialFNModel : BaseFoxgloveNetworkModel
 
 
     /// <summary>
-    /// Console command: marks the tutorial complete on the server, then reloads into the Menu scene
-    /// once any reply comes back.
+    /// Console command: ends the running chapter, marks the tutorial complete on the server, then
+    /// reloads into the Menu scene once any reply comes back.
     /// </summary>
     [CommandHandler(Name = "TutorialSkip")]
     void TutorialSkip()
     {
+        Singleton<TutorialStepMessenger>.Instance.ForceStopTutorial();
         TutorialCompleted.value = true;
         UserData.Execute("tutorial force completed", delegate (Json json) 
         {

@@ -108,16 +108,7 @@ public class TutorialStepMessenger : Singleton<TutorialStepMessenger>
 			// IsInTutorial may still read the old chapter.
 			CurrentChapter = chapterIdentifier;
 			currentStep = new TutorialStep(DataManager.TutorialChaptersModel.GetFirstStep(chapterIdentifier));
-			// A first step of None is a chapter without steps: it ends at once, as a nextStep of
-			// None ends one in NextStep.
-			if (currentStep.tutorialStepsIdentifier != TutorialStepsIdentifier.None)
-			{
-				StartStep(currentStep);
-			}
-			else
-			{
-				LoadChapter(DataManager.TutorialChaptersModel.GetNextChapter(CurrentChapter), null);
-			}
+			StartStep(currentStep);
 
 			if (callback != null)
 			{

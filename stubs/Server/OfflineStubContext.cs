@@ -398,7 +398,9 @@ public class OfflineStubContext : StubContext
 	/// Pays out the started match: the ante's payout for the end position plus the bounty, holdup
 	/// and swindle gold the match reports; XP from the EarningsXP settings with the level that
 	/// follows from it, or in a game event match instead the fame ante's payout for the end
-	/// position as the event's fame; a strongbox for the positions StrongboxEarnedOnPosition lists.
+	/// position as the event's fame; a strongbox for the positions StrongboxEarnedOnPosition lists
+	/// (until the tutorial is completed, the Tutorial box), whose class cards are for the class the
+	/// player won it with.
 	/// </summary>
 	void ResolveMatch()
 	{
@@ -441,8 +443,8 @@ public class OfflineStubContext : StubContext
 			StrongboxRewardsIdentifier[] boxes = DataManager.SettingsModel.GetStoreStrongboxRewardsForRank(GetInt(PROFILE, "level"));
 			if (boxes != null && boxes.Length > 0)
 			{
-				StrongboxIdentifier box = DataManager.StrongboxRewardsModel.GetStrongboxIdentifierFromId(boxes[random.Next(boxes.Length)]);
-				if (GiveStrongbox(box, (int)matchTier, false))
+				StrongboxIdentifier box = GetInt(PROFILE, "tutorial_completed") == 1 ? DataManager.StrongboxRewardsModel.GetStrongboxIdentifierFromId(boxes[random.Next(boxes.Length)]) : StrongboxIdentifier.Tutorial;
+				if (GiveStrongbox(box, (int)matchTier, false, ReqInt("classIdentifier", 0)))
 				{
 					Send("chest_index", (int)box);
 				}
@@ -593,10 +595,11 @@ public class OfflineStubContext : StubContext
 	}
 
 	/// <summary>
-	/// Puts the box into the first free slot; with every slot taken it answers CHEST_SLOTS_FULL
-	/// when asked to.
+	/// Puts the box into the first free slot (ready to open when its STRONGBOX row has no
+	/// countdown, with the class its cards are for if it has one); with every slot taken it
+	/// answers CHEST_SLOTS_FULL when asked to.
 	/// </summary>
-	bool GiveStrongbox(StrongboxIdentifier box, int tier, bool reportFull)
+	bool GiveStrongbox(StrongboxIdentifier box, int tier, bool reportFull, int classIndex = 0)
 	{
 		for (int slot = 0; slot < STRONGBOX_SLOTS; slot++)
 		{
@@ -607,9 +610,13 @@ public class OfflineStubContext : StubContext
 			}
 			Set(section, "chest_index", (int)box);
 			Set(section, "tier_index", tier);
-			Set(section, "status", (int)SlotState.Idle);
+			Set(section, "status", (int)(DataManager.StrongboxModel.GetSecondsToOpen(box) == 0 ? SlotState.Ready : SlotState.Idle));
 			Set(section, "countdown_started_timestamp", 0L);
 			Set(section, "wanted_multiplier", "1");
+			if (classIndex != 0)
+			{
+				Set(section, "class_index", classIndex);
+			}
 			return true;
 		}
 		if (reportFull)
@@ -670,7 +677,7 @@ public class OfflineStubContext : StubContext
 		{
 			return;
 		}
-		Send("CHEST_REWARDS", RewardsJson(StrongboxRewards(box, GetInt(section, "tier_index"))));
+		Send("CHEST_REWARDS", RewardsJson(StrongboxRewards(box, GetInt(section, "tier_index"), GetInt(section, "class_index"))));
 		Send("strongboxIdentifier", (int)box);
 		Send("wantedMultiplier", GetStr(section, "wanted_multiplier"));
 		DeleteSection(section);
@@ -686,10 +693,10 @@ public class OfflineStubContext : StubContext
 
 	/// <summary>
 	/// Grants the guaranteed rewards of the box's STRONGBOX REWARDS row (the one for the tier
-	/// where there is one), each a random amount in its range; cards go to a random unlocked
-	/// class.
+	/// where there is one), each a random amount in its range; cards go to the class given, else
+	/// to a random unlocked class.
 	/// </summary>
-	List<Dictionary<string, object>> StrongboxRewards(StrongboxIdentifier box, int tier)
+	List<Dictionary<string, object>> StrongboxRewards(StrongboxIdentifier box, int tier, int classIndex = 0)
 	{
 		List<Dictionary<string, object>> rewards = new List<Dictionary<string, object>>();
 		StrongboxRewardsIdentifier row = default(StrongboxRewardsIdentifier);
@@ -713,6 +720,10 @@ public class OfflineStubContext : StubContext
 			{
 				classes.Add((int)c);
 			}
+		}
+		if (classIndex != 0)
+		{
+			classes = new List<int> { classIndex };
 		}
 		foreach (StrongboxRewardsModel.GuarenteedRewardObject drop in DataManager.StrongboxRewardsModel.GetGuarenteedRewards(row, false))
 		{

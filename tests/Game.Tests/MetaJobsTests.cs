@@ -236,16 +236,32 @@ public class MetaJobsTests
 	}
 
 	[Fact]
-	public void AnOnDemandTutorialChapterWithoutStepsEndsAtOnceAndTheServerKeepsItCompleted()
+	public void AnOnDemandTutorialChapterShowsItsTextOnceAndAgainAfterTutorialResetOnDemand()
 	{
-		// only this session's tutorial model hears the chapter end (every model made stays subscribed)
-		typeof(TutorialStepMessenger).GetField("onChapterCompleted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Dataset dataset = StartSession();
-		MetaGame.Tutorial.TriggerOnDemandTutorial(TutorialChaptersIdentifier.ODCasino);
-		Assert.True(EngineLoop.StepUntil(() => dataset.GetSection("tutorialod_" + (int)TutorialChaptersIdentifier.ODCasino) != null, 300));
-		Assert.Equal(1L, ServerValue(dataset, "tutorialod_" + (int)TutorialChaptersIdentifier.ODCasino, "completed"));
+		BootToMenu();
+		string section = "tutorialod_" + (int)TutorialChaptersIdentifier.ODCasino;
+		System.Func<bool> text = () => UnityEngine.EventSystems.EventSystem.PressableObjects().Exists(go => go.name == "EndStep");
+
+		// the casino's first visit shows the chapter's text, which holds the menu until it is tapped away
+		Program.HandleLine("click CasinoScreenTab/OnPressButton");
+		Assert.True(EngineLoop.StepUntil(text, 600));
+		Assert.True(TutorialStepMessenger.IsInTutorial);
+		Program.HandleLine("click EndStep");
+		Assert.True(EngineLoop.StepUntil(() => FoxgloveLoader.Dataset.GetSection(section) != null, 300));
+		Assert.Equal(1L, ServerValue(FoxgloveLoader.Dataset, section, "completed"));
 		Assert.False(TutorialStepMessenger.IsInTutorial);
 		Assert.False(SwipeController.TutorialBlockSwiping);
+
+		// a later visit shows nothing; after the reset, the next visit shows it again
+		Program.HandleLine("click PlayScreenTab/OnPressButton");
+		EngineLoop.StepUntil(() => false, 100);
+		Program.HandleLine("click CasinoScreenTab/OnPressButton");
+		Assert.False(EngineLoop.StepUntil(text, 300));
+		Program.HandleLine("TutorialResetOnDemand");
+		Program.HandleLine("click PlayScreenTab/OnPressButton");
+		Assert.True(EngineLoop.StepUntil(() => FoxgloveLoader.Dataset.GetSection(section) == null, 300));
+		Program.HandleLine("click CasinoScreenTab/OnPressButton");
+		Assert.True(EngineLoop.StepUntil(text, 600));
 	}
 
 	[Fact]

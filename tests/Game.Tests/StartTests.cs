@@ -11,14 +11,58 @@ using static TestSession;
 public class StartTests
 {
 	[Fact]
-	public void TheBootGoesThroughThePrivacyTermsTheNewPlayersProfileAndTheLoadingScreenToTheMainMenu()
+	public void ANewDeviceBootsThroughThePrivacyTermsIntoTheTutorialsFirstBattleAndTutorialSkipLeavesItForAFreeMenu()
 	{
-		BootToMenu();
-
+		BootToTutorial();
 		Assert.True(Brameren.GDPRHelper.TermsAccepted);
 		Assert.True(SingleSceneSingleton<PlayerProfile>.Instance.IsReady);
-		Assert.Equal(SingleSceneSingleton<GalraTixSettings>.Instance.Menu, GalraTixSettings.Current);
+		Assert.Equal(TutorialChaptersIdentifier.FirstBattle, TutorialStepMessenger.Instance.CurrentChapter);
 		Assert.False(SceneManager.GetSceneByName(Program.LaunchScene).isLoaded);
+
+		Program.HandleLine("TutorialSkip");
+		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
+		Assert.Equal(SingleSceneSingleton<GalraTixSettings>.Instance.Menu, GalraTixSettings.Current);
+		Assert.False(TutorialStepMessenger.IsInTutorial);
+		Assert.False(SwipeController.TutorialBlockSwiping);
+		long completed;
+		FoxgloveLoader.Dataset.GetSection("profile").Get("tutorial_completed", out completed, 0L);
+		Assert.Equal(1L, completed);
+	}
+
+	/// <summary>
+	/// The typed lines that play the tutorial's first battle (README): the guide's and the texts' taps, and the player's
+	/// forced act of each turn (a drag or a tile) with its submit.
+	/// </summary>
+	static readonly string[] FirstBattle =
+	{
+		"click raycastable", "click raycastable", "click raycastable", "click raycastable", "click EndStep", "click raycastable",
+		"drag 3.4 4.4", "click submitActionButton", "click 6.4", "click submitActionButton", "click 5.2", "click submitActionButton",
+		"click raycastable", "click EndStep", "click 4.4", "click submitActionButton", "click 4.5", "click submitActionButton",
+		"click raycastable",
+	};
+
+	[Fact]
+	public void TheTutorialsFirstBattleIsPlayedByTypedLinesToThePlayersWinAndTheNextChapter()
+	{
+		BootToTutorial();
+		TutorialStepMessenger steps = TutorialStepMessenger.Instance;
+		System.Func<bool> forcedAct = () => steps.TryGetStepInfo_GetMoveActionData(out _) || steps.TryGetStepInfo_GetShootActionData(out _)
+			|| steps.TryGetStepInfo_GetReloadActionData(out _);
+		foreach (string line in FirstBattle)
+		{
+			// a tile waits for the turn's forced act, a button for itself
+			string target = line.Split(' ')[1];
+			Assert.True(EngineLoop.StepUntil(target.Contains(".") ? forcedAct : () => EventSystem.PressableObjects().Exists(go => go.name == target), 3000), line);
+			EngineLoop.StepUntil(() => false, 30);
+			Program.HandleLine(line);
+		}
+
+		Assert.True(EngineLoop.StepUntil(() => SingleSceneSingleton<IngameGUIManager>.Instance.IsShowingEndGameResults, 3000));
+		IScoreManager scores = SingleSceneSingleton<BoardManager>.Instance.ScoreManager;
+		Assert.Equal(1, scores.GetPlayerPosition(SingleSceneSingleton<PlayerProfile>.Instance.UID));
+		Assert.Equal(TutorialChaptersIdentifier.NameInput, steps.CurrentChapter);
+		long chapter = 0;
+		Assert.True(EngineLoop.StepUntil(() => FoxgloveLoader.Dataset.GetSection("profile").Get("tutorial_chapter", out chapter, 0L) && chapter == (long)TutorialChaptersIdentifier.NameInput, 300));
 	}
 
 	[Fact]

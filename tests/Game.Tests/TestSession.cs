@@ -98,8 +98,11 @@ internal static class TestSession
 			&& !SceneManager.GetSceneByName("GUI_LoadingScreen").isLoaded;
 	}
 
-	/// <summary>Boots to the privacy-terms popup, which holds the boot until the player accepts, then on to the menu.</summary>
-	internal static void BootToMenu()
+	/// <summary>
+	/// Boots to the privacy-terms popup, which holds the boot until the player accepts; then a new device goes on to the
+	/// tutorial's first battle, until its match shows.
+	/// </summary>
+	internal static void BootToTutorial()
 	{
 		Boot();
 		Assert.True(EngineLoop.StepUntil(() => GDPRPopupReferencer.GDPRPopup != null && GDPRPopupReferencer.GDPRPopup.gameObject.activeInHierarchy, 3000));
@@ -107,6 +110,15 @@ internal static class TestSession
 		Assert.False(SingleSceneSingleton<MenuGUIManager>.Exists);
 
 		Program.HandleLine("click OnPressAccept");
+		Assert.True(EngineLoop.StepUntil(() => GalraTixSettings.Current == SingleSceneSingleton<GalraTixSettings>.Instance.Tutorial
+			&& SingleSceneSingleton<IngameGUIManager>.Exists && !SceneManager.GetSceneByName("GUI_LoadingScreen").isLoaded, 10000));
+	}
+
+	/// <summary>Boots a new device into the tutorial (BootToTutorial) and skips it (the debug console's TutorialSkip) for the menu.</summary>
+	internal static void BootToMenu()
+	{
+		BootToTutorial();
+		Program.HandleLine("TutorialSkip");
 		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
 	}
 }
