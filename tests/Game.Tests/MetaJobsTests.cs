@@ -236,6 +236,24 @@ public class MetaJobsTests
 	}
 
 	[Fact]
+	public void AWinBeforeTheTutorialIsCompletedEarnsTheTutorialBoxReadyToOpenWithCardsThatPromoteTheWinningClass()
+	{
+		StartSession();
+		PlayerClassIdentifier winner = MetaGame.CharacterCards.TeamSelected[0];
+		Assert.False(MetaGame.CharacterCards.CanPromote(winner));
+		ResolveMatch(1, 0, 0);
+		StrongBoxFNModel boxes = MetaGame.StrongBox;
+		Assert.True(EngineLoop.StepUntil(() => boxes.SlotData[0].state == SlotState.Ready, 300));
+		Assert.Equal(StrongboxIdentifier.Tutorial, boxes.SlotData[0].strongboxIdentifier);
+
+		bool? opened = null;
+		boxes.StrongboxOpen(0, (ok, reward) => opened = ok);
+		Assert.True(EngineLoop.StepUntil(() => opened.HasValue, 300));
+		Assert.True(opened.Value);
+		Assert.True(MetaGame.CharacterCards.CanPromote(winner));
+	}
+
+	[Fact]
 	public void AnOnDemandTutorialChapterShowsItsTextOnceAndAgainAfterTutorialResetOnDemand()
 	{
 		BootToMenu();
