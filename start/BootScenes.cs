@@ -90,6 +90,7 @@ public static partial class Program
 		RegisterMenuScenes();
 		RegisterGameScenes();
 		RegisterDevScenes();
+		RegisterTutorialPrefabs();
 	}
 
 	/// <summary>

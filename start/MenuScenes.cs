@@ -20,7 +20,8 @@ public static partial class Program
 	/// GUI_Menu: MenuGUIManager on its canvas, with the root navigation (its root view pushes the next view), the
 	/// main swipe controller over the five main screens (MenuSegment order: casino, team select, play, crew, more; the
 	/// play screen's event battle button with its three ante multipliers) and the other view controllers; the objects
-	/// found by reference ("MatchMakingSearchUI", and on the battle screen "TTSELECT_AnimateToPosition").
+	/// found by reference ("MatchMakingSearchUI", and on the battle screen "TTSELECT_AnimateToPosition"); the tutorial's
+	/// step manager.
 	/// </summary>
 	static void BuildMenu()
 	{
@@ -128,7 +129,7 @@ public static partial class Program
 			Set(m, "sceneInitializer", initializer);
 		});
 		Fill(gui.GetComponent<MenuGUIManager>());
-		Activate(initializer, searchUI, gui.transform);
+		Activate(initializer, searchUI, gui.transform, TutorialSteps());
 	}
 
 	/// <summary>

@@ -88,7 +88,7 @@ namespace UnityEngine.Events
 		}
 	}
 
-	/// <summary>An event with one argument.</summary>
+	/// <summary>An event with one argument; the listeners a file wires take none.</summary>
 	[Serializable]
 	public class UnityEvent<T0>
 	{

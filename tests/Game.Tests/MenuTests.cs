@@ -384,6 +384,9 @@ public class MenuTests
 		Click("OnPressContinue");
 		Click("RankedPlayGameModeView/OnPressTownSign");
 		Assert.True(EngineLoop.StepUntil(() => serverTier() == (int)TownTiersIdentifier.IronMesa, 300));
+		// the town tiers' on-demand tutorial text, shown once, is tapped away, and the picker closed
+		Click("EndStep");
+		Click("OnPressBackButton");
 		foreach (TownTiersIdentifier tier in new[] { TownTiersIdentifier.CopperCreek, TownTiersIdentifier.IronMesa })
 		{
 			// a pick closes the picker
