@@ -119,26 +119,39 @@ internal static class TestSession
 	}
 
 	/// <summary>
-	/// Boots to the privacy-terms popup, which holds the boot until the player accepts; then a new device goes on to the
-	/// tutorial's first battle, until its match shows.
+	/// Boots to the privacy-terms popup, which holds the boot until the player accepts, and accepts them (a new device,
+	/// or the one whose account <see cref="BootToMenu"/> made).
 	/// </summary>
-	internal static void BootToTutorial()
+	static void BootAndAcceptTerms(bool newDevice)
 	{
-		Boot();
+		Boot(newDevice);
 		Assert.True(EngineLoop.StepUntil(() => GDPRPopupReferencer.GDPRPopup != null && GDPRPopupReferencer.GDPRPopup.gameObject.activeInHierarchy, 3000));
 		EngineLoop.StepUntil(() => false, 300);
 		Assert.False(SingleSceneSingleton<MenuGUIManager>.Exists);
 
 		Program.HandleLine("click OnPressAccept");
+	}
+
+	/// <summary>A new device goes on from the privacy terms to the tutorial's first battle, until its match shows.</summary>
+	internal static void BootToTutorial()
+	{
+		BootAndAcceptTerms(true);
 		Assert.True(EngineLoop.StepUntil(() => GalraTixSettings.Current == SingleSceneSingleton<GalraTixSettings>.Instance.Tutorial
 			&& SingleSceneSingleton<IngameGUIManager>.Exists && !SceneManager.GetSceneByName("GUI_LoadingScreen").isLoaded, 10000));
 	}
 
-	/// <summary>Boots a new device into the tutorial (BootToTutorial) and skips it (the debug console's TutorialSkip) for the menu.</summary>
+	/// <summary>
+	/// A new device whose account the offline server keeps as having completed the tutorial (a player past it) goes on
+	/// from the privacy terms to the menu.
+	/// </summary>
 	internal static void BootToMenu()
 	{
-		BootToTutorial();
-		Program.HandleLine("TutorialSkip");
+		NewDevice();
+		DataManager.Create();
+		OfflineStubContext account = new OfflineStubContext();
+		account.SetUid("1");
+		account.Set("profile", "tutorial_completed", 1, false);
+		BootAndAcceptTerms(false);
 		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
 	}
 
