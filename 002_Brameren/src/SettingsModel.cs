@@ -45,9 +45,9 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 		{
 			','
 		});
-		// UnityEngine.Random.Range with int bounds excludes the upper bound, so the last name in
-		// the list is never picked; with a single name the range is (0,0) and index 0 is returned.
-		int num = global::UnityEngine.Random.Range(0, array.Length - 1);
+		// UnityEngine.Random.Range with int bounds excludes the upper bound, so every name in the
+		// list can be picked.
+		int num = global::UnityEngine.Random.Range(0, array.Length);
 		return array[num].Trim(new char[]
 		{
 			' '

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Brameren;
 using UnityEngine;
 using Xunit;
@@ -151,5 +153,12 @@ public class MatchStartTests
 		Assert.Equal(1, players[0].uid);
 		Assert.Equal(ClientState.PeerCreated, PhotonNetwork.connectionStateDetailed);
 		Assert.True(EngineLoop.StepUntil(() => profile.Gold.value == gold - Ante(tier), 100));
+
+		// an offline bot's name is drawn from the whole of the sheet's list, its last name too
+		string list;
+		Assert.True(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BotFirstNames, out list));
+		string[] names = list.Split(',').Select(n => n.Trim()).ToArray();
+		HashSet<string> drawn = new HashSet<string>(Enumerable.Range(0, 200).Select(i => DataManager.SettingsModel.TryGetRandomBotName()));
+		Assert.Equal(names.OrderBy(n => n), drawn.OrderBy(n => n));
 	}
 }
