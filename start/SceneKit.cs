@@ -334,9 +334,9 @@ internal static class SceneKit
 
 	static void FillField(object holder, FieldInfo f, Transform parent, List<Component> path, int depth)
 	{
-		bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
-			|| PrefabFields.Contains(f.DeclaringType.Name + "." + f.Name) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
 		string key = f.DeclaringType.Name + "." + f.Name;
+		bool prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0
+			|| PrefabFields.Contains(key) || PrefabFields.Contains(f.DeclaringType.Name + ".*");
 		object value = f.GetValue(holder);
 		if (ContainedFields.Contains(key) && (value as UnityEngine.Object) == null)
 			parent = Object(f.Name + "Container", parent).transform;

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestSession;
 
 /// <summary>
 /// The Crew page's friendly match as the start's player plays it (Program.HandleLine): the sign-in gate, and a lobby
@@ -11,13 +12,6 @@ using Xunit;
 /// </summary>
 public class FriendlyMatchTests
 {
-	/// <summary>Presses what goes by <paramref name="name"/> as the start's player types it, and lets the screen follow.</summary>
-	static void Click(string name)
-	{
-		Program.HandleLine("click " + name);
-		EngineLoop.StepUntil(() => false, 30);
-	}
-
 	/// <summary>Presses the option of the open pop-over that shows <paramref name="text"/>.</summary>
 	static void PressOption(string text)
 	{

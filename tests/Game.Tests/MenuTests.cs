@@ -89,10 +89,7 @@ public class MenuTests
 		Assert.Equal(SlotState.Countdown, boxes.SlotData[0].state);
 
 		// with 10 minutes left it costs what the strongbox cell shows, and the rewards come back
-		float frame = EngineLoop.FrameSeconds;
-		EngineLoop.FrameSeconds = boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]) - 600;
-		EngineLoop.Step();
-		EngineLoop.FrameSeconds = frame;
+		Wait(boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]) - 600);
 		int cost = Mathf.CeilToInt(boxes.GetTimeLeftInSecondsToOpenStrongbox(boxes.SlotData[0]) / 60 * multiplier);
 		Assert.InRange(cost, 1, stars);
 		CompleteRewardData reward = null;
@@ -415,15 +412,6 @@ public class MenuTests
 		int cards;
 		FoxgloveLoader.Dataset.GetSection("profile").Get("pokercards_part1", out cards, -1);
 		Assert.Equal(0, cards);
-	}
-
-	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
-	static void Click(string name)
-	{
-		string button = name.Split('/').Last().Split('#')[0];
-		EngineLoop.StepUntil(() => UnityEngine.EventSystems.EventSystem.PressableObjects().Exists(go => go.name == button), 300);
-		Program.HandleLine("click " + name);
-		EngineLoop.StepUntil(() => false, 30);
 	}
 
 	/// <summary>The title of the popup on screen, once it is there (null when none is).</summary>

@@ -249,7 +249,7 @@ public class MetaJobsTests
 	{
 		BootToMenu();
 		string section = "tutorialod_" + (int)TutorialChaptersIdentifier.ODCasino;
-		System.Func<bool> text = () => UnityEngine.EventSystems.EventSystem.PressableObjects().Exists(go => go.name == "EndStep");
+		System.Func<bool> text = () => Pressable("EndStep");
 
 		// the casino's first visit shows the chapter's text, which holds the menu until it is tapped away
 		Program.HandleLine("click CasinoScreenTab/OnPressButton");

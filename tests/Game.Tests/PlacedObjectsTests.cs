@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Brameren;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static TestSession;
@@ -14,11 +13,6 @@ using static TestSession;
 /// </summary>
 public class PlacedObjectsTests
 {
-	static bool Pressable(string name)
-	{
-		return EventSystem.PressableObjects().Any(go => go.name == name);
-	}
-
 	[Fact]
 	public void InAMatchTheHudShowsTheEmotesAndEachOneThePlayerPressesIsShown()
 	{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static TestSession;
@@ -52,7 +51,7 @@ public class StartTests
 		{
 			// a tile waits for the turn's forced act, a button for itself
 			string target = line.Split(' ')[1];
-			Assert.True(EngineLoop.StepUntil(target.Contains(".") ? forcedAct : () => EventSystem.PressableObjects().Exists(go => go.name == target), 3000), line);
+			Assert.True(EngineLoop.StepUntil(target.Contains(".") ? forcedAct : () => Pressable(target), 3000), line);
 			EngineLoop.StepUntil(() => false, 30);
 			Program.HandleLine(line);
 		}
@@ -77,8 +76,8 @@ public class StartTests
 		Assert.Equal(1, SingleSceneSingleton<PlayerProfile>.Instance.MatchesPlayed);
 
 		// while the scores are revealed, a tap skips the reveal; then the continue button takes it
-		Assert.True(EngineLoop.StepUntil(() => EventSystem.PressableObjects().Exists(go => go.name == "OnPressContinue")
-			&& !EventSystem.PressableObjects().Exists(go => go.name == "OnPressSkipRoutines"), 3000));
+		Assert.True(EngineLoop.StepUntil(() => Pressable("OnPressContinue")
+			&& !Pressable("OnPressSkipRoutines"), 3000));
 		Program.HandleLine("click OnPressContinue");
 		Assert.True(EngineLoop.StepUntil(MenuReady, 20000));
 		Assert.False(SceneManager.GetSceneByName("Game").isLoaded);

@@ -172,6 +172,21 @@ internal static class TestSession
 		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
 	}
 
+	/// <summary>Whether an object that goes by <paramref name="name"/> can be pressed now.</summary>
+	internal static bool Pressable(string name)
+	{
+		return UnityEngine.EventSystems.EventSystem.PressableObjects().Exists(go => go.name == name);
+	}
+
+	/// <summary>Presses what goes by that name as a typed click does, once such a button shows, and lets the frames run a second.</summary>
+	internal static void Click(string name)
+	{
+		string button = name.Split('/')[name.Split('/').Length - 1].Split('#')[0];
+		EngineLoop.StepUntil(() => Pressable(button), 300);
+		Program.HandleLine("click " + name);
+		EngineLoop.StepUntil(() => false, 30);
+	}
+
 	/// <summary>Moves the clock on by seconds in one frame.</summary>
 	internal static void Wait(float seconds)
 	{
