@@ -148,9 +148,7 @@ internal static class TestSession
 	{
 		NewDevice();
 		DataManager.Create();
-		OfflineStubContext account = new OfflineStubContext();
-		account.SetUid("1");
-		account.Set("profile", "tutorial_completed", 1, false);
+		ChangeAccount(account => account.Set("profile", "tutorial_completed", 1, false));
 		BootAndAcceptTerms(false);
 		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
 	}
@@ -163,13 +161,17 @@ internal static class TestSession
 	{
 		EngineLoop.Reset();
 		if (account != null)
-		{
-			OfflineStubContext context = new OfflineStubContext();
-			context.SetUid("1");
-			account(context);
-		}
+			ChangeAccount(account);
 		Boot(false);
 		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
+	}
+
+	/// <summary>Changes what the offline server keeps of the account "1" on this device, as the next start finds it.</summary>
+	static void ChangeAccount(Action<OfflineStubContext> change)
+	{
+		OfflineStubContext context = new OfflineStubContext();
+		context.SetUid("1");
+		change(context);
 	}
 
 	/// <summary>Whether an object that goes by <paramref name="name"/> can be pressed now.</summary>
