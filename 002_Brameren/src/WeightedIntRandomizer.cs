@@ -22,10 +22,11 @@ public class WeightedIntRandomizer<T>
 	}
 
 	/// <summary>
-	/// With useSeededRandom the roll comes from BPRandom, so every client replaying the same seed
-	/// picks the same element; otherwise from UnityEngine.Random. Returns default with no elements.
+	/// The roll comes from BPRandom, so every client replaying the same seed picks the same element
+	/// (the match's AI picks its acts with it during the calculation); only with useSeededRandom
+	/// false from UnityEngine.Random. Returns default with no elements.
 	/// </summary>
-	public T GetRandomElement(bool useSeededRandom = false)
+	public T GetRandomElement(bool useSeededRandom = true)
 	{
 		if (elements.Count == 0)
 		{
