@@ -169,6 +169,8 @@ public class MultiplayerPlayerManager : SingleSceneSingleton<MultiplayerPlayerMa
 		Debug.Log("TryToReconnect Raised, waiting for game to be in good spot to reset phases");
 
 		UISpinner.PushMessage(UISpinnerPriority.PhotonReconnecting, "spinner_photonreconnect_start_message");
+		// StartCoroutine runs up to the first yield, so an exit before it would be stored in activeReconnectRoutine.
+		yield return null;
 
 		// wait until it's safe to start
 		while (GalraTix.SceneGroupLoader.IsLoading)

@@ -62,6 +62,29 @@ public class StartTests
 		Assert.Equal(TutorialChaptersIdentifier.NameInput, steps.CurrentChapter);
 		long chapter = 0;
 		Assert.True(EngineLoop.StepUntil(() => FoxgloveLoader.Dataset.GetSection("profile").Get("tutorial_chapter", out chapter, 0L) && chapter == (long)TutorialChaptersIdentifier.NameInput, 300));
+
+	}
+
+	[Fact]
+	public void AfterADisconnectAtTheMenuADisconnectInALaterMatchRejoinsItsRoom()
+	{
+		// skipped from inside the tutorial's match, whose room stays joined
+		BootToTutorial();
+		Program.HandleLine("TutorialSkip");
+		Assert.True(EngineLoop.StepUntil(MenuReady, 10000));
+		Program.HandleLine("PhotonDisconnectTest");
+		EngineLoop.StepUntil(() => false, 30);
+		Program.HandleLine("PhotonReconnectTest");
+
+		Click("OnPressStartGame");
+		Assert.True(EngineLoop.StepUntil(() => GameSimulation.Exists && GameSimulation.Instance.CurrentPhase is ActionPhase, 20000));
+		string room = PhotonNetwork.room.Name;
+		Program.HandleLine("PhotonDisconnectTest");
+		EngineLoop.StepUntil(() => false, 30);
+		Assert.Null(PhotonNetwork.room);
+		Program.HandleLine("PhotonReconnectTest");
+		Assert.True(EngineLoop.StepUntil(() => PhotonNetwork.room != null, 3000));
+		Assert.Equal(room, PhotonNetwork.room.Name);
 	}
 
 	[Fact]
