@@ -2,7 +2,6 @@
 // tree): blank placeholders, one per kind of step the TUTORIAL STEPS sheet names, and the guide's container. And the
 // step manager that shows them, which the menu and the tutorial match scenes hold.
 using UnityEngine;
-using UnityEngine.UI;
 using static SceneKit;
 
 public static partial class Program
@@ -17,7 +16,7 @@ public static partial class Program
 	/// The tutorial prefabs: the guide's container (a tap on it, its "raycastable", goes on when the step lets it), a
 	/// text the player taps away ("TextStep", its "EndStep" button) or reads while acting ("TextHint"), the masks over
 	/// the button a step waits for ("ButtonMask", and "StrongboxButtonMask", which goes on by itself when no strongbox is
-	/// ready), the name entry ("NameInput": its field checks the name once typed, OnPressConfirmNickName takes it) and
+	/// ready), the name entry ("NameInput": its field wired as the menu's name popup's, OnPressConfirmNickName) and
 	/// a pointer that goes with its step ("Arrow").
 	/// </summary>
 	static void RegisterTutorialPrefabs()
@@ -27,8 +26,7 @@ public static partial class Program
 		ResourcePrefab<TutorialTextStep>("TextHint");
 		ResourcePrefab<TutorialButtonStep>("ButtonMask");
 		ResourcePrefab<TutorialStrongboxButtonStep>("StrongboxButtonMask");
-		ResourcePrefab<TutorialNameInputStep>("NameInput", n => Set(n, "nickNameInputField",
-			Add<InputField>(Object("nickNameInputField", n.transform), f => f.onEndEdit.AddVoidPersistentListener(n.OnChangeNickNameInput))));
+		ResourcePrefab<TutorialNameInputStep>("NameInput", NameInput);
 		ResourcePrefab<DestroyOnTutorialStepCompleted>("Arrow");
 	}
 

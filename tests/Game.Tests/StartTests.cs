@@ -41,7 +41,7 @@ public class StartTests
 	};
 
 	[Fact]
-	public void TheTutorialsFirstBattleIsPlayedByTypedLinesToThePlayersWinAndTheNextChapter()
+	public void TheTutorialsFirstBattleIsPlayedByTypedLinesToThePlayersWinThenItsNameEntryTakesTheTypedNameAsTheMenusDoes()
 	{
 		BootToTutorial();
 		TutorialStepMessenger steps = TutorialStepMessenger.Instance;
@@ -63,6 +63,16 @@ public class StartTests
 		long chapter = 0;
 		Assert.True(EngineLoop.StepUntil(() => FoxgloveLoader.Dataset.GetSection("profile").Get("tutorial_chapter", out chapter, 0L) && chapter == (long)TutorialChaptersIdentifier.NameInput, 300));
 
+		// the name step's field drops the space as it is typed, as the settings' name popup does
+		Assert.True(EngineLoop.StepUntil(() => Pressable("OnPressContinue") && !Pressable("OnPressSkipRoutines"), 3000));
+		Click("OnPressContinue");
+		Assert.True(EngineLoop.StepUntil(() => Pressable("EndStep"), 20000));
+		Click("EndStep");
+		Program.HandleLine("type nickNameInputField Slim Jim");
+		EngineLoop.StepUntil(() => false, 120);
+		Click("OnPressConfirmNickName");
+		Assert.True(EngineLoop.StepUntil(() => steps.CurrentChapter == TutorialChaptersIdentifier.Classes, 600));
+		Assert.Equal("SlimJim", SingleSceneSingleton<PlayerProfile>.Instance.Nick.value);
 	}
 
 	[Fact]
