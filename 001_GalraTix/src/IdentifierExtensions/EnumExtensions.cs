@@ -38,10 +38,9 @@ namespace IdentifierExtensions
 			{
 				dict = new Dictionary<string, Enum>();
 				MemberInfo[] members = type.GetMembers(BindingFlags.Static | BindingFlags.Public);
-				Array enumArray = Enum.GetValues(type);
-				for (int e = 0; e < enumArray.GetLength(0); e++)
+				for (int e = 0; e < members.Length; e++)
 				{
-					Enum eValue = enumArray.GetValue(e) as Enum;
+					Enum eValue = ((FieldInfo)members[e]).GetValue(null) as Enum;
 					// Replace the identifier if there was a custom setting
 					object[] attributes = members[e].GetCustomAttributes(typeof(Identifier), false);
 					Identifier attrib = null;
@@ -58,7 +57,7 @@ namespace IdentifierExtensions
 					}
 					else
 					{
-						dict.Add(eValue.ToString().ToLower(), eValue);
+						dict.Add(members[e].Name.ToLower(), eValue);
 					}
 				}
 				typeIdentifiers.Add(type, dict);
