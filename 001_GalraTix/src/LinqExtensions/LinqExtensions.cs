@@ -589,8 +589,8 @@ namespace LinqExtensions
 		public static List<T> IntersectSafeList<T>(this List<T> enumerable, List<T> other)
 		{
 			List<T> difference = new List<T>();
-			// An element is added once per equal item in other, so duplicates multiply. Example:
-			// [1, 2] with [1, 1] gives [1, 1]. A null element in the left list throws.
+			// An element is added at most once, on its first equal item in other. Example:
+			// [1, 2] with [1, 1] gives [1]. A null element in the left list throws.
 			foreach (T element in enumerable)
 			{
 				foreach (T otherElement in other)
@@ -598,6 +598,7 @@ namespace LinqExtensions
 					if (element.Equals(otherElement))
 					{
 						difference.Add(element);
+						break;
 					}
 				}
 			}
