@@ -16,6 +16,8 @@ namespace UnityEngine
 			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
 		public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
+		/// <summary>Files shipped with the program, in the StreamingAssets folder beside its data as a desktop player keeps them.</summary>
+		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
 		public static string temporaryCachePath
 		{

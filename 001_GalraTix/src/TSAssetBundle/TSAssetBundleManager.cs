@@ -220,6 +220,8 @@ namespace TSAssetBundle
                 {
                     LogWarning("LoadAssetBundlesOfTypeAsync", "Found duplicate bundle in array, skipping this instance of: " + currentBundle);
                     bundlesRemaining--;
+                    if (bundlesRemaining == 0 && callback != null)
+                        callback(bundleAssetCollection);
                     continue;
                 }
 
@@ -685,7 +687,7 @@ namespace TSAssetBundle
         private string BundleTypeToPath(BundleFolderType bundleType)
         {
             //Bundles ship inside the application package, so load them from there rather than from the persistent data path
-            string bundleLoadDirectory = "jar:file://" + Application.dataPath + "!/assets";
+            string bundleLoadDirectory = Application.streamingAssetsPath;
 
             // If the type has no configured name, the result is null and the path ends in that
             // null.
