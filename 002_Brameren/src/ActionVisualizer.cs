@@ -228,13 +228,13 @@ public class ActionVisualizer : MonoBehaviour
             case VisualState.Unfocussed:
                 foreach(var extraVisual in extraVisuals)
                 {
-                    extraVisual.SetVisuals(mapData, selectableTiles, VisualTrigger.NothingFocussed);
-                    extraVisual.ShowVisuals(mapData, VisualTrigger.FocusedNotSelected);
+                    extraVisual.SetVisuals(mapData, selectableTiles, VisualTrigger.Unfocused);
+                    extraVisual.ShowVisuals(mapData, VisualTrigger.Unfocused);
 
                     extraVisual.HideVisuals(mapData, VisualTrigger.Selected);
                     extraVisual.HideVisuals(mapData, VisualTrigger.Focused);
                     extraVisual.HideVisuals(mapData, VisualTrigger.NothingFocussed);
-                    extraVisual.HideVisuals(mapData, VisualTrigger.Unfocused);
+                    extraVisual.HideVisuals(mapData, VisualTrigger.FocusedNotSelected);
                 }
                 break;
         }
@@ -257,8 +257,10 @@ public class ActionVisualizer : MonoBehaviour
                 {
                     foreach (var extraVisual in extraVisuals)
                     {
-                        extraVisual.SetVisuals(mapData, selectableTiles, VisualTrigger.NothingFocussed);
-                        extraVisual.ShowVisuals(mapData, VisualTrigger.NothingFocussed);
+                        extraVisual.SetVisuals(mapData, selectableTiles, VisualTrigger.Focused);
+                        extraVisual.SetVisuals(mapData, selectableTiles, VisualTrigger.FocusedNotSelected);
+                        extraVisual.ShowVisuals(mapData, VisualTrigger.Focused);
+                        extraVisual.ShowVisuals(mapData, VisualTrigger.FocusedNotSelected);
                     }
                 }
                 break;
