@@ -70,7 +70,7 @@ public class AdvancedHUDOpponentStatsView : MonoBehaviour
 
 		RectTransform tooltipPointTransform = gearSlotsViewInstance.GetSlotTooltipTransform(slotIndex);
 		UITooltip.ShowGearTooltip(tooltipPointTransform, gearIdentifier);
-		UpdatePlayerUI(playerObject.value);
+		OnPlayerObjectChanged(this, playerObject.value, playerObject.value);
 	}
 
 	
