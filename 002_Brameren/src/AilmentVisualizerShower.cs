@@ -101,12 +101,15 @@ public class AilmentVisualizerShower : MonoBehaviour
 			// Viewport x and y run from 0 to 1. Scaling by the canvas size and subtracting half of
 			// it gives a position relative to the canvas centre. Example: canvas 1920 wide,
 			// viewport x 0.75 gives 480.
-			Vector2 viewportPosition = sceneCamera.WorldToViewportPoint(worldPos);
-			Vector2 proportionalPosition = new Vector2(
-				(viewportPosition.x * canvasRectTransform.sizeDelta.x) - canvasRectTransform.sizeDelta.x * 0.5f,
-				(viewportPosition.y * canvasRectTransform.sizeDelta.y) - canvasRectTransform.sizeDelta.y  * 0.5f);
+			if (sceneCamera != null)
+			{
+				Vector2 viewportPosition = sceneCamera.WorldToViewportPoint(worldPos);
+				Vector2 proportionalPosition = new Vector2(
+					(viewportPosition.x * canvasRectTransform.sizeDelta.x) - canvasRectTransform.sizeDelta.x * 0.5f,
+					(viewportPosition.y * canvasRectTransform.sizeDelta.y) - canvasRectTransform.sizeDelta.y  * 0.5f);
 
-			((RectTransform) ailmentVisualizerContainer.transform).anchoredPosition = proportionalPosition + offSet ;
+				((RectTransform) ailmentVisualizerContainer.transform).anchoredPosition = proportionalPosition + offSet ;
+			}
 		}
 		else
 		{
