@@ -87,13 +87,14 @@ public class BOPreviewerBoardObjectLoader : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs a spawned instance. Matching is by substring, so one clip name can add several event
+    /// Empty when nothing is spawned. Matching is by substring, so one clip name can add several event
     /// types. Each type is listed once.
     /// </summary>
     public List<AnimationEventType> GetAnimationsThatExistForCurrentObject()
     {
         var allEventTypes = System.Enum.GetValues(typeof(AnimationEventType));
         List<AnimationEventType> availableEventTypes = new List<AnimationEventType>();
+        if (existingInstance == null) return availableEventTypes;
         foreach (var effectPlayer in existingInstance.effectPlayers)
         {
             Animator effectController = effectPlayer.animatorController;
