@@ -94,7 +94,10 @@ public abstract class BaseGameModeView : TSViewController
         Color color = Color.white;
         // If the setting is missing, the color stays white; the same fallback applies in each
         // banner method below.
-        DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerFriendlyMatchColor, out color);
+        if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerFriendlyMatchColor, out color))
+        {
+            color = Color.white;
+        }
         banner.SetBannerColor(color);
     }
 
@@ -102,7 +105,10 @@ public abstract class BaseGameModeView : TSViewController
     {
         banner.SetBannerAsMain(bannerText);
         Color color = Color.white;
-        DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerNormalColor, out color);
+        if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerNormalColor, out color))
+        {
+            color = Color.white;
+        }
         banner.SetBannerColor(color);
     }
 
@@ -110,7 +116,10 @@ public abstract class BaseGameModeView : TSViewController
     {
         this.banner.SetBannerAsTimer(bannerText, secondsLeft);
         Color color = Color.white;
-        DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerTimerNormalColor, out color);
+        if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerTimerNormalColor, out color))
+        {
+            color = Color.white;
+        }
         banner.SetBannerColor(color);
     }
 
@@ -119,7 +128,10 @@ public abstract class BaseGameModeView : TSViewController
         banner.SetBannerAsEnded(bannerText, endedText);
         Color color = Color.white;
         // The ended state uses the same timer color setting as the time-left banner.
-        DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerTimerNormalColor, out color);
+        if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.BattleBannerTimerNormalColor, out color))
+        {
+            color = Color.white;
+        }
         banner.SetBannerColor(color);
     }
 
