@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -20,8 +21,14 @@ public abstract class BasePlayerRoundScore<T> where T : BaseScoreEntry
     public BasePlayerRoundScore(BasePlayerRoundScore<T> copy)
     {
         scoreEntries = new List<T>(copy.scoreEntries);
-        // The entry list is copied, but totalScore is shared with the copy.
-        totalScore = copy.totalScore;
+        // The entry list and totalScore are both copied, so each object keeps its own total.
+        totalScore = CloneTotal(copy.totalScore);
+    }
+
+    private static T CloneTotal(T source)
+    {
+        if (source == null) return null;
+        return (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(source, null);
     }
 
     public int CompareTo(BasePlayerRoundScore<T> other)
