@@ -220,9 +220,13 @@ public class BattlePlayGameView : MonoBehaviour
             index++;
         }
 
+        if (this.activeViewIndex >= totalCount)
+        {
+            this.activeViewIndex = totalCount - 1;
+        }
         this.swipeView.GenerateView(screenViews, this.activeViewIndex);
-        // activeViewIndex must be below totalCount here, or the array access throws when the event
-        // list shrinks.
+        // activeViewIndex was brought below totalCount above, so the array access holds when the
+        // event list shrinks.
         this.tabBarMenu.SetAndReloadTabs(battleTabBarButtonData, battleTabBarButtonData[this.activeViewIndex]); //Tab also needs to know an active active
 
         OnTownSignSelect(activeViewIndex);
@@ -242,7 +246,7 @@ public class BattlePlayGameView : MonoBehaviour
 
     private int CheckViewIndex()
     {
-        int viewIndex = SingleSceneSingleton<PlayerProfile>.Instance.BattleViewIndexSelected.value;
+        int viewIndex = 1 + displayGameEventDataSet.FindIndex(ge => ge.id == (GameEventIdentifier)(short)SingleSceneSingleton<PlayerProfile>.Instance.BattleViewIndexSelected.value);
         BattleType? teaseGameMode = CheckShouldTeaseGameMode();
         if (teaseGameMode != null)
         {
