@@ -1382,7 +1382,7 @@ public abstract class BoardObject
         foreach (ParticleData particleData in datas)
         {
             EffectsEvent.NewAnimationList();
-            EffectsEvent.Particle(this, ParticleType.Saw, particleData.particleDuration, 2f, true);
+            EffectsEvent.Particle(this, particleData.particleType, particleData.particleDuration, 2f, true);
         }
     }
 
