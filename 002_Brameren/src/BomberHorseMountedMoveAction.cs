@@ -330,9 +330,9 @@ public class BomberHorseMountedMoveAction : PlayerAction
 
 	private static int Partition(List<TileDepth> input, int low, int high)
 	{
-		// The pivot compares each entry's depth against the last entry's fromDepth, not against
-		// its depth.
-		var pivot		= input[high].fromDepth;
+		// The pivot compares each entry's depth against the last entry's depth, so the list ends
+		// up in descending depth order.
+		var pivot		= input[high].depth;
 
 		var i			= low - 1;
 		for (var j = low; j < high; j++)

@@ -284,6 +284,35 @@ public class MatchRulesTests
 	}
 
 	[Fact]
+	public void AMountedBombersRangeHoldsEveryTileWithinHisMovement()
+	{
+		TileLocation horseTile = new TileLocation(3, 2);
+		List<Tile> inReach = null, range = null;
+		Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands,
+			new[] { Player(FirstUid, PlayerClassIdentifier.Bomber, CardRarityIdentifier.Uncommon, GearIdentifier.FreshCarrot, GearIdentifier.Saddle), Player(SecondUid, PlayerClassIdentifier.Sniper) },
+			new[] { Left, new TileLocation(6, 6) },
+			// Turn 1: the Bomber walks onto a horse next to him.
+			mapData =>
+			{
+				new HelperObject(mapData, HelperIdentifier.WildHorse, mapData.tiles[horseTile]);
+				return new NewSaveableBoardAct[] { new SaveableMoveAct(PlayerOf(mapData, FirstUid), new List<TileMove> { new TileMove(mapData.tiles[horseTile], false) }) };
+			},
+			// Turn 2: mounted, his range holds each tile a walk of at most his movement reaches.
+			mapData =>
+			{
+				PlayerObject bomber = PlayerOf(mapData, FirstUid);
+				Tile start = bomber.currentPosition.GetValue();
+				inReach = mapData.tiles.Values.Where(t => new PathCalculator().TryGetPathInList(start, t, bomber.moveableHeight.GetValue(), false, out List<NodeInfo> nodes)
+					&& nodes.Count - 1 <= bomber.movement.GetValue()).ToList();
+				range = bomber.currentMoveAction.GetMoveTiles(mapData, bomber).ToList();
+				return new NewSaveableBoardAct[0];
+			});
+
+		Assert.True(inReach.Count > 10);
+		Assert.Empty(inReach.Except(range).Select(t => t.tileLocation));
+	}
+
+	[Fact]
 	public void EachMapsSuddenDeathStartsAtItsTurnAndBringsItsKegsOrAnimals()
 	{
 		foreach (MapIdentifier map in new[] { MapIdentifier.TheOutlands, MapIdentifier.Backwoods })
