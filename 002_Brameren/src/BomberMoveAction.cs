@@ -261,9 +261,9 @@ public class BomberMoveAction : PlayerAction
 
 	private static int Partition(List<TileDepth> input, int low, int high)
 	{
-		// The pivot compares each entry's depth against the last entry's fromDepth, not against
-		// its depth.
-		var pivot		= input[high].fromDepth;
+		// The pivot compares each entry's depth against the last entry's depth, sorting deepest
+		// first so the shallowest entry ends up last.
+		var pivot		= input[high].depth;
 
 		var i			= low - 1;
 		for (var j = low; j < high; j++)
