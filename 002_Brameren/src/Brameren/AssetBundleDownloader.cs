@@ -23,6 +23,12 @@ namespace Brameren
         /// </summary>
         private static AssetBundleManifest platformBundleManifest;
 
+        /// <summary>
+        /// Set when the last manifest download ended without a manifest, so waiting downloads stop
+        /// waiting.
+        /// </summary>
+        private static bool manifestFailed;
+
         private string hostURL;
 
         /// <summary>
@@ -59,6 +65,7 @@ namespace Brameren
             if (platformBundleManifest == null)
             {
                 Debug.Log("AssetBundleDownloader: Start downloading manifest");
+                manifestFailed = false;
                 // For the manifest the id is ignored and replaced by the platform name, with no
                 // extension.
                 DownloadOrGetSingleAssetFromCache<AssetBundleManifest>(string.Empty, OnManifestReady, true);
@@ -69,6 +76,7 @@ namespace Brameren
         {
             Debug.Log("AssetBundleDownloader: Manifest ready!");
             platformBundleManifest = manifest;
+            manifestFailed = manifest == null;
         }
 
         public void DownloadOrGetSingleAssetFromCache<T>(string id, AssetBundleCallback<T, string> callback, bool isManifest = false) where T : UnityEngine.Object
@@ -110,7 +118,8 @@ namespace Brameren
                     MetaAnalytics.assetBundleAnalyticsHandler.OnBundleRequested(id);
                 }
 
-                while (!Caching.ready || (platformBundleManifest == null && !isManifest)) yield return null;
+                while (!Caching.ready || (platformBundleManifest == null && !isManifest && !manifestFailed)) yield return null;
+                if (!isManifest && platformBundleManifest == null) break;
 
                 Debug.Logf("AssetBundleDownloader: Downloading AssetBundle of type {0} from {1}", typeof(T), url);
 
