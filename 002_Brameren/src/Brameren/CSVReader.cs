@@ -33,6 +33,7 @@ namespace Brameren
             pos = 0;
             len = data.Length;
 
+            var names = new List<string>();
             var i = 0;
             while (!EOL)
             {
@@ -42,9 +43,10 @@ namespace Brameren
                     Debug.LogError(string.Format("({0}): Duplicate column: {1}", this, name));
                 }
                 columnsr[name] = i++;
+                names.Add(name);
             }
 
-            columns = new string[columnsr.Count];
+            columns = names.ToArray();
             foreach (var kv in columnsr)
             {
                 columns[kv.Value] = kv.Key;
@@ -127,6 +129,8 @@ namespace Brameren
 
             // Tell the tuner we're about to read a new line
             if (tuner != null) tuner.OnRow();
+
+            line.Clear();
 
             var i = 0;
             while (!EOL)
