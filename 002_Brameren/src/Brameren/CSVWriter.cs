@@ -35,7 +35,7 @@ namespace Brameren {
 
 		public void Set(string column, float data) {
 			if (lines.Count == 0) { NewLine(); }
-			cline[column] = data.ToString();
+			cline[column] = data.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public void Set(string column, bool data) {
