@@ -294,12 +294,12 @@ public class FacebookHelper : MonoBehaviour
     }
 
     /// <summary>
-    /// Finishes the pending login immediately. The platform result that arrives later is discarded
-    /// through cancelLoginInProgress.
+    /// Finishes the pending platform login immediately; a server link already under way is left to
+    /// complete. The platform result that arrives later is discarded through cancelLoginInProgress.
     /// </summary>
     public void CancelLogin()
     {
-        if (loginInProgress == null)
+        if (loginInProgress == null || FB.IsLoggedIn)
             return;
         cancelLoginInProgress = true;
         onLoginCancelled();
