@@ -284,9 +284,11 @@ namespace Brameren {
 								json.Name("refToken").Value(refToken);
 							}
 						}, (error2, recv2, changes2) => {
-							// When this call fails, cb is never invoked.
+							// When this call fails, cb reports false.
 							if (string.IsNullOrEmpty(error2)) {
 								SaveGame(cb);
+							} else {
+								cb(false);
 							}
 						});
 					});
