@@ -164,6 +164,10 @@ namespace Brameren
                 if (o is GameObject)
                     (o as GameObject).transform.SetParent(pool.sleepersRoot, false);
             }
+            else if (o is GameObject)
+            {
+                (o as GameObject).SetActive(true);
+            }
             if (o != null)
             {
                 pool.lively.Add(o, prefab);
@@ -246,7 +250,7 @@ namespace Brameren
             for (int i = 0; i < count; ++i)
             {
                 var o = pool.InstantiatePooled<T>(prefab);
-                pool.DestroyPooled(o);
+                Reap(pool, o);
             }
         }
     }
