@@ -23,6 +23,7 @@ namespace Brameren
             {
                 if (pc.pt < ParseToken.Word || pc.pt > ParseToken.Raw) return false;
                 int len = s.Length;
+                if (pc.pv.s == null) return len == 0;
                 for (int i = 0; i < len; ++i)
                 {
                     // If the buffer ends before s does, the two are not equal.
