@@ -569,7 +569,7 @@ public class ByteArrayWriter {
             }
             WriteToByteArray_Unsafe(byteArray, ID, ref currentIndex);
 
-            var fieldInfos = GetFieldInfos(ID);
+            var fieldInfos = ID == undefinedByteBalue ? GetUndefinedFieldInfos(type) : GetFieldInfos(ID);
             foreach (var field in fieldInfos) {
                 object fieldValue = field.GetValue(uncastValue);
                 if (fieldValue != null) {
@@ -729,7 +729,7 @@ public class ByteArrayWriter {
             }
             WriteToByteArray_Safe(byteArray, ID, ref currentIndex);
 
-            var fieldInfos = GetFieldInfos(ID);
+            var fieldInfos = ID == undefinedByteBalue ? GetUndefinedFieldInfos(type) : GetFieldInfos(ID);
             foreach (var field in fieldInfos) {
                 object fieldValue = field.GetValue(uncastValue);
                 if (fieldValue != null) {
@@ -836,7 +836,7 @@ public class ByteArrayWriter {
             return totalSize;
         } else {
             int totalSize  = ByteArrayConverter.BUFFER_SIZE_BYTE; // ID
-            var fieldInfos = GetFieldInfos(type);
+            var fieldInfos = GetFieldInfos(type) ?? GetUndefinedFieldInfos(type);
 
             foreach (var field in fieldInfos) {
                 object fieldValue = field.GetValue(uncastValue);
