@@ -67,7 +67,7 @@ public static class CSVToJson
 
         for (int i = 0; i < row.Length; ++i)
         {
-            string colStr = columns[i];
+            string colStr = (i < columns.Length) ? columns[i] : null;
             if (colStr == null)
                 colStr = string.Empty;
 
@@ -77,12 +77,17 @@ public static class CSVToJson
 
             string ending = (i < row.Length - 1) ? "," : string.Empty;
 
-            returnStr += string.Format("\"{0}\":\"{1}\"{2}", colStr, rowStr, ending);
+            returnStr += string.Format("\"{0}\":\"{1}\"{2}", JsonEscape(colStr), JsonEscape(rowStr), ending);
         }
 
         returnStr += "}";
 
         return returnStr;
+    }
+
+    private static string JsonEscape(string s)
+    {
+        return s.Replace("\\", "\\\\").Replace("\"", "\\\"");
     }
 
     /// <summary>
