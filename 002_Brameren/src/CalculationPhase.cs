@@ -1059,7 +1059,7 @@ public class CalculationPhase : Phase
 
                     foreach (InteractorCollectionData data in interactorsToHandle)
                     {
-                        interactionDataLisst.Add(new InteractionData(data.interacter, categoryDetails.actionSettingsIdentifier, data.categoryDetails.extraData));
+                        interactionDataLisst.Add(new InteractionData(data.interacter, data.categoryDetails.actionSettingsIdentifier, data.categoryDetails.extraData));
                     }
 
                     interactionCategories.Add(new InteractionCategory(collection.target, category, identifierCollection.interactionOrder, interactionDataLisst));
