@@ -38,9 +38,12 @@ public class CameraPivotter : MonoBehaviour {
 	}
 
 	private void OnDestroy() {
-		// This removes the entry by index alone, so a newer camera registered at the same index
-		// would also be dropped.
-		CameraPivotter.aliveCameras.Remove(this.cachedPlayerIndex);
+		// This removes the entry only when it still points at this camera, so a newer camera
+		// registered at the same index is kept.
+		CameraPivotter registered;
+		if(CameraPivotter.aliveCameras.TryGetValue(this.cachedPlayerIndex, out registered) && registered == this) {
+			CameraPivotter.aliveCameras.Remove(this.cachedPlayerIndex);
+		}
 	}
 
 	//-----------
