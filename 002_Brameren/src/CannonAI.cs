@@ -103,9 +103,9 @@ public class CannonAI : HelperAIAction
             new SpawnObjectEffects(bigBoom, boardObjectIdentifier, nei);
         }
 
-        // Noise spreads around both the impact point and the cannon itself, using the object's
-        // noiseRadius.
-        List<Tile> noiseTiles = this.targetTile.GetTilesInRadius(this.target.noiseRadius);
+        // Noise spreads around the impact point within targetNoiseRadius, and around the cannon
+        // itself using the object's noiseRadius.
+        List<Tile> noiseTiles = this.targetTile.GetTilesInRadius(this.targetNoiseRadius);
         foreach (Tile tile in noiseTiles)
         {
             boardObjectIdentifier = 
