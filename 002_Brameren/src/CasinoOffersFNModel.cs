@@ -118,9 +118,8 @@ public class CasinoOffersFNModel : BaseFoxgloveNetworkModel
             Int32 offerIndex;
             int listIndex;
 
-            // Deleted sections are parsed from the whole id with no "offer_" prefix stripped, so
-            // an id like "offer_3" fails to parse and nothing is removed.
-            if (!Int32.TryParse(ds.id, out offerIndex))
+            // Deleted sections carry the "offer_" prefix too; it is stripped before parsing.
+            if (!Int32.TryParse(ds.id.Substring("offer_".Length), out offerIndex))
             {
                 return;
             }
