@@ -119,7 +119,9 @@ public class CasinoPokerCardClaimRequirement : MonoBehaviour {
         List<Card> requirementCards = new List<Card>();
         // The hand is looked up again at press time, because the deck may have changed since the
         // cards were displayed.
-        CardDeck.TryGetLowestHand(this.data.value.handIdentifier,out requirementCards);
+        if( !CardDeck.TryGetLowestHand(this.data.value.handIdentifier,out requirementCards) ) {
+            return;
+        }
 
         int[] cardComboAsInts = new int[requirementCards.Count];
         for(int i=0; i<requirementCards.Count; i++) {
