@@ -173,8 +173,8 @@ public class CharacterRevealViewController : BaseRewardViewController
         Animator detonator = null;
 
         GameObject[] rootObjects = jailBeforeScene.GetRootGameObjects();
-        // Any root other than CharacterContainer overwrites detonator, so the last such root with
-        // an Animator decides which one plays.
+        // Any root other than CharacterContainer that has an Animator overwrites detonator, so the
+        // last such root with an Animator decides which one plays.
         for (int i = 0; i < rootObjects.Length; ++i)
         {
             if (rootObjects[i].name == "CharacterContainer")
@@ -183,7 +183,11 @@ public class CharacterRevealViewController : BaseRewardViewController
             }
             else
             {
-                detonator = rootObjects[i].GetComponentInChildren<Animator>();
+                Animator rootAnimator = rootObjects[i].GetComponentInChildren<Animator>();
+                if (rootAnimator != null)
+                {
+                    detonator = rootAnimator;
+                }
             }
         }
 
