@@ -28,6 +28,7 @@ public class ChooseClassView : MonoBehaviour
 
 
         this.playerClassIdentifier = playerClassIdentifier;
+        CreateSelectionSlotView();
 
         IsShowing = true;
 
@@ -36,8 +37,7 @@ public class ChooseClassView : MonoBehaviour
 
     private void OnEnable()
     {
-        // The cell is rebuilt from the stored class only on enable, so calling Show again while
-        // enabled does not refresh it.
+        // The cell is also rebuilt from the stored class on enable.
         CreateSelectionSlotView();
     }
 
