@@ -254,7 +254,7 @@ public class CougarAI : HazardAIAction
                     nextTiles.Add(new TileDepth(nei, next.depth + 1, next.depth));
                 }
 
-                // Reorders the pending stack by comparing depths with fromDepth values; the order
+                // Reorders the pending stack by depth so the shallowest tile is taken next; the order
                 // decides which route reaches a tile first.
                 QuickSort(nextTiles, 0, nextTiles.Count - 1);
             }
@@ -289,7 +289,7 @@ public class CougarAI : HazardAIAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        float pivot = (float)input[high].fromDepth;
+        float pivot = (float)input[high].depth;
         int i = low - 1;
         for (int j = low; j < high; j++)
         {
