@@ -70,12 +70,14 @@ public class DeathEffects : BaseEffects
         playSink = false;
 
         if (spawnOther) {
-            // The spawned object starts lowered by offsetGrave and rises back by the same amount,
-            // ending where it was spawned.
+            // When a Death clip plays, the spawned object starts lowered by offsetGrave and rises
+            // back by the same amount, ending where it was spawned.
             spawnedVisualObject = (BaseVisualBoardObject)BoardManager.Instance.OnObjectSpawned(spawnedObject, spawnedTile, false);
             Vector3 pos = spawnedVisualObject.transform.position;
-            pos.y += offsetGrave;
-            spawnedVisualObject.transform.position = pos;
+            if (ContainsAnimation(AnimationEventType.Death)) {
+                pos.y += offsetGrave;
+                spawnedVisualObject.transform.position = pos;
+            }
 
             startingHeightGrave = pos.y;
         }
