@@ -12,6 +12,8 @@ public class DustStormSuddenDeathSaveData : SuddenDeathSaveData
 
     public DustStormSuddenDeathSaveData( DustStormSuddenDeath dustStorm ) : base( dustStorm )
     {
+        this.stormDirection = dustStorm.stormDirection;
+
         // save tiles in boardmanager as array of the custom ids of the tiles
         this.currentStormTileIDs = new string[ dustStorm.currentStormLocations.Count ];
         int count = 0 ;

@@ -336,6 +336,20 @@ public class MatchRulesTests
 	}
 
 	[Fact]
+	public void ASavedDustStormBlowsOnInTheSameDirectionWhenLoaded()
+	{
+		// The Badlands' dust storm starts at turn 10; a turn's save (as a reconnect loads it) is taken while it blows.
+		MapData board = Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands,
+			new[] { Player(FirstUid, PlayerClassIdentifier.Bandit), Player(SecondUid, PlayerClassIdentifier.Sniper) }, new[] { Left, Right }, Idle(12));
+		DustStormSuddenDeath storm = Assert.IsType<DustStormSuddenDeath>(board.suddenDeath);
+		GameSaveData save = (GameSaveData)ByteArrayWriter.ConvertToObject(ByteArrayWriter.ConvertToByteArray_Safe(BoardManager.Instance.GetBoardSaveData()));
+		TileCollection tiles = MapGeneration.CreateMap(save.mapIdentifier);
+		save.mapDataSaveData.LoadSaveData(tiles.tiles, tiles.ghostTiles);
+
+		Assert.Equal(storm.stormDirection, Assert.IsType<DustStormSuddenDeath>(BoardManager.Instance.MapData.suddenDeath).stormDirection);
+	}
+
+	[Fact]
 	public void AShortFuseMakesTheNextDynamiteGoOffInTheTurnItIsThrown()
 	{
 		MultiplayerCollectionData[] players() => new[] { Player(FirstUid, PlayerClassIdentifier.Demolitionist, CardRarityIdentifier.Uncommon), Player(SecondUid, PlayerClassIdentifier.Bandit) };
