@@ -11,7 +11,7 @@ public static class EnumAux
 
 	public static T FromBits<T>(this object v) where T : struct, IConvertible
 	{
-		return (T)Convert.ChangeType(v, typeof(T));
+		return typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), v) : (T)Convert.ChangeType(v, typeof(T));
 	}
 }
 
