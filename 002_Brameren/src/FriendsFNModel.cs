@@ -169,6 +169,7 @@ public class FriendsFNModel : BaseFoxgloveNetworkModel
                     FriendData profile = ReadFromFriendProfileData(profileData);
                     recvData.nickName = profile.nickName;
                     recvData.lastOnlinetimestamp = profile.lastOnlinetimestamp;
+                    recvData.lastSignInVer = profile.lastSignInVer;
                     break;
                 case "uid":
                     // uid is sent as a string and parsed, unlike the numeric profile fields that
