@@ -42,7 +42,7 @@ public static class GearTypeEnum
     public static GearType FromString(string val)
     {
         // Spaces are trimmed and the text uppercased, so " sidearm " still matches.
-        val = val.Trim(' ').ToUpper();
+        val = val.Trim(' ').ToUpperInvariant();
         switch (val)
         {
             case "SIDEARM": return GearType.Sidearm;
