@@ -480,9 +480,9 @@ public class GearSlotViewSubCell : MonoBehaviour
 		// e.g. Extra extra large is 2 rights, e.g. draws in 2nd cell
 		if (gearVisualSize > 2)
 		{
-			// Example: size 4 moves right two cells plus half a cell below; size 2 only gets the
-			// half-cell move.
-			int rightOffsets = gearVisualSize / 2;
+			// The image is already drawn in the left-of-centre cell, so no whole-cell move is
+			// needed; every even size only gets the half-cell move below.
+			int rightOffsets = 0;
 			for (int i = 0; i < rightOffsets; i++)
 			{
 				localPosition += oneRightSlotOffset;
