@@ -148,7 +148,7 @@ public class GhostMoveAction : PlayerAction
     }
 
     /// <summary>
-    /// Depth-first flood from the current tile up to movement steps, skipping tiles that block at
+    /// Flood from the current tile up to movement steps, nearest first, skipping tiles that block at
     /// the unit's moveable height. Each tile is visited once, on the first path found to it, which
     /// is why the stack is re-sorted after every expansion.
     /// </summary>
@@ -191,8 +191,8 @@ public class GhostMoveAction : PlayerAction
                         }
                     }
                 }
-                // Reorders the stack by comparing depths against the last entry's fromDepth, so
-                // that the entry popped next is the one the sort leaves at the end.
+                // Reorders the stack by depth, deepest first, so that the entry popped next is the
+                // shallowest one left.
                 QuickSort(stack, 0, stack.Count - 1);
             }
         }
@@ -214,9 +214,9 @@ public class GhostMoveAction : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        // The pivot is the parent depth of the last element, not its own depth, and it is compared
-        // against the depth of the other elements.
-        float pivot = input[high].fromDepth;
+        // The pivot is the depth of the last element, and it is compared against the depth of the
+        // other elements.
+        float pivot = input[high].depth;
         int i = (low - 1);
 
         for (int j = low; j < high; j++)
