@@ -80,8 +80,7 @@ public class HUDPlayerStatsView : MonoBehaviour
     /// </summary>
     public readonly EventVariable<HUDPlayerStatsView, PlayerObject> playerObject;
     /// <summary>
-    /// Added to the score from ScoreManager when the panel is rebuilt, and to currentScore again in
-    /// AdjustScore.
+    /// Added to the score from ScoreManager when the panel is rebuilt.
     /// </summary>
     public int scoreOffset;
 
@@ -449,8 +448,8 @@ public class HUDPlayerStatsView : MonoBehaviour
     }
 
     /// <summary>
-    /// scoreOffset is applied on top of currentScore, which already includes it after
-    /// UpdatePlayerUI. Only the displayed value is clamped at zero; currentScore can go negative.
+    /// currentScore already includes scoreOffset after UpdatePlayerUI, so it is not added again.
+    /// Only the displayed value is clamped at zero; currentScore can go negative.
     /// </summary>
     public void AdjustScore(int difference)
     {
@@ -470,7 +469,7 @@ public class HUDPlayerStatsView : MonoBehaviour
 
         currentScore = currentScore + difference;
 
-        int showScore = currentScore + scoreOffset;
+        int showScore = currentScore;
 
         if(showScore < 0)
         {
