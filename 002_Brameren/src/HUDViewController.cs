@@ -346,7 +346,7 @@ public class HUDViewController : TSViewController
     /// </summary>
     public Vector3 GetPlayerFlyOffSkullLocation(long uid)
     {
-        if(playerStatsView.playerObject.value.playerData.uid == uid)
+        if(playerStatsView.playerObject.value != null && playerStatsView.playerObject.value.playerData.uid == uid)
         {
             return playerStatsView.FlyOffSkullLocation.position;
         }
