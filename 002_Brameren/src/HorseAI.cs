@@ -69,7 +69,7 @@ public class HorseAI : HelperAIAction
         if (!pathCalculator.TryGetPathInList(
             thisTile,
             carrotTile,
-            carriedCarrot.moveableHeight.GetValue(),
+            this.target.moveableHeight.GetValue(),
             false,
             out path))
         {
