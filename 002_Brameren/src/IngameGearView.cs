@@ -39,6 +39,11 @@ public class IngameGearView : EventDrivenUI<PlayerObject>
         {
             if (value == false)
             {
+                if (selectedGear.value != null)
+                {
+                    selectedGear.value.selected.value = false;
+                }
+
                 selectedGear.value = null;
             }
 
