@@ -87,8 +87,7 @@ public class IronSourceHelper : MonoBehaviour
 		currentPlacementType = placementType;
 		Debug.Logf( "IronSource: requesting video (Placement = {0})", placementType );
 
-		// Game audio stays muted until the closed event clears the override; a show failure leaves
-		// it set.
+		// Game audio stays muted until the closed or show-failed event clears the override.
 		PlayerAudioSettingsApplier.MuteAllOverride = true;
 		IronSource.Agent.showRewardedVideo(DataManager.AdPlacementModel.GetAdPlacement( placementType ));
 	}
@@ -116,6 +115,7 @@ public class IronSourceHelper : MonoBehaviour
 
 	void OnRewardedVideoAdShowFailedEvent( IronSourceError error )
 	{
+		PlayerAudioSettingsApplier.MuteAllOverride = false;
 		Debug.LogErrorf( "IronSource: error showing video ad ({0})", error );
 
 		if( OnRewardedVideoClosed != null )
