@@ -22,8 +22,18 @@ public class LobbyGridView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The handler is only removed on destroy, and only if the manager still exists. Each further
-	/// OnEnable adds the handler again.
+	/// Removes the handler while hidden, only if the manager still exists, so each OnEnable
+	/// adds it back once.
+	/// </summary>
+	private void OnDisable()
+	{
+		if (SingleSceneSingleton<NetworkPrivateLobbyManager>.Exists) {
+			SingleSceneSingleton<NetworkPrivateLobbyManager>.Instance.OnPlayersChanged -= OnPlayersChanged;
+		}
+	}
+
+	/// <summary>
+	/// The handler is also removed on destroy, and only if the manager still exists.
 	/// </summary>
 	private void OnDestroy()
 	{
