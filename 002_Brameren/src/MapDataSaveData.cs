@@ -22,16 +22,15 @@ public class MapDataSaveData
 
     public MapDataSaveData(MapData mapData)
     {
-        // The ailment total is counted over all board objects, including removed ones and ones
-        // whose save flag is off.
+        // The ailment total is counted over board objects marked save, whether live or removed.
         int ailmentSaveDataLength = 0;
         foreach (var boardObject in mapData.removedBoardObjects)
         {
-            ailmentSaveDataLength += boardObject.ailments.Count;
+            ailmentSaveDataLength += boardObject.save ? boardObject.ailments.Count : 0;
         }
         foreach (var boardObject in mapData.boardObjects)
         {
-            ailmentSaveDataLength += boardObject.ailments.Count;
+            ailmentSaveDataLength += boardObject.save ? boardObject.ailments.Count : 0;
         }
 
         // Only objects marked save are kept, whether live or removed.
