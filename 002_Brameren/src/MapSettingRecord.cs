@@ -66,11 +66,11 @@ public class MapSettingRecord : DataSheetRecord<MapSettingRecordRaw, MapSettingI
     public override void ParseDataRaw(MapSettingRecordRaw recordRaw)
     {
         base.ParseDataRaw(recordRaw);
-        // Unlike Hazard and Helper, this needs a dash: a single value such as "5" has no second
-        // part and reading index 1 throws.
+        // A single value such as "5" has no dash and is used as both the minimum and the
+        // maximum.
         string[] spawnTimerCollection = recordRaw.spawntimerrange.Split('-');
         spawnTimerCollection[0].TryParseInt(out minSpawnTimer);
-        spawnTimerCollection[1].TryParseInt(out maxSpawnTimer);
+        spawnTimerCollection[spawnTimerCollection.Length - 1].TryParseInt(out maxSpawnTimer);
 
         //obstacle spawn chance
         string initialSpawnChancesString = recordRaw.initialspawnchances.Trim(' ');
