@@ -66,6 +66,7 @@ public class MenuViewEvents : Singleton<MenuViewEvents>
                 waitingEvent.RemoveHandle(handler);
             }
         }
+        CheckEvents();
     }
 
     /// <summary>
@@ -107,7 +108,14 @@ public class MenuViewEvents : Singleton<MenuViewEvents>
         eventsQueue.Add(type);
         // Sorting by enum value makes the enum declaration order the popup priority, lowest value
         // first.
-        eventsQueue.Sort();
+        if (eventsQueue.Count > 1 && queuedEvents[eventsQueue[0]].AnySafe(h => h.IsHandleInProgress))
+        {
+            eventsQueue.Sort(1, eventsQueue.Count - 1, null);
+        }
+        else
+        {
+            eventsQueue.Sort();
+        }
         CheckEvents();
     }
 
@@ -161,10 +169,18 @@ public class MenuViewEvents : Singleton<MenuViewEvents>
         {
             // All handles are marked in progress before any is triggered, so a handler completing
             // synchronously inside Trigger cannot let CheckEvents start the same batch again.
+            if (queued[i].IsDone)
+            {
+                continue;
+            }
             queued[i].SetHandlersInProgress(eventHandles[currentQueueType]);
         }
         for (int i = 0; i < queued.Count; i++)
         {
+            if (queued[i].IsDone)
+            {
+                continue;
+            }
             queued[i].Trigger();
         }
     }
@@ -221,9 +237,9 @@ public class MenuViewEventHandle
 
     public void SetHandlersInProgress(List<IMenuViewEventHandler> handlers)
     {
-        // The list is shared with the registry, so handlers removed here or in UnregisterHandle
-        // are removed from the registry as well.
-        this.handlers = handlers;
+        // The list is copied from the registry, so the registry may change while this event is
+        // in progress.
+        this.handlers = new List<IMenuViewEventHandler>(handlers);
         IsHandleInProgress = true;
         completedHandlers = 0;
     }
@@ -251,6 +267,7 @@ public class MenuViewEventHandle
                     handlers.RemoveAt(i--);
                 }
             }
+            completedHandlers = handlers.Count;
         }
         else
         {

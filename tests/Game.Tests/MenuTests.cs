@@ -253,6 +253,29 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void MenuEventsQueuedWhileOneShowsWaitForItAndNoneShowsTwice()
+	{
+		EngineLoop.Reset();
+		MenuViewEvents events = Singleton<MenuViewEvents>.Instance;
+		EventScreen menu = new EventScreen();
+		events.RegisterHandle(MenuViewEventType.Warrants, menu);
+		events.RegisterHandle(MenuViewEventType.Promo, menu);
+
+		// a promo shows; another promo and the warrants (which come first by priority) are queued meanwhile
+		events.QueueEvent(MenuViewEventType.Promo);
+		events.QueueEvent(MenuViewEventType.Promo);
+		events.QueueEvent(MenuViewEventType.Warrants);
+		Assert.Single(menu.received);
+
+		// each shows once, one after the other
+		menu.Finish(menu.received[0]);
+		Assert.Equal(2, menu.received.Count);
+		Assert.NotSame(menu.received[0], menu.received[1]);
+		menu.Finish(menu.received[1]);
+		Assert.Equal(new[] { MenuViewEventType.Promo, MenuViewEventType.Promo, MenuViewEventType.Warrants }, menu.received.ConvertAll(h => h.type));
+	}
+
+	[Fact]
 	public void TooLittleGoldForAMatchIsBoughtWithStarsFromThePromptAndTheMatchStarts()
 	{
 		BootToMenu();
