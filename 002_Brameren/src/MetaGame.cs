@@ -435,11 +435,14 @@ public class MetaGame : SingleSceneSingleton<MetaGame> {
             isDisconnected = ForcePopupState.None;
         }
 
-        // Only Detected is handled here. OnDeviceLimit(false) sets Resolved, and this method
-        // leaves a Resolved device limit as it is.
+        // OnDeviceLimit(false) sets Resolved, and this method then removes the device limit
+        // popup and returns the flag to None.
         if(isDeviceLimit == ForcePopupState.Detected) {
             isDeviceLimit = ForcePopupState.Showing;
             TSPopup.PushMessageLocalized(BPPopupPriority.DeviceLimit, "popup_devicelimit_title", "popup_devicelimit_message");
+        } else if(isDeviceLimit == ForcePopupState.Resolved) {
+            TSPopup.RemoveMessage(BPPopupPriority.DeviceLimit);
+            isDeviceLimit = ForcePopupState.None;
         }
 
         // Autoreconnect is switched off before disconnecting, so the client stays offline while
