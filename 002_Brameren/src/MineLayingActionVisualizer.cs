@@ -42,10 +42,18 @@ public class MineLayingActionVisualizer : ActionVisualizer
 		foreach (Tile tile in mineLayingInstances.Keys)
 		{
 			Destroy(mineLayingInstances[tile]);
+			if (hideBaseVisualTileMineLaying)
+			{
+				mapVisualizer.GetVisualTile(tile).Show();
+			}
 		}
 		foreach (Tile tile in notMineLayingInstances.Keys)
 		{
 			Destroy(notMineLayingInstances[tile].gameObject);
+			if (hideBaseVisualTileNotMineLaying)
+			{
+				mapVisualizer.GetVisualTile(tile).Show();
+			}
 		}
 
 		notMineLayingInstances.Clear();
