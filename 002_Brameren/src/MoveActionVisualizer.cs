@@ -157,6 +157,7 @@ public class MoveActionVisualizer : ExtraVisualEffects
 		if (tiles.Count <= 1)
 		{
 			mapVisualizer.OverridePlayerHighlight(mapData, playerObject, playerObject.currentPosition.GetValue());
+			setMouse = false;
 			return;
 		}
 		// The head starts at the cursor, not the last tile; LateUpdate clamps it from the next
