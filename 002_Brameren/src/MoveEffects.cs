@@ -96,7 +96,7 @@ public class MoveEffects : BaseEffects
         float num2 = a.x * a.x + a.z * a.z;
         // This checks the distance from the previous frame against one step. So the last move can
         // overshoot by up to one step before x and z are clamped to the target.
-        if (this.distanceRemainingSquared >= num2)
+        if (this.distanceRemainingSquared > num2)
         {
             this.distanceRemainingSquared = num;
         }
