@@ -221,12 +221,15 @@ public class NetworkConnectionManager : SingleSceneSingleton<NetworkConnectionMa
             return;
         }
 
-        if (currentSetupMatchData.failedCallback != null)
-        {
-            currentSetupMatchData.failedCallback(errorType);
-        }
+        Action<NetworkConnectionErrorTypes> failedCallback = currentSetupMatchData.failedCallback;
 
+        // Clear before invoking so the callback may start a new SetupMatch.
         currentSetupMatchData = null;
+
+        if (failedCallback != null)
+        {
+            failedCallback(errorType);
+        }
     }
 
     private void OnConnectedToMaster()
