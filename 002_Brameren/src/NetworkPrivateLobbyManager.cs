@@ -378,7 +378,7 @@ public class NetworkPrivateLobbyManager : SingleSceneSingleton<NetworkPrivateLob
     /// </summary>
     public GameStartParams GetActiveStartParams()
     {
-        if (!PhotonRoom.CustomProperties.ContainsKey(roomStartParamsKey))
+        if (PhotonRoom == null || !PhotonRoom.CustomProperties.ContainsKey(roomStartParamsKey))
         {
             return null;
         }
