@@ -96,6 +96,12 @@ public class OnlineMatchMaking : BaseMatchMaking
 				    return;
 			    }
 
+			    if (error != null)
+			    {
+				    DoCallback(new MultiplayerData(MultiplayerResponseType.MatchmakingError));
+				    return;
+			    }
+
 			    string status = null, photonRoom = null;
 				MapIdentifier mapIdentifier = MapIdentifier.None;
 				int randomSeed = 0;
