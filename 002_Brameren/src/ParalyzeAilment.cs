@@ -18,9 +18,9 @@ public class ParalyzeAilment : BaseAilment
 		new PlayAnimationEffects(act, EffectsEvent.Paralyze(target));
 	}
 	/// <summary>
-	/// Loaded under the Disabled category, while a new instance uses Immobilized.
+	/// Loaded under the Immobilized category, the same as a new instance.
 	/// </summary>
-	public ParalyzeAilment(MapData mapData, ParalyzeAilmentSaveData saveData) : base(mapData, AilmentCategoryIdentifier.Disabled, saveData)
+	public ParalyzeAilment(MapData mapData, ParalyzeAilmentSaveData saveData) : base(mapData, AilmentCategoryIdentifier.Immobilized, saveData)
 	{
 		paralyzeTimer = (saveData.paralyzeTimer);
 		paralyzeTimerRemaining = (saveData.paralyzeTimerRemaining);
