@@ -60,6 +60,12 @@ public class ParticleToTargetEmitter : MonoBehaviour {
     /// particle has arrived.
     /// </summary>
     public Coroutine Play(){
+        emitCountLeft = totalEmitCount;
+        for (int i = 0; i < particleTimings.Length; i++){
+            particleTimings[i].InUse = false;
+            particleTimings[i].IsFinished = false;
+            particleTimings[i].startTime = 0;
+        }
         AudioController.Play(SFXPlayedOnStart);
         return StartCoroutine(MoveParticlesToRoutine());
     }
