@@ -56,7 +56,7 @@ public class QuestCompleteToast : MonoBehaviour
         }
         else
         {
-            if (this.rectTransform.anchoredPosition.y < -(this.startPosition.y + this.rectTransform.sizeDelta.y))
+            if (this.rectTransform.anchoredPosition.y < this.startPosition.y - this.rectTransform.sizeDelta.y)
             {
                 return;
             }
