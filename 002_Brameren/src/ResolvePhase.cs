@@ -550,7 +550,7 @@ public class ResolvePhase : Phase
         byte[] localData    =  node.LocalPlayerData;
 
         bool dsync = false;
-        if(localData == null || newValidData.Length != localData.Length)
+        if(localData == null || newValidData == null || newValidData.Length != localData.Length)
         {
             dsync = true;
         }
@@ -581,7 +581,7 @@ public class ResolvePhase : Phase
                 dsyncErrorLogLocal += "NULL";
             }
 
-            for (int i = 0; i < newValidData.Length; i++)
+            for (int i = 0; newValidData != null && i < newValidData.Length; i++)
                 dsyncErrorLogCompare += newValidData[i] + ",";
 
             Debug.LogError("ResolvePhase: BoardState was not same! force-set! Log below");
