@@ -32,8 +32,9 @@ public class ResultRewardCell_Strongbox : ResultRewardCell {
             strongboxFullText.gameObject.SetActive(true);
         else
             strongboxFullText.gameObject.SetActive(false);
-        // Only the normal drop group is reset here; the faded group is not.
+        // Both drop groups are reset here.
         dropStrongboxEffectsGroup.ResetToStart();
+        dropStrongboxEffectsGroupFaded.ResetToStart();
     }
 
     protected override void CreateShowRewardSequenceSub(ref SequenceCollection sequenceCollection) {
