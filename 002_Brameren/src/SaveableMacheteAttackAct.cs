@@ -22,10 +22,11 @@ public class SaveableMacheteAttackAct : SaveableGearAct {
 
         tile.TryGetTileDirectionStraight(origin, out TileDirection shootDirection);
         TileDirection rightDirection = shootDirection.RotateRight();
-        // The right-hand tile is added even when the lookup fails. Near the board edge the list
-        // can therefore hold a tile that was never found.
-        tile.TryGetTileFromDirection(rightDirection, out Tile right);
-        tiles.Add(right);
+        // The right-hand tile is added only when the lookup succeeds. Near the board edge the
+        // swing therefore hits the target tile alone.
+        if (tile.TryGetTileFromDirection(rightDirection, out Tile right)) {
+            tiles.Add(right);
+        }
 
         PriorityBoardAct act = new PriorityBoardAct(playerObject, Priority.MediumShoot);
 
