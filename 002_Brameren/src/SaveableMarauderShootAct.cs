@@ -37,7 +37,7 @@ public class SaveableMarauderShootAct : NewSaveableBoardAct {
                 continue;
             }
             // This keeps the shooter from being hit when mid is next to the origin.
-            if (side == origin) {
+            if (side == origin || side == tile) {
                 continue;
             }
             tiles.Add(side);
