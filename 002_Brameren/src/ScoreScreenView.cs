@@ -21,6 +21,8 @@ public class ScoreScreenView
 
     private MonoBehaviour owner;
 
+    private string nameWinsFormat;
+
     public void SetData(MonoBehaviour owner, ResultViewData resultViewData)
     {
         this.owner = owner;
@@ -125,9 +127,13 @@ public class ScoreScreenView
         //Update the winner 
         if (nameWinsTextCollection != null)
         {
-            // The existing text is used as the format string. After the first call the {0}
-            // placeholder is gone, so later calls keep the first winner's name.
-            nameWinsTextCollection.text = string.Format(nameWinsTextCollection.text, winningPlayer);
+            // The original text is kept as the format string, so every call fills the {0}
+            // placeholder with the current winner's name.
+            if (nameWinsFormat == null)
+            {
+                nameWinsFormat = nameWinsTextCollection.text;
+            }
+            nameWinsTextCollection.text = string.Format(nameWinsFormat, winningPlayer);
         }
     }
 
