@@ -134,7 +134,7 @@ public class ScoreViewCell : MonoBehaviour
         }
 
         // Cells are rebuilt only when the class count changes; otherwise the existing cells are
-        // reused and just rebound below.
+        // reused and given the current class data.
         if(this.classCellInstances.Count != this.data.player.selectedClasses.Length)
         {
             foreach(ClassCellAndClassData kvp in this.classCellInstances)
@@ -148,6 +148,13 @@ public class ScoreViewCell : MonoBehaviour
                 ClassGridViewCell viewCell = GameObject.Instantiate(this.classCellPrefab, this.classCellContainer);
                 this.classCellInstances.Add(new ClassCellAndClassData(viewCell, classData));
 
+            }
+        }
+        else
+        {
+            for(int i = 0; i < this.classCellInstances.Count; i++)
+            {
+                this.classCellInstances[i].data = this.data.player.selectedClasses[i];
             }
         }
 
