@@ -132,6 +132,10 @@ public class ShootEffects : BaseEffects
 		// With no target there is no direction to face, so the effect ends here.
 		if (targetedTiles.Count == 0)
 		{
+			if (playerObject != null)
+			{
+				playerObject.TriggerUIEvent(UIEventType.AdjustAmmo, ammoDifference);
+			}
 			FinalizeAnimation();
 			return;
 		}
