@@ -56,6 +56,8 @@ public class SkinnedMeshCombiner : MonoBehaviour
             // Collect all textures in use
             if (smr.material.mainTexture != null)
                 textures.Add(smrs[i].GetComponent<Renderer>().material.mainTexture as Texture2D);
+            else
+                textures.Add(new Texture2D(1, 1));
 
             // Collect combine instance
             CombineInstance ci = new CombineInstance();
