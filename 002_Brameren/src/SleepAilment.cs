@@ -51,7 +51,8 @@ public class SleepAilment : BaseAilment
 				playEffect = true;
 				break;
 			case Priority.AilmentsEarly:
-				sleepTimerRemaining -= 1;
+				if (sleepTimerRemaining != -1)
+					sleepTimerRemaining -= 1;
 				PriorityBoardAct ailmentAct = new PriorityBoardAct(target, priority);
 				if (sleepTimerRemaining == 0)
 				{
