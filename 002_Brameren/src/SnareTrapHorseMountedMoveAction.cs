@@ -119,9 +119,9 @@ public class SnareTrapHorseMountedMoveAction : PlayerAction
                                     // to either side of it.
                                     if (t.TryGetTileFromDirection(direction, out Tile hopTile, false))
                                     {
-                                        // The landing tile is checked against movement, not
-                                        // moveableHeight as ordinary steps are.
-                                        if (!hopTile.IsBlocking(movement))
+                                        // The landing tile is checked against moveableHeight,
+                                        // as ordinary steps are.
+                                        if (!hopTile.IsBlocking(moveableHeight))
                                         {
                                             // Landing tiles are not added to analysedTiles, so
                                             // they can be pushed more than once and appear several
@@ -131,14 +131,14 @@ public class SnareTrapHorseMountedMoveAction : PlayerAction
                                     }
                                     if (t.TryGetTileFromDirection(directionLeft, out hopTile, false))
                                     {
-                                        if (!hopTile.IsBlocking(movement))
+                                        if (!hopTile.IsBlocking(moveableHeight))
                                         {
                                             stack.Add(new TileDepth(hopTile, tileDepth.depth + 2, tileDepth.depth));
                                         }
                                     }
                                     if (t.TryGetTileFromDirection(directionRight, out hopTile, false))
                                     {
-                                        if (!hopTile.IsBlocking(movement))
+                                        if (!hopTile.IsBlocking(moveableHeight))
                                         {
                                             stack.Add(new TileDepth(hopTile, tileDepth.depth + 2, tileDepth.depth));
                                         }
@@ -191,7 +191,7 @@ public class SnareTrapHorseMountedMoveAction : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        float pivot = input[high].fromDepth;
+        float pivot = input[high].depth;
         int i = (low - 1);
 
         for (int j = low; j < high; j++)
