@@ -145,9 +145,8 @@ public class SnareTrapMoveAction : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        // The pivot is the fromDepth of the last entry while the comparison uses each entry's
-        // depth.
-        float pivot = input[high].fromDepth;
+        // The pivot is the depth of the last entry and the comparison uses each entry's depth.
+        float pivot = input[high].depth;
         int i = low - 1;
 
         for (int j = low; j < high; j++)
