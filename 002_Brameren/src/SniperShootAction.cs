@@ -157,8 +157,8 @@ public class SniperShootAction : PlayerAction
 
     public override NewSaveableBoardAct GetBoardAct()
     {
-        // Oldest selection is the one fired at; AllowSubmit guarantees at least one.
-        return new SaveableSniperShootAct(playerObject, targetingTiles[0]);
+        // The main targeted (newest) selection is the one fired at; AllowSubmit guarantees at least one.
+        return new SaveableSniperShootAct(playerObject, GetMainTargetedTile());
     }
 
     public override bool KeepFocus()
