@@ -155,14 +155,10 @@ public class StandardHorseMountedMoveAction : PlayerAction
                         tileDepth.tile.TryGetTileDirectionStraight(neighborTile, out TileDirection direction);
                         TileDirection left = TileDirectionFunctions.RotateLeft(direction);
                         TileDirection right = TileDirectionFunctions.RotateRight(direction);
-                        if (neighborTile.TryGetTileFromDirection(direction, out Tile tileResult, false))
+                        if (neighborTile.TryGetTileFromDirection(direction, out Tile tileResult, false) && !tilesTraversed.Contains(tileResult))
                         {
-                            // An already-seen landing tile ends handling of this blocker with
-                            // continue, so the later side landings are not tried.
-                            if (tilesTraversed.Contains(tileResult))
-                            {
-                                continue;
-                            }
+                            // An already-seen landing tile is skipped, and the side landings
+                            // are still tried.
                             tilesTraversed.Add(tileResult);
                             if (!tileResult.IsBlocking(moveableHeight))
                             {
@@ -170,12 +166,8 @@ public class StandardHorseMountedMoveAction : PlayerAction
                                 toBeProcessed.Add(new TileDepth(tileResult, tileDepth.depth + 2, tileDepth.depth));
                             }
                         }
-                        if (neighborTile.TryGetTileFromDirection(left, out tileResult, false))
+                        if (neighborTile.TryGetTileFromDirection(left, out tileResult, false) && !tilesTraversed.Contains(tileResult))
                         {
-                            if (tilesTraversed.Contains(tileResult))
-                            {
-                                continue;
-                            }
                             tilesTraversed.Add(tileResult);
                             if (!tileResult.IsBlocking(moveableHeight))
                             {
@@ -247,7 +239,7 @@ public class StandardHorseMountedMoveAction : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        float pivot = input[high].fromDepth;
+        float pivot = input[high].depth;
         int i = low - 1;
 
         for (int j = low; j < high; j++)

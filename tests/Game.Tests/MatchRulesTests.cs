@@ -284,32 +284,36 @@ public class MatchRulesTests
 	}
 
 	[Fact]
-	public void AMountedBombersRangeHoldsEveryTileWithinHisMovement()
+	public void AMountedRidersRangeHoldsEveryTileWithinHisMovement()
 	{
 		TileLocation horseTile = new TileLocation(3, 2);
-		List<Tile> inReach = null, range = null;
-		Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands,
-			new[] { Player(FirstUid, PlayerClassIdentifier.Bomber, CardRarityIdentifier.Uncommon, GearIdentifier.FreshCarrot, GearIdentifier.Saddle), Player(SecondUid, PlayerClassIdentifier.Sniper) },
-			new[] { Left, new TileLocation(6, 6) },
-			// Turn 1: the Bomber walks onto a horse next to him.
-			mapData =>
-			{
-				new HelperObject(mapData, HelperIdentifier.WildHorse, mapData.tiles[horseTile]);
-				return new NewSaveableBoardAct[] { new SaveableMoveAct(PlayerOf(mapData, FirstUid), new List<TileMove> { new TileMove(mapData.tiles[horseTile], false) }) };
-			},
-			// Turn 2: mounted, his range holds each tile a walk of at most his movement reaches.
-			mapData =>
-			{
-				PlayerObject bomber = PlayerOf(mapData, FirstUid);
-				Tile start = bomber.currentPosition.GetValue();
-				inReach = mapData.tiles.Values.Where(t => new PathCalculator().TryGetPathInList(start, t, bomber.moveableHeight.GetValue(), false, out List<NodeInfo> nodes)
-					&& nodes.Count - 1 <= bomber.movement.GetValue()).ToList();
-				range = bomber.currentMoveAction.GetMoveTiles(mapData, bomber).ToList();
-				return new NewSaveableBoardAct[0];
-			});
+		// Each class rides with its own mounted move action.
+		foreach ((PlayerClassIdentifier playerClass, CardRarityIdentifier rarity) in new[] { (PlayerClassIdentifier.Bomber, CardRarityIdentifier.Uncommon), (PlayerClassIdentifier.Bandit, CardRarityIdentifier.Common) })
+		{
+			List<Tile> inReach = null, range = null;
+			Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands,
+				new[] { Player(FirstUid, playerClass, rarity, GearIdentifier.FreshCarrot, GearIdentifier.Saddle), Player(SecondUid, PlayerClassIdentifier.Sniper) },
+				new[] { Left, new TileLocation(6, 6) },
+				// Turn 1: the rider walks onto a horse next to him.
+				mapData =>
+				{
+					new HelperObject(mapData, HelperIdentifier.WildHorse, mapData.tiles[horseTile]);
+					return new NewSaveableBoardAct[] { new SaveableMoveAct(PlayerOf(mapData, FirstUid), new List<TileMove> { new TileMove(mapData.tiles[horseTile], false) }) };
+				},
+				// Turn 2: mounted, his range holds each tile a walk of at most his movement reaches.
+				mapData =>
+				{
+					PlayerObject rider = PlayerOf(mapData, FirstUid);
+					Tile start = rider.currentPosition.GetValue();
+					inReach = mapData.tiles.Values.Where(t => new PathCalculator().TryGetPathInList(start, t, rider.moveableHeight.GetValue(), false, out List<NodeInfo> nodes)
+						&& nodes.Count - 1 <= rider.movement.GetValue()).ToList();
+					range = rider.currentMoveAction.GetMoveTiles(mapData, rider).ToList();
+					return new NewSaveableBoardAct[0];
+				});
 
-		Assert.True(inReach.Count > 10);
-		Assert.Empty(inReach.Except(range).Select(t => t.tileLocation));
+			Assert.True(inReach.Count > 10);
+			Assert.Empty(inReach.Except(range).Select(t => t.tileLocation));
+		}
 	}
 
 	[Fact]
