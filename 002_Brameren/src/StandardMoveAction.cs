@@ -224,9 +224,9 @@ public class StandardMoveAction : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        // The pivot compares each depth against the pivot's fromDepth, not its depth. Elements at
-        // or beyond that value move toward the front.
-        float pivot = input[high].fromDepth;
+        // The pivot is the last element's depth. Elements at or beyond that value move toward the
+        // front.
+        float pivot = input[high].depth;
         int i = (low - 1);
         for (int j = low; j < high; j++)
         {
