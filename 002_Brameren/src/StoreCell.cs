@@ -49,9 +49,8 @@ public partial class StoreCell : MonoBehaviour, ITownPurchaseSource
 		this.owner = owner;
 		this.data = data;
 
-		// A null entry counts as active, yet everything below reads its fields, so a null entry
-		// never gets past the banner call without throwing.
-		bool active = data == null || data.isActive;
+		// A null entry counts as inactive, so the container is hidden before any field is read.
+		bool active = data != null && data.isActive;
 		mainContainer.SetActive(active);
 		// Inactive entries only hide the container and leave buttons and texts as they were from
 		// the previous binding.
