@@ -364,13 +364,13 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 	}
 
 	/// <summary>
-	/// Returns true as soon as any slot is not Ready, whatever its state, Empty included.
+	/// Returns true as soon as any slot is Ready.
 	/// </summary>
 	public bool CanOpenAnyStrongbox()
 	{
 		foreach (StrongboxSlotData current in this.SlotData)
 		{
-			if (current.state != SlotState.Ready)
+			if (current.state == SlotState.Ready)
 			{
 				return true;
 			}
