@@ -157,7 +157,7 @@ public class StrongboxRevealViewController : BaseRewardViewController
             // poker box is shown.
             if(sequenceIndex == 1)
             {
-                StrongboxRevealExtraData strongboxRevealData = owner.RewardData.extraData as StrongboxRevealExtraData;
+                StrongboxRevealExtraData strongboxRevealData = owner.RewardData.extraData as StrongboxRevealExtraData ?? new StrongboxRevealExtraData(StrongboxIdentifier.None, 1f);
                 if(strongboxRevealData.StrongboxIdentifier != StrongboxIdentifier.None)
                 {
                     AudioController.Play("SfxRewardScreenStrongboxShootLock");
@@ -201,7 +201,7 @@ public class StrongboxRevealViewController : BaseRewardViewController
                 }
                 if (ActiveEffect.name == "To Bottom Card 5")
                 {
-                    StrongboxRevealExtraData strongboxRevealData = owner.RewardData.extraData as StrongboxRevealExtraData;
+                    StrongboxRevealExtraData strongboxRevealData = owner.RewardData.extraData as StrongboxRevealExtraData ?? new StrongboxRevealExtraData(StrongboxIdentifier.None, 1f);
                     // With neither box type, the sequence ends here; int.MaxValue makes IsFinished
                     // true so later presses and timers do nothing.
                     if(strongboxRevealData.StrongboxIdentifier == StrongboxIdentifier.None && strongboxRevealData.PokerboxIdentifier == PokerboxIdentifier.None)
