@@ -103,8 +103,8 @@ public class SwipeController : TSViewController
     float xLocationRange { get { return xLocationClampedRange + screenPadding * 2.0f; } }
     
     /// <summary>
-    /// Camera travel between the first and last screen centre; zero with one screen, which makes
-    /// the clamped ratio divide by zero.
+    /// Camera travel between the first and last screen centre; zero with one screen, in which case
+    /// the clamped ratio is taken as zero.
     /// </summary>
     float xLocationClampedRange { get { return (swipeComponents.Count - 1) * screenDistance; } }
     
@@ -450,7 +450,7 @@ public class SwipeController : TSViewController
 	    		location = xLocationClampedRange;
 	    	}
 	    	
-	    	return (location) / xLocationClampedRange;
+	    	return xLocationClampedRange > 0.0f ? (location) / xLocationClampedRange : 0.0f;
     	}
     }
     
