@@ -83,6 +83,13 @@ public class TeamSelectClassView : MonoBehaviour
 
     private void OnDisable()
     {
+        if (currentLoadingRoutine != null)
+        {
+            StopCoroutine(currentLoadingRoutine);
+            currentLoadingRoutine = null;
+            DecreaseLoadCount();
+        }
+
         if (!MetaGame.Exists)
             return;
 
