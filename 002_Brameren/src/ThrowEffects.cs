@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LinqExtensions;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -69,7 +70,7 @@ public class ThrowEffects : BaseEffects
 	protected override void Awake()
 	{
 		base.Awake();
-		// Four data items are read though three are required.
+		// The fourth data item, the ammo change, may be left out.
 		paramsRequired = 3;
 		// Not skippable, so the throw always plays through.
 		skippable = false;
@@ -96,7 +97,7 @@ public class ThrowEffects : BaseEffects
 			return false;
 		}
 		affectedTiles = animationData.data[2] as List<Tile>;
-		ammoDifference = (int)animationData.data[3];
+		ammoDifference = (int)(animationData.data.ElementAtOrDefault(3) ?? 0);
 		visualTile = VisualTile.GetVisualTile(spawnedTile);
 		throwTriggered = false;
 		return true;
