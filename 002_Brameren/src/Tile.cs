@@ -150,6 +150,7 @@ public class Tile : Node
         var tempSearchedTiles = new List<Tile>();
         var tempSearchTiles = new List<TileDepth>();
         tempSearchTiles.Add(new TileDepth(this, 0, -1));
+        tempSearchedTiles.Add(this);
 
         while (tempSearchTiles.Count != 0)
         {
@@ -810,7 +811,7 @@ public class Tile : Node
     public bool IsInsideTile(int insideDistance, bool includeGhostTiles = false)
     {
         int distance = DistanceToBorder(TileDirection.Left, includeGhostTiles);
-        if (distance <= insideDistance)
+        if (distance < insideDistance)
         {
             return false;
         }
@@ -858,7 +859,10 @@ public class Tile : Node
         Tile tile = this;
         while (tile != null)
         {
-            tile.TryGetTileFromDirection(tileDirection, out tile, includeGhostTiles);
+            if (!tile.TryGetTileFromDirection(tileDirection, out tile, includeGhostTiles))
+            {
+                tile = null;
+            }
             distance++;
         }
         return distance;
@@ -911,6 +915,10 @@ public class Tile : Node
     public int GetAllScoresForLink(TileLink link, int tileCount, int curDepth)
     {
         int score = 0;
+        if (GetAllTilesForLink(link, curDepth).Any(t => t.CalculateLocalSpawnScore(tileCount) == 0))
+        {
+            return 0;
+        }
         if (link.depth >= curDepth)
         {
             if (TryGetTileFromDirection(link.direction, out Tile tile))
