@@ -300,7 +300,7 @@ namespace Torrorex
         {
             // A missing field yields an empty string, which float.Parse rejects with a
             // FormatException.
-            var val = float.Parse(csv.Get(fieldName, string.Empty));
+            var val = float.Parse(csv.Get(fieldName, string.Empty), System.Globalization.CultureInfo.InvariantCulture);
             return data.Add(val);
         }
         
