@@ -58,6 +58,8 @@ public class TownTierSelectViewController : FENRIREX.TSViewController, IMenuView
         {
             this.MenuViewEvents.UnregisterHandle(MenuViewEventType.NavigateToTownTier, this);
         }
+
+        IsPlayingAnim = false;
     }
 
     public void OnMenuViewEvent(MenuViewEventHandle handle, object[] args)
