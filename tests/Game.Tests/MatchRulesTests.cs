@@ -288,7 +288,7 @@ public class MatchRulesTests
 	{
 		TileLocation horseTile = new TileLocation(3, 2);
 		// Each class rides with its own mounted move action.
-		foreach ((PlayerClassIdentifier playerClass, CardRarityIdentifier rarity) in new[] { (PlayerClassIdentifier.Bomber, CardRarityIdentifier.Uncommon), (PlayerClassIdentifier.Bandit, CardRarityIdentifier.Common) })
+		foreach ((PlayerClassIdentifier playerClass, CardRarityIdentifier rarity) in new[] { (PlayerClassIdentifier.Bomber, CardRarityIdentifier.Uncommon), (PlayerClassIdentifier.Bandit, CardRarityIdentifier.Common), (PlayerClassIdentifier.Trapper, CardRarityIdentifier.Common) })
 		{
 			List<Tile> inReach = null, range = null;
 			Play(TownTiersIdentifier.CopperCreek, MapIdentifier.TheBadlands,
