@@ -194,7 +194,7 @@ public class TrapperMoveAction : PlayerAction
 
     /// <summary>
     /// Stack entry for the range search; fromDepth is the depth of the tile it was reached from,
-    /// and the sort uses it as a pivot value.
+    /// and the sort orders entries by depth.
     /// </summary>
     private struct TileDepth
     {
@@ -276,8 +276,8 @@ public class TrapperMoveAction : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        // The pivot is taken from fromDepth while elements are compared by depth.
-        float pivot = input[high].fromDepth;
+        // The pivot and the compared elements both use depth, so lower depths end up last.
+        float pivot = input[high].depth;
         int i = (low - 1);
         for (int j = low; j < high; j++)
         {
