@@ -236,7 +236,7 @@ public class TutorialMarauderShootAction : PlayerAction
 
             Tile added;
             // On each side it takes the tile next to the aim, unless it is a ghost, then the tile
-            // one step further along the shot direction. Only the right side passes the extra true
+            // one step further along the shot direction. Both sides pass the extra true
             // argument.
             if (mainTile.TryGetTileFromDirection(right, out added, true))
             {
@@ -250,7 +250,7 @@ public class TutorialMarauderShootAction : PlayerAction
                     responses.Add(added);
                 }
             }
-            if (mainTile.TryGetTileFromDirection(left, out added))
+            if (mainTile.TryGetTileFromDirection(left, out added, true))
             {
                 if (!added.IsGhostTile())
                 {
