@@ -90,7 +90,7 @@ public class TutorialMatchMaking : BaseMatchMaking
 			c.gears = new GearIdentifier[1] { gearsList[UnityEngine.Random.Range(0, gearsList.Count)] };
 			// The integer Range excludes its max, so a level 5 profile gives opponents levels 1 to
 			// 4.
-			level = UnityEngine.Random.Range(1, SingleSceneSingleton<PlayerProfile>.Instance.Level.value);
+			level = UnityEngine.Random.Range(1, SingleSceneSingleton<PlayerProfile>.Instance != null ? SingleSceneSingleton<PlayerProfile>.Instance.Level.value : 1);
 			wanted = false;
 			killstreak = 0;
 			bounty = 0;
