@@ -179,15 +179,15 @@ public class TutorialMoveAction : PlayerAction {
 	}
 
 	/// <summary>
-	/// This is a Lomuto partition that puts entries with depth &gt;= the pivot's fromDepth (pivot
-	/// depth minus one) in front, leaving smaller depths at the end of the list.
+	/// This is a Lomuto partition that puts entries with depth &gt;= the pivot's depth in front,
+	/// leaving smaller depths at the end of the list.
 	/// </summary>
 	private static int Partition(List<TutorialMoveAction.TileDepth> input, int low, int high)
 	{
-		float fromDepth = (float)input[high].fromDepth;
+		float pivotDepth = (float)input[high].depth;
 		int storeIndex = low - 1;
 		for (int i = low; i < high; i++) {
-			if (input[i].depth >= fromDepth) {
+			if (input[i].depth >= pivotDepth) {
 				storeIndex++;
 				TutorialMoveAction.Swap(input, storeIndex, i);
 			}
