@@ -257,7 +257,7 @@ public class TutorialMoveAction_MoveToPlayer : PlayerAction
 
     private static int Partition(List<TileDepth> input, int low, int high)
     {
-        float pivot = input[high].fromDepth;
+        float pivot = input[high].depth;
         int i = (low - 1);
         for (int j = low; j < high; j++)
         {
