@@ -185,14 +185,13 @@ public class TutorialOutlawShootAction_AlwaysMiss : PlayerAction {
 
     public override Tile GetMainTargetedTile() {
 
-        // Requires GetSelectRespondingTiles to have run first, since it assigns
-        // mainTargetableTiles.
-        if (mainTargetableTiles.Count == 0) {
+        // Falls back to the unit's own tile until a target has been picked.
+        if (mainTiles.Count == 0) {
 
             return playerObject.currentPosition.GetValue();
         }
 
-        return mainTargetableTiles[mainTargetableTiles.Count - 1];
+        return mainTiles[mainTiles.Count - 1];
     }
 
     public override List<Tile> GetSelectRespondingTiles(MapData mapData) {
