@@ -16,8 +16,8 @@ public class WarBoxFNModel : BaseFoxgloveNetworkModel
     public WarBoxFNModel(Dataset userData) : base(userData)
     {
         WarBoxCurrentIndex = new EventVariable<WarBoxFNModel, int>(this, 0);
-        // Starts with two boxes at index 0 and 1, so WarBoxData[i] matches box i until a Deleted
-        // change removes an entry.
+        // Starts with two boxes at index 0 and 1, so WarBoxData[i] matches box i; a Deleted
+        // change resets the entry in place.
         WarBoxData = new List<WarBoxData>(2)
         {
             new WarBoxData() {index = 0},
@@ -85,9 +85,13 @@ public class WarBoxFNModel : BaseFoxgloveNetworkModel
                 return;
             }
 
-            // After a removal the list positions no longer match box indexes, which breaks the
-            // indexing above and in GetCurrentCooldownTimeLeft.
-            WarBoxData.RemoveAll(b => { return b.index == boxIndex; });
+            // Reset the entry in place so list positions keep matching box indexes, which the
+            // indexing above and in GetCurrentCooldownTimeLeft relies on.
+            for (int i = 0; i < WarBoxData.Count; i++)
+            {
+                if (WarBoxData[i].index == boxIndex)
+                    WarBoxData[i] = new WarBoxData() { index = boxIndex };
+            }
         }
         else if (change == SectionChange.Finish)
         {
