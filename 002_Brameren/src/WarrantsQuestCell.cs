@@ -208,8 +208,9 @@ public class WarrantsQuestCell : MonoBehaviour
 	{
 		// Animate the progress bar getting filled
 		yield return StartCoroutine(PlayProgressBarRoutine());
-		// Stopping here leaves ViewedProgress unchanged, so the same progress can be animated
-		// again on the next call.
+		data.ViewedProgress = data.Progress;
+		// ViewedProgress now matches Progress, so the same progress is not animated again on
+		// the next call.
 		if (data.Progress < data.Target)
 		{
 			// Quest is not completed, no reward should be redeemed
