@@ -603,8 +603,11 @@ public class WarrantsViewController : PopupMenuViewController
 			}
 		}
 
-		this.grandPrizeReceivedEffect2.gameObject.SetActive(false);
-		this.grandPrizeReceivedEffect2.ResetToStart();
+		if(this.grandPrizeReceivedEffect2 != null)
+		{
+			this.grandPrizeReceivedEffect2.gameObject.SetActive(false);
+			this.grandPrizeReceivedEffect2.ResetToStart();
+		}
 	}
 
 	public static float GetAngle(Vector3 vec1, Vector3 vec2)
