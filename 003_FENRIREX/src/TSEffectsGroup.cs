@@ -221,8 +221,8 @@ namespace FENRIREX
 					return;
 				}
 
-				// The check runs before this frame's updates, so the target is hidden one frame
-				// after the tweens stop.
+				// The check runs before this frame's updates, and again when the whole group
+				// finishes, so the target is hidden even if the tweens stop in the last frame.
 				if (ShouldDisableTweenTargetBecauseFinished())
 					tweenTarget.SetActive(false);
 
@@ -243,6 +243,9 @@ namespace FENRIREX
 				{
 					isPlaying = false;
 					didTriggerFinished = true;
+
+					if (ShouldDisableTweenTargetBecauseFinished())
+						tweenTarget.SetActive(false);
 
 					onFinished.Invoke();
 				}

@@ -173,6 +173,23 @@ public class FrameworkTests
 	}
 
 	[Fact]
+	public void EffectsGroup_SetToDisableAfterForward_HidesItsTargetOncePlayedForward()
+	{
+		EngineLoop.Reset();
+		var panel = new GameObject("Panel");
+		panel.AddComponent<CanvasRenderer>();
+		TSEffectsGroup group = FadeGroup(panel, 0.5f);
+		group.effectSettings.whenFinished = DisableCondition.DisableAfterForward;
+		int finished = 0;
+		group.onFinished.AddListener(() => finished++);
+
+		group.Play(true);
+		Assert.True(EngineLoop.StepUntil(() => finished == 1, 100));
+		EngineLoop.Step();
+		Assert.False(panel.activeSelf);
+	}
+
+	[Fact]
 	public void AssetBundleFacade_WithNoBundleFiles_EndsEveryLoadInItsCallback()
 	{
 		EngineLoop.Reset();
