@@ -9,7 +9,7 @@ namespace FENRIREX
 	/// on pointer up.
 	/// </summary>
 	[Serializable]
-	public class TSEffectsGroupNormal : TSEffectsGroup, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDropHandler, ISelectHandler, IDeselectHandler
+	public class TSEffectsGroupNormal : TSEffectsGroup, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDropHandler, ISelectHandler, IDeselectHandler
 	{
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
