@@ -19,6 +19,7 @@ namespace FENRIREX
             /// </summary>
             public TSBaseViewController baseViewController;
             public bool animated = true;
+            public bool transitionOutCurrent = true;
 
             public TransitionCommand() { }
 
@@ -285,7 +286,7 @@ namespace FENRIREX
                 // retried later.
                 if (allowTransitionQueueing)
                 {
-                    transitionQueue.Add(new TransitionCommand(TransitionCommand.TransitionType.PushNavigation, newNavigationController, animated));
+                    transitionQueue.Add(new TransitionCommand(TransitionCommand.TransitionType.PushNavigation, newNavigationController, animated) { transitionOutCurrent = transitionOutCurrent });
                     FENRIREXDebug.Log("Adding " + transitionQueue[transitionQueue.Count-1].transitionType + " to queue", false);
                 }
                 else
@@ -610,8 +611,8 @@ namespace FENRIREX
             yield return StartCoroutine(TransitionOutNavigationControllerRoutine(this, animated));
 
             //Hijack viewcontroller stack and pop all remaining items
-            navigationStack.Clear();
             PopAllFromStack();
+            navigationStack.Clear();
             
             //Pop navigationcontroller from controller stack
             NavigationController.navigationStack.Remove(this);
@@ -1291,7 +1292,7 @@ namespace FENRIREX
                 case TransitionCommand.TransitionType.PushNavigation:
                     // A null or wrongly typed controller reaches PushNavigationController as null.
                     // There it is rejected with a warning and the queue is not advanced.
-                    PushNavigationController(transition.baseViewController as TSNavigationController, transition.animated, true);
+                    PushNavigationController(transition.baseViewController as TSNavigationController, transition.transitionOutCurrent, transition.animated);
                     return;
                 case TransitionCommand.TransitionType.PopNavigation:
                     PopNavigationController(transition.animated);
