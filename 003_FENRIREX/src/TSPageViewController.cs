@@ -221,7 +221,8 @@ namespace FENRIREX
             }
             // The last step can run past the duration, so alpha is snapped to its exact end value.
             oldPage.SetAlpha(0.0f);
-            oldPage.gameObject.SetActive(false);
+            if (oldPage != newPage)
+                oldPage.gameObject.SetActive(false);
 
             /** fade in new page **/
             time = 0;
