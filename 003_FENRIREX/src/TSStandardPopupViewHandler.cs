@@ -47,7 +47,7 @@ namespace FENRIREX
                 
                 // An out-of-range index is dropped and the popup stays. A null action still
                 // removes the popup.
-                if (buttonNumber < showingMessageData.buttonActions.Length)
+                if (buttonNumber >= 0 && buttonNumber < showingMessageData.buttonActions.Length)
                 {
                     showingMessageData.buttonActions[buttonNumber]?.Invoke();
                     manager.RemoveMessage(showingMessageData.popupId);
