@@ -162,7 +162,10 @@ namespace FENRIREX
                 {
                     for (int i = 0; i < transitionInTween.Count; ++i)
                     {
-                        transitionInTween[i].SkipToEnd();
+                        if (transitionInTween[i] != null)
+                        {
+                            transitionInTween[i].SkipToEnd();
+                        }
                     }
                 }
             }
@@ -239,7 +242,7 @@ namespace FENRIREX
         {
             yield return null;
 
-            isTransitionFinished = false;
+            isTransitionFinished = CountListed(transitionInTween) == 0;
             isTransitioningIn = true;
             for (int i = 0; i < transitionInTween.Count; ++i)
             {
@@ -289,7 +292,7 @@ namespace FENRIREX
         {
             yield return null;
 
-            isTransitionFinished = false;
+            isTransitionFinished = CountListed(transitionOutTween) == 0;
             isTransitioningIn = false;
             for (int i = 0; i < transitionOutTween.Count; ++i)
             {
@@ -330,18 +333,31 @@ namespace FENRIREX
         }
 
         /// <summary>
-        /// Finished when the count reaches the size of the list for the current direction. With 3
+        /// Finished when the count reaches the number of non-null groups in the list for the current direction. With 3
         /// in-effects, the third callback ends it.
         /// </summary>
         void OnTransitionFinished()
         {
             finishedTransitionsCounter++;
-            if (isTransitioningIn && finishedTransitionsCounter >= transitionInTween.Count
-                || !isTransitioningIn && finishedTransitionsCounter >= transitionOutTween.Count)
+            if (isTransitioningIn && finishedTransitionsCounter >= CountListed(transitionInTween)
+                || !isTransitioningIn && finishedTransitionsCounter >= CountListed(transitionOutTween))
             {
                 finishedTransitionsCounter = 0;
                 isTransitionFinished = true;
             }
+        }
+
+        private static int CountListed(List<TSEffectsGroup> groups)
+        {
+            int count = 0;
+            for (int i = 0; i < groups.Count; ++i)
+            {
+                if (groups[i] != null)
+                {
+                    ++count;
+                }
+            }
+            return count;
         }
 
         /// <summary>
