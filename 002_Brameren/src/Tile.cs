@@ -209,11 +209,11 @@ public class Tile : Node
     }
 
     /// <summary>
-    /// Moves entries whose depth is at least the last entry's fromDepth in front of the pivot slot.
+    /// Moves entries whose depth is at least the last entry's depth in front of the pivot slot.
     /// Returns the pivot's final index.
     /// </summary>
     private static int Partition(List<TileDepth> input, int low, int high) {
-        float pivot = input[high].fromDepth; 
+        float pivot = input[high].depth; 
         int i = (low - 1);
         for (int j = low; j < high; j++) {
             if (input[j].depth >= pivot) {
