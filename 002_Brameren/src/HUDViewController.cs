@@ -313,9 +313,7 @@ public class HUDViewController : TSViewController
     {
         hudPlayer = playerStatsView;
 
-        // This dereferences the bound player without a null check, so a player must be bound
-        // first.
-        if(playerStatsView.playerObject.value.playerData.uid != uid)
+        if(playerStatsView.playerObject.value == null || playerStatsView.playerObject.value.playerData.uid != uid)
         {
             return false;
         }
