@@ -52,7 +52,7 @@ public class SaveableMarauderShootAct_AlwaysMiss : NewSaveableBoardAct {
                 if (!mid.TryGetTileFromDirection(dir, out Tile side)) {
                     continue;
                 }
-                if (side == origin) {
+                if (side == origin || side == tile) {
                     continue;
                 }
                 tiles.Add(side);
