@@ -238,7 +238,7 @@ public abstract class BoardObject
             // Mount data needs three extraData entries: movement points, buck chance and the
             // relationship identifier of the mounted state.
             short.TryParse(interactionData.extraData[0], out movementPoints);
-            float.TryParse(interactionData.extraData[1], out buckChance);
+            interactionData.extraData[1].TryParseFloat(out buckChance);
             relationshipIdentifier = interactionData.extraData[2].ParseIdentifierEnum<ActionResultsIdentifier>();
         }
     }
@@ -381,7 +381,7 @@ public abstract class BoardObject
         {
             interactor = interactionData.responsibleInteractor;
             particleType = interactionData.extraData[0].ParseIdentifierEnum<ParticleType>();
-            float.TryParse(interactionData.extraData[1], out particleDuration);
+            interactionData.extraData[1].TryParseFloat(out particleDuration);
         }
     }
 
