@@ -268,7 +268,7 @@ public class TutorialMarauderShootAction_AlwaysMiss : PlayerAction {
                 }
             }
 
-            if (mainTile.TryGetTileFromDirection(leftTiledirection, out targetTile, false)) {
+            if (mainTile.TryGetTileFromDirection(leftTiledirection, out targetTile, true)) {
 
                 if (!targetTile.IsGhostTile()) {
                     surroundingTiles.Add(targetTile);
