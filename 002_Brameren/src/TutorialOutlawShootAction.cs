@@ -130,12 +130,11 @@ public class TutorialOutlawShootAction : PlayerAction
 
     public override Tile GetMainTargetedTile()
 	{
-		// mainTargetableTiles stays null until GetSelectRespondingTiles has run.
-		if (this.mainTargetableTiles.Count == 0)
+		if (this.mainTiles.Count == 0)
 		{
 			return this.playerObject.currentPosition.GetValue();
 		}
-		return this.mainTargetableTiles[this.mainTargetableTiles.Count - 1];
+		return this.mainTiles[this.mainTiles.Count - 1];
 	}
 
 	public override List<Tile> GetSelectRespondingTiles(MapData mapData)
