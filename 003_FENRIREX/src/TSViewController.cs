@@ -206,7 +206,10 @@ namespace FENRIREX
                 {
                     for (int i = 0; i < transitionOutTween.Count; ++i)
                     {
-                        transitionOutTween[i].SkipToEnd();
+                        if (transitionOutTween[i] != null)
+                        {
+                            transitionOutTween[i].SkipToEnd();
+                        }
                     }
                 }
                 if (gameObject.activeSelf)
