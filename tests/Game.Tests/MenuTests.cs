@@ -218,7 +218,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void QueuedMenuEventsRunOneTypeAtATimeInPriorityOrderOnceAScreenTakesThem()
+	public void QueuedMenuEventsRunOneTypeAtATimeInPriorityOrderOnceAScreenTakesThemAndEachShowsOnce()
 	{
 		EngineLoop.Reset();
 		MenuViewEvents events = Singleton<MenuViewEvents>.Instance;
@@ -250,29 +250,18 @@ public class MenuTests
 		menu.Finish(menu.received[2]);
 		Assert.False(events.IsCurrentOrUpcomingEvent(MenuViewEventType.Promo));
 		Assert.Equal(3, menu.received.Count);
-	}
 
-	[Fact]
-	public void MenuEventsQueuedWhileOneShowsWaitForItAndNoneShowsTwice()
-	{
-		EngineLoop.Reset();
-		MenuViewEvents events = Singleton<MenuViewEvents>.Instance;
-		EventScreen menu = new EventScreen();
-		events.RegisterHandle(MenuViewEventType.Warrants, menu);
-		events.RegisterHandle(MenuViewEventType.Promo, menu);
-
-		// a promo shows; another promo and the warrants (which come first by priority) are queued meanwhile
+		// a promo shows; another promo and the warrants (which come first by priority) are queued meanwhile:
+		// each shows once, one after the other
 		events.QueueEvent(MenuViewEventType.Promo);
 		events.QueueEvent(MenuViewEventType.Promo);
 		events.QueueEvent(MenuViewEventType.Warrants);
-		Assert.Single(menu.received);
-
-		// each shows once, one after the other
-		menu.Finish(menu.received[0]);
-		Assert.Equal(2, menu.received.Count);
-		Assert.NotSame(menu.received[0], menu.received[1]);
-		menu.Finish(menu.received[1]);
-		Assert.Equal(new[] { MenuViewEventType.Promo, MenuViewEventType.Promo, MenuViewEventType.Warrants }, menu.received.ConvertAll(h => h.type));
+		Assert.Equal(4, menu.received.Count);
+		menu.Finish(menu.received[3]);
+		Assert.Equal(5, menu.received.Count);
+		Assert.NotSame(menu.received[3], menu.received[4]);
+		menu.Finish(menu.received[4]);
+		Assert.Equal(new[] { MenuViewEventType.Promo, MenuViewEventType.Promo, MenuViewEventType.Warrants }, menu.received.GetRange(3, 3).ConvertAll(h => h.type));
 	}
 
 	[Fact]
