@@ -56,8 +56,8 @@ public class NormalTooltip : MonoBehaviour
         // Shifts the tooltip by the offset between its pivot and the active arrow's first child,
         // so that child lands on the anchor's center. This needs an arrow active; GetActiveArrow
         // returns null for an anchor outside the six combinations.
-        Vector3 b = base.transform.position - child.position;
-        Vector3 position = base.transform.position + b;
+        Vector3 offset = base.transform.position - child.position;
+        Vector3 position = base.transform.position + offset;
         position.z = base.transform.position.z;
         base.transform.position = position;
     }
@@ -69,9 +69,9 @@ public class NormalTooltip : MonoBehaviour
     private void UpdateTransformToLockedTransform(RectTransform transform, RectTransform lockedToTransform)
     {
         Rect screenRect = UIHelpers.GetScreenRect(lockedToTransform, this.activeAnchoredRootCanvas.worldCamera);
-        Vector2 vector = new Vector2(screenRect.x + screenRect.width * 0.5f, screenRect.y + screenRect.height * 0.5f);
+        Vector2 screenCenter = new Vector2(screenRect.x + screenRect.width * 0.5f, screenRect.y + screenRect.height * 0.5f);
         Vector3 position;
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(transform, vector, this.rootCanvas.worldCamera, out position);
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(transform, screenCenter, this.rootCanvas.worldCamera, out position);
         transform.position = position;
     }
 
@@ -81,18 +81,18 @@ public class NormalTooltip : MonoBehaviour
     /// </summary>
     private void SetArrowsState(Vector2 anchor)
     {
-        bool flag = anchor.x == 0f;
-        bool flag2 = anchor.x == 1f;
+        bool isLeft = anchor.x == 0f;
+        bool isRight = anchor.x == 1f;
         // y == 0 selects a top arrow, so the tooltip sits above the anchor with the arrow pointing
         // down; y == 1 does the reverse.
-        bool flag3 = anchor.y == 0f;
-        bool flag4 = anchor.y == 1f;
-        GUIUtil.SetActive(this.arrowTopLeft, flag && flag3);
-        GUIUtil.SetActive(this.arrowTopCenter, !flag && !flag2 && flag3);
-        GUIUtil.SetActive(this.arrowTopRight, flag2 && flag3);
-        GUIUtil.SetActive(this.arrowBottomLeft, flag && flag4);
-        GUIUtil.SetActive(this.arrowBottomCenter, !flag && !flag2 && flag4);
-        GUIUtil.SetActive(this.arrowBottomRight, flag2 && flag4);
+        bool isTopArrow = anchor.y == 0f;
+        bool isBottomArrow = anchor.y == 1f;
+        GUIUtil.SetActive(this.arrowTopLeft, isLeft && isTopArrow);
+        GUIUtil.SetActive(this.arrowTopCenter, !isLeft && !isRight && isTopArrow);
+        GUIUtil.SetActive(this.arrowTopRight, isRight && isTopArrow);
+        GUIUtil.SetActive(this.arrowBottomLeft, isLeft && isBottomArrow);
+        GUIUtil.SetActive(this.arrowBottomCenter, !isLeft && !isRight && isBottomArrow);
+        GUIUtil.SetActive(this.arrowBottomRight, isRight && isBottomArrow);
         this.curAnchor = anchor;
     }
 
@@ -101,31 +101,31 @@ public class NormalTooltip : MonoBehaviour
     /// </summary>
     private GameObject GetActiveArrow()
     {
-        bool flag = this.curAnchor.x == 0f;
-        bool flag2 = this.curAnchor.x == 1f;
-        bool flag3 = this.curAnchor.y == 0f;
-        bool flag4 = this.curAnchor.y == 1f;
-        if (flag && flag3)
+        bool isLeft = this.curAnchor.x == 0f;
+        bool isRight = this.curAnchor.x == 1f;
+        bool isTopArrow = this.curAnchor.y == 0f;
+        bool isBottomArrow = this.curAnchor.y == 1f;
+        if (isLeft && isTopArrow)
         {
             return this.arrowTopLeft;
         }
-        if (!flag && !flag2 && flag3)
+        if (!isLeft && !isRight && isTopArrow)
         {
             return this.arrowTopCenter;
         }
-        if (flag2 && flag3)
+        if (isRight && isTopArrow)
         {
             return this.arrowTopRight;
         }
-        if (flag && flag4)
+        if (isLeft && isBottomArrow)
         {
             return this.arrowBottomLeft;
         }
-        if (!flag && !flag2 && flag4)
+        if (!isLeft && !isRight && isBottomArrow)
         {
             return this.arrowBottomCenter;
         }
-        if (flag2 && flag4)
+        if (isRight && isBottomArrow)
         {
             return this.arrowBottomRight;
         }
@@ -141,15 +141,15 @@ public class NormalTooltip : MonoBehaviour
         }
         // Empty title or message hides its text object, so layout collapses around the missing
         // part.
-        bool flag = !string.IsNullOrEmpty(title);
-        GUIUtil.SetActive(this.titleText, flag);
-        if (flag)
+        bool hasTitle = !string.IsNullOrEmpty(title);
+        GUIUtil.SetActive(this.titleText, hasTitle);
+        if (hasTitle)
         {
             GUIUtil.SetTextLocalization(this.titleText, title);
         }
-        bool flag2 = !string.IsNullOrEmpty(message);
-        GUIUtil.SetActive(this.messageText, flag2);
-        if (flag2)
+        bool hasMessage = !string.IsNullOrEmpty(message);
+        GUIUtil.SetActive(this.messageText, hasMessage);
+        if (hasMessage)
         {
             GUIUtil.SetTextLocalization(this.messageText, message);
         }
@@ -181,66 +181,65 @@ public class NormalTooltip : MonoBehaviour
     /// </summary>
     private static Vector2 CalculateBestAnchor(TooltipLocation tooltipLocation, Canvas tooltipRootCanvas, RectTransform tooltipRectTransform, Canvas anchorTargetRootCanvas, RectTransform anchorTargetTransform)
     {
-        Vector2 one = new Vector2(0.5f, 1f);
+        Vector2 anchor = new Vector2(0.5f, 1f);
         Canvas rootCanvas = tooltipRectTransform.GetComponentInParent<Canvas>().rootCanvas;
         RectTransform rectTransform = rootCanvas.transform as RectTransform;
         // Root canvas size in world units, used as the screen bounds the tooltip must stay inside.
-        Vector2 vector = new Vector2(rectTransform.sizeDelta.x * rectTransform.localScale.x, rectTransform.sizeDelta.y * rectTransform.localScale.y);
+        Vector2 canvasSize = new Vector2(rectTransform.sizeDelta.x * rectTransform.localScale.x, rectTransform.sizeDelta.y * rectTransform.localScale.y);
         Rect screenRect = UIHelpers.GetScreenRect(anchorTargetTransform, anchorTargetRootCanvas.worldCamera);
-        Vector2 vector2 = new Vector2(screenRect.x + screenRect.width * 0.5f, screenRect.y + screenRect.height * 0.5f);
-        Vector3 vector3;
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(tooltipRectTransform, vector2, anchorTargetRootCanvas.worldCamera, out vector3);
-        Vector3 b = anchorTargetRootCanvas.transform.position;
-        Vector3 vector4 = vector3 - b;
+        Vector2 anchorScreenCenter = new Vector2(screenRect.x + screenRect.width * 0.5f, screenRect.y + screenRect.height * 0.5f);
+        Vector3 anchorWorldPosition;
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(tooltipRectTransform, anchorScreenCenter, anchorTargetRootCanvas.worldCamera, out anchorWorldPosition);
+        Vector3 offsetFromCanvas = anchorWorldPosition - anchorTargetRootCanvas.transform.position;
         // Anchor position measured from the canvas's lower-left corner: canvas 1920 wide with the
         // anchor at world x 0 gives 960.
-        Vector2 vector5 = new Vector2(vector4.x + vector.x * 0.5f, vector4.y + vector.y * 0.5f);
-        float num = tooltipRectTransform.sizeDelta.x * tooltipRootCanvas.transform.localScale.x;
-        float num2 = tooltipRectTransform.sizeDelta.y * tooltipRootCanvas.transform.localScale.y;
-        float num3 = num * 0.5f;
-        float num4 = num2 * 0.5f;
+        Vector2 anchorPosition = new Vector2(offsetFromCanvas.x + canvasSize.x * 0.5f, offsetFromCanvas.y + canvasSize.y * 0.5f);
+        float tooltipWidth = tooltipRectTransform.sizeDelta.x * tooltipRootCanvas.transform.localScale.x;
+        float tooltipHeight = tooltipRectTransform.sizeDelta.y * tooltipRootCanvas.transform.localScale.y;
+        float halfWidth = tooltipWidth * 0.5f;
+        float halfHeight = tooltipHeight * 0.5f;
         // Side checks use the full tooltip width, and center checks use half of it. With width 400
         // and anchor at 300, centered fails on the left (300-200 < 20) and the right-aligned check
         // fails too (300-400 < 20), so the left-aligned case applies if the right side has room.
-        bool flag = vector5.x - num > NormalTooltip.PADDING.x;
-        bool flag2 = vector5.x + num < vector.x - NormalTooltip.PADDING.width;
-        bool flag3 = vector5.x - num3 > NormalTooltip.PADDING.x;
-        bool flag4 = vector5.x + num3 < vector.x - NormalTooltip.PADDING.width;
-        bool flag5 = flag3 && flag4;
-        if (!flag5)
+        bool fitsLeftOfAnchor = anchorPosition.x - tooltipWidth > NormalTooltip.PADDING.x;
+        bool fitsRightOfAnchor = anchorPosition.x + tooltipWidth < canvasSize.x - NormalTooltip.PADDING.width;
+        bool centerFitsLeft = anchorPosition.x - halfWidth > NormalTooltip.PADDING.x;
+        bool centerFitsRight = anchorPosition.x + halfWidth < canvasSize.x - NormalTooltip.PADDING.width;
+        bool centerFits = centerFitsLeft && centerFitsRight;
+        if (!centerFits)
         {
-            if (flag)
+            if (fitsLeftOfAnchor)
             {
-                one.x = 1f;
+                anchor.x = 1f;
             }
-            else if (flag2)
+            else if (fitsRightOfAnchor)
             {
-                one.x = 0f;
+                anchor.x = 0f;
             }
         }
         if (tooltipLocation == TooltipLocation.Automatic)
         {
-            bool flag6 = vector5.y - num4 > NormalTooltip.PADDING.y;
-            bool flag7 = vector5.y + num4 < vector.y - NormalTooltip.PADDING.height;
+            bool fitsBelow = anchorPosition.y - halfHeight > NormalTooltip.PADDING.y;
+            bool fitsAbove = anchorPosition.y + halfHeight < canvasSize.y - NormalTooltip.PADDING.height;
             // When both sides fit or neither does, Automatic keeps the default y of 1.
-            if (flag7 && !flag6)
+            if (fitsAbove && !fitsBelow)
             {
-                one.y = 1f;
+                anchor.y = 1f;
             }
-            else if (flag6 && !flag7)
+            else if (fitsBelow && !fitsAbove)
             {
-                one.y = 0f;
+                anchor.y = 0f;
             }
         }
         else if (tooltipLocation == TooltipLocation.top)
         {
-            one.y = 1f;
+            anchor.y = 1f;
         }
         else if (tooltipLocation == TooltipLocation.bottom)
         {
-            one.y = 0f;
+            anchor.y = 0f;
         }
-        return one;
+        return anchor;
     }
 
     [SerializeField]
