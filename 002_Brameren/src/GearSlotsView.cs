@@ -43,11 +43,11 @@ public class GearSlotsView : MonoBehaviour
     if (this.cellInstances.Count != totalSlots)
     {
       foreach (GearSlotViewSubCell cellInstance in this.cellInstances)
-        UnityEngine.Object.Destroy((UnityEngine.Object) ((Component) cellInstance).gameObject);
+        UnityEngine.Object.Destroy(cellInstance.gameObject);
       this.cellInstances.Clear();
       for (int index = 0; index < totalSlots; ++index)
       {
-        GearSlotViewSubCell gearSlotViewSubCell = UnityEngine.Object.Instantiate<GearSlotViewSubCell>(this.subCellPrefab, (Transform) this.parent);
+        GearSlotViewSubCell gearSlotViewSubCell = UnityEngine.Object.Instantiate<GearSlotViewSubCell>(this.subCellPrefab, this.parent);
         gearSlotViewSubCell.OnSelectPressed += new Action<int>(this.OnPressGearSlotSelect);
         gearSlotViewSubCell.OnRemovePressed += new Action<int>(this.OnPressGearSlotRemove);
         this.cellInstances.Add(gearSlotViewSubCell);
@@ -97,41 +97,41 @@ public class GearSlotsView : MonoBehaviour
     // Example: 4 slots with sizes [2,3,1] equips the 2 in slots 0-1, skips the 3, and puts the 1
     // in slot 2.
     int slotsToEquip = this.GetMaximumGearSlotsToEquip(dynamicGearData);
-    int num1 = 0;
-    foreach (DynamicGearData dynamicGearData1 in dynamicGearData)
+    int nextSlot = 0;
+    foreach (DynamicGearData gearData in dynamicGearData)
     {
-      int gearSize = DataManager.GearModel.GetGearSize(dynamicGearData1.gearIdentifier);
-      if (num1 + gearSize <= slotsToEquip)
+      int gearSize = DataManager.GearModel.GetGearSize(gearData.gearIdentifier);
+      if (nextSlot + gearSize <= slotsToEquip)
       {
         for (int index = 0; index < gearSize; ++index)
         {
-          this.equipmentData[num1].Set(this.ownerClassId, this.ownerRarityId, dynamicGearData1, gearSize, index);
-          ++num1;
+          this.equipmentData[nextSlot].Set(this.ownerClassId, this.ownerRarityId, gearData, gearSize, index);
+          ++nextSlot;
         }
       }
     }
     // Clears only up to slotsToEquip, so records past it keep their last values.
-    for (int index = num1; index < slotsToEquip; ++index)
+    for (int index = nextSlot; index < slotsToEquip; ++index)
       this.equipmentData[index].Set(this.ownerClassId, this.ownerRarityId, new DynamicGearData(GearIdentifier.None), 0, -1);
-    bool flag = false;
+    bool hasNullCell = false;
     for (int index = 0; index < this.cellInstances.Count; ++index)
     {
-      if ((UnityEngine.Object) this.cellInstances[index] == (UnityEngine.Object) null || (UnityEngine.Object) ((Component) this.cellInstances[index]).gameObject == (UnityEngine.Object) null)
+      if (this.cellInstances[index] == null || this.cellInstances[index].gameObject == null)
       {
-        flag = true;
+        hasNullCell = true;
         break;
       }
     }
-    if (flag)
+    if (hasNullCell)
     {
-      Debug.LogWarning((object) "UpdateGearSelection: Detected at least one null entry in cellInstances, this likely means function was called after/during scene switch.");
+      Debug.LogWarning("UpdateGearSelection: Detected at least one null entry in cellInstances, this likely means function was called after/during scene switch.");
     }
     else
     {
       // Restores forward sibling order so the layout group places cells by index.
       for (int index = this.cellInstances.Count - 1; index >= 0; --index)
         this.cellInstances[index].transform.SetAsFirstSibling();
-      ((Behaviour) this.layoutGroup).enabled = true;
+      this.layoutGroup.enabled = true;
       for (int index = 0; index < this.cellInstances.Count; ++index)
       {
         GearSlotViewSubCell gearSlotViewSubCell = this.cellInstances[index];
@@ -142,8 +142,8 @@ public class GearSlotsView : MonoBehaviour
       }
       // Positions are baked in and the layout is turned off, then the cells go back to reverse
       // sibling order. The visual positions stay fixed while draw order changes.
-      LayoutRebuilder.ForceRebuildLayoutImmediate((RectTransform) this.parent);
-      ((Behaviour) this.layoutGroup).enabled = false;
+      LayoutRebuilder.ForceRebuildLayoutImmediate(this.parent);
+      this.layoutGroup.enabled = false;
       for (int index = this.cellInstances.Count - 1; index >= 0; --index)
         this.cellInstances[index].transform.SetAsLastSibling();
     }
@@ -190,7 +190,7 @@ public class GearSlotsView : MonoBehaviour
   public RectTransform GetSlotTooltipTransform(int slotIndex)
   {
     if (slotIndex < 0 || slotIndex >= this.cellInstances.Count)
-      return (RectTransform) null;
+      return null;
     return this.cellInstances[slotIndex].GetSlotTooltipTransform();
   }
 
@@ -200,18 +200,18 @@ public class GearSlotsView : MonoBehaviour
   /// </summary>
   public Vector3 GetCellTransformLocations(GearIdentifier gearIdentifier)
   {
-    Vector3 zero = Vector3.zero;
-    int num = 0;
+    Vector3 positionSum = Vector3.zero;
+    int matchCount = 0;
     foreach (GearSlotViewSubCell cellInstance in this.cellInstances)
     {
       if (cellInstance.GetGearIdentifier() == gearIdentifier)
       {
-        ++num;
-        zero += cellInstance.transform.position;
+        ++matchCount;
+        positionSum += cellInstance.transform.position;
       }
     }
-    if (num > 0)
-      zero /= (float) num;
-    return zero;
+    if (matchCount > 0)
+      positionSum /= matchCount;
+    return positionSum;
   }
 }
