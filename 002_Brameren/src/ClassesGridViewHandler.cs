@@ -26,31 +26,31 @@ public class ClassesGridViewHandler : SelectableGridViewHandler<ClassGridViewCel
     {
         // Missing card data leaves a cell both unavailable and locked rather than failing the
         // reload.
-        List<PlayerClassIdentifier> list = DataManager.PlayerClassModel.GetClassList();
-        List<ClassGridViewData> list2 = new List<ClassGridViewData>(list.Count);
-        for (int i = 0; i < list.Count; i++)
+        List<PlayerClassIdentifier> classIds = DataManager.PlayerClassModel.GetClassList();
+        List<ClassGridViewData> cellData = new List<ClassGridViewData>(classIds.Count);
+        for (int i = 0; i < classIds.Count; i++)
         {
-            var data = MetaGame.CharacterCards.GetCardData(list[i]);
+            var data = MetaGame.CharacterCards.GetCardData(classIds[i]);
 
             ClassGridViewData item = new ClassGridViewData(false)
             {
-                classIdentifier = list[i],
+                classIdentifier = classIds[i],
                 isAvailable = data != null && data.isAvailable,
                 isUnlocked = data != null && data.isUnlocked,
-                backgroundColor = MetaGame.CharacterCards.GetCurrentRarityColor(list[i])
+                backgroundColor = MetaGame.CharacterCards.GetCurrentRarityColor(classIds[i])
             };
-            list2.Add(item);
+            cellData.Add(item);
         }
 
         if (sortMethod == SortMethod.Unlocked)
         {
             // A stable sort, so classes keep their sheet order within each group.
-            List<ClassGridViewData> unlockedFirst = list2.FindAll(data => data.isUnlocked);
-            unlockedFirst.AddRange(list2.FindAll(data => !data.isUnlocked));
-            list2 = unlockedFirst;
+            List<ClassGridViewData> unlockedFirst = cellData.FindAll(data => data.isUnlocked);
+            unlockedFirst.AddRange(cellData.FindAll(data => !data.isUnlocked));
+            cellData = unlockedFirst;
         }
 
-        SetDataSet(list2);
+        SetDataSet(cellData);
     }
 
     private void OnEnable()
