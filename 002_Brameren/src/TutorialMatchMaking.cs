@@ -43,8 +43,8 @@ public class TutorialMatchMaking : BaseMatchMaking
 				BaseMatchMaking.LocalValidatePlayerDataForMode(data.MatchRules, tutorialMatchedPlayers[index]);
 			}
 			string roomName = "tutorial-" + Guid.NewGuid().ToString();
-			MultiplayerData data2 = new MultiplayerData(MultiplayerResponseType.Success, createData.mapIdentifier, tutorialMatchedPlayers, randomSeed, roomName, false);
-			DoCallback(data2);
+			MultiplayerData matchData = new MultiplayerData(MultiplayerResponseType.Success, createData.mapIdentifier, tutorialMatchedPlayers, randomSeed, roomName, false);
+			DoCallback(matchData);
 		}
 	}
 
@@ -56,10 +56,10 @@ public class TutorialMatchMaking : BaseMatchMaking
 
 	private static MultiplayerCollectionData CreateTutorialMatchedPlayer(int index, string name, PlayerClassIdentifier classIdentifier)
 	{
-		long num;
-		ClassData c = new ClassData();
-		// All three slots hold the same ClassData object, so setting c's fields sets every slot.
-		ClassData[] selectedClasses = new ClassData[3] { c, c, c };
+		long uid;
+		ClassData classData = new ClassData();
+		// All three slots hold the same ClassData object, so setting classData's fields sets every slot.
+		ClassData[] selectedClasses = new ClassData[3] { classData, classData, classData };
 		int level;
 		bool wanted = false;
 		int killstreak = 0;
@@ -69,11 +69,11 @@ public class TutorialMatchMaking : BaseMatchMaking
 		// Only slot 0 is the local player, and only while a profile exists.
 		if (index == 0 && SingleSceneSingleton<PlayerProfile>.Instance != null)
 		{
-			c.playerClass = classIdentifier;
-			c.rarity = MetaGame.CharacterCards.GetCurrentRarity(classIdentifier);
-			c.gears = MetaGame.CharacterCards.GetCardData(classIdentifier).gearSelection;
+			classData.playerClass = classIdentifier;
+			classData.rarity = MetaGame.CharacterCards.GetCurrentRarity(classIdentifier);
+			classData.gears = MetaGame.CharacterCards.GetCardData(classIdentifier).gearSelection;
 			level = SingleSceneSingleton<PlayerProfile>.Instance.Level.value;
-			num = SingleSceneSingleton<PlayerProfile>.Instance.UID;
+			uid = SingleSceneSingleton<PlayerProfile>.Instance.UID;
 			wanted = MetaGame.Wanted.WantedStatus.value;
 			killstreak = MetaGame.Wanted.WantedStreak.value;
 			bounty = MetaGame.Wanted.WantedBounty.value;
@@ -83,11 +83,11 @@ public class TutorialMatchMaking : BaseMatchMaking
 		{
 			aiControlled = true;
 			// Negative uids keep AI opponents apart from each other and from slot 0.
-			num = -index;
-			c.playerClass = classIdentifier;
-			c.rarity = CardRarityIdentifier.Common;
+			uid = -index;
+			classData.playerClass = classIdentifier;
+			classData.rarity = CardRarityIdentifier.Common;
 			List<GearIdentifier> gearsList = DataManager.GearModel.GetGearsList();
-			c.gears = new GearIdentifier[1] { gearsList[UnityEngine.Random.Range(0, gearsList.Count)] };
+			classData.gears = new GearIdentifier[1] { gearsList[UnityEngine.Random.Range(0, gearsList.Count)] };
 			// The integer Range excludes its max, so a level 5 profile gives opponents levels 1 to
 			// 4.
 			level = UnityEngine.Random.Range(1, SingleSceneSingleton<PlayerProfile>.Instance != null ? SingleSceneSingleton<PlayerProfile>.Instance.Level.value : 1);
@@ -99,7 +99,7 @@ public class TutorialMatchMaking : BaseMatchMaking
 		// killStreak is stored as a byte, so streaks above 255 wrap.
 		return new MultiplayerCollectionData
 		{
-			uid = num,
+			uid = uid,
 			aiControlled = aiControlled,
 			photonRegion = 0L,
 			nickName = cleanNickname,
@@ -115,12 +115,12 @@ public class TutorialMatchMaking : BaseMatchMaking
 
 	public static MultiplayerCollectionData[] GetTutorialMatchedPlayers(CreateMapData createMapData)
 	{
-		MultiplayerCollectionData[] array = new MultiplayerCollectionData[createMapData.players.Length];
-		for (int i = 0; i < array.Length; i++)
+		MultiplayerCollectionData[] matchedPlayers = new MultiplayerCollectionData[createMapData.players.Length];
+		for (int i = 0; i < matchedPlayers.Length; i++)
 		{
 			// classes must be at least as long as players.
-			array[i] = CreateTutorialMatchedPlayer(i, createMapData.players[i], createMapData.classes[i]);
+			matchedPlayers[i] = CreateTutorialMatchedPlayer(i, createMapData.players[i], createMapData.classes[i]);
 		}
-		return array;
+		return matchedPlayers;
 	}
 }
