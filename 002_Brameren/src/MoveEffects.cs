@@ -52,12 +52,12 @@ public class MoveEffects : BaseEffects
         {
             // With no tile, no offset-change callback fires, so direction and distance are worked
             // out here from the current offset.
-            Vector3 vector = this.animator.transform.position;
-            vector.x = this.animator.SharedPositionOffset.x - vector.x;
-            vector.z = this.animator.SharedPositionOffset.y - vector.z;
-            vector.y = 0f;
-            this.direction = vector.normalized;
-            this.distanceRemainingSquared = vector.x * vector.x + vector.z * vector.z;
+            Vector3 toTarget = this.animator.transform.position;
+            toTarget.x = this.animator.SharedPositionOffset.x - toTarget.x;
+            toTarget.z = this.animator.SharedPositionOffset.y - toTarget.z;
+            toTarget.y = 0f;
+            this.direction = toTarget.normalized;
+            this.distanceRemainingSquared = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
         }
         base.CreateEffectGroupInstance(this.moveEffectGroupPrefab, this.animator.transform);
         // Steps at once so the first frame already moves.
@@ -71,12 +71,12 @@ public class MoveEffects : BaseEffects
         {
             return;
         }
-        Vector3 vector = this.animator.transform.position;
-        vector.x = sharedPositionOffset.x - vector.x;
-        vector.z = sharedPositionOffset.y - vector.z;
-        vector.y = 0f;
-        this.direction = vector.normalized;
-        this.distanceRemainingSquared = vector.x * vector.x + vector.z * vector.z;
+        Vector3 toTarget = this.animator.transform.position;
+        toTarget.x = sharedPositionOffset.x - toTarget.x;
+        toTarget.z = sharedPositionOffset.y - toTarget.z;
+        toTarget.y = 0f;
+        this.direction = toTarget.normalized;
+        this.distanceRemainingSquared = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
     }
 
     protected override void UpdateAnimationSub()
@@ -87,18 +87,18 @@ public class MoveEffects : BaseEffects
             this.animator.CurrentVisualTile = this.visualTile;
             this.animator.transform.LookAt(this.animator.transform.position + this.direction);
         }
-        Vector3 a = this.direction * this.movementSpeed * Time.deltaTime;
-        this.animator.transform.position += a;
-        Vector3 vector = this.animator.transform.position;
-        vector.x = this.animator.SharedPositionOffset.x - vector.x;
-        vector.z = this.animator.SharedPositionOffset.y - vector.z;
-        float num = vector.x * vector.x + vector.z * vector.z;
-        float num2 = a.x * a.x + a.z * a.z;
+        Vector3 step = this.direction * this.movementSpeed * Time.deltaTime;
+        this.animator.transform.position += step;
+        Vector3 toTarget = this.animator.transform.position;
+        toTarget.x = this.animator.SharedPositionOffset.x - toTarget.x;
+        toTarget.z = this.animator.SharedPositionOffset.y - toTarget.z;
+        float distanceSquared = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
+        float stepSquared = step.x * step.x + step.z * step.z;
         // This checks the distance from the previous frame against one step. So the last move can
         // overshoot by up to one step before x and z are clamped to the target.
-        if (this.distanceRemainingSquared > num2)
+        if (this.distanceRemainingSquared > stepSquared)
         {
-            this.distanceRemainingSquared = num;
+            this.distanceRemainingSquared = distanceSquared;
         }
         else
         {
@@ -119,13 +119,13 @@ public class MoveEffects : BaseEffects
         }
         VisualTile.SnapToTile(this.animator, this.tile, false);
         Vector3 position = this.animator.transform.position;
-        Vector3 position2 = this.animator.CurrentVisualTile.transform.position;
+        Vector3 tilePosition = this.animator.CurrentVisualTile.transform.position;
         position.y = 0f;
-        position2.y = 0f;
-        if (position != position2)
+        tilePosition.y = 0f;
+        if (position != tilePosition)
         {
-            position2.y = this.animator.transform.position.y;
-            this.animator.transform.LookAt(position2);
+            tilePosition.y = this.animator.transform.position.y;
+            this.animator.transform.LookAt(tilePosition);
         }
     }
 
