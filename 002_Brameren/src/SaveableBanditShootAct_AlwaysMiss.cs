@@ -14,8 +14,8 @@ public class SaveableBanditShootAct_AlwaysMiss : NewSaveableBoardAct {
             mapData,
             playerObject
         });
-        Tile value = playerObject.currentPosition.GetValue();
-        priorityBoardAct.SetPreventivePreset_Shoot(value);
+        Tile shooterTile = playerObject.currentPosition.GetValue();
+        priorityBoardAct.SetPreventivePreset_Shoot(shooterTile);
     }
     /// <summary>
     /// The tutorial helper may swap in a normal bandit shot; when it does, that act is built
@@ -34,21 +34,21 @@ public class SaveableBanditShootAct_AlwaysMiss : NewSaveableBoardAct {
             }
             return;
         }
-        Tile value = playerObject.currentPosition.GetValue();
+        Tile shooterTile = playerObject.currentPosition.GetValue();
         BoardObjectIdentifier boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.GunTargetSpot, playerObject, string.Empty);
         boardObjectIdentifier.CreateBoardObject(tile);
-        List<Tile> tilesInRadius = value.GetTilesInRadius(playerObject.noiseRadius, true);
-        foreach (Tile tile2 in tilesInRadius) {
+        List<Tile> tilesInRadius = shooterTile.GetTilesInRadius(playerObject.noiseRadius, true);
+        foreach (Tile noiseTile in tilesInRadius) {
             boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.Noise, playerObject, string.Empty);
-            boardObjectIdentifier.CreateBoardObject(tile2);
+            boardObjectIdentifier.CreateBoardObject(noiseTile);
         }
-        int num = -1;
+        int ammoAdjustment = -1;
         EffectsEvent.NewAnimationList(true);
         List<Tile> tiles = new List<Tile> {
             tile
         };
-        EffectsEvent.Shoot(playerObject, tiles, num, true);
-        playerObject.ammo.QuickSetValue((short)((int)playerObject.ammo.GetValue() + num));
+        EffectsEvent.Shoot(playerObject, tiles, ammoAdjustment, true);
+        playerObject.ammo.QuickSetValue((short)(playerObject.ammo.GetValue() + ammoAdjustment));
     }
     public string tile;
 }
