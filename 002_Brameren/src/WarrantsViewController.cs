@@ -612,10 +612,10 @@ public class WarrantsViewController : PopupMenuViewController
 
 	public static float GetAngle(Vector3 vec1, Vector3 vec2)
 	{
-		float num = Mathf.Atan2(vec2.y - vec1.y, vec2.x - vec1.x);
+		float radians = Mathf.Atan2(vec2.y - vec1.y, vec2.x - vec1.x);
 		// Returns the angle in degrees from vec1 to vec2, measured anticlockwise from the positive
 		// x axis, in the range -180 to 180.
-		return num * 180 / Mathf.PI;
+		return radians * 180 / Mathf.PI;
 	}
 
 	
