@@ -44,10 +44,10 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
                 return;
             }
 
-            Vector2 value2 = new Vector2(value.x, value.z);
+            Vector2 offset = new Vector2(value.x, value.z);
 
-            sharedPositionOffset = value2;
-            onSharedPositionOffsetChanged?.Invoke(value2);
+            sharedPositionOffset = offset;
+            onSharedPositionOffsetChanged?.Invoke(offset);
 
             // Every change queues a move adjustment animation, so assigning the same value still
             // triggers one.
@@ -143,9 +143,9 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
         // there.
         if (BOPreviewerBoardObjectLoader.IsBOPreviewerLoaded)
         {
-            foreach (var item in effectPlayers)
+            foreach (var effectPlayer in effectPlayers)
             {
-                item.BindObject(this);
+                effectPlayer.BindObject(this);
             }
         }
     }
@@ -155,9 +155,9 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
     public void DisableRenderers()
     {
         visible = false;
-        foreach (var item in renderers)
+        foreach (var renderer in renderers)
         {
-            item.enabled = false;
+            renderer.enabled = false;
         }
     }
 
@@ -166,12 +166,12 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
     /// </summary>
     public float GetRenderOpacity()
     {
-        foreach (var item in renderers)
+        foreach (var renderer in renderers)
         {
             // Accessing .material creates a per-renderer material instance in Unity.
-            if (item.material.HasProperty("_Opacity"))
+            if (renderer.material.HasProperty("_Opacity"))
             {
-                return item.material.GetFloat("_Opacity");
+                return renderer.material.GetFloat("_Opacity");
             }
         }
         return 1;
@@ -179,17 +179,17 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
 
     public void SetRenderOpacity(float value)
     {
-        foreach (var item in renderers)
+        foreach (var renderer in renderers)
         {
-            item.material.SetFloat("_Opacity", value);
+            renderer.material.SetFloat("_Opacity", value);
         }
     }
 
     public void SetRenderDissolve(float value)
     {
-        foreach (var item in renderers)
+        foreach (var renderer in renderers)
         {
-            item.material.SetFloat("_Dissolve", value);
+            renderer.material.SetFloat("_Dissolve", value);
         }
     }
 
@@ -202,17 +202,17 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
         if (!uids.Contains(SingleSceneSingleton<PlayerProfile>.Instance.UID))
         {
             visible = true;
-            foreach (var item in renderers)
+            foreach (var renderer in renderers)
             {
-                item.material.SetFloat("_Opacity", 0.5f);
+                renderer.material.SetFloat("_Opacity", 0.5f);
             }
         }
         else
         {
             visible = false;
-            foreach (var item in renderers)
+            foreach (var renderer in renderers)
             {
-                item.enabled = false;
+                renderer.enabled = false;
             }
         }
         AilmentVisualizerShower.TriggerOnHideAilmentVisualizer(this);
@@ -225,10 +225,10 @@ public abstract class BaseVisualBoardObject : MonoBehaviour
     public void EnableRenderers()
     {
         visible = true;
-        foreach (var item in renderers)
+        foreach (var renderer in renderers)
         {
-            item.material.SetFloat("_Opacity", 1);
-            item.enabled = true;
+            renderer.material.SetFloat("_Opacity", 1);
+            renderer.enabled = true;
 
         }
         AilmentVisualizerShower.TriggerOnShowAilmentVisualizer(this);
