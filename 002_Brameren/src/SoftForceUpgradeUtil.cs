@@ -88,7 +88,6 @@ public class SoftForceUpgradeUtil : Singleton<SoftForceUpgradeUtil>
 			return false;
 		}
 		// Placed last because it uses Instance with no Exists check.
-		ObverenIAP instance = SingleSceneSingleton<ObverenIAP>.Instance;
-		return !instance.IsPurchasingAny();
+		return !SingleSceneSingleton<ObverenIAP>.Instance.IsPurchasingAny();
 	}
 }
