@@ -78,6 +78,6 @@ public class PMInviteNotificationToast : NotificationToast
         SingleSceneSingleton<MenuGUIManager>.Instance.PopActiveMenuPopups();
         SingleSceneSingleton<MenuGUIManager>.Instance.PopOverlayingViewOnRoot(false);
         // Jumps to swipe page index 3.
-        SwipeController.activeController.JumpToIndex(3);
+        SwipeController.activeController.JumpToIndex(GangViewController.SWIPEMENU_GANG_INDEX);
     }
 }
