@@ -172,7 +172,7 @@ public class GearSlotViewSubCell : MonoBehaviour
 		// If this is an array (e.g. large gear will take up more than one slot),
 		// we will only draw the gear once at the middle (so it's not repeated in each slot)
 		int gearVisualSize = 1;
-		if ((int)gearIdentifier != 0)
+		if (gearIdentifier != GearIdentifier.None)
 		{
 			gearVisualSize = DataManager.GearModel.GetGearSize(gearIdentifier);
 		}
@@ -524,8 +524,8 @@ public class GearSlotViewSubCell : MonoBehaviour
 
 		int gearFullCooldown = DataManager.GearModel.GetCooldownForId(gearData.identifier);
 		// A full cooldown of zero from the model would divide by zero here.
-		float value = (float)gearData.activeCooldown / (float)gearFullCooldown;
-		GUIUtil.SetImageFillAmount(cooldownProgress, value);
+		float fillAmount = (float)gearData.activeCooldown / gearFullCooldown;
+		GUIUtil.SetImageFillAmount(cooldownProgress, fillAmount);
 	}
 
 	/// <summary>
