@@ -21,14 +21,14 @@ public class BuffaloAI : HazardAIAction
     {
         this.chargeTiles = chargeTiles;
         this.scared = false;
-        Tile tt = target.currentPosition.GetValue();
-        if (tt != null)
+        Tile currentTile = target.currentPosition.GetValue();
+        if (currentTile != null)
         {
             // The starting facing is a random free neighbour; scaredDirection is derived from it
             // so a charge follows the facing.
-            tt.TryGetRandomFreeNeighboringTile(
+            currentTile.TryGetRandomFreeNeighboringTile(
                 target.moveableHeight.GetValue(), out target.lookAtTile);
-            tt.TryGetTileDirectionStraight(target.lookAtTile, out scaredDirection);
+            currentTile.TryGetTileDirectionStraight(target.lookAtTile, out scaredDirection);
         }
     }
 
@@ -44,12 +44,12 @@ public class BuffaloAI : HazardAIAction
         this.scared = saveData.scared;
         this.chargeTiles = saveData.chargedTiles;
         this.scaredDirection = saveData.scaredDirection;
-        Tile tt = target.currentPosition.GetValue();
-        if (tt != null)
+        Tile currentTile = target.currentPosition.GetValue();
+        if (currentTile != null)
         {
             // On load the facing tile is rebuilt from the saved direction rather than picked at
             // random again.
-            tt.TryGetTileFromDirection(scaredDirection, out target.lookAtTile);
+            currentTile.TryGetTileFromDirection(scaredDirection, out target.lookAtTile);
         }
     }
 
@@ -113,15 +113,15 @@ public class BuffaloAI : HazardAIAction
         }
         // Resetting here re-arms the buffalo for the next trigger.
         scared = false;
-        Tile tt = target.currentPosition.GetValue();
-        if (tt == null)
+        Tile currentTile = target.currentPosition.GetValue();
+        if (currentTile == null)
         {
             return;
         }
 
-        tt.TryGetRandomFreeNeighboringTile(
+        currentTile.TryGetRandomFreeNeighboringTile(
             target.moveableHeight.GetValue(), out target.lookAtTile);
-        tt.TryGetTileDirectionStraight(target.lookAtTile, out scaredDirection);
+        currentTile.TryGetTileDirectionStraight(target.lookAtTile, out scaredDirection);
 
         // update look direction.
         FinalizeBoardAct finalize = new FinalizeBoardAct((int)target);
