@@ -5,7 +5,7 @@ public class ChangeStateEffects : BaseEffects
 {
 	private string stateParam;
 
-	private bool value;
+	private bool stateValue;
 
 	protected override void Awake()
 	{
@@ -22,7 +22,7 @@ public class ChangeStateEffects : BaseEffects
 		{
 			return false;
 		}
-		value = (bool)animationData.data[1];
+		stateValue = (bool)animationData.data[1];
 		return true;
 	}
 
@@ -30,10 +30,9 @@ public class ChangeStateEffects : BaseEffects
 	{
 		if (animator.effectPlayers != null && skippable)
 		{
-			VisualObjectEffectPlayer[] effectPlayers = animator.effectPlayers;
-			foreach (VisualObjectEffectPlayer visualObjectEffectPlayer in effectPlayers)
+			foreach (VisualObjectEffectPlayer effectPlayer in animator.effectPlayers)
 			{
-				visualObjectEffectPlayer.SetIdleState(stateParam, value);
+				effectPlayer.SetIdleState(stateParam, stateValue);
 			}
 		}
 		FinalizeAnimation();
