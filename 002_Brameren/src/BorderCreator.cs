@@ -61,27 +61,27 @@ public class BorderCreator : SingleSceneSingleton<BorderCreator>
             keyTiles.RemoveAt(0);
 
             Tile startTile = currentTile;
-            TileDirection startDirection = TileDirection.UpLeft;
+            TileDirection walkDirection = TileDirection.UpLeft;
             linePositions.Add(new LinePosition(currentTile, TileDirection.Left));
             // Walks the outer edge keeping the group on one side: on finding a neighbour, step
             // onto it and turn back two directions; otherwise record the exposed side and turn
             // right. It stops on returning to the start tile facing Left.
-            while (currentTile != startTile || startDirection != TileDirection.Left)
+            while (currentTile != startTile || walkDirection != TileDirection.Left)
             {
-                if (TryGetDirectionIfInList(currentTile, startDirection, tiles, out tileToCheck))
+                if (TryGetDirectionIfInList(currentTile, walkDirection, tiles, out tileToCheck))
                 {
                     currentTile = tileToCheck;
-                    startDirection = startDirection.RotateLeft().RotateLeft();
+                    walkDirection = walkDirection.RotateLeft().RotateLeft();
                 }
                 else
                 {
-                    linePositions.Add(new LinePosition(currentTile, startDirection));
-                    startDirection = startDirection.RotateRight();
+                    linePositions.Add(new LinePosition(currentTile, walkDirection));
+                    walkDirection = walkDirection.RotateRight();
                 }
 
                 // Any key tile reached facing Left already lies on this outline, so dropping it
                 // avoids a duplicate border for the same edge.
-                if (keyTiles.Contains(currentTile) && startDirection == TileDirection.Left)
+                if (keyTiles.Contains(currentTile) && walkDirection == TileDirection.Left)
                 {
                     keyTiles.Remove(currentTile);
                 }
@@ -95,18 +95,18 @@ public class BorderCreator : SingleSceneSingleton<BorderCreator>
     {
         // Rounding up keeps a whole number of texture repeats, so the seam where the ribbon closes
         // lines up. E.g. 13 sides at 0.5 per line gives 7 repeats, about 0.538 per side.
-        int textureRepeats = Mathf.CeilToInt((float)linePositions.Count * borderDetails.textureRepeatPerLine);
-        float textureValueIncrement = (float)textureRepeats / (float)linePositions.Count;
+        int textureRepeats = Mathf.CeilToInt(linePositions.Count * borderDetails.textureRepeatPerLine);
+        float textureValueIncrement = (float)textureRepeats / linePositions.Count;
 
         // Converts the horizontal tile spacing into a hexagon circumradius: half the spacing
         // divided by cos 30°.
-        float poinOutsideDegubmaxLength = (mapVisualizer.xOffset / 2f) * 2f / Mathf.Sqrt(3f);
+        float tileCircumradius = (mapVisualizer.xOffset / 2f) * 2f / Mathf.Sqrt(3f);
         float innerLineDistance = borderDetails.innerLineDistance;
         Vector3 localScale = mapVisualizer.transform.localScale;
         // The inner set pushes outward from the edge and the outer set pulls inward, so both sides
         // of a shared corner land on the same ribbon band.
-        tileCornerOffsetInner.ApplyOffsets(poinOutsideDegubmaxLength + innerLineDistance * localScale.x, poinOutsideDegubmaxLength + (innerLineDistance + borderDetails.thickness) * localScale.y);
-        tileCornerOffsetOuter.ApplyOffsets(poinOutsideDegubmaxLength - (innerLineDistance + borderDetails.thickness) * localScale.x, poinOutsideDegubmaxLength - innerLineDistance * localScale.y);
+        tileCornerOffsetInner.ApplyOffsets(tileCircumradius + innerLineDistance * localScale.x, tileCircumradius + (innerLineDistance + borderDetails.thickness) * localScale.y);
+        tileCornerOffsetOuter.ApplyOffsets(tileCircumradius - (innerLineDistance + borderDetails.thickness) * localScale.x, tileCircumradius - innerLineDistance * localScale.y);
 
         vertices.Clear();
         textureCoordinates.Clear();
