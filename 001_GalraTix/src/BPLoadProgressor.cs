@@ -13,13 +13,13 @@ public static class BPLoadProgressor
     {
         float totalProg = 0;
         float totalMax = 0;
-        foreach (var keys in progression)
+        foreach (var entry in progression)
         {
             // Each loading type adds weight to the maximum and weight times its clamped progress
             // to the total, for example weights 3 and 1 at 0.5 and 1 give 2.5 / 4 = 0.625.
-            float elembute = data.GetContributionForType(keys.Key);
-            totalMax += elembute;
-            totalProg += elembute * (UnityEngine.Mathf.Clamp01(keys.Value));
+            float weight = data.GetContributionForType(entry.Key);
+            totalMax += weight;
+            totalProg += weight * (UnityEngine.Mathf.Clamp01(entry.Value));
         }
 
         // Hack zum Ausgleichen des Loads "Stuff wird IMMER geladen"
@@ -88,18 +88,18 @@ public static class BPLoadProgressor
         }
 
         List<BPLoadProcessType> toProgress = data.GetUniqueElementsToLoad(loadNames);
-        foreach (var elem in toProgress)
+        foreach (var processType in toProgress)
         {
-            if(!progression.ContainsKey(elem))
+            if(!progression.ContainsKey(processType))
             {
                 // Types that are already being tracked keep their current progress.
-                progression.Add(elem, 0);
+                progression.Add(processType, 0);
             }
         }
 
-        foreach(var item in loadNames)
+        foreach(var loadName in loadNames)
         {
-            activeLoadProcesses.Add(item);
+            activeLoadProcesses.Add(loadName);
         }
 
         didStartLoadAlways = true;
