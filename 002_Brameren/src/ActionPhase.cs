@@ -32,11 +32,11 @@ public class ActionPhase : Phase {
         // Phase and turn get separate decimal places. For example, phase index 2 gives phase 3 and
         // 300, and turn 5 gives 50000, so each phase of each turn passes distinct values to
         // CreateCallIdExplicit.
-        var lastPlca = SingleSceneSingleton<GameSimulation>.Exists ? phase * 100 : 0;
+        var phasePart = SingleSceneSingleton<GameSimulation>.Exists ? phase * 100 : 0;
         // Map Turns can only two digits at best
         var turn = SingleSceneSingleton<BoardManager>.Exists ? SingleSceneSingleton<BoardManager>.Instance.CurrentTurn * 10000 : 0;
 
-        return Singleton<GameController>.Instance.CreateCallIdExplicit(NetworkSyncCallType.Actions, lastPlca, turn);
+        return Singleton<GameController>.Instance.CreateCallIdExplicit(NetworkSyncCallType.Actions, phasePart, turn);
     }
 
     #region Online
@@ -508,8 +508,8 @@ public class ActionPhase : Phase {
     }
 
     private void RefreshTurnActionIndicators(NetworkSyncDataNode node) {
-        foreach (var kp in node.playersData) {
-            var photonId = kp.Key;
+        foreach (var entry in node.playersData) {
+            var photonId = entry.Key;
 
             var players = SingleSceneSingleton<MultiplayerPlayerManager>.Instance.PlayersData;
             // Every player whose photonId matches is triggered, not only the first.
