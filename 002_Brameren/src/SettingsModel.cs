@@ -38,7 +38,7 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	public string TryGetRandomBotName()
 	{
 		SettingsRecord dataSheetRecord = this.GetDataSheetRecord(SettingsIdentifier.BotFirstNames);
-		string[] array = dataSheetRecord.settingsValue.Trim(new char[]
+		string[] botNames = dataSheetRecord.settingsValue.Trim(new char[]
 		{
 			' '
 		}).Split(new char[]
@@ -47,8 +47,8 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 		});
 		// UnityEngine.Random.Range with int bounds excludes the upper bound, so every name in the
 		// list can be picked.
-		int num = global::UnityEngine.Random.Range(0, array.Length);
-		return array[num].Trim(new char[]
+		int nameIndex = global::UnityEngine.Random.Range(0, botNames.Length);
+		return botNames[nameIndex].Trim(new char[]
 		{
 			' '
 		});
@@ -61,9 +61,9 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	public bool TryGetValue(SettingsIdentifier identifier, out byte value)
 	{
 		SettingsRecord dataSheetRecord = this.GetDataSheetRecord(identifier);
-		int num;
-		bool result = dataSheetRecord.settingsValue.TryParseInt(out num);
-		value = (byte)num;
+		int parsedValue;
+		bool result = dataSheetRecord.settingsValue.TryParseInt(out parsedValue);
+		value = (byte)parsedValue;
 		return result;
 	}
 
@@ -73,9 +73,9 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	public bool TryGetValue(SettingsIdentifier identifier, out short value)
 	{
 		SettingsRecord dataSheetRecord = this.GetDataSheetRecord(identifier);
-		int num;
-		bool result = dataSheetRecord.settingsValue.TryParseInt(out num);
-		value = (short)num;
+		int parsedValue;
+		bool result = dataSheetRecord.settingsValue.TryParseInt(out parsedValue);
+		value = (short)parsedValue;
 		return result;
 	}
 
@@ -133,21 +133,21 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 			return null;
 		}
 		rawArray = rawArray.Replace(" ", string.Empty);
-		string[] array = rawArray.Split(new char[]
+		string[] entries = rawArray.Split(new char[]
 		{
 			','
 		}, StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		int[] values = new int[entries.Length];
+		for (int i = 0; i < entries.Length; i++)
 		{
-			int num;
-			if (!array[i].TryParseInt(out num))
+			int parsedValue;
+			if (!entries[i].TryParseInt(out parsedValue))
 			{
 				return null;
 			}
-			array2[i] = num;
+			values[i] = parsedValue;
 		}
-		return array2;
+		return values;
 	}
 
 	/// <summary>
@@ -160,21 +160,21 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 			return null;
 		}
 		rawArray = rawArray.Replace(" ", string.Empty);
-		string[] array = rawArray.Split(new char[]
+		string[] entries = rawArray.Split(new char[]
 		{
 			','
 		}, StringSplitOptions.RemoveEmptyEntries);
-		float[] array2 = new float[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		float[] values = new float[entries.Length];
+		for (int i = 0; i < entries.Length; i++)
 		{
-			float num;
-			if (!array[i].TryParseFloatUSCulture(out num))
+			float parsedValue;
+			if (!entries[i].TryParseFloatUSCulture(out parsedValue))
 			{
 				return null;
 			}
-			array2[i] = num;
+			values[i] = parsedValue;
 		}
-		return array2;
+		return values;
 	}
 
 	/// <summary>
@@ -182,17 +182,17 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	/// </summary>
 	public int GetKillsToBecomeWanted()
 	{
-		string text;
-		if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.PlayerGetsWantedAfterXKills, out text))
+		string killsSetting;
+		if (!DataManager.SettingsModel.TryGetValue(SettingsIdentifier.PlayerGetsWantedAfterXKills, out killsSetting))
 		{
 			return 0;
 		}
-		int[] array = DataManager.SettingsModel.CommaSeparatedToInt(text);
-		if (array == null || array.Length == 0)
+		int[] killCounts = DataManager.SettingsModel.CommaSeparatedToInt(killsSetting);
+		if (killCounts == null || killCounts.Length == 0)
 		{
 			return 0;
 		}
-		return array[0];
+		return killCounts[0];
 	}
 
 	/// <summary>
@@ -200,9 +200,9 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	/// </summary>
 	public long GetStarsToBuyGoldAmount(long goldAmount)
 	{
-		float num;
-		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.HoneyBottlePackGoldPrice, out num);
-		return Mathf.CeilToInt((float)goldAmount / num);
+		float goldPerBottle;
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.HoneyBottlePackGoldPrice, out goldPerBottle);
+		return Mathf.CeilToInt((float)goldAmount / goldPerBottle);
 	}
 
 	/// <summary>
@@ -211,68 +211,68 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	/// </summary>
 	public StrongboxRewardsIdentifier[] GetStoreStrongboxRewardsForRank(int userRank)
 	{
-		int num;
-		if (!this.TryGetValue(SettingsIdentifier.StoreStrongboxRewardLevel1, out num))
+		int level1MinRank;
+		if (!this.TryGetValue(SettingsIdentifier.StoreStrongboxRewardLevel1, out level1MinRank))
 		{
-			num = -1;
+			level1MinRank = -1;
 		}
-		int num2;
-		if (!this.TryGetValue(SettingsIdentifier.StoreStrongboxRewardLevel2, out num2))
+		int level2MinRank;
+		if (!this.TryGetValue(SettingsIdentifier.StoreStrongboxRewardLevel2, out level2MinRank))
 		{
-			num2 = -1;
+			level2MinRank = -1;
 		}
-		int num3;
-		if (!this.TryGetValue(SettingsIdentifier.StoreStrongboxRewardLevel3, out num3))
+		int level3MinRank;
+		if (!this.TryGetValue(SettingsIdentifier.StoreStrongboxRewardLevel3, out level3MinRank))
 		{
-			num3 = -1;
+			level3MinRank = -1;
 		}
-		string text;
-		if (userRank >= num3)
+		string rewardsSetting;
+		if (userRank >= level3MinRank)
 		{
-			if (!this.TryGetValue(SettingsIdentifier.RewardStrongboxesLevel3, out text))
+			if (!this.TryGetValue(SettingsIdentifier.RewardStrongboxesLevel3, out rewardsSetting))
 			{
-				text = null;
+				rewardsSetting = null;
 			}
 		}
-		else if (userRank >= num2)
+		else if (userRank >= level2MinRank)
 		{
-			if (!this.TryGetValue(SettingsIdentifier.RewardStrongboxesLevel2, out text))
+			if (!this.TryGetValue(SettingsIdentifier.RewardStrongboxesLevel2, out rewardsSetting))
 			{
-				text = null;
+				rewardsSetting = null;
 			}
 		}
-		else if (!this.TryGetValue(SettingsIdentifier.RewardStrongboxesLevel1, out text))
+		else if (!this.TryGetValue(SettingsIdentifier.RewardStrongboxesLevel1, out rewardsSetting))
 		{
-			text = null;
+			rewardsSetting = null;
 		}
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(rewardsSetting))
 		{
 			return new StrongboxRewardsIdentifier[0];
 		}
 		// Each name is joined with the player's town tier as "name-tier"; an entry that does not
 		// parse stays at the enum's default value, so the result keeps one slot per comma entry.
-		string[] array = text.Replace(" ", string.Empty).Split(new char[]
+		string[] rewardNames = rewardsSetting.Replace(" ", string.Empty).Split(new char[]
 		{
 			','
 		});
-		if (array == null)
+		if (rewardNames == null)
 		{
 			return new StrongboxRewardsIdentifier[0];
 		}
-		StrongboxRewardsIdentifier[] array2 = new StrongboxRewardsIdentifier[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		StrongboxRewardsIdentifier[] rewards = new StrongboxRewardsIdentifier[rewardNames.Length];
+		for (int i = 0; i < rewardNames.Length; i++)
 		{
-			string text2 = array[i];
+			string rewardName = rewardNames[i];
 			TownTiersIdentifier highestTownTierForLevel = DataManager.UserLevelModel.GetHighestTownTierForLevel(userRank);
-			string identifier = highestTownTierForLevel.GetIdentifier();
+			string townTierIdentifier = highestTownTierForLevel.GetIdentifier();
 			StrongboxRewardsIdentifier strongboxRewardsIdentifier;
-			string identifier2 = string.Format("{0}-{1}", text2, identifier);
-			if (identifier2.TryParseIdentifierEnum(out strongboxRewardsIdentifier))
+			string rewardIdentifier = string.Format("{0}-{1}", rewardName, townTierIdentifier);
+			if (rewardIdentifier.TryParseIdentifierEnum(out strongboxRewardsIdentifier))
 			{
-				array2[i] = strongboxRewardsIdentifier;
+				rewards[i] = strongboxRewardsIdentifier;
 			}
 		}
-		return array2;
+		return rewards;
 	}
 
 	/// <summary>
@@ -281,25 +281,25 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	/// </summary>
 	public bool ValidateUserNameOffline(string nickName)
 	{
-		int num;
-		if (!this.TryGetValue(SettingsIdentifier.NICK_LENGTH_MINIMUM, out num))
+		int minLength;
+		if (!this.TryGetValue(SettingsIdentifier.NICK_LENGTH_MINIMUM, out minLength))
 		{
-			num = 0;
+			minLength = 0;
 		}
-		int num2;
-		if (!this.TryGetValue(SettingsIdentifier.NICK_LENGTH_MAXIMUM, out num2))
+		int maxLength;
+		if (!this.TryGetValue(SettingsIdentifier.NICK_LENGTH_MAXIMUM, out maxLength))
 		{
-			num2 = 25;
+			maxLength = 25;
 		}
-		if (nickName.Length < num)
-		{
-			return false;
-		}
-		if (nickName.Length > num2)
+		if (nickName.Length < minLength)
 		{
 			return false;
 		}
-		if (Regex.IsMatch(nickName, "[\\ \\\\|/\"']"))
+		if (nickName.Length > maxLength)
+		{
+			return false;
+		}
+		if (Regex.IsMatch(nickName, SettingsModel.NICK_INVALID_CHAR_REGEX))
 		{
 			return false;
 		}
@@ -316,45 +316,42 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	/// </summary>
 	public string[] GetHelpEmailStrings()
 	{
-		string[] array = new string[3];
-		string value;
-		if (this.TryGetValue(SettingsIdentifier.EMAIL_HELP_ADDRESS, out value))
+		string[] emailStrings = new string[3];
+		string helpAddress;
+		if (this.TryGetValue(SettingsIdentifier.EMAIL_HELP_ADDRESS, out helpAddress))
 		{
-			array[0] = value;
+			emailStrings[0] = helpAddress;
 		}
-		array[1] = TSLocalization.GetTranslation("email_help_title", true, true);
-		array[2] = TSLocalization.GetTranslation("email_help_body", true, true);
-		string text = "============================\n";
-		text += "Device Id: <deviceid>\n";
-		text += "User id: <userid>\n";
-		text += "Facebook Id: <facebookid>\n";
-		text += "Game Version: <gameversion>\n";
-		text += "Platform: <deviceplatform>\n";
-		text += "Device Model: <devicemodel>\n";
-		text += "OS Version: <osversion>\n";
-		text += "Session ID: <sessionid>\n";
-		text += "History: <history>\n";
-		if (!string.IsNullOrEmpty(text))
+		emailStrings[1] = TSLocalization.GetTranslation("email_help_title", true, true);
+		emailStrings[2] = TSLocalization.GetTranslation("email_help_body", true, true);
+		string diagnostics = "============================\n";
+		diagnostics += "Device Id: <deviceid>\n";
+		diagnostics += "User id: <userid>\n";
+		diagnostics += "Facebook Id: <facebookid>\n";
+		diagnostics += "Game Version: <gameversion>\n";
+		diagnostics += "Platform: <deviceplatform>\n";
+		diagnostics += "Device Model: <devicemodel>\n";
+		diagnostics += "OS Version: <osversion>\n";
+		diagnostics += "Session ID: <sessionid>\n";
+		diagnostics += "History: <history>\n";
+		if (!string.IsNullOrEmpty(diagnostics))
 		{
-			string text2 = text;
-			text2 = text2.Replace("<userid>", global::Brameren.Dataset.userUniqueId);
-			text2 = text2.Replace("<facebookid>", TSFacebookUtil.GetFacebookUserId());
-			text2 = text2.Replace("<gameversion>", "1.1.29290");
-			text2 = text2.Replace("<deviceid>", global::Brameren.DeviceHelper.GetDeviceId());
-			text2 = text2.Replace("<deviceplatform>", global::UnityEngine.Application.platform.ToString());
-			text2 = text2.Replace("<devicemodel>", global::Brameren.DeviceHelper.GetDeviceName());
-			text2 = text2.Replace("<osversion>", global::UnityEngine.SystemInfo.operatingSystem);
-			text2 = text2.Replace("<sessionid>", SingleSceneSingleton<MetaGame>.Instance.GetMessengerSessonId());
+			string filledDiagnostics = diagnostics;
+			filledDiagnostics = filledDiagnostics.Replace("<userid>", global::Brameren.Dataset.userUniqueId);
+			filledDiagnostics = filledDiagnostics.Replace("<facebookid>", TSFacebookUtil.GetFacebookUserId());
+			filledDiagnostics = filledDiagnostics.Replace("<gameversion>", "1.1.29290");
+			filledDiagnostics = filledDiagnostics.Replace("<deviceid>", global::Brameren.DeviceHelper.GetDeviceId());
+			filledDiagnostics = filledDiagnostics.Replace("<deviceplatform>", global::UnityEngine.Application.platform.ToString());
+			filledDiagnostics = filledDiagnostics.Replace("<devicemodel>", global::Brameren.DeviceHelper.GetDeviceName());
+			filledDiagnostics = filledDiagnostics.Replace("<osversion>", global::UnityEngine.SystemInfo.operatingSystem);
+			filledDiagnostics = filledDiagnostics.Replace("<sessionid>", SingleSceneSingleton<MetaGame>.Instance.GetMessengerSessonId());
 			string lastPlayedGameDataString = SettingsModel.GetLastPlayedGameDataString();
-			text2 = text2.Replace("<history>", lastPlayedGameDataString);
-			text = text2;
-			string[] array2;
-			string[] array3 = array2 = array;
-			int num = 2;
-			array2[num] += "\n" + text;
+			filledDiagnostics = filledDiagnostics.Replace("<history>", lastPlayedGameDataString);
+			diagnostics = filledDiagnostics;
+			emailStrings[2] += "\n" + diagnostics;
 		}
-		global::UnityEngine.Debug.Log(array[2]);
-		return array;
+		global::UnityEngine.Debug.Log(emailStrings[2]);
+		return emailStrings;
 	}
 
 	/// <summary>
@@ -364,8 +361,8 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	{
 		get
 		{
-			int num;
-			return this.TryGetValue(SettingsIdentifier.FriendsAndPrivateMatchEnabled, out num) && num == 1;
+			int settingValue;
+			return this.TryGetValue(SettingsIdentifier.FriendsAndPrivateMatchEnabled, out settingValue) && settingValue == 1;
 		}
 	}
 
@@ -373,8 +370,8 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	{
 		get
 		{
-			int num;
-			return this.TryGetValue(SettingsIdentifier.ForceUpgrade, out num) && num == 1;
+			int settingValue;
+			return this.TryGetValue(SettingsIdentifier.ForceUpgrade, out settingValue) && settingValue == 1;
 		}
 	}
 
@@ -394,8 +391,7 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 				return;
 			}
 			GameSaveData boardSaveData = SingleSceneSingleton<BoardManager>.Instance.GetBoardSaveData();
-			byte[] array = ByteArrayWriter.ConvertToByteArray_Safe(boardSaveData);
-			SettingsModel.LastPlayedGameData = array;
+			SettingsModel.LastPlayedGameData = ByteArrayWriter.ConvertToByteArray_Safe(boardSaveData);
 		}
 		catch
 		{
@@ -409,21 +405,21 @@ public class SettingsModel : DataSheetModel<SettingsRecord, SettingsRecordRaw, S
 	/// </summary>
 	public static string GetLastPlayedGameDataString()
 	{
-		string text = string.Empty;
+		string dataString = string.Empty;
 		if (SettingsModel.LastPlayedGameData != null)
 		{
 			for (int i = 0; i < SettingsModel.LastPlayedGameData.Length; i++)
 			{
 				if (i < SettingsModel.LastPlayedGameData.Length - 1)
 				{
-					text = text + SettingsModel.LastPlayedGameData[i] + ",";
+					dataString = dataString + SettingsModel.LastPlayedGameData[i] + ",";
 				}
 				else
 				{
-					text += SettingsModel.LastPlayedGameData[i];
+					dataString += SettingsModel.LastPlayedGameData[i];
 				}
 			}
 		}
-		return text;
+		return dataString;
 	}
 }
