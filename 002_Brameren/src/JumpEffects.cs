@@ -44,36 +44,36 @@ public class JumpEffects : BaseEffects
 
     protected override void OnSharedPositionOffsetChanged(Vector2 sharedPositionOffset)
     {
-        Vector3 vector = this.animator.transform.position;
+        Vector3 toTarget = this.animator.transform.position;
         // SharedPositionOffset is a Vector2 in XZ: its y is the world z.
-        vector.x = sharedPositionOffset.x - vector.x;
-        vector.z = sharedPositionOffset.y - vector.z;
-        vector.y = 0f;
-        this.direction = vector.normalized;
-        float num = vector.x * vector.x + vector.z * vector.z;
-        this.startingDistance = Mathf.Sqrt(num);
+        toTarget.x = sharedPositionOffset.x - toTarget.x;
+        toTarget.z = sharedPositionOffset.y - toTarget.z;
+        toTarget.y = 0f;
+        this.direction = toTarget.normalized;
+        float squaredDistance = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
+        this.startingDistance = Mathf.Sqrt(squaredDistance);
         this.animator.transform.LookAt(this.animator.transform.position + this.direction);
     }
 
     protected override void UpdateAnimationSub()
     {
-        Vector3 a = this.direction * this.jumpSpeed * Time.deltaTime;
+        Vector3 step = this.direction * this.jumpSpeed * Time.deltaTime;
         Vector3 position = this.animator.transform.position;
-        position += a;
-        Vector3 vector = this.animator.transform.position;
-        vector.x = this.animator.SharedPositionOffset.x - vector.x;
-        vector.z = this.animator.SharedPositionOffset.y - vector.z;
-        float num = vector.x * vector.x + vector.z * vector.z;
-        float num2 = a.x * a.x + a.z * a.z;
-        float num3 = Mathf.Sqrt(num);
-        // num4 maps progress 0 to 1 onto -1 to 1, so sqrt(1 - num4²) traces a semicircle that is 0
+        position += step;
+        Vector3 toTarget = this.animator.transform.position;
+        toTarget.x = this.animator.SharedPositionOffset.x - toTarget.x;
+        toTarget.z = this.animator.SharedPositionOffset.y - toTarget.z;
+        float remainingSquaredDistance = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
+        float stepSquaredLength = step.x * step.x + step.z * step.z;
+        float remainingDistance = Mathf.Sqrt(remainingSquaredDistance);
+        // centeredProgress maps progress 0 to 1 onto -1 to 1, so sqrt(1 - centeredProgress²) traces a semicircle that is 0
         // at both ends and jumpHeight at the midpoint.
-        float num4 = 2f * ((this.startingDistance - num3) / this.startingDistance - 0.5f);
-        float num5 = Mathf.Sqrt(1f - num4 * num4) * this.jumpHeight;
-        position.y = this.startingHeight + num5;
+        float centeredProgress = 2f * ((this.startingDistance - remainingDistance) / this.startingDistance - 0.5f);
+        float heightOffset = Mathf.Sqrt(1f - centeredProgress * centeredProgress) * this.jumpHeight;
+        position.y = this.startingHeight + heightOffset;
         // Stops when the remaining squared distance is no larger than one frame's step, so the
         // jump never overshoots the target.
-        if (num > num2)
+        if (remainingSquaredDistance > stepSquaredLength)
         {
             this.animator.transform.position = position;
         }
@@ -87,15 +87,15 @@ public class JumpEffects : BaseEffects
     {
         VisualTile.SnapToTile(this.animator, this.tile, false);
         Vector3 position = this.animator.transform.position;
-        Vector3 position2 = this.animator.CurrentVisualTile.transform.position;
+        Vector3 tilePosition = this.animator.CurrentVisualTile.transform.position;
         position.y = 0f;
-        position2.y = 0f;
+        tilePosition.y = 0f;
         // Turns only when a horizontal offset remains after the snap; LookAt at its own position
         // would give no usable direction.
-        if (position != position2)
+        if (position != tilePosition)
         {
-            position2.y = this.animator.transform.position.y;
-            this.animator.transform.LookAt(position2);
+            tilePosition.y = this.animator.transform.position.y;
+            this.animator.transform.LookAt(tilePosition);
         }
     }
 
