@@ -2,9 +2,9 @@ using UnityEngine;
 public class SaveableCheckForTrapsAct : NewSaveableBoardAct {
     public SaveableCheckForTrapsAct(BoardObject boardObject, BoardObject swappingObject) : base(boardObject) {
         this.swappingObject = (int)swappingObject;
-        Tile value = boardObject.currentPosition.GetValue();
-        if (value != null) {
-            this.origin = value.TileLocationToString();
+        Tile originTile = boardObject.currentPosition.GetValue();
+        if (originTile != null) {
+            this.origin = originTile.TileLocationToString();
         }
     }
     /// <summary>
@@ -29,20 +29,20 @@ public class SaveableCheckForTrapsAct : NewSaveableBoardAct {
         playerObject.activeSkill.UnSelectActiveSkill();
         // The player takes the swapped object's tile and that object is removed from the board.
         BoardObject boardObject = (BoardObject)this.swappingObject;
-        Tile value = boardObject.currentPosition.GetValue();
-        EffectsEvent.Teleport(playerObject, value, true);
+        Tile swapTile = boardObject.currentPosition.GetValue();
+        EffectsEvent.Teleport(playerObject, swapTile, true);
         // Adds one ammo capped at the maximum; at 3 of 3 the change shown is 0.
-        int num = playerObject.ammo.GetValue() + 1;
-        if (playerObject.maxAmmo.GetValue() < num) {
-            num = playerObject.maxAmmo.GetValue();
+        int newAmmo = playerObject.ammo.GetValue() + 1;
+        if (playerObject.maxAmmo.GetValue() < newAmmo) {
+            newAmmo = playerObject.maxAmmo.GetValue();
         }
-        int num2 = num - playerObject.ammo.GetValue();
-        playerObject.ammo.QuickSetValue((short)num);
-        playerObject.currentPosition.QuickSetValue(value);
+        int ammoChange = newAmmo - playerObject.ammo.GetValue();
+        playerObject.ammo.QuickSetValue((short)newAmmo);
+        playerObject.currentPosition.QuickSetValue(swapTile);
         boardObject.currentPosition.QuickSetValue(null);
         EffectsEvent.NewAnimationList(true);
-        EffectsEvent.Remove((int)boardObject, value, true);
-        EffectsEvent.AdjustAmmo(playerObject, num2, true);
+        EffectsEvent.Remove((int)boardObject, swapTile, true);
+        EffectsEvent.AdjustAmmo(playerObject, ammoChange, true);
     }
     public override string GetActPrimaryTargetCoordinates() {
         return this.origin;
