@@ -8,13 +8,13 @@ public class SaveableDesperadoShootAct : NewSaveableBoardAct {
         playerObject.punished = false;
         Tile tile = mapData.GetTile(this.tile);
         // Also hits the tile opposite the target across the shooter, when one exists.
-        List<Tile> values = new List<Tile> {
+        List<Tile> targetTiles = new List<Tile> {
             tile
         };
-        Tile value = playerObject.currentPosition.GetValue();
-        Tile tile2;
-        if (value.TryGetOppositeTile(tile, out tile2)) {
-            values.Add(tile2);
+        Tile shooterTile = playerObject.currentPosition.GetValue();
+        Tile oppositeTile;
+        if (shooterTile.TryGetOppositeTile(tile, out oppositeTile)) {
+            targetTiles.Add(oppositeTile);
         }
         PriorityBoardAct priorityBoardAct;
         PassiveQuickDrawGloves gear;
@@ -27,28 +27,28 @@ public class SaveableDesperadoShootAct : NewSaveableBoardAct {
         else {
             priorityBoardAct = new PriorityBoardAct(playerObject, Priority.MediumShoot, false);
         }
-        priorityBoardAct.SetPreventivePreset_Shoot(value);
-        foreach (Tile tile3 in values) {
+        priorityBoardAct.SetPreventivePreset_Shoot(shooterTile);
+        foreach (Tile targetTile in targetTiles) {
             BoardObjectIdentifier boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.GunTargetSpot, playerObject, string.Empty);
-            new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, tile3, new int[] {
+            new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, targetTile, new int[] {
                 playerObject
             });
         }
-        List<Tile> tilesInRadius = value.GetTilesInRadius(playerObject.noiseRadius, true);
-        foreach (Tile tile4 in tilesInRadius) {
-            BoardObjectIdentifier boardObjectIdentifier2 = new BoardObjectIdentifier(mapData, ResolveIdentifier.Noise, playerObject, string.Empty);
-            new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier2, tile4, new int[0]);
+        List<Tile> tilesInRadius = shooterTile.GetTilesInRadius(playerObject.noiseRadius, true);
+        foreach (Tile noiseTile in tilesInRadius) {
+            BoardObjectIdentifier noiseIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.Noise, playerObject, string.Empty);
+            new SpawnObjectEffects(priorityBoardAct, noiseIdentifier, noiseTile, new int[0]);
         }
-        int num = -1;
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Shoot(playerObject, values, num, false));
-        new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)((int)playerObject.ammo.GetValue() + num)));
-        PassiveFastFingers gear2;
+        int ammoChange = -1;
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Shoot(playerObject, targetTiles, ammoChange, false));
+        new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)(playerObject.ammo.GetValue() + ammoChange)));
+        PassiveFastFingers fastFingers;
         // Fast fingers may instantly refill ammo after the shot.
-        if (playerObject.ContainsAddition(out gear2) && BPRandom.PassedRandomCheck(gear2.reloadChance)) {
+        if (playerObject.ContainsAddition(out fastFingers) && BPRandom.PassedRandomCheck(fastFingers.reloadChance)) {
             // Shows the refill from the pre-shot count: with 2 of 6 ammo, 6 - 2 + 1 = 5 bullets.
-            num = (int)playerObject.maxAmmo.GetValue() - (int)playerObject.ammo.GetValue() - num;
+            ammoChange = playerObject.maxAmmo.GetValue() - playerObject.ammo.GetValue() - ammoChange;
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
-            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Reload(playerObject, num, false));
+            new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Reload(playerObject, ammoChange, false));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.TriggerPassiveAbility(playerObject, false));
             new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Particle(playerObject, ParticleType.PassiveSkill, 2f, 0f, false));
             new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject(playerObject.maxAmmo.GetValue()));
