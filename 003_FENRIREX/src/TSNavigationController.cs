@@ -415,7 +415,7 @@ namespace FENRIREX
             // PopAndPush rely on this when they treat a child with one entry as holding only its
             // root.
             newNavigationController.navigationStack.Add(newNavigationController.rootViewController);
-			newNavigationController.rootViewController.NavigationController = (TSNavigationController)newNavigationController;
+			newNavigationController.rootViewController.NavigationController = newNavigationController;
 
 			//Set up information for new
 			newNavigationController.rootViewController.ViewWillAppear(animated);
