@@ -381,7 +381,7 @@ public class PlayerStatsViewController : TSViewController
         SingleSceneSingleton<MenuGUIManager>.Instance.PopOverlayingViewOnRoot(false);
 
         // Swipe page 4 is the page this button navigates to after popups and overlays are cleared.
-        SwipeController.activeController.JumpToIndex(4);
+        SwipeController.activeController.JumpToIndex(TownViewController.SWIPEMENU_TOWN_INDEX);
     }
 
     public void OnPressBuyStars()
@@ -400,6 +400,6 @@ public class PlayerStatsViewController : TSViewController
         SingleSceneSingleton<MenuGUIManager>.Instance.PopActiveMenuPopups();
         SingleSceneSingleton<MenuGUIManager>.Instance.PopOverlayingViewOnRoot(false);
 
-        SwipeController.activeController.JumpToIndex(4);
+        SwipeController.activeController.JumpToIndex(TownViewController.SWIPEMENU_TOWN_INDEX);
     }
 }
