@@ -76,11 +76,11 @@ public class ShootEffects : BaseEffects
 		{
 			return;
 		}
-		VisualObjectEffectPlayer[] array = animator.effectPlayers;
-		for (int i = 0; i < array.Length; i++)
+		VisualObjectEffectPlayer[] effectPlayers = animator.effectPlayers;
+		for (int i = 0; i < effectPlayers.Length; i++)
 		{
 			// Impacts wait for the animation's "Shoot" event rather than starting at play time.
-			array[i].SubscribeToEffectEvent("Shoot", new Action(OnPlayShootEffect));
+			effectPlayers[i].SubscribeToEffectEvent("Shoot", new Action(OnPlayShootEffect));
 		}
 	}
 
@@ -91,7 +91,7 @@ public class ShootEffects : BaseEffects
 		{
 			return;
 		}
-		bool flag = false;
+		bool anyHit = false;
 		foreach (Tile targetedTile in targetedTiles)
 		{
 			VisualTile visualTile = VisualTile.GetVisualTile(targetedTile);
@@ -99,11 +99,11 @@ public class ShootEffects : BaseEffects
 			// A hit counts only when a player, hazard or helper object stands on a targeted tile.
 			if (visualTile.standingVisualBoardObjects.AnySafe(i => i.GetBoardObject() is PlayerObject || i.GetBoardObject() is HazardObject || i.GetBoardObject() is HelperObject))
 			{
-				flag = true;
+				anyHit = true;
 			}
 		}
 		// If hit but no shoot sound is set, the miss sound plays instead.
-		if (flag && !string.IsNullOrEmpty(soundEffectShoot))
+		if (anyHit && !string.IsNullOrEmpty(soundEffectShoot))
 		{
 			AudioController.Play(soundEffectShoot);
 		}
@@ -164,8 +164,8 @@ public class ShootEffects : BaseEffects
 		{
 			return;
 		}
-		VisualObjectEffectPlayer[] array = animator.effectPlayers;
-		foreach (VisualObjectEffectPlayer visualObjectEffectPlayer in array)
+		VisualObjectEffectPlayer[] effectPlayers = animator.effectPlayers;
+		foreach (VisualObjectEffectPlayer visualObjectEffectPlayer in effectPlayers)
 		{
 			// A fresh delegate of the same method and target compares equal, so this removes the
 			// earlier subscription.
