@@ -43,27 +43,27 @@ public class KnockbackEffects : BaseEffects
     /// </summary>
     protected override void OnSharedPositionOffsetChanged(Vector2 sharedPositionOffset)
     {
-        Vector3 vector = this.animator.transform.position;
-        vector.x = sharedPositionOffset.x - vector.x;
-        vector.z = sharedPositionOffset.y - vector.z;
-        vector.y = 0f;
-        this.direction = vector.normalized;
-        this.distanceRemainingSquared = vector.x * vector.x + vector.z * vector.z;
+        Vector3 toTarget = this.animator.transform.position;
+        toTarget.x = sharedPositionOffset.x - toTarget.x;
+        toTarget.z = sharedPositionOffset.y - toTarget.z;
+        toTarget.y = 0f;
+        this.direction = toTarget.normalized;
+        this.distanceRemainingSquared = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
     }
 
     protected override void UpdateAnimationSub()
     {
-        Vector3 a = this.direction * this.movementSpeed * Time.deltaTime;
-        this.animator.transform.position += a;
-        Vector3 vector = this.animator.transform.position;
-        vector.x = this.animator.SharedPositionOffset.x - vector.x;
-        vector.z = this.animator.SharedPositionOffset.y - vector.z;
-        float num = vector.x * vector.x + vector.z * vector.z;
+        Vector3 step = this.direction * this.movementSpeed * Time.deltaTime;
+        this.animator.transform.position += step;
+        Vector3 toTarget = this.animator.transform.position;
+        toTarget.x = this.animator.SharedPositionOffset.x - toTarget.x;
+        toTarget.z = this.animator.SharedPositionOffset.y - toTarget.z;
+        float squaredDistance = toTarget.x * toTarget.x + toTarget.z * toTarget.z;
         // The slide keeps going only while the distance shrinks; the first frame that does not get
         // closer counts as arrival and clamps x and z to the target.
-        if (num < this.distanceRemainingSquared)
+        if (squaredDistance < this.distanceRemainingSquared)
         {
-            this.distanceRemainingSquared = num;
+            this.distanceRemainingSquared = squaredDistance;
         }
         else
         {
@@ -79,13 +79,13 @@ public class KnockbackEffects : BaseEffects
     {
         VisualTile.SnapToTile(this.animator, this.tile, false);
         Vector3 position = this.animator.transform.position;
-        Vector3 position2 = this.animator.CurrentVisualTile.transform.position;
+        Vector3 tilePosition = this.animator.CurrentVisualTile.transform.position;
         position.y = 0f;
-        position2.y = 0f;
-        if (position != position2)
+        tilePosition.y = 0f;
+        if (position != tilePosition)
         {
-            position2.y = this.animator.transform.position.y;
-            this.animator.transform.LookAt(position2);
+            tilePosition.y = this.animator.transform.position.y;
+            this.animator.transform.LookAt(tilePosition);
         }
     }
 
