@@ -308,8 +308,8 @@ public class BattlePlayGameView : MonoBehaviour
 
             GUIUtil.SetActive(this.rankedBattleButton, true);
 
-            RankedPlayGameModeView rankedVoew = (RankedPlayGameModeView)newView;
-            rankedVoew.SetButtonReference(this.rankedBattleButton);
+            RankedPlayGameModeView rankedView = (RankedPlayGameModeView)newView;
+            rankedView.SetButtonReference(this.rankedBattleButton);
 
             // just saving the fatc that don't go event mode. (legacy logic)
             SingleSceneSingleton<MetaGame>.Instance.SetSelectedBattleViewIndex(0);
@@ -320,17 +320,17 @@ public class BattlePlayGameView : MonoBehaviour
 
             GUIUtil.SetActive(this.eventBattleButton, true);
 
-            EventPlayGameModeView eventVoew = (EventPlayGameModeView)newView;
-            eventVoew.SetButtonReference(this.eventBattleButton);
+            EventPlayGameModeView eventView = (EventPlayGameModeView)newView;
+            eventView.SetButtonReference(this.eventBattleButton);
 
             // Event views start at screen 1, so screen 3 reads event entry 2.
             DisplayGameEventData ge = displayGameEventDataSet[activeViewIndex - 1]; //-1 to make index of the ranked mode 0
-            eventVoew.SetGameEvent(ge);
+            eventView.SetGameEvent(ge);
 
             MetaGame.Tutorial.TriggerOnDemandTutorial(TutorialChaptersIdentifier.ODWeeklyOutpost);
 
             //Save last event view used
-            SingleSceneSingleton<MetaGame>.Instance.SetSelectedBattleViewIndex((short)eventVoew.GameEventIdentifier);
+            SingleSceneSingleton<MetaGame>.Instance.SetSelectedBattleViewIndex((short)eventView.GameEventIdentifier);
         }
 
         newView.UpdateView();
