@@ -45,10 +45,10 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 	{
 		if (change == SectionChange.Added || change == SectionChange.Modified)
 		{
-			int num;
+			int slotIndex;
 			// The section id is the slot index; non-numeric sections are ignored. An index of 4 or
 			// more would throw.
-			if (!int.TryParse(ds.id, out num))
+			if (!int.TryParse(ds.id, out slotIndex))
 			{
 				return;
 			}
@@ -56,47 +56,47 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 			ds.Get("chest_index", out strongboxId, 0);
 			int townTierId = 0;
 			ds.Get("tier_index", out townTierId, 0);
-			int num2 = 0;
-			ds.Get("status", out num2, 0);
+			int status = 0;
+			ds.Get("status", out status, 0);
 			long ticks = 0L;
 			ds.Get("countdown_started_timestamp", out ticks, 0L);
-			float wantedReward = 0f;
-			ds.Get("wanted_multiplier", out wantedReward, 0f);
+			float wantedMultiplier = 0f;
+			ds.Get("wanted_multiplier", out wantedMultiplier, 0f);
 			// A zero or missing multiplier counts as 1×, so rewards are never cut to nothing.
-			if (wantedReward == 0f)
+			if (wantedMultiplier == 0f)
 			{
-				wantedReward = 1f;
+				wantedMultiplier = 1f;
 			}
-			SlotState slotState = (SlotState)num2;
-			bool value = false;
+			SlotState slotState = (SlotState)status;
+			bool shouldAnimateIn = false;
 			// Only a first load straight to Idle marks the slot to animate; later changes replace
 			// the entry and lose any pending mark.
-			if (this.SlotData[num].state == SlotState.None && slotState == SlotState.Idle)
+			if (this.SlotData[slotIndex].state == SlotState.None && slotState == SlotState.Idle)
 			{
-				value = true;
+				shouldAnimateIn = true;
 			}
 			// A new object replaces the slot, so code holding the old entry keeps stale data.
-			this.SlotData[num] = new StrongboxSlotData
+			this.SlotData[slotIndex] = new StrongboxSlotData
 			{
-				slotIndex = num,
+				slotIndex = slotIndex,
 				strongboxIdentifier = (StrongboxIdentifier)((short)strongboxId),
 				townTierIdentifier = townTierId,
 				state = slotState,
 				countdownStartedTimestamp = new DateTime(PlayerProfile.ServerToClientDate(ticks)),
-				wantedMultiplier = wantedReward,
-				shouldAnimateInCache = value
+				wantedMultiplier = wantedMultiplier,
+				shouldAnimateInCache = shouldAnimateIn
 			};
 		}
 		else if (change == SectionChange.Deleted)
 		{
-			int num3;
-			if (!int.TryParse(ds.id, out num3))
+			int slotIndex;
+			if (!int.TryParse(ds.id, out slotIndex))
 			{
 				return;
 			}
-			this.SlotData[num3] = new StrongboxSlotData
+			this.SlotData[slotIndex] = new StrongboxSlotData
 			{
-				slotIndex = num3,
+				slotIndex = slotIndex,
 				state = SlotState.Empty
 			};
 			// Deletions notify at once; additions and changes wait for
@@ -118,20 +118,20 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 		{
 			this.OnStrongboxSlotsUpdated();
 		}
-		List<int> list = new List<int>();
-		foreach (StrongboxSlotData current in this.SlotData)
+		List<int> slotsToAnimate = new List<int>();
+		foreach (StrongboxSlotData slot in this.SlotData)
 		{
-			if (current.shouldAnimateInCache)
+			if (slot.shouldAnimateInCache)
 			{
-				list.Add(current.slotIndex);
-				current.shouldAnimateInCache = false;
+				slotsToAnimate.Add(slot.slotIndex);
+				slot.shouldAnimateInCache = false;
 			}
 		}
-		if (list.Count > 0)
+		if (slotsToAnimate.Count > 0)
 		{
 			Singleton<MenuViewEvents>.Instance.QueueEvent(MenuViewEventType.AnimateChest, new object[]
 			{
-				list
+				slotsToAnimate
 			});
 		}
 	}
@@ -144,17 +144,17 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 			json.Name("tierId").Value((long)townTierId);
 		}, delegate(string error, Dictionary<string, ParseNode> recv, List<DataChange> changes)
 		{
-			bool flag = true;
-			int num = 0;
-			if (recv.TryGetValue<int>("CHEST_SLOTS_FULL", out num) && num == 1)
+			bool hasFreeSlot = true;
+			int slotsFull = 0;
+			if (recv.TryGetValue<int>("CHEST_SLOTS_FULL", out slotsFull) && slotsFull == 1)
 			{
 				TSPopup.PushOkButtonMessage(BPPopupPriority.Normal, "CHESTS FULL", "Can't add chest, all slots are already filled with chests!", null, new object[0]);
-				flag = false;
+				hasFreeSlot = false;
 			}
 			if (callback != null)
 			{
 				// A popup is shown only for full slots; any other error just reports false.
-				callback(error == null && flag);
+				callback(error == null && hasFreeSlot);
 			}
 		});
 	}
@@ -166,39 +166,39 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 			json.Name("slotIndex").Value((long)slot);
 		}, delegate(string error, Dictionary<string, ParseNode> recv, List<DataChange> changes)
 		{
-			bool flag = true;
-			int num = 0;
+			bool accepted = true;
+			int noChest = 0;
 			// Only the first server flag found is handled: no chest, then wrong status, then
 			// another chest already opening.
-			if (recv.TryGetValue<int>("NO_CHEST", out num) && num == 1)
+			if (recv.TryGetValue<int>("NO_CHEST", out noChest) && noChest == 1)
 			{
 				Debug.LogError("no chest: This chest no longer exists!");
 				TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
-				flag = false;
+				accepted = false;
 			}
 			else
 			{
-				int num2 = 0;
-				if (recv.TryGetValue<int>("INVALID_CHEST_STATUS", out num2) && num2 == 1)
+				int invalidChestStatus = 0;
+				if (recv.TryGetValue<int>("INVALID_CHEST_STATUS", out invalidChestStatus) && invalidChestStatus == 1)
 				{
 					Debug.LogError("invalid chest status: This chest cannot be opened because its not idle!");
 					TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
-					flag = false;
+					accepted = false;
 				}
 				else
 				{
-					int num3 = 0;
-					if (recv.TryGetValue<int>("OTHER_CHEST_ALREADY_OPENING", out num3) && num3 == 1)
+					int otherChestOpening = 0;
+					if (recv.TryGetValue<int>("OTHER_CHEST_ALREADY_OPENING", out otherChestOpening) && otherChestOpening == 1)
 					{
 						Debug.LogError("OTHER CHEST ALREADY OPENING: A different chest is already being opened, you can only open one chest at the same time!");
 						TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_strongbox_otheropening_title", "popup_strongbox_otheropening_message", null, new object[0]);
-						flag = false;
+						accepted = false;
 					}
 				}
 			}
 			if (callback != null)
 			{
-				callback(error == null && flag);
+				callback(error == null && accepted);
 			}
 		});
 	}
@@ -209,12 +209,12 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 		{
 		}, delegate(string error, Dictionary<string, ParseNode> recv, List<DataChange> changes)
 		{
-			string empty = string.Empty;
+			string errorMessage = string.Empty;
 			// The result counts as failed only when an ERROR key is present; the error argument is
 			// not checked.
-			if (recv.TryGetValue<string>("ERROR", out empty))
+			if (recv.TryGetValue<string>("ERROR", out errorMessage))
 			{
-				Debug.LogError(string.Format("StrongboxOpenRewardAd error: {0}", empty));
+				Debug.LogError(string.Format("StrongboxOpenRewardAd error: {0}", errorMessage));
 				TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
 				if (callback != null)
 				{
@@ -227,10 +227,10 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 				// A missing chestJson still reports success with whatever CreateRewardFromJson
 				// returns.
 				recv.TryGetValue<string>("chestJson", out chestJson);
-				CompleteRewardData obj = CompleteRewardData.CreateRewardFromJson(chestJson);
+				CompleteRewardData reward = CompleteRewardData.CreateRewardFromJson(chestJson);
 				if (callback != null)
 				{
-					callback(true, obj);
+					callback(true, reward);
 				}
 			}
 		});
@@ -243,10 +243,10 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 			json.Name("slotIndex").Value((long)slot);
 		}, delegate(string error, Dictionary<string, ParseNode> recv, List<DataChange> changes)
 		{
-			string empty = string.Empty;
-			if (recv.TryGetValue<string>("ERROR", out empty))
+			string errorMessage = string.Empty;
+			if (recv.TryGetValue<string>("ERROR", out errorMessage))
 			{
-				Debug.LogError(string.Format("StrongboxOpenRewardAd error: {0}", empty));
+				Debug.LogError(string.Format("StrongboxOpenRewardAd error: {0}", errorMessage));
 				TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
 				if (callback != null)
 				{
@@ -254,20 +254,20 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 				}
 				return;
 			}
-			int num;
-			recv.TryGetValue<int>("strongboxIdentifier", out num);
-			float wantedReward;
-			recv.TryGetValue<float>("wantedMultiplier", out wantedReward);
+			int strongboxId;
+			recv.TryGetValue<int>("strongboxIdentifier", out strongboxId);
+			float wantedMultiplier;
+			recv.TryGetValue<float>("wantedMultiplier", out wantedMultiplier);
 			string chestJson;
 			recv.TryGetValue<string>("chestJson", out chestJson);
-			if (wantedReward == 0f)
+			if (wantedMultiplier == 0f)
 			{
-				wantedReward = 1f;
+				wantedMultiplier = 1f;
 			}
-			CompleteRewardData obj2 = CompleteRewardData.CreateRewardFromStrongbox((StrongboxIdentifier)((short)num), wantedReward, chestJson);
+			CompleteRewardData reward = CompleteRewardData.CreateRewardFromStrongbox((StrongboxIdentifier)((short)strongboxId), wantedMultiplier, chestJson);
 			if (callback != null)
 			{
-				callback(true, obj2);
+				callback(true, reward);
 			}
 		});
 	}
@@ -281,8 +281,8 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 		{
 			// Too little currency opens a buy popup; result 1 resends the open, anything else
 			// reports (false, null).
-			int num = 0;
-			if (recv.TryGetValue<int>("NOT_ENOUGH_CURRENCY", out num) && num == 1)
+			int notEnoughCurrency = 0;
+			if (recv.TryGetValue<int>("NOT_ENOUGH_CURRENCY", out notEnoughCurrency) && notEnoughCurrency == 1)
 			{
 				string popupCurrencyType = string.Empty;
 				int currencyAmount = 0;
@@ -303,48 +303,48 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 			}
 			else
 			{
-				bool flag = true;
-				int num2 = 0;
-				string wantedReward = string.Empty;
-				if (recv.TryGetValue<int>("NO_CHEST", out num2) && num2 == 1)
+				bool accepted = true;
+				int noChest = 0;
+				string chestRewardsJson = string.Empty;
+				if (recv.TryGetValue<int>("NO_CHEST", out noChest) && noChest == 1)
 				{
 					Debug.LogError("StrongboxOpen: NO_CHEST");
 					TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
-					flag = false;
+					accepted = false;
 				}
 				else
 				{
-					int num3 = 0;
-					if (recv.TryGetValue<int>("INVALID_CHEST_STATUS", out num3) && num3 == 1)
+					int invalidChestStatus = 0;
+					if (recv.TryGetValue<int>("INVALID_CHEST_STATUS", out invalidChestStatus) && invalidChestStatus == 1)
 					{
 						Debug.LogError("StrongboxOpen: INVALID_CHEST_STATUS");
 						TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
-						flag = false;
+						accepted = false;
 					}
-					else if (!recv.TryGetValue<string>("CHEST_REWARDS", out wantedReward) || string.IsNullOrEmpty(wantedReward))
+					else if (!recv.TryGetValue<string>("CHEST_REWARDS", out chestRewardsJson) || string.IsNullOrEmpty(chestRewardsJson))
 					{
 						Debug.LogError("StrongboxOpen: NO CHEST_REWARDS");
 						TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_genericerror_title", "popup_genericerror_message", null, new object[0]);
-						flag = false;
+						accepted = false;
 					}
 				}
-				CompleteRewardData obj = null;
-				if (flag)
+				CompleteRewardData reward = null;
+				if (accepted)
 				{
-					int num4 = 0;
+					int strongboxId = 0;
 					// Starts at 1 in case the key is missing; a value of 0 is also treated as 1×.
-					float wantedReward2 = 1f;
-					recv.TryGetValue<int>("strongboxIdentifier", out num4);
-					recv.TryGetValue<float>("wantedMultiplier", out wantedReward2);
-					if (wantedReward2 == 0f)
+					float wantedMultiplier = 1f;
+					recv.TryGetValue<int>("strongboxIdentifier", out strongboxId);
+					recv.TryGetValue<float>("wantedMultiplier", out wantedMultiplier);
+					if (wantedMultiplier == 0f)
 					{
-						wantedReward2 = 1f;
+						wantedMultiplier = 1f;
 					}
-					obj = CompleteRewardData.CreateRewardFromStrongbox((StrongboxIdentifier)((short)num4), wantedReward2, wantedReward);
+					reward = CompleteRewardData.CreateRewardFromStrongbox((StrongboxIdentifier)((short)strongboxId), wantedMultiplier, chestRewardsJson);
 				}
 				if (callback != null)
 				{
-					callback(error == null && flag, obj);
+					callback(error == null && accepted, reward);
 				}
 			}
 		});
@@ -359,8 +359,8 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 		int secondsToOpen = DataManager.StrongboxModel.GetSecondsToOpen(data.strongboxIdentifier);
 		DateTime countdownStartedTimestamp = data.countdownStartedTimestamp;
 		DateTime nowDT = TimeHelper.nowDT;
-		DateTime dateTime = countdownStartedTimestamp.AddSeconds((double)secondsToOpen);
-		return (float)(dateTime - nowDT).TotalSeconds;
+		DateTime openTime = countdownStartedTimestamp.AddSeconds(secondsToOpen);
+		return (float)(openTime - nowDT).TotalSeconds;
 	}
 
 	/// <summary>
@@ -368,9 +368,9 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 	/// </summary>
 	public bool CanOpenAnyStrongbox()
 	{
-		foreach (StrongboxSlotData current in this.SlotData)
+		foreach (StrongboxSlotData slot in this.SlotData)
 		{
-			if (current.state == SlotState.Ready)
+			if (slot.state == SlotState.Ready)
 			{
 				return true;
 			}
@@ -399,11 +399,11 @@ public class StrongBoxFNModel : BaseFoxgloveNetworkModel
 
 	public bool IsOpeningAnyStrongbox()
 	{
-		foreach (StrongboxSlotData current in this.SlotData)
+		foreach (StrongboxSlotData slot in this.SlotData)
 		{
-			if (current.state == SlotState.Countdown)
+			if (slot.state == SlotState.Countdown)
 			{
-				float timeLeftInSecondsToOpenStrongbox = this.GetTimeLeftInSecondsToOpenStrongbox(current);
+				float timeLeftInSecondsToOpenStrongbox = this.GetTimeLeftInSecondsToOpenStrongbox(slot);
 				// A Countdown slot whose time has run out no longer counts as opening, even before
 				// the server marks it Ready.
 				if (timeLeftInSecondsToOpenStrongbox > 0f)
