@@ -23,29 +23,29 @@ public class PokerCardsFNModel : BaseFoxgloveNetworkModel
 
     public override void OnProfileChanged(DataSection ds)
     {
-        int value;
-        ds.Get<int>("pokercards_part1", out value, 0);
-        int value2;
-        ds.Get<int>("pokercards_part2", out value2, 0);
+        int part1Mask;
+        ds.Get<int>("pokercards_part1", out part1Mask, 0);
+        int part2Mask;
+        ds.Get<int>("pokercards_part2", out part2Mask, 0);
         for (int i = 0; i < this.pokerCards.Length; i++)
         {
-            int num = i;
+            int bitIndex = i;
             // Cards 0-31 map to bits of part1 and cards 32-51 to bits 0-19 of part2. Example: card
             // 35 is bit 3 of part2.
-            bool flag = num < 32;
-            if (!flag)
+            bool isInPart1 = bitIndex < 32;
+            if (!isInPart1)
             {
-                num -= 32;
+                bitIndex -= 32;
             }
-            int num2 = flag ? value : value2;
-            int num3 = 1 << num;
-            int num4 = num2 & num3;
-            this.pokerCards[i] = (num4 != 0);
+            int partMask = isInPart1 ? part1Mask : part2Mask;
+            int cardBit = 1 << bitIndex;
+            int ownedBit = partMask & cardBit;
+            this.pokerCards[i] = (ownedBit != 0);
         }
-        long value3;
-        ds.Get<long>("freecards_timestamp", out value3, 0L);
+        long serverTimestamp;
+        ds.Get<long>("freecards_timestamp", out serverTimestamp, 0L);
         // Stored as client ticks, the same form GetFreeCardCooldownTimeLeftInSeconds reads back.
-        this.FreeCardsCooldownTimestamp.value = PlayerProfile.ServerToClientDate(value3);
+        this.FreeCardsCooldownTimestamp.value = PlayerProfile.ServerToClientDate(serverTimestamp);
 
         if (this.OnPokerCardsUpdated != null)
         {
