@@ -171,7 +171,7 @@ public class PlayerController : MonoBehaviour
 		Clear();
 		if (!playerObject.canAct.GetValue())
 		{
-			Debug.Log((object)"PlayerController:StartControlling: playerObject.canAct == false! Returning NULL act");
+			Debug.Log("PlayerController:StartControlling: playerObject.canAct == false! Returning NULL act");
 			// A player who cannot act resolves the turn immediately with a null act, and no input
 			// is bound.
 			callback(null);
@@ -187,11 +187,11 @@ public class PlayerController : MonoBehaviour
 		mapVisualizer.HighlightAllSpecials();
 		// Holding another player's or an AI object's tile previews that object's actions; the
 		// current player's own tile is excluded.
-		foreach (PlayerObject playerObject2 in mapData.playerObjects)
+		foreach (PlayerObject otherPlayer in mapData.playerObjects)
 		{
-			if (playerObject2 != playerObject)
+			if (otherPlayer != playerObject)
 			{
-				VisualTile visualTile = VisualTile.GetVisualTile(playerObject2.currentPosition.GetValue());
+				VisualTile visualTile = VisualTile.GetVisualTile(otherPlayer.currentPosition.GetValue());
 				visualTile.onTileHeld += OnTileHeld;
 				visualTile.onTileReleased += OnTileReleased;
 				boundHeldVisualTiles.Add(visualTile);
@@ -199,10 +199,10 @@ public class PlayerController : MonoBehaviour
 		}
 		foreach (AIControllingObject aiObject in mapData.aiObjects)
 		{
-			VisualTile visualTile2 = VisualTile.GetVisualTile(aiObject.currentPosition.GetValue());
-			visualTile2.onTileHeld += OnTileHeld;
-			visualTile2.onTileReleased += OnTileReleased;
-			boundHeldVisualTiles.Add(visualTile2);
+			VisualTile aiVisualTile = VisualTile.GetVisualTile(aiObject.currentPosition.GetValue());
+			aiVisualTile.onTileHeld += OnTileHeld;
+			aiVisualTile.onTileReleased += OnTileReleased;
+			boundHeldVisualTiles.Add(aiVisualTile);
 		}
 		foreach (PlayerAction playerAction in playerObject.playerActions)
 		{
@@ -225,18 +225,18 @@ public class PlayerController : MonoBehaviour
 			if (selectRespondingTiles.Count + dragRespondingTiles.Count != 0)
 			{
 				availableActions.Add(playerAction);
-				foreach (Tile item in selectRespondingTiles)
+				foreach (Tile selectTile in selectRespondingTiles)
 				{
-					if (!selectResponses.ContainsKey(item))
+					if (!selectResponses.ContainsKey(selectTile))
 					{
-						selectResponses.Add(item, playerAction);
+						selectResponses.Add(selectTile, playerAction);
 					}
 				}
-				foreach (Tile item2 in dragRespondingTiles)
+				foreach (Tile dragTile in dragRespondingTiles)
 				{
-					if (!dragResponses.ContainsKey(item2))
+					if (!dragResponses.ContainsKey(dragTile))
 					{
-						dragResponses.Add(item2, playerAction);
+						dragResponses.Add(dragTile, playerAction);
 					}
 				}
 			}
@@ -247,29 +247,29 @@ public class PlayerController : MonoBehaviour
 		{
 			SetCurrentAction(actionVisualizers.Keys.ToListSafe()[0]);
 		}
-		List<Tile> list = selectResponses.Keys.ToListSafe();
-		List<Tile> list2 = dragResponses.Keys.ToListSafe();
-		foreach (Tile item3 in list)
+		List<Tile> selectTiles = selectResponses.Keys.ToListSafe();
+		List<Tile> dragTiles = dragResponses.Keys.ToListSafe();
+		foreach (Tile selectTile in selectTiles)
 		{
-			VisualTile visualTile3 = mapVisualizer.GetVisualTile(item3);
-			visualTile3.onTileSelected += OnTileSelected;
-			boundSelectVisualTiles.Add(visualTile3);
+			VisualTile selectVisualTile = mapVisualizer.GetVisualTile(selectTile);
+			selectVisualTile.onTileSelected += OnTileSelected;
+			boundSelectVisualTiles.Add(selectVisualTile);
 		}
-		foreach (Tile item4 in list2)
+		foreach (Tile dragTile in dragTiles)
 		{
-			VisualTile visualTile4 = mapVisualizer.GetVisualTile(item4);
-			visualTile4.onTileDragged += OnTileDragged;
-			boundDragVisualTiles.Add(visualTile4);
+			VisualTile dragVisualTile = mapVisualizer.GetVisualTile(dragTile);
+			dragVisualTile.onTileDragged += OnTileDragged;
+			boundDragVisualTiles.Add(dragVisualTile);
 		}
 		// Tapping any tile that has no select response clears the current focus through
 		// OnTileSelectedReset.
 		foreach (Tile tile in mapData.tiles.Values)
 		{
-			if (!list.Contains(tile))
+			if (!selectTiles.Contains(tile))
 			{
-				VisualTile visualTile5 = mapVisualizer.GetVisualTile(tile);
-				visualTile5.onTileSelected += OnTileSelectedReset;
-				boundSelectResetVisualTiles.Add(visualTile5);
+				VisualTile resetVisualTile = mapVisualizer.GetVisualTile(tile);
+				resetVisualTile.onTileSelected += OnTileSelectedReset;
+				boundSelectResetVisualTiles.Add(resetVisualTile);
 			}
 		}
 		mapVisualizer.ShowPlayerIndicator(playerObject);
@@ -345,8 +345,8 @@ public class PlayerController : MonoBehaviour
 		}
 		// The button is enabled for submission only when the focused action allows it; otherwise
 		// it falls back to skip or disabled.
-		bool flag = (currentAction != null && !locked) ? currentAction.AllowSubmit() : false;
-		if (currentAction != null && flag)
+		bool canSubmit = (currentAction != null && !locked) ? currentAction.AllowSubmit() : false;
+		if (currentAction != null && canSubmit)
 		{
 			HUDViewController.UpdateSubmitButton(true, currentAction.GetMainTargetedTile(), currentAction.GetActionIconType());
 		}
@@ -397,21 +397,21 @@ public class PlayerController : MonoBehaviour
 		{
 			currentAction = playerAction;
 			currentAction.Reset();
-			foreach (PlayerAction playerAction2 in currentPlayer.playerActions)
+			foreach (PlayerAction action in currentPlayer.playerActions)
 			{
-				if (playerAction2.actionVisualizer == null)
+				if (action.actionVisualizer == null)
 				{
 					continue;
 				}
-				if (playerAction2 == playerAction)
+				if (action == playerAction)
 				{
-					playerAction2.actionVisualizer.SetVisualState(VisualState.Focussed);
+					action.actionVisualizer.SetVisualState(VisualState.Focussed);
 				}
 				else
 				{
-					playerAction2.actionVisualizer.SetVisualState(VisualState.Unfocussed);
+					action.actionVisualizer.SetVisualState(VisualState.Unfocussed);
 				}
-				playerAction2.SetInitialSelection();
+				action.SetInitialSelection();
 			}
 		}
 	}
@@ -437,9 +437,9 @@ public class PlayerController : MonoBehaviour
 		PlayerObject playerObject = mapData.playerObjects.Find((PlayerObject i) => i.currentPosition.GetValue() == visualTile.tile);
 		if (playerObject != null)
 		{
-			foreach (ActionVisualizer value in actionVisualizers.Values)
+			foreach (ActionVisualizer visualizer in actionVisualizers.Values)
 			{
-				value.Disable();
+				visualizer.Disable();
 			}
 			mapVisualizer.ResetTileColorings();
 			mapVisualizer.HighlightResetableSpecials();
@@ -469,31 +469,31 @@ public class PlayerController : MonoBehaviour
 		{
 			return;
 		}
-		if (!AIActionVisualizers.TryGetValue(aIControllingObject.aiAction, out var value2))
+		if (!AIActionVisualizers.TryGetValue(aIControllingObject.aiAction, out var aiVisualizer))
 		{
-			if (!aIControllingObject.aiAction.TryGetActionVisualizer(out value2))
+			if (!aIControllingObject.aiAction.TryGetActionVisualizer(out aiVisualizer))
 			{
 				return;
 			}
-			AIActionVisualizers.Add(aIControllingObject.aiAction, value2);
-			foreach (ActionVisualizer value3 in actionVisualizers.Values)
+			AIActionVisualizers.Add(aIControllingObject.aiAction, aiVisualizer);
+			foreach (ActionVisualizer visualizer in actionVisualizers.Values)
 			{
-				value3.Disable();
+				visualizer.Disable();
 			}
 			mapVisualizer.ResetTileColorings();
 			mapVisualizer.HighlightResetableSpecials();
 			// Disable, then Enable, so a newly created AI visualizer starts from a known state.
-			value2.Disable();
-			value2.Enable();
+			aiVisualizer.Disable();
+			aiVisualizer.Enable();
 			return;
 		}
-		foreach (ActionVisualizer value4 in actionVisualizers.Values)
+		foreach (ActionVisualizer visualizer in actionVisualizers.Values)
 		{
-			value4.Disable();
+			visualizer.Disable();
 		}
 		mapVisualizer.ResetTileColorings();
 		mapVisualizer.HighlightResetableSpecials();
-		value2.Enable();
+		aiVisualizer.Enable();
 	}
 
 	/// <summary>
@@ -502,13 +502,13 @@ public class PlayerController : MonoBehaviour
 	/// </summary>
 	private void OnTileReleased(VisualTile visualTile)
 	{
-		foreach (ActionVisualizer value in actionVisualizers.Values)
+		foreach (ActionVisualizer visualizer in actionVisualizers.Values)
 		{
-			value.Disable();
+			visualizer.Disable();
 		}
-		foreach (ActionVisualizer value2 in AIActionVisualizers.Values)
+		foreach (ActionVisualizer aiVisualizer in AIActionVisualizers.Values)
 		{
-			value2.Disable();
+			aiVisualizer.Disable();
 		}
 		MapVisualizer mapVisualizer = SingleSceneSingleton<BoardManager>.Instance.mapVisualizer;
 		mapVisualizer.ResetTileColorings();
