@@ -22,7 +22,7 @@ public class BPRandom
 	public static void Create(int seed)
 	{
 		Instance = new BPRandom(seed);
-		Debug.Log((object)("Create " + seed));
+		Debug.Log("Create " + seed);
 	}
 
 	public static int GetOriginalSeed()
@@ -41,26 +41,22 @@ public class BPRandom
 
 	public static int Next()
 	{
-		int num = Instance.random.Next();
-		return num;
+		return Instance.random.Next();
 	}
 
 	public static int Next(int maxValue)
 	{
-		int num = Instance.random.Next(maxValue);
-		return num;
+		return Instance.random.Next(maxValue);
 	}
 
 	public static int Next(int minValue, int maxValue)
 	{
-		int num = Instance.random.Next(minValue, maxValue);
-		return num;
+		return Instance.random.Next(minValue, maxValue);
 	}
 
 	public static bool PassedRandomCheck(byte chanceThreshhold)
 	{
-		bool result = NextRandomCheck() < chanceThreshhold;
-		return result;
+		return NextRandomCheck() < chanceThreshhold;
 	}
 
 	/// <summary>
@@ -74,7 +70,6 @@ public class BPRandom
 
 	public static double NextDouble()
 	{
-		double num = Instance.random.NextDouble();
-		return num;
+		return Instance.random.NextDouble();
 	}
 }
