@@ -19,19 +19,19 @@ public class SaveableBomberMoveAct : NewSaveableBoardAct {
         playerObject.punished = false;
         // Tracks the tile the player leaves on each step; it advances to the step's destination at
         // the end of the loop.
-        Tile tile = playerObject.currentPosition.GetValue();
+        Tile fromTile = playerObject.currentPosition.GetValue();
         for (int i = 0; i < this.moveTiles.Count; i++) {
-            Tile tile2 = mapData.GetTile(this.moveTiles[i]);
+            Tile toTile = mapData.GetTile(this.moveTiles[i]);
             // Every step gets its own move act, so each step can be blocked or resolved
             // separately.
             PriorityBoardAct priorityBoardAct = new PriorityBoardAct(playerObject, Priority.Move, false);
-            priorityBoardAct.SetPreventivePreset_Move(tile, tile2, 0);
-            new AdjustValueEffects(priorityBoardAct, playerObject.currentPosition.CreateValueChangeObject(tile2));
+            priorityBoardAct.SetPreventivePreset_Move(fromTile, toTile, 0);
+            new AdjustValueEffects(priorityBoardAct, playerObject.currentPosition.CreateValueChangeObject(toTile));
             // The mine is laid only on the first step, on the starting tile, and replaces the move
             // quest action for that step with a shoot action.
             if (i == 0 && this.layTrap) {
                 BoardObjectIdentifier boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.Mine, playerObject, string.Empty);
-                new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, tile, new int[0]);
+                new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, fromTile, new int[0]);
                 // Every other player is listed so the mine is hidden from them and seen only by
                 // its owner.
                 List<long> hiddenFrom = SingleSceneSingleton<MultiplayerPlayerManager>.Instance.PlayersData.WhereSafe(delegate (MultiplayerCollectionData j) {
@@ -42,41 +42,41 @@ public class SaveableBomberMoveAct : NewSaveableBoardAct {
                     hiddenFrom
                 });
                 // Laying the mine costs one ammo.
-                int num = -1;
-                new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)((int)playerObject.ammo.GetValue() + num)));
+                int ammoChange = -1;
+                new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)(playerObject.ammo.GetValue() + ammoChange)));
                 new QuestActionEffects(priorityBoardAct, playerObject, ActionType.ShootAction);
                 // The owner sees a combined lay-and-move animation; other players get a spawn, an
                 // immediate hide and a separate ammo change and move.
                 if (playerObject.playerData.uid == SingleSceneSingleton<PlayerProfile>.Instance.UID) {
                     if (this.jumps[i]) {
-                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.SpawnTrapJump(playerObject, boardObjectIdentifier.reservedIdentifier, tile, tile2, num, false));
+                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.SpawnTrapJump(playerObject, boardObjectIdentifier.reservedIdentifier, fromTile, toTile, ammoChange, false));
                     }
                     else {
-                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.SpawnTrapMove(playerObject, boardObjectIdentifier.reservedIdentifier, tile, tile2, num, false));
+                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.SpawnTrapMove(playerObject, boardObjectIdentifier.reservedIdentifier, fromTile, toTile, ammoChange, false));
                     }
                 }
                 else {
-                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.SpecialSpawn(boardObjectIdentifier.reservedIdentifier, tile, false, false));
+                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.SpecialSpawn(boardObjectIdentifier.reservedIdentifier, fromTile, false, false));
                     new PlayAnimationEffects(priorityBoardAct, EffectsEvent.ToggleVisibility(boardObjectIdentifier.reservedIdentifier, false, hiddenFrom, false));
-                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.AdjustAmmo(playerObject, num, false));
+                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.AdjustAmmo(playerObject, ammoChange, false));
                     if (this.jumps[i]) {
-                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Jump(playerObject, tile2, false));
+                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Jump(playerObject, toTile, false));
                     }
                     else {
-                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Move(playerObject, tile2, false));
+                        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Move(playerObject, toTile, false));
                     }
                 }
             }
             else {
                 if (this.jumps[i]) {
-                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Jump(playerObject, tile2, false));
+                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Jump(playerObject, toTile, false));
                 }
                 else {
-                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Move(playerObject, tile2, false));
+                    new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Move(playerObject, toTile, false));
                 }
                 new QuestActionEffects(priorityBoardAct, playerObject, ActionType.MoveAction);
             }
-            tile = tile2;
+            fromTile = toTile;
         }
     }
     private void SetMineVisibility(object[] extraData) {
