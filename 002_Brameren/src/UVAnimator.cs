@@ -49,13 +49,13 @@ public class UVAnimator : MonoBehaviour
         }
         // Sign flips the scroll direction: with directionX false and speedX 0.5, the offset moves
         // by -0.5 UV units per second.
-        float num = this.speedX * deltaTime * (float)((!this.directionX) ? -1 : 1);
-        float num2 = this.speedY * deltaTime * (float)((!this.directionY) ? -1 : 1);
+        float offsetX = this.speedX * deltaTime * ((!this.directionX) ? -1 : 1);
+        float offsetY = this.speedY * deltaTime * ((!this.directionY) ? -1 : 1);
         Rect uvRect = this.rawImage.uvRect;
         // Offsets are added without wrapping, so x and y grow without bound while enabled; the
         // texture's wrap mode decides how the image repeats.
-        uvRect.x += num;
-        uvRect.y += num2;
+        uvRect.x += offsetX;
+        uvRect.y += offsetY;
         this.rawImage.uvRect = uvRect;
     }
 
