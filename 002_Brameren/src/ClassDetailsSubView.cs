@@ -140,10 +140,10 @@ public class ClassDetailsSubView : TSViewController
 		ReloadTableView();
 		// Controls are set from the tutorial state on appear because the step events may have
 		// fired while this view was hidden.
-		bool active = TutorialStepMessenger.IsInTutorial;
+		bool inTutorial = TutorialStepMessenger.IsInTutorial;
 		foreach (UIBehaviour behaviour in uiToDisableDuringTutorial)
 		{
-			behaviour.enabled = !active;
+			behaviour.enabled = !inTutorial;
 		}
 	}
 
@@ -246,15 +246,15 @@ public class ClassDetailsSubView : TSViewController
 	{
 		// Keys use the lower-case identifier, e.g. "class_{id}_name", so they match regardless of
 		// the identifier's casing.
-		PlayerClassIdentifier value = MetaGame.CharacterCards.PreviewingClass.value;
-		string key = string.Format("class_{0}_name", value.GetIdentifier().ToLowerInvariant());
-		string key2 = string.Format("class_{0}_weaponname", value.GetIdentifier().ToLowerInvariant());
-		string key3 = string.Format("class_{0}_description", value.GetIdentifier().ToLowerInvariant());
-		string translation = TSLocalization.GetTranslation(key, false, true);
-		string translation2 = TSLocalization.GetTranslation(key2, false, true);
-		string translation3 = TSLocalization.GetTranslation(key3, false, true);
-		string title = string.Format("{0} - {1}", translation, translation2);
-		UITooltip.Show(tooltipCharacterLocation, title, translation3, TooltipLocation.bottom);
+		PlayerClassIdentifier classId = MetaGame.CharacterCards.PreviewingClass.value;
+		string nameKey = string.Format("class_{0}_name", classId.GetIdentifier().ToLowerInvariant());
+		string weaponKey = string.Format("class_{0}_weaponname", classId.GetIdentifier().ToLowerInvariant());
+		string descriptionKey = string.Format("class_{0}_description", classId.GetIdentifier().ToLowerInvariant());
+		string className = TSLocalization.GetTranslation(nameKey, false, true);
+		string weaponName = TSLocalization.GetTranslation(weaponKey, false, true);
+		string description = TSLocalization.GetTranslation(descriptionKey, false, true);
+		string title = string.Format("{0} - {1}", className, weaponName);
+		UITooltip.Show(tooltipCharacterLocation, title, description, TooltipLocation.bottom);
 	}
 
 	private void OnGearSlotCellSelect(int slotIndex)
@@ -263,9 +263,9 @@ public class ClassDetailsSubView : TSViewController
 		if (IsShowingGearView)
 		{
 			Debug.Log("selecting " + activeGearSelecting + " at slot " + slotIndex);
-			bool flag = MetaGame.CharacterCards.TrySelectGearAtSlot(PreviewingClass, activeGearSelecting.Value, slotIndex);
+			bool selected = MetaGame.CharacterCards.TrySelectGearAtSlot(PreviewingClass, activeGearSelecting.Value, slotIndex);
 			// On failure selection mode stays on so the player can pick another slot.
-			if (flag)
+			if (selected)
 			{
 				DisableSelectionMode();
 			}
@@ -276,8 +276,8 @@ public class ClassDetailsSubView : TSViewController
 	{
 		Debug.Log("removing at slot " + slotIndex);
 		// None in a slot clears it.
-		bool flag = MetaGame.CharacterCards.TrySelectGearAtSlot(PreviewingClass, GearIdentifier.None, slotIndex);
-		if (flag)
+		bool removed = MetaGame.CharacterCards.TrySelectGearAtSlot(PreviewingClass, GearIdentifier.None, slotIndex);
+		if (removed)
 		{
 			DisableSelectionMode();
 		}
@@ -288,14 +288,13 @@ public class ClassDetailsSubView : TSViewController
 		// Assumes card data exists for the previewing class; a null result would throw here.
 		GearIdentifier[] gearSelection = MetaGame.CharacterCards.GetCardData(PreviewingClass).gearSelection;
 		CardRarityIdentifier currentRarity = MetaGame.CharacterCards.GetCurrentRarity(PreviewingClass);
-		System.Collections.Generic.List<DynamicGearData> list = new System.Collections.Generic.List<DynamicGearData>(gearSelection.Length);
-		GearIdentifier[] array = gearSelection;
-		foreach (GearIdentifier gear in array)
+		System.Collections.Generic.List<DynamicGearData> gearData = new System.Collections.Generic.List<DynamicGearData>(gearSelection.Length);
+		foreach (GearIdentifier gear in gearSelection)
 		{
-			list.Add(new DynamicGearData(gear));
+			gearData.Add(new DynamicGearData(gear));
 		}
 		// The slot count of 5 is fixed regardless of how many entries gearSelection holds.
-		gearSlotsInstance.GenerateSlotView(GearSlotViewMode.MenuNormal, 5, PreviewingClass, currentRarity, list);
+		gearSlotsInstance.GenerateSlotView(GearSlotViewMode.MenuNormal, 5, PreviewingClass, currentRarity, gearData);
 	}
 
 	private void OnGridGearCellClicked(GearIdentifier identifier)
