@@ -491,7 +491,7 @@ public class ScoreScreenTableView : MonoBehaviour
 
         // This is the index of the last player tied for first place after sorting, because of the
         // minus one. With no first place it is -1, so the flash container is never reordered.
-        int firstPlaceCount = cellInstances.CountSafe(i =>
+        int lastFirstPlaceIndex = cellInstances.CountSafe(i =>
        {
            return ScoreManager.GetPlayerPosition(i.cell.data.player.uid) == 1;
        }) - 1;
@@ -509,7 +509,7 @@ public class ScoreScreenTableView : MonoBehaviour
             // The flash container is moved to the front once the last tied winner has been placed.
             // Every lower-ranked cell after it is pushed in front of it, so the flash draws above
             // those cells but below the winners.
-            if (i == firstPlaceCount)
+            if (i == lastFirstPlaceIndex)
             {
                 flashContainer.SetAsFirstSibling();
             }
