@@ -26,10 +26,10 @@ public class SaveableMarauderShootAct_AlwaysMiss : NewSaveableBoardAct {
 
         Tile tile = mapData.GetTile(this.tile);
 
-        TutorialMarauderShootAction_AlwaysMiss alwaysHitAction = new TutorialMarauderShootAction_AlwaysMiss(mapData, playerObject);
+        TutorialMarauderShootAction_AlwaysMiss alwaysMissAction = new TutorialMarauderShootAction_AlwaysMiss(mapData, playerObject);
         // When the tutorial helper supplies a replacement, that replacement act is queued instead.
         // A true result with no replacement does nothing at all.
-        if (alwaysHitAction.TryReplaceActionIfNeeded(tile, out SaveableMarauderShootAct replacementAct)) {
+        if (alwaysMissAction.TryReplaceActionIfNeeded(tile, out SaveableMarauderShootAct replacementAct)) {
             if (replacementAct != null) {
                 replacementAct.CreateBoardAct(mapData);
             }
