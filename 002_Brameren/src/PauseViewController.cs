@@ -91,18 +91,18 @@ public class PauseViewController : TSViewController
 		{
 			// Used when the setting is absent or parses to no numbers. Only the first value of the
 			// comma-separated list counts.
-			int defaultTargetKillStreak = 3;
-			string targetKillStreak;
-			if(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.TargetKillStreak, out targetKillStreak))
+			int targetKillStreak = 3;
+			string targetKillStreakSetting;
+			if(DataManager.SettingsModel.TryGetValue(SettingsIdentifier.TargetKillStreak, out targetKillStreakSetting))
 			{
-				int[] ints = DataManager.SettingsModel.CommaSeparatedToInt(targetKillStreak);
-				if(ints != null && ints.Length > 0)
+				int[] settingKillStreaks = DataManager.SettingsModel.CommaSeparatedToInt(targetKillStreakSetting);
+				if(settingKillStreaks != null && settingKillStreaks.Length > 0)
 				{
-					defaultTargetKillStreak = ints[0];
+					targetKillStreak = settingKillStreaks[0];
 				}
 			}
 			
-			killCountTextNonWanted.text = string.Format("{0}/{1}", killStreak, defaultTargetKillStreak);
+			killCountTextNonWanted.text = string.Format("{0}/{1}", killStreak, targetKillStreak);
 		}
 
 		// A visible cross means the feature is off, so each cross is the inverse of its enabled
