@@ -284,7 +284,7 @@ namespace GalraTix
 				var startParams = new GameStartParams(tierIdentifier, true, photonCode);
 
 				// Keeps the screen awake during the match.
-				Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+				Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 				Debug.Log("PostSplashScreenScript TryStartGameAndSwitchToTemplate calling GameStarter to set up match");
 				GameStarter.TryStartGame(startParams, response =>
