@@ -114,9 +114,9 @@ public class DailyQuestsFNModel : BaseFoxgloveNetworkModel
             // Quests are keyed by identifier, so a second Created or Modified for the same id
             // overwrites the entry instead of adding a duplicate.
             int arrIndex = serverDailyQuests.FindIndex(
-                delegate(ServerDailyQuest gear)
+                delegate(ServerDailyQuest quest)
             {
-                return gear.identifier == questId;
+                return quest.identifier == questId;
             }
             );
 
@@ -381,12 +381,12 @@ public class DailyQuestsFNModel : BaseFoxgloveNetworkModel
     public void TriggerAllQuestsViewed(bool checkGrandPrize)
     {
         List<BPQuest> allQuests = BPQuestManager.Instance.GetAllQuests();
-        List<string> questIdentifiersC = new List<string>(allQuests.Count);
+        List<string> questIdentifiers = new List<string>(allQuests.Count);
         foreach(BPQuest quest in allQuests)
         {
-            questIdentifiersC.Add(quest.Identifier);
+            questIdentifiers.Add(quest.Identifier);
         }
-        TriggerQuestsViewed(questIdentifiersC, checkGrandPrize);
+        TriggerQuestsViewed(questIdentifiers, checkGrandPrize);
     }
 
     /// <summary>
@@ -435,8 +435,8 @@ public class DailyQuestsFNModel : BaseFoxgloveNetworkModel
         else if (recv.TryGetValue("GRANDPRIZE_CLASS_REWARD", out playerClassIdentifier) && !String.IsNullOrEmpty(playerClassIdentifier))
         {
             // int.Parse throws if the server sends a value that is not a number.
-            PlayerClassIdentifier reward2Id = ((PlayerClassIdentifier)(int.Parse(playerClassIdentifier)));
-            CompleteRewardData reward = CompleteRewardData.CreateCharacterReward(reward2Id);
+            PlayerClassIdentifier rewardClassId = ((PlayerClassIdentifier)(int.Parse(playerClassIdentifier)));
+            CompleteRewardData reward = CompleteRewardData.CreateCharacterReward(rewardClassId);
             SingleSceneSingleton<RewardManager>.Instance.PrepareReward(reward);
 
             AnalyticsProduct product = MetaAnalytics.CreateProductFromRewards(reward);
