@@ -157,15 +157,13 @@ public class IngameGUIManager : SingleSceneSingleton<IngameGUIManager>
 
         MetaAnalytics.SetUIScreen("pause");
 
-        Coroutine co = StartCoroutine(ShowSubViewControllerRoutine(pauseVC));
-        return co;
+        return StartCoroutine(ShowSubViewControllerRoutine(pauseVC));
     }
 
     public Coroutine ShowScoreScreen(ResultViewData resultViewData)
     {
         resultsVC.SetResultsData(resultViewData);
-        Coroutine co = StartCoroutine(ShowSubViewControllerRoutine(resultsVC));
-        return co;
+        return StartCoroutine(ShowSubViewControllerRoutine(resultsVC));
     }
 
     public bool IsMouseHoveringUI()
@@ -187,8 +185,7 @@ public class IngameGUIManager : SingleSceneSingleton<IngameGUIManager>
         IsShowingEndGameResults = true;
 
         resultsVC.SetResultsData(endgameResultViewData);
-        Coroutine co = StartCoroutine(ShowSubViewControllerRoutine(resultsVC));
-        return co;
+        return StartCoroutine(ShowSubViewControllerRoutine(resultsVC));
     }
 
     public void UpdatePlayerStatsManual()
