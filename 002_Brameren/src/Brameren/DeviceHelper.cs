@@ -322,8 +322,7 @@ namespace Brameren {
 		/// Gets a value indicating whether the device silencer (aka "Ring mode") is on.
 		/// </summary>
 		public static bool IsSilentOn() {
-			var ret = activity.Call<bool>("isSilentOn");
-			return ret;
+			return activity.Call<bool>("isSilentOn");
 		}
 
 		/// <summary>
@@ -352,8 +351,7 @@ namespace Brameren {
 		/// vibration settings.
 		/// </summary>
 		public static bool IsVibrateOn() {
-			var ret = activity.Call<bool>("isVibrateOn");
-			return ret;
+			return activity.Call<bool>("isVibrateOn");
 		}
 	
 		public static void Vibrate(int msec) {
