@@ -42,14 +42,14 @@ public class SporesOnTriggerAilment : BaseAilment
 		}
 		// Set before spawning so any re-entrant trigger during the spawn effects returns early.
 		triggered = true;
-		Tile value = target.currentPosition.GetValue();
+		Tile targetTile = target.currentPosition.GetValue();
 		QuickBoardAct quickBoardAct = new QuickBoardAct((int)target, true);
-		BoardObjectIdentifier obj = new BoardObjectIdentifier(base.mapData, ResolveIdentifier.SleepingSpores, target, string.Empty);
-		new SpawnObjectEffects(quickBoardAct, obj, value, new int[0]);
-		foreach (Tile neighboringTile in value.neighboringTiles)
+		BoardObjectIdentifier sporesIdentifier = new BoardObjectIdentifier(base.mapData, ResolveIdentifier.SleepingSpores, target, string.Empty);
+		new SpawnObjectEffects(quickBoardAct, sporesIdentifier, targetTile, new int[0]);
+		foreach (Tile neighboringTile in targetTile.neighboringTiles)
 		{
-			BoardObjectIdentifier obj2 = new BoardObjectIdentifier(base.mapData, ResolveIdentifier.SleepingSpores, target, string.Empty);
-			new SpawnObjectEffects(quickBoardAct, obj2, neighboringTile, new int[0]);
+			BoardObjectIdentifier neighboringSporesIdentifier = new BoardObjectIdentifier(base.mapData, ResolveIdentifier.SleepingSpores, target, string.Empty);
+			new SpawnObjectEffects(quickBoardAct, neighboringSporesIdentifier, neighboringTile, new int[0]);
 		}
 		// The agitate animation is queued after all spawns, then a new animation list is started.
 		new PlayAnimationEffects(quickBoardAct, EffectsEvent.Agitate((int)target, false));
