@@ -11,7 +11,7 @@ public class SaveableBanditShootAct : NewSaveableBoardAct {
     public override void CreateBoardActSub(MapData mapData, PlayerObject playerObject) {
         playerObject.punished = false;
         Tile tile = mapData.GetTile(this.tile);
-        Tile value = playerObject.currentPosition.GetValue();
+        Tile shooterTile = playerObject.currentPosition.GetValue();
         PriorityBoardAct priorityBoardAct;
         PassiveQuickDrawGloves gear;
         if (playerObject.ContainsAddition(out gear)) {
@@ -23,7 +23,7 @@ public class SaveableBanditShootAct : NewSaveableBoardAct {
         else {
             priorityBoardAct = new PriorityBoardAct(playerObject, Priority.MediumShoot, false);
         }
-        priorityBoardAct.SetPreventivePreset_Shoot(value);
+        priorityBoardAct.SetPreventivePreset_Shoot(shooterTile);
         // The target marker is tied to the shooter, so the hit resolves against this player.
         BoardObjectIdentifier boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.GunTargetSpot, playerObject, string.Empty);
         new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, tile, new int[] {
@@ -31,18 +31,18 @@ public class SaveableBanditShootAct : NewSaveableBoardAct {
         });
         // Noise spreads from the shooter's own tile, not the target, within the player's noise
         // radius.
-        List<Tile> tilesInRadius = value.GetTilesInRadius(playerObject.noiseRadius, true);
-        foreach (Tile tile2 in tilesInRadius) {
+        List<Tile> tilesInRadius = shooterTile.GetTilesInRadius(playerObject.noiseRadius, true);
+        foreach (Tile noiseTile in tilesInRadius) {
             boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.Noise, playerObject, string.Empty);
-            new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, tile2, new int[0]);
+            new SpawnObjectEffects(priorityBoardAct, boardObjectIdentifier, noiseTile, new int[0]);
         }
         // One shot costs one bullet; with 3 ammo the queued value becomes 2.
-        int num = -1;
+        int ammoChange = -1;
         List<Tile> tiles = new List<Tile> {
             tile
         };
-        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Shoot(playerObject, tiles, num, false));
-        new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)((int)playerObject.ammo.GetValue() + num)));
+        new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Shoot(playerObject, tiles, ammoChange, false));
+        new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)(playerObject.ammo.GetValue() + ammoChange)));
         new QuestActionEffects(priorityBoardAct, playerObject, ActionType.ShootAction);
     }
     private void Callback_TriggerGear(object[] data) {

@@ -8,7 +8,7 @@ public class SaveableDemolitionistThrowAct : NewSaveableBoardAct {
     public override void CreateBoardActSub(MapData mapData, PlayerObject playerObject) {
         playerObject.punished = false;
         Tile tile = mapData.GetTile(this.tile);
-        Tile value = playerObject.currentPosition.GetValue();
+        Tile throwerTile = playerObject.currentPosition.GetValue();
         PriorityBoardAct priorityBoardAct;
         PassiveQuickDrawGloves gear;
         // Quick draw gloves make the throw fast priority, otherwise medium-fast.
@@ -21,7 +21,7 @@ public class SaveableDemolitionistThrowAct : NewSaveableBoardAct {
         else {
             priorityBoardAct = new PriorityBoardAct(playerObject, Priority.MediumFastShoot, false);
         }
-        priorityBoardAct.SetPreventivePreset_Shoot(value);
+        priorityBoardAct.SetPreventivePreset_Shoot(throwerTile);
         BoardObjectIdentifier boardObjectIdentifier = new BoardObjectIdentifier(mapData, ResolveIdentifier.TNT, playerObject, string.Empty);
         // The dynamite is created only when the act resolves, so its fuse can be shortened then.
         new CallbackEffects(priorityBoardAct, new Action<object[]>(this.SpawnTNT), new object[] {
@@ -30,10 +30,10 @@ public class SaveableDemolitionistThrowAct : NewSaveableBoardAct {
             playerObject
         });
         // Each throw costs one ammo.
-        int num = -1;
+        int ammoChange = -1;
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.NewAnimationList(false));
         new PlayAnimationEffects(priorityBoardAct, EffectsEvent.Throw(playerObject, boardObjectIdentifier.reservedIdentifier, tile, -1, false));
-        new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)((int)playerObject.ammo.GetValue() + num)));
+        new AdjustValueEffects(priorityBoardAct, playerObject.ammo.CreateValueChangeObject((short)(playerObject.ammo.GetValue() + ammoChange)));
         new TriggerPlayerAction(priorityBoardAct, playerObject, ActionType.ShootAction, new object[0]);
         new QuestActionEffects(priorityBoardAct, playerObject, ActionType.ShootAction);
     }
@@ -41,12 +41,12 @@ public class SaveableDemolitionistThrowAct : NewSaveableBoardAct {
         BoardObjectIdentifier boardObjectIdentifier = extraData[0] as BoardObjectIdentifier;
         Tile tile = extraData[1] as Tile;
         PlayerObject playerObject = extraData[2] as PlayerObject;
-        BoardObject obj = boardObjectIdentifier.CreateBoardObject(tile);
+        BoardObject dynamite = boardObjectIdentifier.CreateBoardObject(tile);
         // A short fuse ailment on the thrower sets the new dynamite's timer to one.
         if (playerObject.ailments.AnySafe((BaseAilment i) => {
             return i is ShortFuseAilment;
         })) {
-            CustomTriggerTimerAilment customTriggerTimerAilment = obj.ailments.Find((BaseAilment i) => {
+            CustomTriggerTimerAilment customTriggerTimerAilment = dynamite.ailments.Find((BaseAilment i) => {
                 return i is CustomTriggerTimerAilment;
             }) as CustomTriggerTimerAilment;
             customTriggerTimerAilment.timer = 1;
