@@ -87,10 +87,10 @@ public class GearThrowEffects : BaseEffects
         // Faces the thrower toward the tile on the flat plane only, so it does not tilt up or
         // down.
         this.PlayAnimatorAnimations(AnimationEventType.ArmSwing);
-        Vector3 vector = this.visualTile.transform.position - this.animator.transform.position;
-        vector.y = 0f;
-        vector.Normalize();
-        this.animator.transform.LookAt(this.animator.transform.position + vector);
+        Vector3 lookDirection = this.visualTile.transform.position - this.animator.transform.position;
+        lookDirection.y = 0f;
+        lookDirection.Normalize();
+        this.animator.transform.LookAt(this.animator.transform.position + lookDirection);
     }
 
     private void OnPlayThrowEffect()
@@ -102,16 +102,16 @@ public class GearThrowEffects : BaseEffects
         this.thrownObject = SingleSceneSingleton<BoardManager>.Instance.OnObjectSpawned(this.spawnedObject, this.spawnedTile, false);
         this.thrownObject.transform.position = this.thrownParent.transform.position;
         this.startingPosition = this.thrownObject.transform.position;
-        Vector3 vector = this.visualTile.transform.position - this.thrownObject.transform.position;
-        this.direction = vector;
+        Vector3 toTile = this.visualTile.transform.position - this.thrownObject.transform.position;
+        this.direction = toTile;
         this.direction.y = 0f;
         this.direction.Normalize();
         // Horizontal distance only; startingDistance divides below, so a tile directly under the
         // launch point gives a division by zero.
-        this.startingDistance = Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z);
+        this.startingDistance = Mathf.Sqrt(toTile.x * toTile.x + toTile.z * toTile.z);
         // s is the straight-line gradient from launch height to tile height, and slopeFactor is
         // how far the arc's start slope rises above it.
-        this.s = vector.y / this.startingDistance;
+        this.s = toTile.y / this.startingDistance;
         this.slopeFactor = this.slope - this.s;
         PlayerObject playerObject = this.animator.GetBoardObject() as PlayerObject;
         if (playerObject != null)
@@ -133,39 +133,39 @@ public class GearThrowEffects : BaseEffects
         // distanceFactor goes from 0 to 1 over the horizontal run. With speed 10 and distance 5 it
         // takes 0.5 s.
         this.distanceFactor += this.projectileSpeed / this.startingDistance * Time.deltaTime;
-        float num = this.startingDistance * this.distanceFactor;
-        Vector3 position = this.thrownObject.transform.position;
-        Vector3 vector = this.thrownObject.transform.position - this.visualTile.transform.position;
-        float num2 = Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y + vector.z * vector.z);
+        float travelledDistance = this.startingDistance * this.distanceFactor;
+        Vector3 previousPosition = this.thrownObject.transform.position;
+        Vector3 offsetFromTile = this.thrownObject.transform.position - this.visualTile.transform.position;
+        float previousDistanceToTile = Mathf.Sqrt(offsetFromTile.x * offsetFromTile.x + offsetFromTile.y * offsetFromTile.y + offsetFromTile.z * offsetFromTile.z);
         // Height is h(d) = (d - d²/D)·slopeFactor + d·s + y0. The first term is zero at both ends,
         // so the arc starts at y0 and meets the tile height at d = D. With D=4, slopeFactor=1 and
         // s=0, the peak at d=2 is 1 above the start.
-        float num3 = (num - Mathf.Pow(num, 2f) / this.startingDistance) * this.slopeFactor + num * this.s + this.startingPosition.y;
-        Vector3 vector2 = this.startingPosition + this.direction * (this.startingDistance * this.distanceFactor);
-        vector2.y = num3;
-        this.thrownObject.transform.position = vector2;
+        float height = (travelledDistance - Mathf.Pow(travelledDistance, 2f) / this.startingDistance) * this.slopeFactor + travelledDistance * this.s + this.startingPosition.y;
+        Vector3 newPosition = this.startingPosition + this.direction * (this.startingDistance * this.distanceFactor);
+        newPosition.y = height;
+        this.thrownObject.transform.position = newPosition;
         if (this.lookAtDirection)
         {
             // Aims along this frame's motion by extending the step from the previous position.
-            Vector3 p = vector2 + (vector2 - position);
-            this.thrownObject.transform.LookAt(p);
+            Vector3 lookTarget = newPosition + (newPosition - previousPosition);
+            this.thrownObject.transform.LookAt(lookTarget);
         }
         else
         {
             this.thrownObject.transform.Rotate(this.rotationPerSecond * Time.deltaTime);
         }
-        vector = this.thrownObject.transform.position - this.visualTile.transform.position;
-        float num4 = Mathf.Sqrt(vector.x * vector.x + vector.y * vector.y + vector.z * vector.z);
+        offsetFromTile = this.thrownObject.transform.position - this.visualTile.transform.position;
+        float distanceToTile = Mathf.Sqrt(offsetFromTile.x * offsetFromTile.x + offsetFromTile.y * offsetFromTile.y + offsetFromTile.z * offsetFromTile.z);
         // The flight ends when the object is within distanceToIgnore of the tile or when it stops
         // getting closer, so an overshoot still ends it.
-        if (num4 <= this.distanceToIgnore || num4 >= num2)
+        if (distanceToTile <= this.distanceToIgnore || distanceToTile >= previousDistanceToTile)
         {
             if (this.snapToTileOnEnd)
             {
-                Vector3 p2 = vector2 + (vector2 - position);
+                Vector3 landingLookTarget = newPosition + (newPosition - previousPosition);
                 // The final facing is levelled so the object does not land tilted along the arc.
-                p2.y = vector2.y;
-                this.thrownObject.transform.LookAt(p2);
+                landingLookTarget.y = newPosition.y;
+                this.thrownObject.transform.LookAt(landingLookTarget);
                 VisualTile.SnapToTile(this.thrownObject, this.spawnedTile, false);
             }
             this.FinalizeAnimation();
