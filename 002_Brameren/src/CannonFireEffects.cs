@@ -120,15 +120,15 @@ public class CannonFireEffects : BaseEffects
 		cannonballInstance = UnityEngine.Object.Instantiate(cannonballPrefab);
 		cannonballInstance.transform.position = cannonballParent.transform.position;
 		startingPosition = cannonballInstance.transform.position;
-		Vector3 vector = visualTile.transform.position - cannonballInstance.transform.position;
-		direction = vector;
+		Vector3 toTile = visualTile.transform.position - cannonballInstance.transform.position;
+		direction = toTile;
 		direction.y = 0f;
 		direction.Normalize();
 		// Horizontal distance only; if it is zero, s divides by zero.
-		startingDistance = Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z);
+		startingDistance = Mathf.Sqrt(toTile.x * toTile.x + toTile.z * toTile.z);
 		// s is the straight-line slope to the target; slopeFactor is the extra arc height above
 		// that line.
-		s = vector.y / startingDistance;
+		s = toTile.y / startingDistance;
 		slopeFactor = slope - s;
 		shotsFired = true;
 	}
@@ -139,12 +139,12 @@ public class CannonFireEffects : BaseEffects
 		{
 			// Progress from 0 to 1; example: speed 2 over distance 8 advances 1.0 per second.
 			distanceFactor += projectileSpeed * 4f / startingDistance * Time.deltaTime;
-			float num = startingDistance * distanceFactor;
+			float travelledDistance = startingDistance * distanceFactor;
 			if (distanceFactor < 1f)
 			{
-				// The parabola term num - num²/d is zero at both ends, so the ball starts at the
-				// muzzle and lands at the tile height.
-				float y = (num - Mathf.Pow(num, 2f) / startingDistance) * slopeFactor + num * s + startingPosition.y;
+				// The parabola term travelledDistance - travelledDistance²/d is zero at both ends, so
+				// the ball starts at the muzzle and lands at the tile height.
+				float y = (travelledDistance - Mathf.Pow(travelledDistance, 2f) / startingDistance) * slopeFactor + travelledDistance * s + startingPosition.y;
 				Vector3 position = startingPosition + direction * (startingDistance * distanceFactor);
 				position.y = y;
 				cannonballInstance.transform.position = position;
@@ -160,9 +160,9 @@ public class CannonFireEffects : BaseEffects
 	{
 		// Also runs on timeout before any shot, when the cannonball is still null.
 		UnityEngine.Object.Destroy(cannonballInstance);
-		GameObject gameObject = UnityEngine.Object.Instantiate(explosionPrefab);
-		VisualTile.SnapToTile(gameObject.gameObject, aimedTile, 0f);
-		DestroyTimer.InstantiateTimer(gameObject, null, 2f);
+		GameObject explosion = UnityEngine.Object.Instantiate(explosionPrefab);
+		VisualTile.SnapToTile(explosion.gameObject, aimedTile, 0f);
+		DestroyTimer.InstantiateTimer(explosion, null, 2f);
 	}
 
 	private void OnFloatingTextDestroyed()
