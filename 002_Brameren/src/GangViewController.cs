@@ -48,16 +48,16 @@ public class GangViewController : TSViewController
     GUIUtil.SetActive(this.friendsListContainer, friendsAndPrivateMatchEnabled && isUserLoggedIn);
     // The private-match button looks enabled only when the feature is on, the user is logged in
     // and no friend refresh is running.
-    bool flag = friendsAndPrivateMatchEnabled && isUserLoggedIn && !isUpdatingFriends;
-    GUIUtil.SetImageSprite(this.privateMatchButtonImage, flag ? this.privateMatchButtonSpriteEnabled : this.privateMatchButtonSpriteDisabled);
+    bool privateMatchButtonEnabled = friendsAndPrivateMatchEnabled && isUserLoggedIn && !isUpdatingFriends;
+    GUIUtil.SetImageSprite(this.privateMatchButtonImage, privateMatchButtonEnabled ? this.privateMatchButtonSpriteEnabled : this.privateMatchButtonSpriteDisabled);
     // Stays 0 if the setting is missing, so the cost shows 0 and any gold balance counts as
     // enough.
-    long num = 0;
-    DataManager.SettingsModel.TryGetValue(SettingsIdentifier.Gold_PrivateMatchAnte, out num);
-    GUIUtil.SetTextNumber(this.privateMatchCost, num, (string) null);
+    long ante = 0;
+    DataManager.SettingsModel.TryGetValue(SettingsIdentifier.Gold_PrivateMatchAnte, out ante);
+    GUIUtil.SetTextNumber(this.privateMatchCost, ante, null);
     // Example: ante 500 with 499 gold uses the not-enough color, and with 500 gold it uses the
     // enough color.
-    if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value >= num)
+    if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value >= ante)
       GUIUtil.SetTextColor(this.privateMatchCost, this.anteEnoughColor);
     else
       GUIUtil.SetTextColor(this.privateMatchCost, this.anteNotEnoughColor);
@@ -92,12 +92,12 @@ public class GangViewController : TSViewController
 
   private void IsUpdatingFriends_OnValueChange(FriendsFNModel source, bool oldValue, bool newValue)
   {
-    bool flag1 = DataManager.SettingsModel.FriendsAndPrivateMatchEnabled;
-    bool flag2 = TSFacebookUtil.IsUserLoggedIn;
+    bool friendsAndPrivateMatchEnabled = DataManager.SettingsModel.FriendsAndPrivateMatchEnabled;
+    bool isUserLoggedIn = TSFacebookUtil.IsUserLoggedIn;
     // Uses the new value because the event passes it directly, and it mirrors the rule in
     // ViewWillAppear.
-    bool flag3 = flag1 && flag2 && !newValue;
-    GUIUtil.SetImageSprite(this.privateMatchButtonImage, flag3 ? this.privateMatchButtonSpriteEnabled : this.privateMatchButtonSpriteDisabled);
+    bool privateMatchButtonEnabled = friendsAndPrivateMatchEnabled && isUserLoggedIn && !newValue;
+    GUIUtil.SetImageSprite(this.privateMatchButtonImage, privateMatchButtonEnabled ? this.privateMatchButtonSpriteEnabled : this.privateMatchButtonSpriteDisabled);
   }
 
   private void OnFacebookLoginStateChange(TSFacebookUtil source, bool oldValue, bool newValue)
@@ -115,7 +115,7 @@ public class GangViewController : TSViewController
       return;
     this.friendsTableView.JumpToUID(this.jumpToUID);
     // Cleared after use so later enables do not jump again.
-    this.jumpToUID = (string) null;
+    this.jumpToUID = null;
   }
 
   /// <summary>
@@ -124,7 +124,7 @@ public class GangViewController : TSViewController
   public void JumpToFriendUIDOnEnable(string hostUID)
   {
     this.jumpToUID = hostUID;
-    if (!((Behaviour) this).isActiveAndEnabled)
+    if (!this.isActiveAndEnabled)
       return;
     this.HandleJumpTo();
   }
@@ -136,37 +136,37 @@ public class GangViewController : TSViewController
       return;
     if (!TSFacebookUtil.IsUserLoggedIn)
     {
-      TSPopup.PushOkButtonMessageLocalized((System.Enum) BPPopupPriority.Normal, "popup_privatematch_login_required_title", "popup_privatematch_login_required_message", (System.Action) (() => {}));
+      TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_privatematch_login_required_title", "popup_privatematch_login_required_message", () => {});
     }
     else
     {
       if (!DataManager.SettingsModel.FriendsAndPrivateMatchEnabled)
       {
-        TSPopup.PushOkButtonMessageLocalized((System.Enum) BPPopupPriority.Normal, "popup_privatematch_notavailable_title", "popup_privatematch_notavailable_message", (System.Action) (() => {}));
+        TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_privatematch_notavailable_title", "popup_privatematch_notavailable_message", () => {});
       }
       else
       {
         bool hasAnyFriends = MetaGame.Friends.HasAnyFriends();
         if (GangViewController.blockIfNoFriends && hasAnyFriends)
         {
-          TSPopup.PushOkButtonMessageLocalized((System.Enum) BPPopupPriority.Normal, "popup_creatematch_nofriends_title", "popup_creatematch_nofriends_message", (System.Action) (() => {}));
+          TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_creatematch_nofriends_title", "popup_creatematch_nofriends_message", () => {});
         }
         else
         {
-          long num = 0;
-          DataManager.SettingsModel.TryGetValue(SettingsIdentifier.Gold_PrivateMatchAnte, out num);
-          if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value < num)
+          long ante = 0;
+          DataManager.SettingsModel.TryGetValue(SettingsIdentifier.Gold_PrivateMatchAnte, out ante);
+          if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value < ante)
           {
             // The shortfall is always positive here. Example: ante 500 with 120 gold asks for 380.
-            long currencyAmount = num - SingleSceneSingleton<PlayerProfile>.Instance.Gold.value;
-            BPPopup.PushNotEnoughCurrencyMessage(BPCurrencyType.Gold, currencyAmount, (System.Action<int>) (result =>
+            long currencyAmount = ante - SingleSceneSingleton<PlayerProfile>.Instance.Gold.value;
+            BPPopup.PushNotEnoughCurrencyMessage(BPCurrencyType.Gold, currencyAmount, result =>
             {
               // A result of 1 retries the whole press, so every check runs again against the new
               // gold balance.
               if (result != 1)
                 return;
               this.OnPressFriendlyMatch();
-            }), null, null);
+            }, null, null);
           }
           else
             SingleSceneSingleton<MenuGUIManager>.Instance.PushCreateFriendlyMatch();
@@ -177,7 +177,7 @@ public class GangViewController : TSViewController
 
   public void OnPressFriendlyMatchInfo()
   {
-    UITooltip.Show(this.infoButtonTooltipAnchor, (string) null, TSLocalization.GetTranslation("gang_creatematch_info_tooltip_message", false, true));
+    UITooltip.Show(this.infoButtonTooltipAnchor, null, TSLocalization.GetTranslation("gang_creatematch_info_tooltip_message", false, true));
   }
 
   public override void Back()
