@@ -58,12 +58,12 @@ public class BuildVersion
 	}
 
 	/// <summary>
-	/// Needs at least one dot; otherwise array[1] throws.
+	/// Needs at least one dot; otherwise versionParts[1] throws.
 	/// </summary>
 	public static string MajorMinorVersion(string version)
 	{
-		string[] array = version.Split('.');
-		return array[0] + "." + array[1];
+		string[] versionParts = version.Split('.');
+		return versionParts[0] + "." + versionParts[1];
 	}
 
 	/// <summary>
@@ -72,25 +72,25 @@ public class BuildVersion
 	/// </summary>
 	public static int CompareVersions(string ver1, string ver2, bool majorMinorOnly = true)
 	{
-		string[] array = ver1.Split('.');
-		string[] array2 = ver2.Split('.');
+		string[] parts1 = ver1.Split('.');
+		string[] parts2 = ver2.Split('.');
 		// At least two parts are always compared, so a version string with no dot throws.
-		int num = Mathf.Max(Mathf.Min(array.Length, array2.Length), 2);
-		if (majorMinorOnly && num > 2)
+		int partCount = Mathf.Max(Mathf.Min(parts1.Length, parts2.Length), 2);
+		if (majorMinorOnly && partCount > 2)
 		{
-			num = 2;
+			partCount = 2;
 		}
-		int result = 0;
-		int result2 = 0;
-		for (int i = 0; i < num; i++)
+		int number1 = 0;
+		int number2 = 0;
+		for (int i = 0; i < partCount; i++)
 		{
-			int.TryParse(array[i], out result);
-			int.TryParse(array2[i], out result2);
-			if (result < result2)
+			int.TryParse(parts1[i], out number1);
+			int.TryParse(parts2[i], out number2);
+			if (number1 < number2)
 			{
 				return -1;
 			}
-			if (result > result2)
+			if (number1 > number2)
 			{
 				return 1;
 			}
