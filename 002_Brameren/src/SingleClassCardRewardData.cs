@@ -74,14 +74,13 @@ public class SingleClassCardRewardData : SingleRewardData
         public int GetCardsLostOfRarity(CardRarityIdentifier rarity)
         {
             int result = 0;
-            FuseResults.FuseEntry[] array = this.data;
-            for (int i = 0; i < array.Length; i++)
+            FuseResults.FuseEntry[] entries = this.data;
+            for (int i = 0; i < entries.Length; i++)
             {
-                FuseResults.FuseEntry fuseEntry = array[i];
+                FuseResults.FuseEntry fuseEntry = entries[i];
                 if (fuseEntry.fromRarity == rarity)
                 {
-                    int num = fuseEntry.fromRarityCardsAfter - fuseEntry.fromRarityCardsBefore;
-                    result += num;
+                    result += fuseEntry.fromRarityCardsAfter - fuseEntry.fromRarityCardsBefore;
                 }
             }
             return result * -1;
@@ -90,14 +89,13 @@ public class SingleClassCardRewardData : SingleRewardData
         public int GetCardsGainedOfRarity(CardRarityIdentifier rarity)
         {
             int result = 0;
-            FuseResults.FuseEntry[] array = this.data;
-            for (int i = 0; i < array.Length; i++)
+            FuseResults.FuseEntry[] entries = this.data;
+            for (int i = 0; i < entries.Length; i++)
             {
-                FuseResults.FuseEntry fuseEntry = array[i];
+                FuseResults.FuseEntry fuseEntry = entries[i];
                 if (fuseEntry.toRarity == rarity)
                 {
-                    int num = fuseEntry.toRarityCardsAfter - fuseEntry.toRarityCardsBefore;
-                    result += num;
+                    result += fuseEntry.toRarityCardsAfter - fuseEntry.toRarityCardsBefore;
                 }
             }
             return result;
@@ -110,10 +108,10 @@ public class SingleClassCardRewardData : SingleRewardData
         public CardRarityIdentifier GetHighestRarity()
         {
             CardRarityIdentifier result = default(CardRarityIdentifier);
-            FuseResults.FuseEntry[] array = this.data;
-            for (int i = 0; i < array.Length; i++)
+            FuseResults.FuseEntry[] entries = this.data;
+            for (int i = 0; i < entries.Length; i++)
             {
-                FuseResults.FuseEntry fuseEntry = array[i];
+                FuseResults.FuseEntry fuseEntry = entries[i];
                 if (fuseEntry.toRarity > result)
                 {
                     result = fuseEntry.toRarity;
@@ -125,10 +123,10 @@ public class SingleClassCardRewardData : SingleRewardData
         public CardRarityIdentifier GetLowestRarity()
         {
             CardRarityIdentifier result = default(CardRarityIdentifier);
-            FuseResults.FuseEntry[] array = this.data;
-            for (int i = 0; i < array.Length; i++)
+            FuseResults.FuseEntry[] entries = this.data;
+            for (int i = 0; i < entries.Length; i++)
             {
-                FuseResults.FuseEntry fuseEntry = array[i];
+                FuseResults.FuseEntry fuseEntry = entries[i];
                 // The default value counts as "unset", so an entry whose fromRarity equals the
                 // default gets replaced by the next entry.
                 if (result == default(CardRarityIdentifier) || fuseEntry.fromRarity < result)
