@@ -46,65 +46,65 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 	{
 		// Pushed invites alone are enough to force a rebuild, even when the stored list is
 		// unchanged.
-		bool flag = this.pushedInvites.Count > 0;
+		bool invitesChanged = this.pushedInvites.Count > 0;
 		// A cancel and a decline both raise OnPlayerInviteDeclined; types other than the three
 		// listed are dropped without an event.
-		foreach (ServerGameInvite current in this.pushedInvites)
+		foreach (ServerGameInvite pushedInvite in this.pushedInvites)
 		{
-			if (current.type == "pm-invite")
+			if (pushedInvite.type == "pm-invite")
 			{
 				if (this.OnNewPlayerInvite != null)
 				{
-					this.OnNewPlayerInvite(current);
+					this.OnNewPlayerInvite(pushedInvite);
 				}
 			}
-			else if (current.type == "pm-invite-cancel")
+			else if (pushedInvite.type == "pm-invite-cancel")
 			{
 				if (this.OnPlayerInviteDeclined != null)
 				{
-					this.OnPlayerInviteDeclined(current);
+					this.OnPlayerInviteDeclined(pushedInvite);
 				}
 			}
-			else if (current.type == "pm-invite-decline" && this.OnPlayerInviteDeclined != null)
+			else if (pushedInvite.type == "pm-invite-decline" && this.OnPlayerInviteDeclined != null)
 			{
-				this.OnPlayerInviteDeclined(current);
+				this.OnPlayerInviteDeclined(pushedInvite);
 			}
 		}
 		// Cleared after dispatch so each pushed invite raises its event once.
 		this.pushedInvites.Clear();
-		List<string> list = new List<string>();
-		ds.Get("pm-invites", list);
+		List<string> inviteJsons = new List<string>();
+		ds.Get("pm-invites", inviteJsons);
 		if (this.previousGameInvites == null)
 		{
-			flag = true;
+			invitesChanged = true;
 		}
-		else if (list.Count != this.previousGameInvites.Count)
+		else if (inviteJsons.Count != this.previousGameInvites.Count)
 		{
-			flag = true;
+			invitesChanged = true;
 		}
-		else if (list.Count == this.previousGameInvites.Count)
+		else if (inviteJsons.Count == this.previousGameInvites.Count)
 		{
 			// Compared by position, so the same invites in a new order also count as a change.
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < inviteJsons.Count; i++)
 			{
-				if (list[i] != this.previousGameInvites[i])
+				if (inviteJsons[i] != this.previousGameInvites[i])
 				{
-					flag = true;
+					invitesChanged = true;
 					break;
 				}
 			}
 		}
-		if (flag)
+		if (invitesChanged)
 		{
 			// The list is kept by reference as the new baseline; the next call compares against
 			// it.
-			this.previousGameInvites = list;
+			this.previousGameInvites = inviteJsons;
 			this.gameInvites.Clear();
-			foreach (string current2 in list)
+			foreach (string inviteJson in inviteJsons)
 			{
 				// Each entry is a JSON string in the ServerGameInvite shape.
-				ServerGameInvite item = JsonUtility.FromJson<ServerGameInvite>(current2);
-				this.gameInvites.Add(item);
+				ServerGameInvite invite = JsonUtility.FromJson<ServerGameInvite>(inviteJson);
+				this.gameInvites.Add(invite);
 			}
 			if (this.OnPlayerInvitesUpdated != null)
 			{
@@ -115,15 +115,15 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 
 	public void HostMatch(Action<bool, string> callback)
 	{
-		long num = 0L;
+		long cost = 0L;
 		// If the setting is missing the cost stays 0, so the gold check always passes.
-		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.PRIVATE_MATCH_COST, out num);
-		if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value < num)
+		DataManager.SettingsModel.TryGetValue(SettingsIdentifier.PRIVATE_MATCH_COST, out cost);
+		if (SingleSceneSingleton<PlayerProfile>.Instance.Gold.value < cost)
 		{
-			long count = num - SingleSceneSingleton<PlayerProfile>.Instance.Gold.value;
+			long shortfall = cost - SingleSceneSingleton<PlayerProfile>.Instance.Gold.value;
 			// Result 1 from the popup retries the whole method, which checks the gold again; any
 			// other result ends with "cancelled".
-			BPPopup.PushNotEnoughCurrencyMessage(BPCurrencyType.Gold, count, delegate(int result)
+			BPPopup.PushNotEnoughCurrencyMessage(BPCurrencyType.Gold, shortfall, delegate(int result)
 			{
 				if (result == 1)
 				{
@@ -150,10 +150,10 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 			}
 			else
 			{
-				int num2 = 0;
+				int noGold = 0;
 				// Reached only when the server finds too little gold after the local check passed,
 				// for instance if the balance changed in between.
-				if (recv.TryGetValue<int>("NO_GOLD", out num2) && num2 == 1)
+				if (recv.TryGetValue<int>("NO_GOLD", out noGold) && noGold == 1)
 				{
 					Debug.LogError("HostMatch not enough gold! This should have already been handled on client side check?!");
 					if (callback != null)
@@ -163,10 +163,10 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 				}
 				else
 				{
-					string text = null;
+					string matchId = null;
 					// A success with no matchId, or an empty one, is still a failure for the
 					// caller.
-					if (!recv.TryGetValue<string>("matchId", out text) || string.IsNullOrEmpty(text))
+					if (!recv.TryGetValue<string>("matchId", out matchId) || string.IsNullOrEmpty(matchId))
 					{
 						Debug.LogError("HostMatch no match id");
 						if (callback != null)
@@ -179,7 +179,7 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 						Debug.Log("HostMatch success!");
 						if (callback != null)
 						{
-							callback(true, text);
+							callback(true, matchId);
 						}
 					}
 				}
@@ -210,15 +210,15 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 			else
 			{
 				Debug.Log("ClearHostedMatch success!");
-				bool obj = false;
-				int num = 0;
-				if (recv.TryGetValue<int>("canStartMatch", out num) && num == 1)
+				bool canStartMatch = false;
+				int canStartMatchValue = 0;
+				if (recv.TryGetValue<int>("canStartMatch", out canStartMatchValue) && canStartMatchValue == 1)
 				{
-					obj = true;
+					canStartMatch = true;
 				}
 				if (callback != null)
 				{
-					callback(true, obj);
+					callback(true, canStartMatch);
 				}
 			}
 		});
@@ -255,8 +255,8 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 			}
 			else
 			{
-				int num = 0;
-				if (recv.TryGetValue<int>("INVALID_MATCHID", out num) && num == 1)
+				int invalidMatchId = 0;
+				if (recv.TryGetValue<int>("INVALID_MATCHID", out invalidMatchId) && invalidMatchId == 1)
 				{
 					Debug.LogError("InvitePlayerToCurrentMatch INVALID_MATCHID");
 					if (callback != null)
@@ -293,8 +293,8 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 			}
 			else
 			{
-				int num = 0;
-				if (recv.TryGetValue<int>("INVALID_MATCHID", out num) && num == 1)
+				int invalidMatchId = 0;
+				if (recv.TryGetValue<int>("INVALID_MATCHID", out invalidMatchId) && invalidMatchId == 1)
 				{
 					Debug.LogError("CancelInvitePlayerToCurrentMatch INVALID_MATCHID");
 					if (callback != null)
@@ -334,8 +334,8 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 			}
 			else
 			{
-				int num = 0;
-				if (recv.TryGetValue<int>("NO_INVITE", out num) && num == 1)
+				int noInvite = 0;
+				if (recv.TryGetValue<int>("NO_INVITE", out noInvite) && noInvite == 1)
 				{
 					Debug.LogError("InvitePlayerToCurrentMatch NO_INVITE");
 					if (callback != null)
@@ -440,15 +440,15 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 	/// </summary>
 	public ServerGameInvite GetInviteByUID(string uid)
 	{
-		foreach (ServerGameInvite current in this.gameInvites)
+		foreach (ServerGameInvite invite in this.gameInvites)
 		{
-			if (!current.declined)
+			if (!invite.declined)
 			{
-				if (current.hostUID == uid)
+				if (invite.hostUID == uid)
 				{
-					if (!this.IsInviteExpired(current))
+					if (!this.IsInviteExpired(invite))
 					{
-						return current;
+						return invite;
 					}
 				}
 			}
@@ -458,18 +458,18 @@ public class PrivateMatchFNModel : BaseFoxgloveNetworkModel
 
 	public int GetActiveInviteCount()
 	{
-		int num = 0;
+		int activeCount = 0;
 		for (int i = 0; i < this.gameInvites.Count; i++)
 		{
 			if (!this.gameInvites[i].declined)
 			{
 				if (!this.IsInviteExpired(this.gameInvites[i]))
 				{
-					num++;
+					activeCount++;
 				}
 			}
 		}
-		return num;
+		return activeCount;
 	}
 
 	private bool IsInviteExpired(ServerGameInvite invite)
