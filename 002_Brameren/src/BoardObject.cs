@@ -34,13 +34,13 @@ public abstract class BoardObject
             // The struggle power comes from the relationship table. Holding PassiveBrassKnuckles
             // raises it to a floor of 2 but never lowers it. A base of 0 or 1 becomes 2, and a
             // base of 3 stays 3.
-            short value = DataManager.ActionResultsModel.GetStrugglePower(relationshipIdentifier.GetValue());
+            short power = DataManager.ActionResultsModel.GetStrugglePower(relationshipIdentifier.GetValue());
             PassiveBrassKnuckles passiveBrassKnuckles;
-            if (ContainsAddition(out passiveBrassKnuckles) && value < 2)
+            if (ContainsAddition(out passiveBrassKnuckles) && power < 2)
             {
-                value = 2;
+                power = 2;
             }
-            return value;
+            return power;
         }
     }
 
@@ -555,9 +555,9 @@ public abstract class BoardObject
                 // Objects that cover several tiles are listed on each adjacent tile as well. Those
                 // entries must be removed here too, or the object would stay findable on tiles it
                 // no longer occupies.
-                foreach (Tile tile3 in adjacentPositions)
+                foreach (Tile adjacentTile in adjacentPositions)
                 {
-                    tile3.boardObjects.Remove(this);
+                    adjacentTile.boardObjects.Remove(this);
                 }
             }
         }
@@ -574,9 +574,9 @@ public abstract class BoardObject
                 mapData.removedBoardObjects.Remove(this);
                 // This mirrors the removal above. Adjacent tiles list the object only while it is
                 // on the board.
-                foreach (Tile tile2 in adjacentPositions)
+                foreach (Tile adjacentTile in adjacentPositions)
                 {
-                    tile2.boardObjects.Add(this);
+                    adjacentTile.boardObjects.Add(this);
                 }
             }
         }
@@ -814,12 +814,12 @@ public abstract class BoardObject
 
     private void HandleDeath(List<InteractionData> interactionDatas)
     {
-        List<DeathData> list = new List<DeathData>();
+        List<DeathData> datas = new List<DeathData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new DeathData(interactionData));
+            datas.Add(new DeathData(interactionData));
         }
-        this.HandleDeath(list);
+        this.HandleDeath(datas);
     }
 
     protected virtual void HandleDeath(List<DeathData> datas)
@@ -835,22 +835,18 @@ public abstract class BoardObject
         });
         // Death and removal queue the same position change to null. Both take the object off the
         // board, but only death also sets dead.
-        VariableChange variableChange = this.dead.CreateValueChangeObject(true);
-        new AdjustValueEffects(quickBoardAct, variableChange);
-        VariableChange variableChange2 = this.remove.CreateValueChangeObject(true);
-        new AdjustValueEffects(quickBoardAct, variableChange2);
-        VariableChange variableChange3 = this.canMove.CreateValueChangeObject(false);
-        new AdjustValueEffects(quickBoardAct, variableChange3);
-        VariableChange variableChange4 = this.currentPosition.CreateValueChangeObject(null);
-        new AdjustValueEffects(quickBoardAct, variableChange4);
+        new AdjustValueEffects(quickBoardAct, this.dead.CreateValueChangeObject(true));
+        new AdjustValueEffects(quickBoardAct, this.remove.CreateValueChangeObject(true));
+        new AdjustValueEffects(quickBoardAct, this.canMove.CreateValueChangeObject(false));
+        new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(null));
     }
 
     protected virtual void HandleDeathCallback(object[] data)
     {
-        bool flag = (bool)data[0];
-        if (!string.IsNullOrEmpty(this.visualCorpseIdentifier) && flag)
+        bool showCorpse = (bool)data[0];
+        if (!string.IsNullOrEmpty(this.visualCorpseIdentifier) && showCorpse)
         {
-            Tile value = this.currentPosition.GetValue();
+            Tile deathTile = this.currentPosition.GetValue();
             BoardObjectIdentifier boardObjectIdentifier = new BoardObjectIdentifier(mapData, ObstaclesIdentifier.Corpse, this.visualCorpseIdentifier);
             // The corpse spawns with no adjacent tiles, and the finalize act places it on the tile
             // where this object died.
@@ -859,12 +855,11 @@ public abstract class BoardObject
             EffectsEvent.Death(
                 (int)this,
                 (int)boardObjectIdentifier.reservedIdentifier,
-                value,
+                deathTile,
                 true
             );
             FinalizeBoardAct finalizeBoardAct = new FinalizeBoardAct((int)this);
-            VariableChange variableChange = boardObject.currentPosition.CreateValueChangeObject(value);
-            new AdjustValueEffects(finalizeBoardAct, variableChange);
+            new AdjustValueEffects(finalizeBoardAct, boardObject.currentPosition.CreateValueChangeObject(deathTile));
         }
         else
         {
@@ -874,41 +869,41 @@ public abstract class BoardObject
 
     private void HandlePush(List<InteractionData> interactionDatas)
     {
-        List<PushData> list = new List<PushData>();
+        List<PushData> datas = new List<PushData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new PushData(interactionData));
+            datas.Add(new PushData(interactionData));
         }
-        this.HandlePush(list);
+        this.HandlePush(datas);
     }
 
     protected virtual void HandlePush(List<PushData> datas)
     {
-        Tile preValue = this.currentPosition.GetPreviousValue();
-        Tile value = this.currentPosition.GetValue();
+        Tile destinationTile = this.currentPosition.GetPreviousValue();
+        Tile currentTile = this.currentPosition.GetValue();
         // A push moves the object back to the tile it came from. If there was none, the tile is
         // not a neighbour, or the tile blocks at this object's moveable height, a random free
         // neighbour is used instead.
-        if (preValue == null || !value.neighboringTiles.Contains(preValue) || preValue.IsBlocking(this.moveableHeight.GetValue()))
+        if (destinationTile == null || !currentTile.neighboringTiles.Contains(destinationTile) || destinationTile.IsBlocking(this.moveableHeight.GetValue()))
         {
-            value.TryGetRandomFreeNeighboringTile(this.moveableHeight.GetValue(), out preValue, false);
+            currentTile.TryGetRandomFreeNeighboringTile(this.moveableHeight.GetValue(), out destinationTile, false);
         }
         QuickBoardAct quickBoardAct = new QuickBoardAct((int)this, false);
-        quickBoardAct.SetPreventivePreset_Move(value, preValue, 0);
-        new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(preValue));
+        quickBoardAct.SetPreventivePreset_Move(currentTile, destinationTile, 0);
+        new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(destinationTile));
         // Only the first entry's interactor is used for the push animation, so the list must not
         // be empty.
-        new PlayAnimationEffects(quickBoardAct, EffectsEvent.Push(this, datas[0].interactor, preValue, false));
+        new PlayAnimationEffects(quickBoardAct, EffectsEvent.Push(this, datas[0].interactor, destinationTile, false));
     }
 
     private void HandleStruggle(List<InteractionData> interactionDatas)
     {
-        List<StruggleData> list = new List<StruggleData>();
+        List<StruggleData> datas = new List<StruggleData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new StruggleData(interactionData));
+            datas.Add(new StruggleData(interactionData));
         }
-        this.HandleStruggle(list);
+        this.HandleStruggle(datas);
     }
 
     protected virtual void HandleStruggle(List<StruggleData> datas)
@@ -919,12 +914,12 @@ public abstract class BoardObject
 
     private void HandleScorePoint(List<InteractionData> interactionDatas)
     {
-        List<ScorePointData> list = new List<ScorePointData>();
+        List<ScorePointData> datas = new List<ScorePointData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ScorePointData(interactionData));
+            datas.Add(new ScorePointData(interactionData));
         }
-        this.HandleScorePoint(list);
+        this.HandleScorePoint(datas);
     }
 
     /// <summary>
@@ -946,18 +941,18 @@ public abstract class BoardObject
 
     private void HandleBleed(List<InteractionData> interactionDatas)
     {
-        List<BleedData> list = new List<BleedData>();
+        List<BleedData> datas = new List<BleedData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new BleedData(interactionData));
+            datas.Add(new BleedData(interactionData));
         }
-        this.HandleBleed(list);
+        this.HandleBleed(datas);
     }
 
     protected virtual void HandleBleed(List<BleedData> datas)
     {
         // Several bleed entries in one batch are reduced to the first.
-        BleedData newAnimationList = datas[0];
+        BleedData bleedData = datas[0];
         QuickBoardAct quickBoardAct = new QuickBoardAct((int)this, true);
         new PlayAnimationEffects(quickBoardAct, EffectsEvent.NewAnimationList(false));
         BleedAilment bleedAilment = (BleedAilment)ailments.Find(i => i is BleedAilment);
@@ -966,9 +961,9 @@ public abstract class BoardObject
         // killing bleed does not also play a hit.
         if (bleedAilment != null)
         {
-            if (!bleedAilment.bleedingSources.Contains(newAnimationList.sourceInteractor))
+            if (!bleedAilment.bleedingSources.Contains(bleedData.sourceInteractor))
             {
-                bleedAilment.bleedingSources.Add(newAnimationList.sourceInteractor);
+                bleedAilment.bleedingSources.Add(bleedData.sourceInteractor);
             }
             bleedAilment.LowerDeathTimer(quickBoardAct);
             if (bleedAilment.deathTimerRemaining > 0)
@@ -979,18 +974,18 @@ public abstract class BoardObject
         else
         {
             new PlayAnimationEffects(quickBoardAct, EffectsEvent.Hit(this, false));
-            new BleedAilment(mapData, this, newAnimationList.sourceInteractor, newAnimationList.deathTimer);
+            new BleedAilment(mapData, this, bleedData.sourceInteractor, bleedData.deathTimer);
         }
     }
 
     private void HandleSnare(List<InteractionData> interactionDatas)
     {
-        List<SnareData> list = new List<SnareData>();
+        List<SnareData> datas = new List<SnareData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new SnareData(interactionData));
+            datas.Add(new SnareData(interactionData));
         }
-        this.HandleSnare(list);
+        this.HandleSnare(datas);
     }
 
     protected virtual void HandleSnare(List<SnareData> datas)
@@ -1007,37 +1002,33 @@ public abstract class BoardObject
 
     private void HandleRemove(List<InteractionData> interactionDatas)
     {
-        List<RemoveData> list = new List<RemoveData>();
+        List<RemoveData> datas = new List<RemoveData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new RemoveData(interactionData));
+            datas.Add(new RemoveData(interactionData));
         }
-        this.HandleRemove(list);
+        this.HandleRemove(datas);
     }
 
     protected virtual void HandleRemove(List<RemoveData> datas)
     {
         QuickBoardAct quickBoardAct = new QuickBoardAct((int)this, false);
         quickBoardAct.SetPreventivePreset_Death();
-        Tile value = this.currentPosition.GetValue();
-        VariableChange variableChange = this.remove.CreateValueChangeObject(true);
-        new AdjustValueEffects(quickBoardAct, variableChange);
-        VariableChange variableChange2 = this.canMove.CreateValueChangeObject(false);
-        new AdjustValueEffects(quickBoardAct, variableChange2);
-        VariableChange variableChange3 = this.currentPosition.CreateValueChangeObject(null);
-        new AdjustValueEffects(quickBoardAct, variableChange3);
-        EffectsEvent begin = EffectsEvent.Remove(this, value, false);
-        new PlayAnimationEffects(quickBoardAct, begin);
+        Tile currentTile = this.currentPosition.GetValue();
+        new AdjustValueEffects(quickBoardAct, this.remove.CreateValueChangeObject(true));
+        new AdjustValueEffects(quickBoardAct, this.canMove.CreateValueChangeObject(false));
+        new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(null));
+        new PlayAnimationEffects(quickBoardAct, EffectsEvent.Remove(this, currentTile, false));
     }
 
     private void HandlePushRandom(List<InteractionData> interactionDatas)
     {
-        List<PushRandomData> list = new List<PushRandomData>();
+        List<PushRandomData> datas = new List<PushRandomData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new PushRandomData(interactionData));
+            datas.Add(new PushRandomData(interactionData));
         }
-        this.HandlePushRandom(list);
+        this.HandlePushRandom(datas);
     }
 
     protected virtual void HandlePushRandom(List<PushRandomData> datas)
@@ -1051,20 +1042,19 @@ public abstract class BoardObject
         if (this.mapData.TryGetRandomFreeTile(out Tile tile, this.moveableHeight.GetValue(), false))
         {
             QuickBoardAct quickBoardAct = new QuickBoardAct((int)this, true);
-            VariableChange variableChange = this.currentPosition.CreateValueChangeObject(tile);
-            new AdjustValueEffects(quickBoardAct, variableChange);
+            new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(tile));
             new PlayAnimationEffects(quickBoardAct, EffectsEvent.Fling(this, tile, false));
         }
     }
 
     private void HandleStuck(List<InteractionData> interactionDatas)
     {
-        List<StuckData> list = new List<StuckData>();
+        List<StuckData> datas = new List<StuckData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new StuckData(interactionData));
+            datas.Add(new StuckData(interactionData));
         }
-        this.HandleStuck(list);
+        this.HandleStuck(datas);
     }
 
     protected virtual void HandleStuck(List<StuckData> datas)
@@ -1079,12 +1069,12 @@ public abstract class BoardObject
 
     private void HandlePoison(List<InteractionData> interactionDatas)
     {
-        List<PoisonData> list = new List<PoisonData>();
+        List<PoisonData> datas = new List<PoisonData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new PoisonData(interactionData));
+            datas.Add(new PoisonData(interactionData));
         }
-        this.HandlePoison(list);
+        this.HandlePoison(datas);
     }
 
     protected virtual void HandlePoison(List<PoisonData> datas)
@@ -1114,12 +1104,12 @@ public abstract class BoardObject
 
     private void HandleMountHorse(List<InteractionData> interactionDatas)
     {
-        List<MountHorseData> list = new List<MountHorseData>();
+        List<MountHorseData> datas = new List<MountHorseData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new MountHorseData(interactionData));
+            datas.Add(new MountHorseData(interactionData));
         }
-        this.HandleMountHorse(list);
+        this.HandleMountHorse(datas);
     }
 
     protected virtual void HandleMountHorse(List<MountHorseData> datas)
@@ -1134,20 +1124,20 @@ public abstract class BoardObject
 
     private void HandleVisibility(List<InteractionData> interactionDatas)
     {
-        List<VisibilityData> list = new List<VisibilityData>();
+        List<VisibilityData> datas = new List<VisibilityData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new VisibilityData(interactionData));
+            datas.Add(new VisibilityData(interactionData));
         }
-        this.HandleVisibility(list);
+        this.HandleVisibility(datas);
     }
 
     protected virtual void HandleVisibility(List<VisibilityData> datas)
     {
         // One entry asking for visibility wins. Hiding hides from every distinct player uid on the
         // map, and showing passes an empty list, which means visible to all.
-        bool flag = datas.AnySafe(i => i.visible);
-        if (!flag)
+        bool anyVisible = datas.AnySafe(i => i.visible);
+        if (!anyVisible)
         {
             List<long> ignoreUIDs = this.mapData.playerObjects.SelectSafeList(i => i.playerData.uid).DistinctSafeList();
             this.OverrideVisibility(ignoreUIDs);
@@ -1158,12 +1148,12 @@ public abstract class BoardObject
 
     private void HandleKnockback(List<InteractionData> interactionDatas)
     {
-        List<KnockbackData> list = new List<KnockbackData>();
+        List<KnockbackData> datas = new List<KnockbackData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new KnockbackData(interactionData));
+            datas.Add(new KnockbackData(interactionData));
         }
-        this.HandleKnockback(list);
+        this.HandleKnockback(datas);
     }
 
     protected virtual void HandleKnockback(List<KnockbackData> datas)
@@ -1172,26 +1162,26 @@ public abstract class BoardObject
         // ignored.
         KnockbackData knockbackData = datas[BPRandom.Next(datas.Count)];
         TileDirection tileDirection;
-        Tile value = this.currentPosition.GetValue();
+        Tile currentTile = this.currentPosition.GetValue();
         Tile sourceLocation = knockbackData.sourceLocation;
         // If the source lies in a straight line, the object is pushed one tile per point of
         // knockback along that line. The push stops early at the first step with no tile.
-        if (sourceLocation.TryGetTileDirectionStraight(value, out tileDirection))
+        if (sourceLocation.TryGetTileDirectionStraight(currentTile, out tileDirection))
         {
             for (int i = 0; i < knockbackData.knockbackAmount; i++)
             {
-                Tile tile;
-                if (!value.TryGetTileFromDirection(tileDirection, out tile, false))
+                Tile nextTile;
+                if (!currentTile.TryGetTileFromDirection(tileDirection, out nextTile, false))
                 {
                     break;
                 }
                 // Each tile step is its own act, so every step gets its own preventive check and
                 // animation.
                 QuickBoardAct quickBoardAct = new QuickBoardAct(this, false);
-                quickBoardAct.SetPreventivePreset_Knockback(value, tile);
-                new AdjustValueEffects(quickBoardAct, currentPosition.CreateValueChangeObject(tile));
-                new PlayAnimationEffects(quickBoardAct, EffectsEvent.Knockback(this, tile, false));
-                value = tile;
+                quickBoardAct.SetPreventivePreset_Knockback(currentTile, nextTile);
+                new AdjustValueEffects(quickBoardAct, currentPosition.CreateValueChangeObject(nextTile));
+                new PlayAnimationEffects(quickBoardAct, EffectsEvent.Knockback(this, nextTile, false));
+                currentTile = nextTile;
             }
         }
         else
@@ -1200,63 +1190,63 @@ public abstract class BoardObject
             // the source. Each step is counted by its direction from the next node toward the
             // current one, which points away from the source.
             PathCalculator pathCalculator = new PathCalculator();
-            List<NodeInfo> list;
-            pathCalculator.TryGetPathInList(value, sourceLocation, int.MaxValue, false, out list);
-            Dictionary<TileDirection, int> dictionary = new Dictionary<TileDirection, int>();
-            foreach (TileDirection key in Enum.GetValues(typeof(TileDirection)))
+            List<NodeInfo> path;
+            pathCalculator.TryGetPathInList(currentTile, sourceLocation, int.MaxValue, false, out path);
+            Dictionary<TileDirection, int> directionCounts = new Dictionary<TileDirection, int>();
+            foreach (TileDirection direction in Enum.GetValues(typeof(TileDirection)))
             {
-                dictionary.Add(key, 0);
+                directionCounts.Add(direction, 0);
             }
             // Example: a path with 3 steps counted as one direction and 1 as another gives 3 and
             // 1, so the first direction is used. If the path has fewer than two nodes, every count
             // stays 0 and all directions tie.
-            for (int j = 0; j < list.Count - 1; j++)
+            for (int j = 0; j < path.Count - 1; j++)
             {
-                ((Tile)list[j + 1].node).TryGetTileDirectionStraight((Tile)list[j].node, out tileDirection);
-                dictionary[tileDirection]++;
+                ((Tile)path[j + 1].node).TryGetTileDirectionStraight((Tile)path[j].node, out tileDirection);
+                directionCounts[tileDirection]++;
             }
-            int num = 0;
-            foreach (int num2 in dictionary.Values)
+            int highestCount = 0;
+            foreach (int count in directionCounts.Values)
             {
-                if (num < num2)
+                if (highestCount < count)
                 {
-                    num = num2;
+                    highestCount = count;
                 }
             }
-            List<TileDirection> list2 = new List<TileDirection>();
-            foreach (KeyValuePair<TileDirection, int> keyValuePair in dictionary)
+            List<TileDirection> mostCommonDirections = new List<TileDirection>();
+            foreach (KeyValuePair<TileDirection, int> keyValuePair in directionCounts)
             {
-                if (keyValuePair.Value == num)
+                if (keyValuePair.Value == highestCount)
                 {
-                    list2.Add(keyValuePair.Key);
+                    mostCommonDirections.Add(keyValuePair.Key);
                 }
             }
             // Ties between directions are broken at random.
-            TileDirection key2 = list2[BPRandom.Next(list2.Count)];
+            TileDirection knockbackDirection = mostCommonDirections[BPRandom.Next(mostCommonDirections.Count)];
             for (int k = 0; k < knockbackData.knockbackAmount; k++)
             {
-                Tile tile2;
-                if (!value.TryGetTileFromDirection(key2, out tile2, false))
+                Tile nextTile;
+                if (!currentTile.TryGetTileFromDirection(knockbackDirection, out nextTile, false))
                 {
                     break;
                 }
-                QuickBoardAct quickBoardAct2 = new QuickBoardAct(this, false);
-                quickBoardAct2.SetPreventivePreset_Knockback(value, tile2);
-                new AdjustValueEffects(quickBoardAct2, currentPosition.CreateValueChangeObject(tile2));
-                new PlayAnimationEffects(quickBoardAct2, EffectsEvent.Knockback(this, tile2, false));
-                value = tile2;
+                QuickBoardAct quickBoardAct = new QuickBoardAct(this, false);
+                quickBoardAct.SetPreventivePreset_Knockback(currentTile, nextTile);
+                new AdjustValueEffects(quickBoardAct, currentPosition.CreateValueChangeObject(nextTile));
+                new PlayAnimationEffects(quickBoardAct, EffectsEvent.Knockback(this, nextTile, false));
+                currentTile = nextTile;
             }
         }
     }
 
     private void HandleAdjustAmmo(List<InteractionData> interactionDatas)
     {
-        List<AdjustAmmoData> list = new List<AdjustAmmoData>();
+        List<AdjustAmmoData> datas = new List<AdjustAmmoData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new AdjustAmmoData(interactionData));
+            datas.Add(new AdjustAmmoData(interactionData));
         }
-        this.HandleAdjustAmmo(list);
+        this.HandleAdjustAmmo(datas);
     }
 
     protected virtual void HandleAdjustAmmo(List<AdjustAmmoData> datas)
@@ -1265,12 +1255,12 @@ public abstract class BoardObject
 
     private void HandleArrowUp(List<InteractionData> interactionDatas)
     {
-        List<ArrowUpData> list = new List<ArrowUpData>();
+        List<ArrowUpData> datas = new List<ArrowUpData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ArrowUpData(interactionData));
+            datas.Add(new ArrowUpData(interactionData));
         }
-        this.HandleArrowUp(list);
+        this.HandleArrowUp(datas);
     }
 
     protected virtual void HandleArrowUp(List<ArrowUpData> datas)
@@ -1279,12 +1269,12 @@ public abstract class BoardObject
 
     private void HandleSpearUp(List<InteractionData> interactionDatas)
     {
-        List<SpearUpData> list = new List<SpearUpData>();
+        List<SpearUpData> datas = new List<SpearUpData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new SpearUpData(interactionData));
+            datas.Add(new SpearUpData(interactionData));
         }
-        this.HandleSpearUp(list);
+        this.HandleSpearUp(datas);
     }
 
     protected virtual void HandleSpearUp(List<SpearUpData> datas)
@@ -1293,12 +1283,12 @@ public abstract class BoardObject
 
     private void HandleKnifeUp(List<InteractionData> interactionDatas)
     {
-        List<KnifeUpData> list = new List<KnifeUpData>();
+        List<KnifeUpData> datas = new List<KnifeUpData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new KnifeUpData(interactionData));
+            datas.Add(new KnifeUpData(interactionData));
         }
-        this.HandleKnifeUp(list);
+        this.HandleKnifeUp(datas);
     }
 
     protected virtual void HandleKnifeUp(List<KnifeUpData> datas)
@@ -1307,12 +1297,12 @@ public abstract class BoardObject
 
     private void HandleMineUp(List<InteractionData> interactionDatas)
     {
-        List<MineUpData> list = new List<MineUpData>();
+        List<MineUpData> datas = new List<MineUpData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new MineUpData(interactionData));
+            datas.Add(new MineUpData(interactionData));
         }
-        this.HandleMineUp(list);
+        this.HandleMineUp(datas);
     }
 
     protected virtual void HandleMineUp(List<MineUpData> datas)
@@ -1321,12 +1311,12 @@ public abstract class BoardObject
 
     private void HandleSleep(List<InteractionData> interactionDatas)
     {
-        List<SleepData> list = new List<SleepData>();
+        List<SleepData> datas = new List<SleepData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new SleepData(interactionData));
+            datas.Add(new SleepData(interactionData));
         }
-        this.HandleSleep(list);
+        this.HandleSleep(datas);
     }
 
     protected virtual void HandleSleep(List<SleepData> datas)
@@ -1349,12 +1339,12 @@ public abstract class BoardObject
 
     private void HandleConfuse(List<InteractionData> interactionDatas)
     {
-        List<ConfuseData> list = new List<ConfuseData>();
+        List<ConfuseData> datas = new List<ConfuseData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ConfuseData(interactionData));
+            datas.Add(new ConfuseData(interactionData));
         }
-        this.HandleConfuse(list);
+        this.HandleConfuse(datas);
     }
 
     protected virtual void HandleConfuse(List<ConfuseData> datas)
@@ -1369,12 +1359,12 @@ public abstract class BoardObject
 
     private void HandleParticle(List<InteractionData> interactionDatas)
     {
-        List<ParticleData> list = new List<ParticleData>();
+        List<ParticleData> datas = new List<ParticleData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ParticleData(interactionData));
+            datas.Add(new ParticleData(interactionData));
         }
-        this.HandleParticle(list);
+        this.HandleParticle(datas);
     }
 
     protected virtual void HandleParticle(List<ParticleData> datas)
@@ -1388,12 +1378,12 @@ public abstract class BoardObject
 
     private void HandleActionRelay(List<InteractionData> interactionDatas)
     {
-        List<ActionRelayData> list = new List<ActionRelayData>();
+        List<ActionRelayData> datas = new List<ActionRelayData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ActionRelayData(interactionData));
+            datas.Add(new ActionRelayData(interactionData));
         }
-        this.HandleActionRelay(list);
+        this.HandleActionRelay(datas);
     }
 
     protected virtual void HandleActionRelay(List<ActionRelayData> datas)
@@ -1407,12 +1397,12 @@ public abstract class BoardObject
 
     private void HandleCustomTrigger(List<InteractionData> interactionDatas)
     {
-        List<CustomTriggerData> list = new List<CustomTriggerData>();
+        List<CustomTriggerData> datas = new List<CustomTriggerData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new CustomTriggerData(interactionData));
+            datas.Add(new CustomTriggerData(interactionData));
         }
-        this.HandleCustomTrigger(list);
+        this.HandleCustomTrigger(datas);
     }
 
     protected virtual void HandleCustomTrigger(List<CustomTriggerData> datas)
@@ -1421,12 +1411,12 @@ public abstract class BoardObject
 
     private void HandleParalyze(List<InteractionData> interactionDatas)
     {
-        List<ParalyzeData> list = new List<ParalyzeData>();
+        List<ParalyzeData> datas = new List<ParalyzeData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ParalyzeData(interactionData));
+            datas.Add(new ParalyzeData(interactionData));
         }
-        this.HandleParalyze(list);
+        this.HandleParalyze(datas);
     }
 
     protected virtual void HandleParalyze(List<ParalyzeData> datas)
@@ -1439,17 +1429,17 @@ public abstract class BoardObject
         }
         // Of several paralyze entries, the longest duration wins. Example: durations 1, 3 and 2
         // give 3.
-        short num = 0;
+        short longestDuration = 0;
         foreach (ParalyzeData paralyzeData in datas)
         {
-            if (num < paralyzeData.paralyzeDuration)
+            if (longestDuration < paralyzeData.paralyzeDuration)
             {
-                num = paralyzeData.paralyzeDuration;
+                longestDuration = paralyzeData.paralyzeDuration;
             }
         }
         // A duration of 0, including one from text that did not parse, does nothing and plays no
         // hit.
-        if (num == 0)
+        if (longestDuration == 0)
         {
             return;
         }
@@ -1460,22 +1450,22 @@ public abstract class BoardObject
         if (baseAilment != null)
         {
             ParalyzeAilment paralyzeAilment = baseAilment as ParalyzeAilment;
-            paralyzeAilment.UpdateDuration(num);
+            paralyzeAilment.UpdateDuration(longestDuration);
         }
         else
         {
-            new ParalyzeAilment(this.mapData, this, num);
+            new ParalyzeAilment(this.mapData, this, longestDuration);
         }
     }
 
     private void HandleBurn(List<InteractionData> interactionDatas)
     {
-        List<BurnData> list = new List<BurnData>();
+        List<BurnData> datas = new List<BurnData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new BurnData(interactionData));
+            datas.Add(new BurnData(interactionData));
         }
-        this.HandleBurn(list);
+        this.HandleBurn(datas);
     }
 
     protected virtual void HandleBurn(List<BurnData> datas)
@@ -1495,12 +1485,12 @@ public abstract class BoardObject
 
     private void HandlePassiveThickSkin(List<InteractionData> interactionDatas)
     {
-        List<PassiveThickSkinData> list = new List<PassiveThickSkinData>();
+        List<PassiveThickSkinData> datas = new List<PassiveThickSkinData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new PassiveThickSkinData(interactionData));
+            datas.Add(new PassiveThickSkinData(interactionData));
         }
-        this.HandlePassiveThickSkin(list);
+        this.HandlePassiveThickSkin(datas);
     }
 
     protected virtual void HandlePassiveThickSkin(List<PassiveThickSkinData> datas)
@@ -1515,40 +1505,40 @@ public abstract class BoardObject
 
     private void HandlePassiveReflexes(List<InteractionData> interactionDatas)
     {
-        List<PassiveReflexesData> list = new List<PassiveReflexesData>();
+        List<PassiveReflexesData> datas = new List<PassiveReflexesData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new PassiveReflexesData(interactionData));
+            datas.Add(new PassiveReflexesData(interactionData));
         }
-        this.HandlePassiveReflexes(list);
+        this.HandlePassiveReflexes(datas);
     }
 
     protected virtual void HandlePassiveReflexes(List<PassiveReflexesData> datas)
     {
-        Tile arg;
-        Tile value = this.currentPosition.GetValue();
+        Tile jumpTile;
+        Tile currentTile = this.currentPosition.GetValue();
         // Reflexes do nothing, not even the passive animation, when there is no free neighbouring
         // tile.
-        if (value.TryGetRandomFreeNeighboringTile(this.moveableHeight.GetValue(), out arg, false))
+        if (currentTile.TryGetRandomFreeNeighboringTile(this.moveableHeight.GetValue(), out jumpTile, false))
         {
             QuickBoardAct quickBoardAct = new QuickBoardAct((int)this, false);
             quickBoardAct.SetPreventivePreset_Reload();
             new PlayAnimationEffects(quickBoardAct, EffectsEvent.NewAnimationList(false));
             new PlayAnimationEffects(quickBoardAct, EffectsEvent.TriggerPassiveAbility(this, false));
             new PlayAnimationEffects(quickBoardAct, EffectsEvent.Particle(this, ParticleType.PassiveSkill, 2f, 0f, false));
-            new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(arg));
-            new PlayAnimationEffects(quickBoardAct, EffectsEvent.Jump(this, arg, false));
+            new AdjustValueEffects(quickBoardAct, this.currentPosition.CreateValueChangeObject(jumpTile));
+            new PlayAnimationEffects(quickBoardAct, EffectsEvent.Jump(this, jumpTile, false));
         }
     }
 
     private void HandleActiveComeback(List<InteractionData> interactionDatas)
     {
-        List<ActiveComebackData> list = new List<ActiveComebackData>();
+        List<ActiveComebackData> datas = new List<ActiveComebackData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ActiveComebackData(interactionData));
+            datas.Add(new ActiveComebackData(interactionData));
         }
-        this.HandleActiveComeback(list);
+        this.HandleActiveComeback(datas);
     }
 
     protected virtual void HandleActiveComeback(List<ActiveComebackData> datas)
@@ -1559,12 +1549,12 @@ public abstract class BoardObject
 
     private void HandleActiveSabotage(List<InteractionData> interactionDatas)
     {
-        List<ActiveSabotageData> list = new List<ActiveSabotageData>();
+        List<ActiveSabotageData> datas = new List<ActiveSabotageData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new ActiveSabotageData(interactionData));
+            datas.Add(new ActiveSabotageData(interactionData));
         }
-        this.HandleActiveSabotage(list);
+        this.HandleActiveSabotage(datas);
     }
 
     protected virtual void HandleActiveSabotage(List<ActiveSabotageData> datas)
@@ -1573,12 +1563,12 @@ public abstract class BoardObject
 
     private void HandlePassiveSwindle(List<InteractionData> interactionDatas)
     {
-        List<PassiveSwindleData> list = new List<PassiveSwindleData>();
+        List<PassiveSwindleData> datas = new List<PassiveSwindleData>();
         foreach (InteractionData interactionData in interactionDatas)
         {
-            list.Add(new PassiveSwindleData(interactionData));
+            datas.Add(new PassiveSwindleData(interactionData));
         }
-        this.HandlePassiveSwindle(list);
+        this.HandlePassiveSwindle(datas);
     }
 
     protected virtual void HandlePassiveSwindle(List<PassiveSwindleData> datas)
@@ -1687,20 +1677,20 @@ public abstract class BoardObject
     /// </summary>
     public List<BoardObject> GetReponsible()
     {
-        List<BoardObject> list = new List<BoardObject>(responsibleObjects);
-        list.Add(this);
-        for (int i = 0; i < list.Count; i++)
+        List<BoardObject> responsible = new List<BoardObject>(responsibleObjects);
+        responsible.Add(this);
+        for (int i = 0; i < responsible.Count; i++)
         {
-            BoardObject boardObject = list[i];
-            foreach (BoardObject boardObject2 in boardObject.responsibleObjects)
+            BoardObject boardObject = responsible[i];
+            foreach (BoardObject responsibleObject in boardObject.responsibleObjects)
             {
-                if (!list.Contains(boardObject2))
+                if (!responsible.Contains(responsibleObject))
                 {
-                    list.Add(boardObject2);
+                    responsible.Add(responsibleObject);
                 }
             }
         }
-        return list;
+        return responsible;
     }
 
     public bool CompareObject(MapSpawnObjectType type, string identifier)
@@ -1769,11 +1759,11 @@ public abstract class BoardObject
 
     public virtual List<Tile> GetDangerousTiles(PlayerObject playerObject)
     {
-        List<Tile> list = new List<Tile>();
+        List<Tile> dangerousTiles = new List<Tile>();
         // Objects hidden from this player are never reported as dangerous to them.
         if (invisibleToUIDs.Contains(playerObject.playerData.uid))
         {
-            return list;
+            return dangerousTiles;
         }
         // The own tile is dangerous when the relationship is deadly or merely dangerous. Ailments
         // can add further tiles, and duplicates are kept.
@@ -1781,18 +1771,18 @@ public abstract class BoardObject
         {
             if (DataManager.ActionResultsModel.IsDangerous(playerObject.relationshipIdentifier.GetValue(), relationshipIdentifier.GetValue()))
             {
-                list.Add(this.currentPosition.GetValue());
+                dangerousTiles.Add(this.currentPosition.GetValue());
             }
         }
         else
         {
-            list.Add(this.currentPosition.GetValue());
+            dangerousTiles.Add(this.currentPosition.GetValue());
         }
         foreach (BaseAilment baseAilment in ailments)
         {
-            list.AddRange(baseAilment.GetDangerousTiles(playerObject));
+            dangerousTiles.AddRange(baseAilment.GetDangerousTiles(playerObject));
         }
-        return list;
+        return dangerousTiles;
     }
 
     public delegate void PlayAnimationEvent(EffectsEvent animationEvent);
@@ -1856,9 +1846,9 @@ public abstract class BoardObject
         MarkRecalculate();
         // The Afflicted state is on while any of these six ailments is active. Stuck, burn, horse
         // and relay ailments do not count.
-        bool value = ailments.AnySafe(i => i is ConfuseAilment || i is PoisonAilment || i is BleedAilment || i is SleepAilment || i is SnaredAilment || i is ParalyzeAilment);
+        bool isAfflicted = ailments.AnySafe(i => i is ConfuseAilment || i is PoisonAilment || i is BleedAilment || i is SleepAilment || i is SnaredAilment || i is ParalyzeAilment);
         QuickBoardAct quickBoardAct = new QuickBoardAct((int)this, true);
-        new PlayAnimationEffects(quickBoardAct, EffectsEvent.ChangeState((int)this, "Afflicted", value, false));
+        new PlayAnimationEffects(quickBoardAct, EffectsEvent.ChangeState((int)this, "Afflicted", isAfflicted, false));
     }
 
     public abstract override string ToString();
