@@ -396,9 +396,9 @@ public class FacebookHelper : MonoBehaviour
     public bool IsPermitted(string permission)
     {
         if (permissions == null) return false;
-        bool b = false;
-        permissions.TryGetValue(permission, out b);
-        return b;
+        bool granted = false;
+        permissions.TryGetValue(permission, out granted);
+        return granted;
     }
 
     public delegate void RequestComplete(bool success);
