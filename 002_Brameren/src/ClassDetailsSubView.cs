@@ -247,13 +247,13 @@ public class ClassDetailsSubView : TSViewController
 		// Keys use the lower-case identifier, e.g. "class_{id}_name", so they match regardless of
 		// the identifier's casing.
 		PlayerClassIdentifier classId = MetaGame.CharacterCards.PreviewingClass.value;
-		string nameKey = string.Format("class_{0}_name", classId.GetIdentifier().ToLowerInvariant());
-		string weaponKey = string.Format("class_{0}_weaponname", classId.GetIdentifier().ToLowerInvariant());
-		string descriptionKey = string.Format("class_{0}_description", classId.GetIdentifier().ToLowerInvariant());
+		string nameKey = string.Format(CLASS_NAME_KEY, classId.GetIdentifier().ToLowerInvariant());
+		string weaponKey = string.Format(CLASS_WEAPON_KEY, classId.GetIdentifier().ToLowerInvariant());
+		string descriptionKey = string.Format(CLASS_TOOLTIP_KEY, classId.GetIdentifier().ToLowerInvariant());
 		string className = TSLocalization.GetTranslation(nameKey, false, true);
 		string weaponName = TSLocalization.GetTranslation(weaponKey, false, true);
 		string description = TSLocalization.GetTranslation(descriptionKey, false, true);
-		string title = string.Format("{0} - {1}", className, weaponName);
+		string title = string.Format(CLASS_TOOLTIP_TITLE, className, weaponName);
 		UITooltip.Show(tooltipCharacterLocation, title, description, TooltipLocation.bottom);
 	}
 
