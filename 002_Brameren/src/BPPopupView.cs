@@ -267,7 +267,7 @@ public class BPPopupView : TSPopupStandardView
 			// The view switches before HandleResult(1), so 1 here means navigation happened, not
 			// that currency was bought.
 			SingleSceneSingleton<MenuGUIManager>.Instance.BattlePlayGameView.ForceToWeeklyEvent();
-			SwipeController.activeController.JumpToIndex( 2 );
+			SwipeController.activeController.JumpToIndex( TownViewController.SWIPEMENU_BATTLE_INDEX );
 
 			HandleResult(1);
 		}
@@ -280,7 +280,7 @@ public class BPPopupView : TSPopupStandardView
                 return;
             }
 
-            SwipeController.activeController.JumpToIndex(4);
+            SwipeController.activeController.JumpToIndex(TownViewController.SWIPEMENU_TOWN_INDEX);
             SingleSceneSingleton<MenuGUIManager>.Instance.TownViewController.JumpToBankOnEnable(BPCurrencyType.Stars);
 
             HandleResult(1);

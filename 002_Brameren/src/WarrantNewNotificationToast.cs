@@ -71,7 +71,7 @@ public class WarrantNewNotificationToast : NotificationToast
         SingleSceneSingleton<MenuGUIManager>.Instance.PopActiveMenuPopups();
         SingleSceneSingleton<MenuGUIManager>.Instance.PopOverlayingViewOnRoot(false);
         // Jumps to swipe page index 2 before the warrants view is pushed.
-        SwipeController.activeController.JumpToIndex(2);
+        SwipeController.activeController.JumpToIndex(TownViewController.SWIPEMENU_BATTLE_INDEX);
         SingleSceneSingleton<MenuGUIManager>.Instance.PushWarrantsOnRoot();
     }
 }

@@ -140,7 +140,7 @@ public class WarrantProgressNotificationToast : NotificationToast
 
         SingleSceneSingleton<MenuGUIManager>.Instance.PopActiveMenuPopups();
         SingleSceneSingleton<MenuGUIManager>.Instance.PopOverlayingViewOnRoot(false);
-        SwipeController.activeController.JumpToIndex(2);
+        SwipeController.activeController.JumpToIndex(TownViewController.SWIPEMENU_BATTLE_INDEX);
         SingleSceneSingleton<MenuGUIManager>.Instance.PushWarrantsOnRoot();
     }
 }
