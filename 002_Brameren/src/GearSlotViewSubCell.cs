@@ -475,19 +475,8 @@ public class GearSlotViewSubCell : MonoBehaviour
 
 		// even sized gear - e.g. large - are displayed on the left side...
 
-		// Fill out the gear by "Full Rights"
-		// e.g. Large is just 1 right e.g. draws on the left cell
-		// e.g. Extra extra large is 2 rights, e.g. draws in 2nd cell
-		if (gearVisualSize > 2)
-		{
-			// The image is already drawn in the left-of-centre cell, so no whole-cell move is
-			// needed; every even size only gets the half-cell move below.
-			int rightOffsets = 0;
-			for (int i = 0; i < rightOffsets; i++)
-			{
-				localPosition += oneRightSlotOffset;
-			}
-		}
+		// The image is already drawn in the left-of-centre cell, so no whole-cell move is
+		// needed; every even size only gets the half-cell move below.
 
 		// For even sized gear e.g. Large: move it right by half a slot so it is centered across the cells
 		if (gearVisualSize % 2 == 0)
