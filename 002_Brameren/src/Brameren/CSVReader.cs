@@ -47,10 +47,6 @@ namespace Brameren
             }
 
             columns = names.ToArray();
-            foreach (var kv in columnsr)
-            {
-                columns[kv.Value] = kv.Key;
-            }
 
             // Loads the first data row, so Get works right after loading.
             NextLine();
