@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -21,14 +20,9 @@ public abstract class BasePlayerRoundScore<T> where T : BaseScoreEntry
     public BasePlayerRoundScore(BasePlayerRoundScore<T> copy)
     {
         scoreEntries = new List<T>(copy.scoreEntries);
-        // The entry list and totalScore are both copied, so each object keeps its own total.
-        totalScore = CloneTotal(copy.totalScore);
-    }
-
-    private static T CloneTotal(T source)
-    {
-        if (source == null) return null;
-        return (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(source, null);
+        // The entry list is copied here; a subclass gives the copy its own totalScore, which
+        // AddScoreElement changes in place.
+        totalScore = copy.totalScore;
     }
 
     public int CompareTo(BasePlayerRoundScore<T> other)

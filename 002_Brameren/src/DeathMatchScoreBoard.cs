@@ -10,6 +10,7 @@ public class DeathMatchPlayerRoundScore : BasePlayerRoundScore<DeathMatchScoreEn
 
     public DeathMatchPlayerRoundScore(DeathMatchPlayerRoundScore copy) : base(copy)
     {
+        totalScore = new DeathMatchScoreEntry(copy.totalScore);
     }
 }
 
