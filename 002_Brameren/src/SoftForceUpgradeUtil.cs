@@ -88,6 +88,7 @@ public class SoftForceUpgradeUtil : Singleton<SoftForceUpgradeUtil>
 			return false;
 		}
 		// Placed last because it uses Instance with no Exists check.
-		return !SingleSceneSingleton<ObverenIAP>.Instance.IsPurchasingAny();
+		ObverenIAP instance = SingleSceneSingleton<ObverenIAP>.Instance;
+		return !instance.IsPurchasingAny();
 	}
 }
