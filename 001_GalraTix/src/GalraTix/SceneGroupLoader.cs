@@ -390,6 +390,10 @@ namespace GalraTix
             BPLoadProgressor.SetProgressForId(BPLoadProcessType.SceneGroupLoader, startingProgress + loadProgressorBudget);
 
             Log("SceneGroupLoader::WaitForSceneLoadRoutine: Unity scene loaded, waiting for initializer");
+            // One frame of wait so the new scene's initializer can register before it is looked
+            // up.
+            yield return null;
+
             SceneInitializer initializer = null;
             for (int i = 0; i < activeSceneInitializers.Count; i++)
             {
@@ -399,10 +403,6 @@ namespace GalraTix
                     break;
                 }
             }
-
-            // One frame of wait so the new scene's initializer can register before the wait check
-            // runs.
-            yield return null;
 
             float startWaitTimestamp = Time.unscaledTime;
             bool didLogTimeout = false;
