@@ -17,7 +17,7 @@ public class ParsedLocalizationRow
             Debug.LogWarning("Translation is not available for translation key '" + key);
 
         // Null or empty falls back to the key itself unless empty is asked for. With
-        // emptyStringIfNotExists true, a null value is returned as null.
+        // emptyStringIfNotExists true, a null value is returned as an empty string.
         if (string.IsNullOrEmpty(result) && !emptyStringIfNotExists)
             return key;
 
@@ -25,6 +25,6 @@ public class ParsedLocalizationRow
         if (lr > 0 && result != null && result.Length > lr)
             result = result.Substring(0, lr);
 
-        return result;
+        return result ?? string.Empty;
     }
 }
