@@ -15,7 +15,7 @@ public class AdjustScoreEffectsEvent : BaseEffectsEvent
 
     public override void RunAnimation()
     {
-        BoardObject animator = (object)this.animator as BoardObject;
+        BoardObject animator = this.animator;
         PlayerObject playerObject = (object)animator as PlayerObject;
         if (playerObject != null)
         {
@@ -28,7 +28,7 @@ public class AdjustScoreEffectsEvent : BaseEffectsEvent
     /// </summary>
     public override void SkipAnimation()
     {
-        BoardObject animator = (object)this.animator as BoardObject;
+        BoardObject animator = this.animator;
         PlayerObject playerObject = (object)animator as PlayerObject;
         if (playerObject != null)
         {
