@@ -301,12 +301,12 @@ public class CardDeck
 		bool foundFirst = false;
 		CardValueType objectValue = CardValueType.Two;
 
-		// Find first pair
+		// Find first triple
 		foreach (CardValueType cardValue in CARD_VALUES)
 		{
 			List<Card> addCards;
 
-			if (!TryGetAmountOfType(cardValue, 2, out addCards)) { continue; }
+			if (!TryGetAmountOfType(cardValue, 3, out addCards)) { continue; }
 
 			cards.AddRange(addCards);
 
@@ -317,16 +317,16 @@ public class CardDeck
 		}
 		if (!foundFirst) { return false; }
 
-		// Find a different triple
+		// Find a different pair
 		foreach (CardValueType cardValue in CARD_VALUES)
 		{
-			// The triple must use a different value from the pair, otherwise one value would be
+			// The pair must use a different value from the triple, otherwise one value would be
 			// counted twice.
 			if (cardValue == objectValue) { continue; }
 
 			List<Card> addCards;
 
-			if (!TryGetAmountOfType(cardValue, 3, out addCards)) { continue; }
+			if (!TryGetAmountOfType(cardValue, 2, out addCards)) { continue; }
 
 			cards.AddRange(addCards);
 
