@@ -49,8 +49,8 @@ public class EmoteShower : MonoBehaviour
 		if (SingleSceneSingleton<EmoteHandler>.Exists)
 		{
 			SingleSceneSingleton<EmoteHandler>.Instance.OnShowEmote -= OnShowEmote;
-			didRegisterForEmoteHandler = false;
 		}
+		didRegisterForEmoteHandler = false;
 
 	}
 
