@@ -42,8 +42,8 @@ public class EventList<T> : List<T> {
 		TriggerOnRemove(item);
 	}
 	public new void Clear() {
-		// onPreClear is raised after base.Clear, so handlers see an already empty list.
-		base.Clear();
+		// onPreClear is raised before base.Clear, so handlers still see the items.
 		TriggerOnClear();
+		base.Clear();
 	}
 }
