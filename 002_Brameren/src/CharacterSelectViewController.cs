@@ -96,7 +96,13 @@ public class CharacterSelectViewController : TSViewController
         if (MetaGame.Exists)
         {
             MetaGame.CharacterCards.LeaderClassSelected.onValueChange -= OnSelectedClassUpdated;
+            MetaGame.CharacterCards.OnClassCardsUpdated -= OnClassCardsUpdated;
         }
+        if (PlayerProfile.Exists)
+        {
+            PlayerProfile.Instance.Spurs.onValueChange -= OnSpursUpdated;
+        }
+        TutorialStepMessenger.onTutorialStepStarted -= OnTutorialStepStarted;
     }
 
     #endregion
