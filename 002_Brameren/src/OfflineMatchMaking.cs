@@ -100,9 +100,9 @@ public class OfflineMatchMaking : BaseMatchMaking
 					gears[UnityEngine.Random.Range(0, gears.Count)]
 				}
 			};
-			// Bot level falls below the player's own level. At level 1 the range is empty and
-			// Random.Range returns 1.
-			lvl = UnityEngine.Random.Range(1, PlayerProfile.Instance.Level.value);
+			// Bot level falls below the player's own level. At level 1, or with no profile, the
+			// range is empty and Random.Range returns 1.
+			lvl = UnityEngine.Random.Range(1, PlayerProfile.Instance != null ? PlayerProfile.Instance.Level.value : 1);
 			wanted = false;
 			killStreak = 0;
 			nickName = DataManager.SettingsModel.TryGetRandomBotName();
