@@ -78,6 +78,12 @@ namespace FENRIREX {
 		/// </summary>
 		public void PlayInternal (AnimationOrTween.TweenAction tweenAction, bool forward)
 		{
+			// Reverse direction flips the requested direction once for all tweens, so Play(true)
+			// runs them all backwards.
+			if (playDirection == AnimationOrTween.Direction.Reverse) {
+				forward = !forward;
+			}
+
 			for (int i = 0; i < tweeners.Count; i++) {
 				UITweener tween = tweeners [i].tween;
 
@@ -99,12 +105,6 @@ namespace FENRIREX {
 							playingTweensCounter++;
 						}
 						tweeners [i].isFinished = false;
-
-						// Reverse direction flips the requested direction, so Play(true) runs
-						// backwards.
-						if (playDirection == AnimationOrTween.Direction.Reverse) {
-							forward = !forward;
-						}
 
 						// Activate the object if it's currently disabled
 						if (!owner.activated && !owner.tweenTarget.activeSelf) {
