@@ -630,10 +630,9 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
                 GearIdentifier gear = collection[i];
                 if (gear != GearIdentifier.None)
                 {
-                    int gearSize = DataManager.GearModel.GetGearSize(gear);
-                    // Clears the slots that the replaced gear occupies so that the later pass over
-                    // the collection does not add it back to the new selection.
-                    for (int s = i; s < gearSize; ++s) //! Write to the array for the entire size of the size of the gear being replaced.
+                    // Clears the slots that the replaced gear occupies from here on so that the
+                    // later pass over the collection does not add it back to the new selection.
+                    for (int s = i; s < collection.Count && collection[s] == gear; ++s) //! Write to the array for the entire size of the size of the gear being replaced.
                     {
                         collection[s] = GearIdentifier.None;
                     }
