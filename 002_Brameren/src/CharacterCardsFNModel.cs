@@ -447,6 +447,12 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
         var copy = new PlayerCardsData(data);
         copy.LocalIncCardsForRarity(copy.activeRarity, -cardsRequired);
         ClassCardLocalUpdateSlotData(copy);
+        //! Undo the local update when the server does not promote.
+        Action revertLocalUpdate = () =>
+        {
+            SingleSceneSingleton<PlayerProfile>.Instance.Spurs.value += promoteCost;
+            ClassCardLocalUpdateSlotData(data);
+        };
 
         //! Send network message to promote the class.
         UserData.Execute("classcards promote",
@@ -459,6 +465,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
             if (!string.IsNullOrEmpty(error))
             {
                 Debug.LogError("TryPromote error = " + error);
+                revertLocalUpdate();
                 if (callback != null)
                 {
                     callback(false);
@@ -472,6 +479,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
                 && max_rarity_failure == 1) // int will represent booleans
             {
                 Debug.LogError("TryPromote MAX_RARITY");
+                revertLocalUpdate();
 
                 TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_classcards_promote_max_title", "popup_classcards_promote_max_message", (Action)(() => { }));
 
@@ -488,6 +496,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
                 && not_enough_currency_failure == 1) // int will represent booleans
             {
                 Debug.LogError("TryPromote NOT_ENOUGH_CURRENCY");
+                revertLocalUpdate();
 
                 string currencyTypeString = string.Empty;
                 int currencyAmount = 0;
@@ -527,6 +536,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
                 && not_enough_cards_failure == 1) // int will represent booleans
             {
                 Debug.LogError("TryPromote NOT_ENOUGH_CARDS");
+                revertLocalUpdate();
 
                 TSPopup.PushOkButtonMessageLocalized(BPPopupPriority.Normal, "popup_classcards_promote_notenough_title", "popup_classcards_promote_notenough_message", (Action)(() => { }));
 
