@@ -15,9 +15,9 @@ namespace Brameren
         /// </summary>
         public Dictionary<UnityEngine.Object, UnityEngine.Object> lively;
         /// <summary>
-        /// Prefab to the instances waiting for reuse, held weakly.
+        /// Prefab to the instances waiting for reuse.
         /// </summary>
-        public Dictionary<UnityEngine.Object, Stack<WeakReference>> sleepers;
+        public Dictionary<UnityEngine.Object, Stack<UnityEngine.Object>> sleepers;
         public List<ObjectReaper> reapers;
         public Transform sleepersRoot;
     }

@@ -51,7 +51,7 @@ namespace Brameren
         public static void StartPool(this ObjectPool pool)
         {
             pool.lively = new Dictionary<UnityEngine.Object, UnityEngine.Object>();
-            pool.sleepers = new Dictionary<UnityEngine.Object, Stack<WeakReference>>();
+            pool.sleepers = new Dictionary<UnityEngine.Object, Stack<UnityEngine.Object>>();
             pool.reapers = new List<ObjectReaper>();
         }
 
@@ -135,16 +135,15 @@ namespace Brameren
         public static T GetPoolObject<T>(this ObjectPool pool, UnityEngine.Object prefab) where T : UnityEngine.Object
         {
             T o = null;
-            Stack<WeakReference> stack;
+            Stack<UnityEngine.Object> stack;
 
             if (pool != null && prefab != null &&  pool.sleepers.TryGetValue(prefab, out stack)
                 && stack != null && stack.Count > 0)
             {
-                // Sleepers are held weakly, so the garbage collector may reclaim them. A dead
-                // Target counts as a miss.
+                // A sleeper destroyed meanwhile counts as a miss.
                 var r = stack.Pop();
                 if (r != null)
-                    o = r.Target as T;
+                    o = r as T;
             }
 
             if (o == null)
@@ -229,10 +228,10 @@ namespace Brameren
             // Leaving lively first means the object is counted either as live or as sleeping,
             // never both.
             pool.lively.Remove(o);
-            Stack<WeakReference> stack;
+            Stack<UnityEngine.Object> stack;
             if (!pool.sleepers.TryGetValue(prefab, out stack))
-                pool.sleepers.Add(prefab, stack = new Stack<WeakReference>());
-            stack.Push(new WeakReference(o));
+                pool.sleepers.Add(prefab, stack = new Stack<UnityEngine.Object>());
+            stack.Push(o);
         }
 
         public static void DestroyPooled(this ObjectPool pool, UnityEngine.Object o, float time)
