@@ -335,7 +335,8 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
             return false;
         }
 
-        //Make copy that is unlocked and insert into the model for an immediate local update.
+        //Make copy that is unlocked and insert into the model for an immediate local update; a
+        //refusal or error puts the old data back.
         var copy = new PlayerCardsData(data);
         copy.isUnlocked = true;
         ClassCardLocalUpdateSlotData(copy);
@@ -351,6 +352,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
             if (!string.IsNullOrEmpty(error))
             {
                 UnityEngine.Debug.LogError("TryBreakOutOfJail error = " + error);
+                ClassCardLocalUpdateSlotData(data);
                 if (callback != null)
                 {
                     callback(false);
@@ -363,6 +365,7 @@ public class CharacterCardsFNModel : BaseFoxgloveNetworkModel
                 && not_available_failure == 1) // int will represent booleans
             {
                 UnityEngine.Debug.LogError("TryBreakOutOfJail NOT_AVAILABLE");
+                ClassCardLocalUpdateSlotData(data);
                 if (callback != null)
                 {
                     callback(false);

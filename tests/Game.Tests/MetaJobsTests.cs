@@ -354,6 +354,7 @@ public class MetaJobsTests
 		Assert.True(EngineLoop.StepUntil(() => freed.HasValue, 300));
 		Assert.False(freed.Value);
 		Assert.Equal(0L, ServerValue(dataset, "character_card_" + (int)ranked, "is_unlocked"));
+		Assert.False(cards.GetCardData(ranked).isUnlocked);
 		BreakOut(PlayerClassIdentifier.Sniper, PlayerClassIdentifier.Marauder);
 		Assert.Equal(new[] { PlayerClassIdentifier.Marauder, PlayerClassIdentifier.Bandit, PlayerClassIdentifier.Sniper }, cards.TeamSelected);
 
