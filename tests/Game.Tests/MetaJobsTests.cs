@@ -242,6 +242,16 @@ public class MetaJobsTests
 		Assert.True(EngineLoop.StepUntil(() => opened.HasValue, 300));
 		Assert.True(opened.Value);
 		Assert.True(MetaGame.CharacterCards.CanPromote(winner));
+
+		// the spurs were spent elsewhere: the server refuses the promotion and the spurs and cards taken on the device come back
+		ChangeAccount(account => account.Set("profile", "spurs", 0L, false));
+		long spurs = Profile.Spurs.value;
+		int cards = MetaGame.CharacterCards.GetCardData(winner).GetCardsAvailableForCurrentRarity();
+		Assert.True(MetaGame.CharacterCards.TryPromote(winner, null, ok => { }));
+		Assert.True(Profile.Spurs.value < spurs);
+		EngineLoop.StepUntil(() => Profile.Spurs.value == spurs, 300);
+		Assert.Equal(spurs, Profile.Spurs.value);
+		Assert.Equal(cards, MetaGame.CharacterCards.GetCardData(winner).GetCardsAvailableForCurrentRarity());
 	}
 
 	[Fact]

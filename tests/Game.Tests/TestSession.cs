@@ -167,7 +167,7 @@ internal static class TestSession
 	}
 
 	/// <summary>Changes what the offline server keeps of the account "1" on this device, as the next start finds it.</summary>
-	static void ChangeAccount(Action<OfflineStubContext> change)
+	internal static void ChangeAccount(Action<OfflineStubContext> change)
 	{
 		OfflineStubContext context = new OfflineStubContext();
 		context.SetUid("1");
