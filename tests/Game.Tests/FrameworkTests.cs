@@ -190,6 +190,38 @@ public class FrameworkTests
 	}
 
 	[Fact]
+	public void EffectsGroup_WithReverseDirection_PlaysEveryTweenOfItsFabBackwards()
+	{
+		EngineLoop.Reset();
+		var panel = new GameObject("Panel");
+		CanvasRenderer canvasRenderer = panel.AddComponent<CanvasRenderer>();
+		var fab = new GameObject("FadeScaleFab").AddComponent<TSTweenFab>();
+		var alpha = fab.gameObject.AddComponent<TweenDefinitionAlpha>();
+		alpha.from = 0f;
+		alpha.to = 1f;
+		alpha.duration = 0.5f;
+		var scale = fab.gameObject.AddComponent<TweenDefinitionScale>();
+		scale.from = Vector3.zero;
+		scale.to = Vector3.one;
+		scale.duration = 0.5f;
+		fab.tweeners = new List<UITweenerDefinition> { alpha, scale };
+		panel.SetActive(false);
+		var group = panel.AddComponent<TSEffectsGroupNormal>();
+		group.definition = ScriptableObject.CreateInstance<TSEffectsGroupDefinition>();
+		group.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab, playDirection = AnimationOrTween.Direction.Reverse });
+		group.effectSettings = ScriptableObject.CreateInstance<TSEffectGroupEffectSettings>();
+		panel.SetActive(true);
+		int finished = 0;
+		group.onFinished.AddListener(() => finished++);
+
+		// played forward, a reverse fab runs both its tweens back to their start
+		group.Play(true);
+		Assert.True(EngineLoop.StepUntil(() => finished == 1, 100));
+		Assert.Equal(0f, canvasRenderer.GetAlpha());
+		Assert.Equal(Vector3.zero, panel.transform.localScale);
+	}
+
+	[Fact]
 	public void AssetBundleFacade_WithNoBundleFiles_EndsEveryLoadInItsCallback()
 	{
 		EngineLoop.Reset();
