@@ -426,6 +426,17 @@ public class MenuTests
 		Assert.Equal(0, cards);
 	}
 
+	[Fact]
+	public void ThreeCardsOfTheLowestOwnedValueAndTwoOfAnotherMakeAFullHouse()
+	{
+		BootToMenu();
+		// three Twos and two Fives (a card's index is its suit times 13 plus its value)
+		RestartToMenu(account => account.Set("profile", "pokercards_part1", 1 | 1 << 13 | 1 << 26 | 1 << 3 | 1 << 16, false));
+		List<Card> hand;
+		Assert.True(CardDeck.TryGetLowestHand(PokerHandsIdentifier.FullHouse, out hand));
+		Assert.Equal(new[] { 0, 13, 26, 3, 16 }, hand.ConvertAll(c => (int)c));
+	}
+
 	/// <summary>The title of the popup on screen, once it is there (null when none is).</summary>
 	static string Popup()
 	{
