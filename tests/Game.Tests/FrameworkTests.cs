@@ -116,11 +116,16 @@ public class FrameworkTests
 		alpha.to = 1f;
 		alpha.duration = duration;
 		fab.tweeners = new List<UITweenerDefinition> { alpha };
+		return EffectsGroup(target, fab, AnimationOrTween.Direction.Forward);
+	}
 
+	/// <summary>An effects group on target that plays fab in playDirection, set up as a view's is.</summary>
+	static TSEffectsGroup EffectsGroup(GameObject target, TSTweenFab fab, AnimationOrTween.Direction playDirection)
+	{
 		target.SetActive(false);
 		var group = target.AddComponent<TSEffectsGroupNormal>();
 		group.definition = ScriptableObject.CreateInstance<TSEffectsGroupDefinition>();
-		group.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab });
+		group.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab, playDirection = playDirection });
 		group.effectSettings = ScriptableObject.CreateInstance<TSEffectGroupEffectSettings>();
 		target.SetActive(true);
 		return group;
@@ -205,12 +210,7 @@ public class FrameworkTests
 		scale.to = Vector3.one;
 		scale.duration = 0.5f;
 		fab.tweeners = new List<UITweenerDefinition> { alpha, scale };
-		panel.SetActive(false);
-		var group = panel.AddComponent<TSEffectsGroupNormal>();
-		group.definition = ScriptableObject.CreateInstance<TSEffectsGroupDefinition>();
-		group.definition.tweens.Add(new TSPlayableTweenObjectDefinition { tweenFab = fab, playDirection = AnimationOrTween.Direction.Reverse });
-		group.effectSettings = ScriptableObject.CreateInstance<TSEffectGroupEffectSettings>();
-		panel.SetActive(true);
+		TSEffectsGroup group = EffectsGroup(panel, fab, AnimationOrTween.Direction.Reverse);
 		int finished = 0;
 		group.onFinished.AddListener(() => finished++);
 
